@@ -1,0 +1,414 @@
+using AnswerEvaluation;
+using Microsoft.FSharp.Core;
+using Questions;
+using System;
+using System.Collections;
+using System.Diagnostics;
+
+namespace EduTypes
+{
+
+    /// <summary>
+    /// Six-case union. Each case class passes a fixed tag to the base constructor, and every switch
+    /// below relies on that tag to pick the subclass to cast to.
+    /// </summary>
+    [Serializable]
+    [RequireQualifiedAccess]
+    [CompilationMapping(SourceConstructFlags.SumType)]
+    public abstract class Content : IEquatable<Content>, IStructuralEquatable
+    {
+        // cases
+        [Serializable]
+        public class TestItem2 : Content
+        {
+            internal readonly Test item;
+
+            internal TestItem2(Test item) : base(0)
+            {
+                this.item = item;
+            }
+
+            public Test Item => item;
+
+        }
+
+
+        [Serializable]
+        public class DocumentItem : Content
+        {
+            internal readonly Document.Document item;
+
+            internal DocumentItem(Document.Document item) : base(1)
+            {
+                this.item = item;
+            }
+
+            public Document.Document Item => item;
+
+        }
+
+
+        [Serializable]
+        public class PanelItem : Content
+        {
+            internal readonly GraphTypes.GPanel item;
+
+            internal PanelItem(GraphTypes.GPanel item) : base(2)
+            {
+                this.item = item;
+            }
+
+            public GraphTypes.GPanel Item => item;
+
+        }
+
+
+        [Serializable]
+        public class QuestionItem : Content
+        {
+            internal readonly Question item;
+
+            internal QuestionItem(Question item) : base(3)
+            {
+                this.item = item;
+            }
+
+            public Question Item => item;
+
+        }
+
+
+        [Serializable]
+        public class RandomQuestionListItem : Content
+        {
+            internal readonly RandomQuestionList item;
+
+            internal RandomQuestionListItem(RandomQuestionList item) : base(4)
+            {
+                this.item = item;
+            }
+
+            public RandomQuestionList Item => item;
+
+        }
+
+
+        [Serializable]
+        public class FolderItem : Content
+        {
+            internal readonly Folder item;
+
+            internal FolderItem(Folder item) : base(5)
+            {
+                this.item = item;
+            }
+
+            public Folder Item => item;
+
+        }
+
+
+        // funcs
+        [CompilationMapping(SourceConstructFlags.UnionCase, 0)]
+        public static Content NewT(Test item)
+        {
+            // The case constructors are internal, so outside the assembly these factories are the
+            // only way to build a case.
+            return new Content.TestItem2(item);
+        }
+
+        [CompilationMapping(SourceConstructFlags.UnionCase, 1)]
+        public static Content NewD(Document.Document item)
+        {
+            return new Content.DocumentItem(item);
+        }
+
+        [CompilationMapping(SourceConstructFlags.UnionCase, 2)]
+        public static Content NewG(GraphTypes.GPanel item)
+        {
+            return new Content.PanelItem(item);
+        }
+
+        [CompilationMapping(SourceConstructFlags.UnionCase, 3)]
+        public static Content NewQ(Question item)
+        {
+            return new Content.QuestionItem(item);
+        }
+
+        [CompilationMapping(SourceConstructFlags.UnionCase, 4)]
+        public static Content NewRandomQuestionList(RandomQuestionList item)
+        {
+            return new Content.RandomQuestionListItem(item);
+        }
+
+        [CompilationMapping(SourceConstructFlags.UnionCase, 5)]
+        public static Content NewF(Folder item)
+        {
+            return new Content.FolderItem(item);
+        }
+
+
+        // definition
+        internal readonly int _tag;
+
+        [DebuggerNonUserCode]
+        internal Content(int _tag)
+        {
+            this._tag = _tag;
+        }
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        [DebuggerNonUserCode]
+        public int Tag => _tag;
+
+        /// <summary>
+        /// Hashing of the case and its item is delegated to ContentOperations with the given
+        /// comparer. GetHashCode() below passes the F# generic equality comparer.
+        /// </summary>
+        public new int GetHashCode(IEqualityComparer comp)
+        {
+            if (this == (Content)null)
+            {
+                return 0;
+            }
+            else
+            {
+                return ContentOperations.ComputeHashCode(comp, this, null);
+            }
+        }
+
+        /// <summary>
+        /// Sealed, so every case hashes through the same path as GetHashCode(IEqualityComparer).
+        /// </summary>
+        public sealed override int GetHashCode()
+        {
+            return GetHashCode(LanguagePrimitives.GenericEqualityComparer);
+        }
+
+        /// <summary>
+        /// Anything that is not a Content, null included, compares unequal here.
+        /// </summary>
+        public new bool Equals(object obj, IEqualityComparer comp)
+        {
+            if (this == (Content)null)
+            {
+                return obj == null;
+            }
+            else
+            {
+                Content obj2 = obj as Content;
+                if (obj2 != null)
+                {
+                    return ContentOperations.ContentEquals(this, obj2, comp, null);
+                }
+                else
+                {
+                    return false;
+                }
+            }
+        }
+
+        public override string ToString()
+        {
+            // Tag 5 falls to the default branch. Any tag outside 0 to 4 is treated as a folder,
+            // and the cast throws if the instance is not a FolderItem.
+            switch (Tag)
+            {
+                case 0:
+                    {
+                        TestItem2 testCase = (TestItem2)this;
+                        Test test = testCase.item;
+                        return $"Test {test.guid} {test.title}";
+                    }
+
+                case 1:
+                    {
+                        DocumentItem documentCase = (DocumentItem)this;
+                        Document.Document document = documentCase.item;
+                        return $"Doc {document.code} {document.section.title}";
+                    }
+
+                case 2:
+                    {
+                        PanelItem panelCase = (PanelItem)this;
+                        GraphTypes.GPanel gpanel = panelCase.item;
+                        return $"GP {gpanel.code} {gpanel.title}";
+                    }
+
+                case 3:
+                    {
+                        QuestionItem questionCase = (QuestionItem)this;
+                        Question question = questionCase.item;
+                        return $"Q {question.code} {question.qData.title}";
+                    }
+
+                case 4:
+                    {
+                        RandomQuestionListItem listCase = (RandomQuestionListItem)this;
+                        RandomQuestionList rql = listCase.item;
+                        return $"RQL {rql.code} {rql.title}";
+                    }
+
+                default:
+                    {
+                        FolderItem folderCase = (FolderItem)this;
+                        Folder folder = folderCase.item;
+                        return $"Folder {folder.Guid} {folder.Name}";
+                    }
+            }
+        }
+
+        /// <summary>
+        /// Maps each case to the SearchResult case of the same kind. Tests, documents and panels
+        /// build their records here, while questions, random lists and folders use their own
+        /// converters.
+        /// </summary>
+        public SearchResult ToSearchResult()
+        {
+            switch (Tag)
+            {
+                case 0:
+                    {
+                        TestItem2 testCase = (TestItem2)this;
+                        Questions.Test test = testCase.item;
+                        // The test record carries the average difficulty as computed at the moment
+                        // of the call.
+                        return SearchResult.NewTest(new TestSearchRecord(test.guid, test.title, test.avgDifficulty()));
+                    }
+
+                case 1:
+                    {
+                        DocumentItem documentCase = (DocumentItem)this;
+                        Document.Document document = documentCase.item;
+                        return SearchResult.NewDocument(new DocumentRecord(document.code, document.section.title));
+                    }
+
+                case 2:
+                    {
+                        PanelItem panelCase = (PanelItem)this;
+                        GraphTypes.GPanel gpanel = panelCase.item;
+                        return SearchResult.NewGPanel(new GPanelRecord(gpanel.code, gpanel.title));
+                    }
+
+                case 3:
+                    {
+                        QuestionItem questionCase = (QuestionItem)this;
+                        Questions.Question question = questionCase.item;
+                        return SearchResult.NewQuestion(question.ToQuestionRecord);
+                    }
+
+                case 4:
+                    {
+                        RandomQuestionListItem listCase = (RandomQuestionListItem)this;
+                        Questions.RandomQuestionList rql = listCase.item;
+                        return SearchResult.NewRandomQuestionList(QorSampledRQL.RQLToRQLRecord(rql));
+                    }
+
+                default:
+                    {
+                        FolderItem folderCase = (FolderItem)this;
+                        Folder folder = folderCase.item;
+                        return SearchResult.NewFolder(folder.ToFolderRecord);
+                    }
+            }
+        }
+
+
+        public bool Equals(Content obj)
+        {
+            if (this == (Content)null)
+            {
+                return obj == null;
+            }
+            else
+            {
+                if (obj != null)
+                {
+                    int i = _tag;
+                    int j = obj._tag;
+                    // Different cases are never equal, and checking tags first is what keeps the
+                    // casts below valid.
+                    if (i == j)
+                    {
+                        switch (Tag)
+                        {
+                            case 0:
+                                {
+                                    TestItem2 testCase = (TestItem2)this;
+                                    var i0 = testCase.item;
+                                    TestItem2 otherCase = (TestItem2)obj;
+                                    var j0 = otherCase.item;
+                                    // Items are compared with F# structural equality in
+                                    // equivalence-relation mode.
+                                    return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(i0, j0);
+                                }
+
+                            case 1:
+                                {
+                                    DocumentItem documentCase = (DocumentItem)this;
+                                    var i1 = documentCase.item;
+                                    DocumentItem otherCase = (DocumentItem)obj;
+                                    var j1 = otherCase.item;
+                                    return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(i1, j1);
+                                }
+
+                            case 2:
+                                {
+                                    PanelItem panelCase = (PanelItem)this;
+                                    var i2 = panelCase.item;
+                                    PanelItem otherCase = (PanelItem)obj;
+                                    var j2 = otherCase.item;
+                                    return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(i2, j2);
+                                }
+
+                            case 3:
+                                {
+                                    QuestionItem questionCase = (QuestionItem)this;
+                                    var i3 = questionCase.item;
+                                    QuestionItem otherCase = (QuestionItem)obj;
+                                    var j3 = otherCase.item;
+                                    return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(i3, j3);
+                                }
+
+                            case 4:
+                                {
+                                    RandomQuestionListItem listCase = (RandomQuestionListItem)this;
+                                    var i4 = listCase.item;
+                                    RandomQuestionListItem otherCase = (RandomQuestionListItem)obj;
+                                    var j4 = otherCase.item;
+                                    return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(i4, j4);
+                                }
+
+                            default:
+                                {
+                                    FolderItem folderCase = (FolderItem)this;
+                                    var i5 = folderCase.item;
+                                    FolderItem otherCase = (FolderItem)obj;
+                                    var j5 = otherCase.item;
+                                    return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(i5, j5);
+                                }
+                        }
+                    }
+                }
+                // Reached when obj is null or the two cases differ.
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Non-Content arguments, including null, give false. Otherwise the typed overload decides.
+        /// </summary>
+        public sealed override bool Equals(object obj)
+        {
+            Content obj2 = obj as Content;
+            if (obj2 != null)
+            {
+                return Equals(obj2);
+            }
+            else
+            {
+                return false;
+            }
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using FSUtils;
+
+namespace Model.Activity
+{
+    /// <summary>
+    /// An activity for which an instant is recorded.
+    /// </summary>
+    [Serializable]
+    public class TimedActivity
+    {
+        /// <summary>
+        /// Instant recorded for this activity, from FSUtils rather than DateTime.
+        /// </summary>
+        internal Instant time;
+        internal Model.Activity.Activity activity;
+    }
+}

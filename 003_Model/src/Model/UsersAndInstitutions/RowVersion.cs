@@ -1,0 +1,14 @@
+using System;
+
+namespace Model.UsersAndInstitutions
+{
+    [Serializable]
+    public class RowVersion
+    {
+        /// <summary>
+        /// Opaque bytes; compare contents, as array equality is by reference.
+        /// </summary>
+        internal byte[] data;
+    }
+
+}

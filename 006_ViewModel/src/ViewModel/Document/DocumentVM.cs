@@ -1,0 +1,190 @@
+using System;
+using System.Collections.Immutable;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
+using Microsoft.FSharp.Reflection;
+using Gjallarhorn;
+using Document;
+using Gjallarhorn.Bindable;
+using Questions;
+using EduTypes;
+using FSUtils;
+using Mathematics;
+
+namespace ViewModel.Document {
+  /// <summary>
+  /// Holds one section's position and its counts of items that require completion.
+  /// </summary>
+  [Serializable]
+  [CompilationMapping(SourceConstructFlags.ObjectType)]
+  public class SectionVM {
+    internal int sectionNumber;
+    internal int sectionLevel;
+    internal global::Document.Section section;
+    internal int requiredTIsBefore;
+
+    internal FSharpOption<string> prefix;
+
+    internal bool initExpanded;
+
+    internal ISignal<FSharpOption<int>> indexOfTestItemRequiringCompletion;
+    internal int currentRequiredTIs;
+
+    internal FSharpList<SectionVM> subsectionsVMs;
+    internal int reqTIsInside;
+
+    public void EncounteredTestItemRequiringCompletion() {
+      currentRequiredTIs = currentRequiredTIs + 1;
+    }
+
+    /// <summary>
+    /// localCount is captured when this property is read, so later calls to
+    /// EncounteredTestItemRequiringCompletion do not affect the returned function. The section is
+    /// visible when no item is pending, or when the pending index is below the count. With a count
+    /// of 3, index 2 is visible and index 3 is hidden.
+    /// </summary>
+    public FSharpFunc<Unit,ISignal<bool>> GetIsVisible {
+      get {
+        var localCount = this.currentRequiredTIs;
+        FSharpFunc<Unit,ISignal<bool>> retF = FuncConvert.FromFunc<Unit,ISignal<bool>> ((Unit u) => {
+          ISignal<bool> retS = Signal.map<FSharpOption<int>,bool> (FuncConvert.FromFunc<FSharpOption<int>,bool> (indexMaybe => {
+            return OptionModule.IsNone (indexMaybe) ? true : indexMaybe.Value < localCount;
+          }), this.indexOfTestItemRequiringCompletion);
+          return retS;
+        });
+        return retF;
+      }
+    }
+
+    public int RequiredTIsInside {
+      get {
+        return this.reqTIsInside;
+      }
+    }
+    /// <summary>
+    /// With 2 required items before the section and 3 inside it, this returns 5.
+    /// </summary>
+    public int RequiredTIsAtEnd {
+      get {
+        return requiredTIsBefore + reqTIsInside;
+      }
+    }
+    public int SectionLevel {
+      get {
+        return this.sectionLevel;
+      }
+    }
+    public global::Document.Section Section {
+      get {
+        return this.section;
+      }
+    }
+    public FSharpList<SectionVM> SubsectionVMs {
+      get {
+        return this.subsectionsVMs;
+      }
+    }
+    public bool InitExpanded {
+      get {
+        return this.initExpanded;
+      }
+    }
+  }
+
+  [Serializable]
+  [CompilationMapping(SourceConstructFlags.ObjectType)]
+  public class DocumentVM {
+
+    internal ImmutableArray<Tuple<TestItem,bool>> fullTest;
+    internal IMutatable<ImmutableArray<bool>> unfinishedStatuses;
+    internal SectionVM sectionVm;
+    public SectionVM SectionVM {get { return this.sectionVm; }}
+
+    /// <summary>
+    /// Recomputes from fullTest and pushes the new array to the signal's subscribers.
+    /// </summary>
+    public void UpdateDocQuestionStatuses () {
+      this.unfinishedStatuses.Value = getUnfinishedStatuses ();
+    }
+
+    internal ISignal<string> endInstruction;
+    public ISignal<string> EndInstruction {get { return this.endInstruction; }}
+
+    /// <summary>
+    /// Level 3 and deeper, and any negative level, fall to 20.
+    /// </summary>
+    public static double SectionLevelFontSize (int sectionLevel) {
+      switch (sectionLevel) {
+        case 0:
+          return 30.0;
+        case 1:
+          return 24.0;
+        case 2:
+          return 22.0;
+        default:
+          return 20.0;
+      }
+    }
+
+    /// <summary>
+    /// Numbered markers repeat every three levels: digits, then toAlphabets, then Roman. For
+    /// itemNum 2 at level 4, 4 % 3 is 1, so the marker is toAlphabets(3) followed by ")". A
+    /// negative level gives a negative remainder and takes the Roman branch. An unknown list type
+    /// throws.
+    /// </summary>
+    public static string ListIcon (global::Document.ListType lt, int listLevel, int itemNum) { //note that itemNum is 0 based
+      switch (lt) {
+        case global::Document.ListType.Bulleted: {
+          return "•";
+        }
+        case global::Document.ListType.Numbered: {
+          switch (listLevel % 3) {
+            case 0: {
+              return $"{itemNum + 1}.";
+            }
+            case 1: {
+              return $"{Numeric.toAlphabets (itemNum + 1)})";
+            }
+            default: {
+              return $"{Numeric.toRoman (itemNum + 1)}.";
+            }
+          }
+        }
+        default: {
+          throw new MatchFailureException ("D:\\a\\1\\s\\ViewModels\\DocumentVM.fs", 118, 14);
+        }
+      }
+    }
+
+    /// <summary>
+    /// One flag per fullTest entry, in the same order, set to the negation of the entry's bool.
+    /// </summary>
+    internal ImmutableArray<bool> getUnfinishedStatuses () {
+      var fltd = fullTest;
+      var fromcasp = ImmArray.map (FuncConvert.FromFunc<Tuple<TestItem,bool>,bool> (tpl => !tpl.Item2), fltd);
+      return fromcasp;
+    }
+
+    /// <summary>
+    /// Every entry counts as a candidate, so the index found is the position of the first
+    /// unfinished entry in fullTest. Returns None when nothing is unfinished or the test is empty.
+    /// </summary>
+    internal FSharpOption<int> getIndexOfTestItemRequiringCompletion (ImmutableArray<bool> unfinished) {
+      var candidateTpls = ImmArray.map2<Tuple<TestItem,bool>, bool, Tuple<bool,bool>> (
+        FuncConvert.FromFunc<Tuple<TestItem,bool>, bool, Tuple<bool,bool>> ((tia, ua) => {
+          var tisAQuestion = true;
+          return Tuple.Create (ua, tisAQuestion);
+        }), fullTest, unfinished);
+      var candidates = ImmArray.chooseV<Tuple<bool,bool>, bool> (
+        FuncConvert.FromFunc<Tuple<bool,bool>, FSharpValueOption<bool>> (tpl => {
+          var u = tpl.Item1;
+          var q = tpl.Item2;
+          return q ? FSharpValueOption<bool>.Some (u) : FSharpValueOption<bool>.None;
+        }), candidateTpls
+      );
+      var idxMaybe = SeqModule.TryFindIndex (FuncConvert.FromFunc<bool,bool> (x => x), candidates);
+      return idxMaybe;
+    }
+  }
+}

@@ -1,0 +1,31 @@
+using System;
+using Gjallarhorn;
+using Microsoft.FSharp.Core;
+using Questions;
+
+namespace ViewModel.Members
+{
+    /// <summary>
+    /// Only one assignment may be active (ready to take) at once, per member.
+    /// </summary>
+    [Serializable]
+    public class MemberAssignmentActiveVM
+    {
+        /// <summary>
+        /// Starts as None, meaning no assignment is active; holding one optional pair keeps the
+        /// limit of one at a time.
+        /// </summary>
+        internal IMutatable<FSharpOption<Tuple<TestAssignment, Test>>> testAssignmentAndTest =
+            Mutable.Create(FSharpOption<Tuple<TestAssignment, Test>>.None);
+
+        public ISignal<FSharpOption<Tuple<TestAssignment, Test>>> TestAssignmentAndTest
+        {
+            get
+            {
+                // Exposed read-only, so only code in this assembly can change the active
+                // assignment.
+                return testAssignmentAndTest.AsSignal;
+            }
+        }
+    }
+}

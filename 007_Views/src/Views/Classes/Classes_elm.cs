@@ -1,0 +1,76 @@
+using System;
+using System.Reactive.Linq;
+using FSharp.Core;
+using Microsoft.FSharp.Core;
+using Microsoft.FSharp.Control.Reactive;
+using Gjallarhorn;
+using Gjallarhorn.Bindable;
+using Gjallarhorn.Validation;
+using Gjallarhorn.XamarinForms;
+using Xamarin.Forms;
+using FSharp.Control.Reactive.Observable;
+using Microsoft.FSharp.Control.Reactive;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+using System.Reactive.Disposables;
+using Microsoft.FSharp.Core.LanguagePrimitives.ErasedTypesHelpers;
+using log4net;
+using log4net.Config;
+using log4net.Layout;
+using log4net.Appender;
+using Gjallarhorn;
+using Gjallarhorn.Bindable;
+using Gjallarhorn.Validation;
+using Gjallarhorn.XamarinForms;
+using Gjallarhorn.Streams;
+using Gjallarhorn.Skia;
+using ViewModel;
+using static ViewModel.Login.LoginVM;
+using static ViewModel.Login.LoginVM.Recognized;
+using Xamarin.Forms;
+using Gjallarhorn.Skia;
+using ViewModel;
+using static ViewModel.Classes.ClassesVM;
+using static ViewModel.Assignments.ClassVM;
+using LocalDbTypesQueries;
+
+namespace Views.Classes
+{
+    /// <summary>
+    /// Layout listing classes. Its subscriptions are released together when it is disposed.
+    /// </summary>
+    [Serializable]
+    [CompilationMapping(SourceConstructFlags.ObjectType)]
+    class ClassesListV : StackLayout, IDisposable
+    {
+        /// <summary>
+        /// Must be assigned before disposal, because Dispose dereferences it without a null check.
+        /// </summary>
+        internal FSUtils.SimpleCD Subscriptions;
+
+        void IDisposable.Dispose()
+        {
+            Subscriptions.Dispose();
+        }
+    }
+    /// <summary>
+    /// Not a view itself. It exposes StackContainer for hosting and keeps its own subscriptions,
+    /// which must be released when it is disposed.
+    /// </summary>
+    [Serializable]
+    [CompilationMapping(SourceConstructFlags.ObjectType)]
+    public class ClassesV : IDisposable
+    {
+        internal FSUtils.SimpleCD Subscriptions;
+        /// <summary>
+        /// The layout this object fills. Callers place it on screen, since the class is not a
+        /// visual element.
+        /// </summary>
+        internal StackLayout StackContainer;
+
+        void IDisposable.Dispose()
+        {
+            Subscriptions.Dispose();
+        }
+    }
+}
