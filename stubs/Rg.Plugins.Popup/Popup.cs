@@ -1,0 +1,83 @@
+// Stand-in for the Rg.Plugins.Popup library: popup pages shown over the app on a stack of their own.
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Rg.Plugins.Popup.Pages;
+
+namespace Rg.Plugins.Popup.Pages
+{
+    /// A page shown over the app's pages.
+    public class PopupPage : ContentPage
+    {
+    }
+}
+
+namespace Rg.Plugins.Popup.Services
+{
+    public interface IPopupNavigation
+    {
+        /// The popups shown, the top one last.
+        IReadOnlyList<PopupPage> PopupStack { get; }
+
+        Task PushAsync(PopupPage page, bool animate = true);
+
+        Task PopAsync(bool animate = true);
+    }
+
+    public static class PopupNavigation
+    {
+        public static IPopupNavigation Instance { get; } = new PopupStackNavigation();
+    }
+
+    /// Shows a popup by putting it on top of the stack, under the application so that its
+    /// resources reach it; the popup appears, and disappears when popped.
+    internal sealed class PopupStackNavigation : IPopupNavigation
+    {
+        private readonly List<PopupPage> stack = new List<PopupPage>();
+
+        public IReadOnlyList<PopupPage> PopupStack { get { lock (stack) return stack.ToArray(); } }
+
+        public Task PushAsync(PopupPage page, bool animate = true)
+        {
+            lock (stack)
+            {
+                if (stack.Contains(page))
+                    return Task.FromException(new InvalidOperationException("The page is already shown as a popup."));
+                stack.Add(page);
+            }
+            if (page.Parent == null) page.Parent = Application.Current;
+            page.IsPlatformEnabled = true;
+            page.SendAppearing();
+            return Task.CompletedTask;
+        }
+
+        public Task PopAsync(bool animate = true)
+        {
+            PopupPage page;
+            lock (stack)
+            {
+                if (stack.Count == 0)
+                    return Task.FromException(new InvalidOperationException("No popup page to pop."));
+                page = stack[stack.Count - 1];
+                stack.RemoveAt(stack.Count - 1);
+            }
+            page.SendDisappearing();
+            page.IsPlatformEnabled = false;
+            if (page.Parent == Application.Current) page.Parent = null;
+            return Task.CompletedTask;
+        }
+    }
+}
+
+namespace Rg.Plugins.Popup.Extensions
+{
+    public static class NavigationExtensions
+    {
+        public static Task PushPopupAsync(this INavigation navigation, PopupPage page, bool animate = true) =>
+            Services.PopupNavigation.Instance.PushAsync(page, animate);
+
+        public static Task PopPopupAsync(this INavigation navigation, bool animate = true) =>
+            Services.PopupNavigation.Instance.PopAsync(animate);
+    }
+}
