@@ -4,33 +4,33 @@ using Microsoft.FSharp.Core;
 using System;
 using System.Collections.Immutable;
 
-public static class ContentByCode {
+public static partial class ContentByCode {
     /// <summary>
     /// Maps each ContentByCode case to its matching local lookup and wraps a hit in the
     /// corresponding Content case. A lookup that finds nothing stays ValueNone.
     /// </summary>
-    public static FSharpValueOption<Content> tryGetLocalContent(EduTypes.ContentByCode cbc) {
+    public static FSharpValueOption<EduTypes.Content> tryGetLocalContent(EduTypes.ContentByCode cbc) {
         switch(cbc.Tag) {
             case 0:
                 var testID  = (EduTypes.ContentByCode.T) cbc;
-                return ValueOption.Map(FuncConvert.FromFunc((Questions.Test test) => Content.NewT(test)), LocalDbTypesQueries.ContentLookup.TestByGuid(testID.testGuid));
+                return ValueOption.Map(FuncConvert.FromFunc((Questions.Test test) => EduTypes.Content.NewT(test)), LocalDbTypesQueries.ContentLookup.TestByGuid(testID.testGuid));
             case 1:
                 var docId = (EduTypes.ContentByCode.D) cbc;
-                return ValueOption.Map(FuncConvert.FromFunc((Document.Document doc) => Content.NewD(doc)), LocalDbTypesQueries.ContentLookup.DocumentByCode(docId.docCode));
+                return ValueOption.Map(FuncConvert.FromFunc((Document.Document doc) => EduTypes.Content.NewD(doc)), LocalDbTypesQueries.ContentLookup.DocumentByCode(docId.docCode));
             case 2:
                 var graphicID = (EduTypes.ContentByCode.G) cbc;
-                return ValueOption.Map(FuncConvert.FromFunc((GraphTypes.GPanel gp) => Content.NewG(gp)), LocalDbTypesQueries.ContentLookup.GPanelByCode(graphicID.code));
+                return ValueOption.Map(FuncConvert.FromFunc((GraphTypes.GPanel gp) => EduTypes.Content.NewG(gp)), LocalDbTypesQueries.ContentLookup.GPanelByCode(graphicID.code));
             case 3:
                 var questionID = (EduTypes.ContentByCode.Q) cbc;
-                return ValueOption.Map(FuncConvert.FromFunc((Questions.Question gp) => Content.NewQ(gp)), LocalDbTypesQueries.ContentLookup.QuestionByCode(questionID.code));
+                return ValueOption.Map(FuncConvert.FromFunc((Questions.Question gp) => EduTypes.Content.NewQ(gp)), LocalDbTypesQueries.ContentLookup.QuestionByCode(questionID.code));
             case 4:
                 var rqlID = (EduTypes.ContentByCode.RQL)cbc;
-                return ValueOption.Map(FuncConvert.FromFunc((Questions.RandomQuestionList gp) => Content.NewRQL(gp)), LocalDbTypesQueries.ContentLookup.RQLByCode(rqlID.code));
+                return ValueOption.Map(FuncConvert.FromFunc((Questions.RandomQuestionList gp) => EduTypes.Content.NewRQL(gp)), LocalDbTypesQueries.ContentLookup.RQLByCode(rqlID.code));
             default:
                 // Any tag other than 0 to 4 is treated as a folder, and this cast throws
                 // InvalidCastException if the case is not F.
                 var folderID  = (EduTypes.ContentByCode.F) cbc;
-                return ValueOption.Map(FuncConvert.FromFunc((Folder fld) => Content.NewF(fld)), LocalDbTypesQueries.ContentLookup.FindFolder(folderID.folderGuid));
+                return ValueOption.Map(FuncConvert.FromFunc((Folder fld) => EduTypes.Content.NewF(fld)), LocalDbTypesQueries.ContentLookup.FindFolder(folderID.folderGuid));
         }
     }
     
@@ -97,9 +97,9 @@ public static class ContentByCode {
     /// </summary>
     public static FSharpValueOption<Questions.TestItem> tryGetLocalTestItem(TestItemByCode tibc) {
         switch(tibc.Type) {
-        case TestItemType.Question:
+        case TestItemType.Q:
             return ValueOption.Map(FuncConvert.FromFunc((Questions.Question q) => Questions.TestItem.NewQ(q)), LocalDbTypesQueries.ContentLookup.QuestionByCode(tibc.Code));
-        case TestItemType.RandomQuestionList:
+        case TestItemType.RQL:
             return ValueOption.Map(FuncConvert.FromFunc((Questions.RandomQuestionList rql) => Questions.TestItem.NewRQL(rql)), LocalDbTypesQueries.ContentLookup.RQLByCode(tibc.Code));
         default:
             throw new MatchFailureException("D:\\a\\1\\s\\AppStorage\\ContentByCode.fs", 57, 10);

@@ -13,7 +13,7 @@ public static class UnsubmittedAnswers {
     static readonly Dictionary<UnsubmittedAnswers.QOrSampledRQlPart, QPAns>
         cachedAnswers = new Dictionary<UnsubmittedAnswers.QOrSampledRQlPart, QPAns>();
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-    public static Dictionary<UnsubmittedAnswers.QOrSampledRQlPart, QPAns> CachedAnswers {
+    public static Dictionary<UnsubmittedAnswers.QOrSampledRQlPart, QPAns> dct {
         get { return cachedAnswers; }
     }
     [global::System.Serializable]

@@ -6,7 +6,7 @@ using PeterO.Cbor;
 using static LocalDbTypesQueries.DictionaryLoadSave;
 using EduTypes;
 using Model;
-using Model.Subscriptions;
+using static Model.Subscriptions;
 using Model.UsersAndInstitutions;
 using Serialization;
 using static Serialization.Core;

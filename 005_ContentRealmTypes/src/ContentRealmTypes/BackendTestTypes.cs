@@ -8,6 +8,8 @@ using EduTypes;
 using Questions;
 
 namespace ContentRealmTypes {
+  using Content = EduTypes.Content;
+  using ContentByCode = EduTypes.ContentByCode;
   /// <summary>
   /// QOrRQLCode and DifficultyValue are not read by either conversion below.
   /// </summary>
@@ -97,7 +99,7 @@ namespace ContentRealmTypes {
     /// can be rebuilt from them.
     /// </summary>
     public Document.Document ToDocument() {
-      Byte[] ser = Compression.DecompressAndDecode(this.Serialization);
+      var ser = Compression.DecompressAndDecode(this.Serialization);
       return global::Serialization.Documents.δDoc(ser);
     }
     public DocumentRecord ToDocumentRecord() {

@@ -8,6 +8,7 @@ using Serialization;
 
 namespace ContentRealmTypes
 {
+    using ContentByCode = EduTypes.ContentByCode;
     /// <summary>
     /// Realm-stored folder; subfolders and contents are nested lists, so a folder forms a tree
     /// walked recursively below.

@@ -4,8 +4,6 @@ namespace ContentRealmTypes
     using System.Linq;
     using System.Collections.Generic;
     using Realms;
-    using Realms.Schema;
-    using ObjectModel;
 
     /// <summary>
     /// Realm record for a graph panel; the full panel lives only in the compressed Serialization

@@ -6,7 +6,6 @@ namespace ContentRealmTypes
     using Realms;
     using EduTypes;
     using Questions;
-    using ObjectModel;
     using Microsoft.FSharp.Core;
     using static EduTypes.DifficultyModule;
 

@@ -2,13 +2,11 @@ namespace ContentRealmTypes
 {
     using System;
     using Realms;
-    using Realms.Schema;
     using System.Collections.Generic;
     using System.Collections.Immutable;
     using System.Linq;
     using EduTypes;
     using Questions;
-    using ObjectModel;
     using static EduTypes.DifficultyModule;
 
     /// <summary>
