@@ -18,7 +18,7 @@ using RangeInputType = Intervals.RangeInputType;
 
 namespace AnswerEvaluation
 {
-internal static class ClosureHelpers
+internal static partial class ClosureHelpers
 {
     /// <summary>
     /// Structural hash over the QPF union. Each case seeds the hash with its own tag number (0 to
@@ -68,7 +68,7 @@ internal static class ClosureHelpers
                 QPF.ѪMat value = (QPF.ѪMat)_this;
                 hash = 3;
                 hash = -1640531527 + (LanguagePrimitives.GenericHashWithComparer(comp, value.item3) + ((hash << 6) + (hash >> 2)));
-                hash = -1640531527 + (value._dp + ((hash << 6) + (hash >> 2)));
+                hash = -1640531527 + (value.decimalPlaces + ((hash << 6) + (hash >> 2)));
                 hash = -1640531527 + (LanguagePrimitives.GenericHashWithComparer(comp, value.item1) + ((hash << 6) + (hash >> 2)));
                 return hash;
             }
@@ -312,7 +312,7 @@ internal static class ClosureHelpers
                 QPF.ѪMat left = (QPF.ѪMat)_this;
                 QPF.ѪMat right = (QPF.ѪMat)that;
                 if (LanguagePrimitives.GenericEqualityWithComparer(comp, left.item1, right.item1)) {
-                    if (left._dp == right._dp) {
+                    if (left.decimalPlaces == right.decimalPlaces) {
                         return LanguagePrimitives.GenericEqualityWithComparer(comp, left.item3, right.item3);
                     }
                     return false;
@@ -628,7 +628,7 @@ internal static class ClosureHelpers
                 QPF.ѪMat left = (QPF.ѪMat)_this;
                 QPF.ѪMat right = (QPF.ѪMat)obj;
                 if (LanguagePrimitives.GenericEqualityER(left.item1, right.item1)) {
-                    if (left._dp == right._dp) {
+                    if (left.decimalPlaces == right.decimalPlaces) {
                         return LanguagePrimitives.GenericEqualityER(left.item3, right.item3);
                     }
                     return false;
@@ -1748,7 +1748,7 @@ internal static class ClosureHelpers
             FSharpList<FTran> transforms = FSharpList<FTran>.Cons(FTran.LightSimplify, FSharpList<FTran>.Empty);
             FloatDisplay display = FloatDisplay.DefaultFloatDisplay;
             FSharpOption<bool> option = null;
-            return new QPart(text.Replace(subs).GetTeX(transforms, display, option), simplifiedQP, Auxiliary, FSharpOption<FSharpList<SS>>.Some(ListModule.Map<SS, SS>(new ReplaceSimplifiedSs(subs), Part.aqg)), FSharpOption<double>.Some(Part.aqi));
+            return new QPart(text.Replace(subs).GetTeX(transforms, display, option), simplifiedQP, Auxiliary, FSharpOption<FSharpList<SS>>.Some(ListModule.Map<SS, SS>(new ReplaceSimplifiedSs(subs), Part.solutions)), FSharpOption<double>.Some(Part.partMarks));
         }
     }
 
@@ -1768,7 +1768,7 @@ internal static class ClosureHelpers
         /// If simplification with aqh fails, no part is produced.
         /// </summary>
         public override FSharpValueOption<QPart> Invoke(Question2 qp) {
-            return ValueOption.Map<Question2, QPart>(new BuildQPart(Part, subs, Auxiliary), qp.Simplify(Part.aqh));
+            return ValueOption.Map<Question2, QPart>(new BuildQPart(Part, subs, Auxiliary), qp.Simplify(Part.simplification));
         }
     }
 
@@ -1778,7 +1778,7 @@ internal static class ClosureHelpers
         }
 
         public override FSharpOption<FormulaTerm> Invoke(RQPart qpart) {
-            return qpart.aqj;
+            return qpart.hintOption;
         }
 
         internal static readonly GetFtOption Instance = new GetFtOption();

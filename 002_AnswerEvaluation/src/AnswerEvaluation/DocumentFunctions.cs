@@ -221,7 +221,7 @@ namespace AnswerEvaluation
 
                 // ListModule.Indexed numbers children from 0 in list order; that number becomes
                 // the last step of the child's path.
-                foreach (global::System.Tuple<global::System.Int32, global::Document.Section> indexed in global::Microsoft.FSharp.Collections.ListModule.Indexed<global::Document.Section>(this.tupledArg1.aqo))
+                foreach (global::System.Tuple<global::System.Int32, global::Document.Section> indexed in global::Microsoft.FSharp.Collections.ListModule.Indexed<global::Document.Section>(this.tupledArg1.subsections))
                 {
                     global::Document.Section header = indexed.Item2;
                     global::System.Int32 n = indexed.Item1;

@@ -88,19 +88,19 @@ namespace AnswerEvaluation {
     internal static int CompareMatricesWithComparer(IComparer comp, Transformation self, Transformation objTemp, Unit unitVar) {
       var first = (Transformation.Matrix)self;
       var second = (Transformation.Matrix)objTemp;
-      int result = first._a00.CompareTo(second._a00, comp);
+      int result = first.entry00.CompareTo(second.entry00, comp);
       if (result != 0) {
         return result;
       }
-      result = first._a01.CompareTo(second._a01, comp);
+      result = first.entry01.CompareTo(second.entry01, comp);
       if (result != 0) {
         return result;
       }
-      result = first._a10.CompareTo(second._a10, comp);
+      result = first.entry10.CompareTo(second.entry10, comp);
       if (result != 0) {
         return result;
       }
-      return first._a11.CompareTo(second._a11, comp);
+      return first.entry11.CompareTo(second.entry11, comp);
     }
 
     /// <summary>

@@ -4,6 +4,7 @@ using MachineCalc;
 using Mathematics.Results;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
+using static Mathematics.SymbolicAlgebra.Substitution.Formula;
 
 namespace AnswerEvaluation
 {
@@ -63,9 +64,9 @@ namespace AnswerEvaluation
         {
             switch (f)
             {
-                case Fmla.F2 f1:
+                case Fmla.BinaryFormula f1:
                     return CountNodes(f1.item2) + CountNodes(f1.item3);
-                case Fmla.F1 f1:
+                case Fmla.UnaryFormula f1:
                     return CountNodes(f1.item2);
                 case Fmla.Let f1:
                     return CountNodes(f1.item2) + CountNodes(f1.item3);
@@ -122,9 +123,9 @@ namespace AnswerEvaluation
 
             switch (f)
             {
-                case Fmla.F1 f1:
+                case Fmla.UnaryFormula f1:
                     return Fmla.NewF1(f1.item1, RenameBoundVariables(d, f1.item2));
-                case Fmla.F2 f2:
+                case Fmla.BinaryFormula f2:
                     return Fmla.NewF2(f2.item1, RenameBoundVariables(d, f2.item2), RenameBoundVariables(d, f2.item3));
                 case Fmla.Product f4:
                     return Fmla.NewProduct(ListModule.Map(a, f4.item));

@@ -7,14 +7,8 @@ using System.Numerics;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Reflection;
-using Util;
 namespace AnswerEvaluation {
-  using static EduTypes;
-  using static EduOperators;
-  using static ErrHandle;
-  using static F;
-  using static Fc;
-  using static Util.Operators;
+  using EduTypes;
   static class FloatComparisonHelpers {
   /// <summary>
   /// Accepted spellings of the exponent marker in a number written as mantissa and power of ten.

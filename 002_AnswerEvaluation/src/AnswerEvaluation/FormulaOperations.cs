@@ -578,7 +578,7 @@ internal static partial class FormulaOperations {
             advance = true;
             break;
           default: {
-            @enum = inputs.numeric.GetEnumerator();
+            @enum = ((System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<char, Mathematics.Results.Result>>)inputs.numeric).GetEnumerator();
             this.StateIndex = 1;
             advance = true;
             break;

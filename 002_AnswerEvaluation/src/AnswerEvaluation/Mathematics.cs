@@ -14,7 +14,7 @@ namespace AnswerEvaluation
     internal static class SymbolTables
     {
         internal readonly static FSharpFunc<Formula, string> FormulaFormatter =
-            new TeX.Display.FormulaDisplayFormatter(FloatDisplay.DefaultFloatDisplay);
+            TeX.Display.formula(FloatDisplay.DefaultFloatDisplay);
 
         /// <summary>
         /// Maps TeX command names without the backslash to characters. The "var" variants map to

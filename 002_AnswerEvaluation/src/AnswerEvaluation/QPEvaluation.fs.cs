@@ -33,7 +33,7 @@ namespace AnswerEvaluation
                     return global::Questions.QPAttemptEval.NewRightButNotFinal(global::Questions.QPIncompleteness.TooPrecise);
                 case global::EduTypes.FloatInput.MarkFloatResult.Incorrect:
                     return global::Questions.QPAttemptEval.NewWrong(global::Mathematics.QPWrongReason.WrongNum);
-                case global::EduTypes.FloatInput.MarkFloatResult.WrongFormat:
+                case global::EduTypes.FloatInput.MarkFloatResult.WrongForm:
                     return global::Questions.QPAttemptEval.NewRightButNotFinal(global::Questions.QPIncompleteness.WrongForm);
                 default:
                     throw new global::Microsoft.FSharp.Core.MatchFailureException("D:\\a\\1\\s\\Mathematics\\Questions\\QPEvaluation.fs", 164, 18);
@@ -146,7 +146,7 @@ namespace AnswerEvaluation
                     return true;
                 case global::EduTypes.FloatInput.MarkFloatResult.Incorrect:
                     return false;
-                case global::EduTypes.FloatInput.MarkFloatResult.WrongFormat:
+                case global::EduTypes.FloatInput.MarkFloatResult.WrongForm:
                     return true;
                 default:
                     throw new global::Microsoft.FSharp.Core.MatchFailureException("D:\\a\\1\\s\\Mathematics\\Questions\\QPEvaluation.fs", 209, 22);

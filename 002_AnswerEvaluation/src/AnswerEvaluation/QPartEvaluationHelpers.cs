@@ -49,14 +49,13 @@ namespace AnswerEvaluation
                     voption = FSharpValueOption<QPEval>.ValueNone;
                 }
                 else {
-                    QP qp = part.qp;
+                    Question2 qp = part.qp;
                     FSharpFunc<QPAttemptData, QPAns> selector = QPartEvaluationHelpers.AttemptAnswerSelector.Instance;
                     IReadOnlyCollection<QPAttemptData> attemptCollection = attempts;
                     // Only the answers reach EvaluateQPAnswers, in attempt order, so any other
                     // attempt data has no effect on the evaluation.
                     ImmutableArray<QPAns> answers = ImmArray.map<QPAttemptData, QPAns>(selector, attemptCollection);
-                    QPEval evaluation = QPEval.EvaluateQPAnswers(qp, answers);
-                    voption = FSharpValueOption<QPEval>.NewValueSome(evaluation);
+                    voption = QPEval.EvaluateQPAnswers(qp, answers);
                 }
                 return voption;
             }
@@ -205,9 +204,9 @@ namespace AnswerEvaluation
                 // Tag 0 is ValueNone, so an unattempted part scores zero out of its available
                 // marks and still counts toward the total available.
                 if (eval.Tag == 0) {
-                    return new Score(0d, Evaluation.q.qData.qparts[i].aqc);
+                    return new Score(0d, Evaluation.q.qData.qparts[i].marks);
                 }
-                return eval.Item.Score(Evaluation.q.qData.qparts[i].aqc);
+                return eval.Item.Score(Evaluation.q.qData.qparts[i].marks);
             }
         }
     }

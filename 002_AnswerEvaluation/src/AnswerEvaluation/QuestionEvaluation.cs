@@ -140,6 +140,16 @@ namespace AnswerEvaluation
             internal WindowScoreFunction(int i) {
                 this.Size = i;
             }
+            /// <summary>
+            /// The mean mark over a window of Size scores; missing scores count as zero.
+            /// </summary>
+            public override double Invoke(ImmutableArray<Score> window) {
+                double sum = 0d;
+                foreach (Score s in window) {
+                    sum += s.marks;
+                }
+                return Size <= 0 ? 0d : sum / Size;
+            }
         }
 
         /// <summary>
@@ -366,7 +376,7 @@ namespace AnswerEvaluation
                         // it the sequence starts with the status check.
                         if (this.Evaluation.conditionPercentage < 1d) {
                             this.StepIndex = 1;
-                            this.current = this.Evaluation.rql.aql.Instruction;
+                            this.current = this.Evaluation.rql.completion.Instruction;
                             return 1;
                         }
                         checkStatuses = true;

@@ -335,7 +335,7 @@ namespace AnswerEvaluation
                     return Finish();
 
                 CurrentTestItem = enumerator.Current;
-                if (CurrentTestItem is TestItem.RQL rqlItem)
+                if (CurrentTestItem is TestItem.RandomListItem rqlItem)
                 {
                     randomQuestions = rqlItem.item.rqs;
                     // A non-null tail means the list is non-empty, and in that case its head's
@@ -353,7 +353,7 @@ namespace AnswerEvaluation
                 }
 
                 // Any item that is not an RQL is assumed to be a Q. A third case would throw here.
-                var qItem = (TestItem.Q)CurrentTestItem;
+                var qItem = (TestItem.QuestionItem)CurrentTestItem;
                 State = 2;
                 current = qItem.item.qData.difficulty;
                 return 1;
@@ -434,9 +434,9 @@ namespace AnswerEvaluation
             {
                 // RQL items become list records and anything else is cast to Q. An unknown subtype
                 // would throw at the cast.
-                if (item is TestItem.RQL rqlItem)
+                if (item is TestItem.RandomListItem rqlItem)
                     return EduTypes.SearchResult.NewRandomQuestionList(QorSampledRQL.RQLToRQLRecord(rqlItem.item));
-                var qItem = (TestItem.Q)item;
+                var qItem = (TestItem.QuestionItem)item;
                 return EduTypes.SearchResult.NewQuestion(qItem.item.ToQuestionRecord);
             }
 

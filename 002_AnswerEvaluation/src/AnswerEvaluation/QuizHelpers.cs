@@ -1834,7 +1834,7 @@ internal static partial class QuizHelpers {
       FloatDisplay = fd;
     }
     public override string Invoke(Formula g) {
-      return TeX.Display.teX(FloatDisplay, TeX.ProtectFrom.Everything, g);
+      return TeX.Display.FormulaToTeX(FloatDisplay, TeX.ProtectFrom.Everything, g);
     }
   }
 
@@ -1905,7 +1905,7 @@ internal static partial class QuizHelpers {
       FloatDisplay = fd;
     }
     public override string Invoke(Formula g) {
-      return TeX.Display.teX(FloatDisplay, TeX.ProtectFrom.Everything, g);
+      return TeX.Display.FormulaToTeX(FloatDisplay, TeX.ProtectFrom.Everything, g);
     }
   }
 

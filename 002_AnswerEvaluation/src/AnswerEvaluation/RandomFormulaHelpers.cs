@@ -4,6 +4,7 @@ using System.Collections.Immutable;
 using System.Globalization;
 using FSUtils;
 using Formulas;
+using Formula = Formulas.Formula;
 using Mathematics.Results;
 using Mathematics.SymbolicAlgebra.Substitution;
 using Microsoft.FSharp.Core;

@@ -2,8 +2,8 @@ using System;
 using System.Diagnostics;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using static EduTypes;
-using static GraphTypes;
+using EduTypes;
+using GraphTypes;
 
 namespace AnswerEvaluation {
 
@@ -18,9 +18,9 @@ internal static class TransitionHelpers {
             }
             FSharpOption<Transition> value = option;
             Transition item = value.Value;
-            // Only the first later transition for the variable counts. If its apy flag is false
+            // Only the first later transition for the variable counts. If its AppliesToStart flag is false
             // the result is ValueNone, and no later transition is tried.
-            if (item.apy) {
+            if (item.AppliesToStart) {
                   return FSharpValueOption<double>.NewValueSome(item.from);
             }
             return FSharpValueOption<double>.ValueNone;
@@ -90,7 +90,7 @@ internal static class TransitionHelpers {
                   this.@var = @var;
             }
             public  override bool Invoke (Transition t) {
-                  return t.c == @var;
+                  return t.Variable == @var;
             }
       }
 
@@ -132,7 +132,7 @@ internal static class TransitionHelpers {
                   FSharpValueOption<double> item3;
                   // The transition at this very step wins when it is for this variable: start
                   // picks its from value, otherwise its goesTo value.
-                  if (option != null && option.Value.c == @var) {
+                  if (option != null && option.Value.Variable == @var) {
                         value = option;
                         item2 = value.Value;
                         double num;
@@ -157,10 +157,10 @@ internal static class TransitionHelpers {
                         else {
                               value = option2;
                               item2 = value.Value;
-                              // Only that latest earlier transition is checked. When its apz flag
+                              // Only that latest earlier transition is checked. When its AppliesToEnd flag
                               // is false the result is ValueNone here even if an older transition
                               // had the flag set.
-                              if (item2.apz) {
+                              if (item2.AppliesToEnd) {
                                     fSharpValueOption = FSharpValueOption<double>.NewValueSome(item2.goesTo);
                               }
                               else {
@@ -187,7 +187,7 @@ internal static class TransitionHelpers {
             internal SymbolOfTransition () {
             }
             public  override char Invoke (Transition t) {
-                  return t.c;
+                  return t.Variable;
             }
             internal static readonly TransitionHelpers.SymbolOfTransition Instance = new TransitionHelpers.SymbolOfTransition();
       }
@@ -212,7 +212,7 @@ internal static class TransitionHelpers {
                   this.@var = @var;
             }
             public  override bool Invoke (Transition t) {
-                  return t.c == @var;
+                  return t.Variable == @var;
             }
       }
 
@@ -234,8 +234,8 @@ internal static class TransitionHelpers {
             }
             public  override FSharpOption<Graph> Invoke (Figure _arg1) {
                   Figure figure = _arg1;
-                  if (!(figure is Figure.T) && !(figure is Figure.I)) {
-                        Figure.G g = (Figure.G)(object)_arg1;
+                  if (!(figure is Figure.TableFigure) && !(figure is Figure.ImageFigure)) {
+                        Figure.GraphFigure g = (Figure.GraphFigure)(object)_arg1;
                         return FSharpOption<Graph>.Some(g.item);
                   }
                   return null;

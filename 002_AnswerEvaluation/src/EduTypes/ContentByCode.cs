@@ -17,27 +17,27 @@ public abstract partial class ContentByCode : System.IEquatable<ContentByCode>, 
   }
   [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 0)]
   public static ContentByCode NewT(System.Guid _testGuid) {
-    return new EduTypes.ContentByCode.TestContent(_testGuid);
+    return new EduTypes.ContentByCode.T(_testGuid);
   }
   [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 1)]
   public static ContentByCode NewD(int _docCode) {
-    return new EduTypes.ContentByCode.DocumentContent(_docCode);
+    return new EduTypes.ContentByCode.D(_docCode);
   }
   [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 2)]
   public static ContentByCode NewG(int _code) {
-    return new EduTypes.ContentByCode.GroupContent(_code);
+    return new EduTypes.ContentByCode.G(_code);
   }
   [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 3)]
   public static ContentByCode NewQ(int _code) {
-    return new EduTypes.ContentByCode.QueryContent(_code);
+    return new EduTypes.ContentByCode.Q(_code);
   }
   [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 4)]
-  public static ContentByCode NewRqlContent(int _code) {
-    return new EduTypes.ContentByCode.RqlContent(_code);
+  public static ContentByCode NewRQL(int _code) {
+    return new EduTypes.ContentByCode.RQL(_code);
   }
   [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 5)]
   public static ContentByCode NewF(System.Guid _folderGuid) {
-    return new EduTypes.ContentByCode.FolderContent(_folderGuid);
+    return new EduTypes.ContentByCode.F(_folderGuid);
   }
   [System.Diagnostics.DebuggerNonUserCodeAttribute]
   [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
@@ -49,13 +49,12 @@ public abstract partial class ContentByCode : System.IEquatable<ContentByCode>, 
   }
   [System.Serializable]
   [System.Runtime.CompilerServices.SpecialName]
-  [System.Diagnostics.DebuggerTypeProxyAttribute(typeof(ContentByCode.TestContentDebugView))]
   [System.Diagnostics.DebuggerDisplayAttribute("{__DebugDisplay(),nq}")]
-  public class TestContent : EduTypes.ContentByCode {
+  public class T : EduTypes.ContentByCode {
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
     internal readonly System.Guid _testGuid;
     [System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal TestContent(System.Guid _testGuid) : base(0) {
+    internal T(System.Guid _testGuid) : base(0) {
         this._testGuid = _testGuid;
     }
     [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 0, 0)]
@@ -69,13 +68,12 @@ public abstract partial class ContentByCode : System.IEquatable<ContentByCode>, 
   }
   [System.Serializable]
   [System.Runtime.CompilerServices.SpecialName]
-  [System.Diagnostics.DebuggerTypeProxyAttribute(typeof(ContentByCode.DocumentContentDebugView))]
   [System.Diagnostics.DebuggerDisplayAttribute("{__DebugDisplay(),nq}")]
-  public class DocumentContent : EduTypes.ContentByCode {
+  public class D : EduTypes.ContentByCode {
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
     internal readonly int _docCode;
     [System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal DocumentContent(int _docCode) : base(1) {
+    internal D(int _docCode) : base(1) {
         this._docCode = _docCode;
     }
     [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 1, 0)]
@@ -89,13 +87,12 @@ public abstract partial class ContentByCode : System.IEquatable<ContentByCode>, 
   }
   [System.Serializable]
   [System.Runtime.CompilerServices.SpecialName]
-  [System.Diagnostics.DebuggerTypeProxyAttribute(typeof(ContentByCode.GroupContentDebugView))]
   [System.Diagnostics.DebuggerDisplayAttribute("{__DebugDisplay(),nq}")]
-  public class GroupContent : EduTypes.ContentByCode {
+  public class G : EduTypes.ContentByCode {
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
     internal readonly int _code;
     [System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal GroupContent(int _code) : base(2) {
+    internal G(int _code) : base(2) {
         this._code = _code;
     }
     [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 2, 0)]
@@ -109,13 +106,12 @@ public abstract partial class ContentByCode : System.IEquatable<ContentByCode>, 
   }
   [System.Serializable]
   [System.Runtime.CompilerServices.SpecialName]
-  [System.Diagnostics.DebuggerTypeProxyAttribute(typeof(ContentByCode.QueryContentDebugView))]
   [System.Diagnostics.DebuggerDisplayAttribute("{__DebugDisplay(),nq}")]
-  public class QueryContent : EduTypes.ContentByCode {
+  public class Q : EduTypes.ContentByCode {
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
     internal readonly int _code;
     [System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal QueryContent(int _code) : base(3) {
+    internal Q(int _code) : base(3) {
         this._code = _code;
     }
     [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 3, 0)]
@@ -129,13 +125,12 @@ public abstract partial class ContentByCode : System.IEquatable<ContentByCode>, 
   }
   [System.Serializable]
   [System.Runtime.CompilerServices.SpecialName]
-  [System.Diagnostics.DebuggerTypeProxyAttribute(typeof(ContentByCode.RqlContentDebugView))]
   [System.Diagnostics.DebuggerDisplayAttribute("{__DebugDisplay(),nq}")]
-  public class RqlContent : EduTypes.ContentByCode {
+  public class RQL : EduTypes.ContentByCode {
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
     internal readonly int _code;
     [System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal RqlContent(int _code) : base(4) {
+    internal RQL(int _code) : base(4) {
         this._code = _code;
     }
     [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 4, 0)]
@@ -149,13 +144,12 @@ public abstract partial class ContentByCode : System.IEquatable<ContentByCode>, 
   }
   [System.Serializable]
   [System.Runtime.CompilerServices.SpecialName]
-  [System.Diagnostics.DebuggerTypeProxyAttribute(typeof(ContentByCode.FolderContentDebugView))]
   [System.Diagnostics.DebuggerDisplayAttribute("{__DebugDisplay(),nq}")]
-  public class FolderContent : EduTypes.ContentByCode {
+  public class F : EduTypes.ContentByCode {
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
     internal readonly System.Guid _folderGuid;
     [System.Diagnostics.DebuggerNonUserCodeAttribute]
-    internal FolderContent(System.Guid _folderGuid) : base(5) {
+    internal F(System.Guid _folderGuid) : base(5) {
         this._folderGuid = _folderGuid;
     }
     [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Field, 5, 0)]
@@ -248,19 +242,19 @@ public abstract partial class ContentByCode : System.IEquatable<ContentByCode>, 
   public override string ToString() {
     switch (this.Tag) {
       case 1:
-        return ((EduTypes.ContentByCode.DocumentContent) this)._docCode.ToString(null, System.Globalization.CultureInfo.InvariantCulture);
+        return ((EduTypes.ContentByCode.D) this)._docCode.ToString(null, System.Globalization.CultureInfo.InvariantCulture);
       case 2:
-        return ((EduTypes.ContentByCode.GroupContent) this)._code.ToString(null, System.Globalization.CultureInfo.InvariantCulture);
+        return ((EduTypes.ContentByCode.G) this)._code.ToString(null, System.Globalization.CultureInfo.InvariantCulture);
       case 3:
-        return ((EduTypes.ContentByCode.QueryContent) this)._code.ToString(null, System.Globalization.CultureInfo.InvariantCulture);
+        return ((EduTypes.ContentByCode.Q) this)._code.ToString(null, System.Globalization.CultureInfo.InvariantCulture);
       case 4:
-        return ((EduTypes.ContentByCode.RqlContent) this)._code.ToString(null, System.Globalization.CultureInfo.InvariantCulture);
+        return ((EduTypes.ContentByCode.RQL) this)._code.ToString(null, System.Globalization.CultureInfo.InvariantCulture);
       case 5:
         // Guid.ToString() with no format gives the 36-character hyphenated form.
-        return ((EduTypes.ContentByCode.FolderContent) this)._folderGuid.ToString();
+        return ((EduTypes.ContentByCode.F) this)._folderGuid.ToString();
       // Tag 0, a test.
       default:
-        return ((EduTypes.ContentByCode.TestContent) this)._testGuid.ToString();
+        return ((EduTypes.ContentByCode.T) this)._testGuid.ToString();
     }
   }
   
@@ -271,56 +265,56 @@ public abstract partial class ContentByCode : System.IEquatable<ContentByCode>, 
   /// </summary>
   public bool Equals(EduTypes.ContentByCode obj) {
     EduTypes.ContentByCode this_ = this;
-    if (this_ is EduTypes.ContentByCode.TestContent) {
-      if (obj is EduTypes.ContentByCode.TestContent) {
-          EduTypes.ContentByCode.TestContent x     = (EduTypes.ContentByCode.TestContent) this_;
-          EduTypes.ContentByCode.TestContent      y = (EduTypes.ContentByCode.TestContent) obj;
+    if (this_ is EduTypes.ContentByCode.T) {
+      if (obj is EduTypes.ContentByCode.T) {
+          EduTypes.ContentByCode.T x     = (EduTypes.ContentByCode.T) this_;
+          EduTypes.ContentByCode.T      y = (EduTypes.ContentByCode.T) obj;
           return x._testGuid == y._testGuid;
       } else {
           return false;
       }
-    } else if (this_ is EduTypes.ContentByCode.DocumentContent) {
-      if (obj is EduTypes.ContentByCode.DocumentContent) {
-        EduTypes.ContentByCode.DocumentContent x = (EduTypes.ContentByCode.DocumentContent) this_;
-        EduTypes.ContentByCode.DocumentContent y = (EduTypes.ContentByCode.DocumentContent) obj;
+    } else if (this_ is EduTypes.ContentByCode.D) {
+      if (obj is EduTypes.ContentByCode.D) {
+        EduTypes.ContentByCode.D x = (EduTypes.ContentByCode.D) this_;
+        EduTypes.ContentByCode.D y = (EduTypes.ContentByCode.D) obj;
         return y._docCode == x._docCode;
       } else {
           return false;
       }
-    } else if (this_ is EduTypes.ContentByCode.GroupContent) {
-      if (obj is EduTypes.ContentByCode.GroupContent) {
-        EduTypes.ContentByCode.GroupContent x = (EduTypes.ContentByCode.GroupContent) this_;
-        EduTypes.ContentByCode.GroupContent y = (EduTypes.ContentByCode.GroupContent) obj;
+    } else if (this_ is EduTypes.ContentByCode.G) {
+      if (obj is EduTypes.ContentByCode.G) {
+        EduTypes.ContentByCode.G x = (EduTypes.ContentByCode.G) this_;
+        EduTypes.ContentByCode.G y = (EduTypes.ContentByCode.G) obj;
         return y._code == x._code;
       } else {
           return false;
       }
-    } else if (this_ is EduTypes.ContentByCode.QueryContent) {
-      if (obj is EduTypes.ContentByCode.QueryContent) {
-        EduTypes.ContentByCode.QueryContent x = (EduTypes.ContentByCode.QueryContent) this_;
-        EduTypes.ContentByCode.QueryContent y = (EduTypes.ContentByCode.QueryContent) obj;
+    } else if (this_ is EduTypes.ContentByCode.Q) {
+      if (obj is EduTypes.ContentByCode.Q) {
+        EduTypes.ContentByCode.Q x = (EduTypes.ContentByCode.Q) this_;
+        EduTypes.ContentByCode.Q y = (EduTypes.ContentByCode.Q) obj;
         return y._code == x._code;
       } else {
           return false;
       }
-    } else if (this_ is EduTypes.ContentByCode.RqlContent) {
-      if (obj is EduTypes.ContentByCode.RqlContent) {
-        EduTypes.ContentByCode.RqlContent x = (EduTypes.ContentByCode.RqlContent) this_;
-        EduTypes.ContentByCode.RqlContent y = (EduTypes.ContentByCode.RqlContent) obj;
+    } else if (this_ is EduTypes.ContentByCode.RQL) {
+      if (obj is EduTypes.ContentByCode.RQL) {
+        EduTypes.ContentByCode.RQL x = (EduTypes.ContentByCode.RQL) this_;
+        EduTypes.ContentByCode.RQL y = (EduTypes.ContentByCode.RQL) obj;
         return y._code == x._code;
       } else {
           return false;
       }
-    } else if (this_ is EduTypes.ContentByCode.FolderContent) {
-      if (obj is EduTypes.ContentByCode.FolderContent) {
-          EduTypes.ContentByCode.FolderContent x     = (EduTypes.ContentByCode.FolderContent) this_;
-          EduTypes.ContentByCode.FolderContent      y = (EduTypes.ContentByCode.FolderContent) obj;
+    } else if (this_ is EduTypes.ContentByCode.F) {
+      if (obj is EduTypes.ContentByCode.F) {
+          EduTypes.ContentByCode.F x     = (EduTypes.ContentByCode.F) this_;
+          EduTypes.ContentByCode.F      y = (EduTypes.ContentByCode.F) obj;
           return x._folderGuid == y._folderGuid;
       } else {
           return false;
       }
     } else {
-        return (obj is TestContent || obj is DocumentContent || obj is GroupContent || obj is QueryContent || obj is RqlContent || obj is FolderContent) && this.Tag == obj.Tag;
+        return (obj is T || obj is D || obj is G || obj is Q || obj is RQL || obj is F) && this.Tag == obj.Tag;
     }
   }
   

@@ -264,7 +264,7 @@ namespace EduTypes
             case 1:{
               SearchResult.RandomQuestionList _unpack959018;
               _unpack959018 = (SearchResult.RandomQuestionList)_this;
-              return ContentByCode.NewRqlContent(_unpack959018.item.code);
+              return ContentByCode.NewRQL(_unpack959018.item.code);
             }
             case 3:{
               SearchResult.Test _unpack959019;

@@ -18,7 +18,7 @@ namespace EduTypes {
   [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
   [RequireQualifiedAccess]
   [CompilationMapping(SourceConstructFlags.SumType)]
-  public abstract class FloatProperties : IEquatable<FloatProperties>, IStructuralEquatable, IComparable<FloatProperties>, IComparable, IStructuralComparable {
+  public abstract partial class FloatProperties : IEquatable<FloatProperties>, IStructuralEquatable, IComparable<FloatProperties>, IComparable, IStructuralComparable {
     [DebuggerNonUserCode]
     internal FloatProperties() {}
 

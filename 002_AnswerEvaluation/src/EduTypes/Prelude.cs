@@ -19,7 +19,7 @@ namespace EduTypes
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     [RequireQualifiedAccess]
     [DebuggerDisplay("{__DebugDisplay(),nq}")]
-    public abstract class FloatPrecision: IEquatable<FloatPrecision>, IComparable<FloatPrecision>, IComparable, IStructuralEquatable, IStructuralComparable
+    public abstract partial class FloatPrecision: IEquatable<FloatPrecision>, IComparable<FloatPrecision>, IComparable, IStructuralEquatable, IStructuralComparable
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal readonly int _tag;

@@ -13,7 +13,7 @@ namespace EduTypes
     /// </summary>
     [CompilationMapping(SourceConstructFlags.ObjectType)]
     [Serializable]
-    public class TestRecord
+    public partial class TestRecord
     {
         internal string title;
 

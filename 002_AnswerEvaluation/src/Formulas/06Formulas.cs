@@ -265,7 +265,7 @@ public abstract class FForm : IEquatable<FForm>, IStructuralEquatable
 
 [Serializable]
 [CompilationMapping(SourceConstructFlags.ObjectType)]
-public class Equation {
+public partial class Equation {
 
 	//<summary>the right-hand side of the formula: on the left, we have "equals" and on the right we have this!</summary>
 	internal Formula rhs;
@@ -453,13 +453,13 @@ public partial class Polynomial
       if (f is Formula.UnaryFormula)
       {
         Formula.UnaryFormula unary = (Formula.UnaryFormula)f;
-        if (unary.item1 == Univariate.MinusUnary)
+        if (unary.item1 == Univariate.Neg)
         {
           Formula operand = unary.item2;
           // Negation is the empty (zero) polynomial minus p, which keeps p's length.
           return OptionModule.Map<Polynomial, Polynomial>(FuncConvert.FromFunc((Polynomial p) => new Polynomial(x, ImmutableArray.Create<Formula>()) - p), FromFormula(x, operand));
         }
-        if (unary.item1 == Univariate.PlusUnary)
+        if (unary.item1 == Univariate.Identity)
         {
           f = unary.item2;
           continue;

@@ -107,10 +107,10 @@ namespace Formulas
             {
                 return FSharpOption<Formula>.Some(Formula.NewResult(-result));
             }
-            Formula.F1 f2;
+            Formula.UnaryFormula f2;
             // An explicit change-of-sign node is unwrapped by returning its argument unchanged.
             if (f.Tag == Formula.Tags.F1
-                && (f2 = (Formula.F1)f).item1 == Univariate.Chsign)
+                && (f2 = (Formula.UnaryFormula)f).item1 == Univariate.Neg)
             {
                 return FSharpOption<Formula>.Some(f2.item2);
             }

@@ -131,7 +131,7 @@ namespace Formulas
                 {
                     return true;
                 }
-                else if (_arg1.IsUnaryFormula && ((Formula.UnaryFormula)_arg1).item1 == Univariate.Negation)
+                else if (_arg1.IsUnaryFormula && ((Formula.UnaryFormula)_arg1).item1 == Univariate.Neg)
                 {
                     var f = ((Formula.UnaryFormula)_arg1).item2;
                     _arg1 = f;
@@ -176,7 +176,7 @@ namespace Formulas
                 {
                     return true;
                 }
-                else if (_arg1.IsUnaryFormula && ((Formula.UnaryFormula)_arg1).item1 == Univariate.Negation)
+                else if (_arg1.IsUnaryFormula && ((Formula.UnaryFormula)_arg1).item1 == Univariate.Neg)
                 {
                     var f = ((Formula.UnaryFormula)_arg1).item2;
                     _arg1 = f;
@@ -218,7 +218,7 @@ namespace Formulas
                 {
                     return true;
                 }
-                else if (f.IsUnaryFormula && ((Formula.UnaryFormula)f).item1 == Univariate.Negation)
+                else if (f.IsUnaryFormula && ((Formula.UnaryFormula)f).item1 == Univariate.Neg)
                 {
                     var f1 = ((Formula.UnaryFormula)f).item2;
                     f = f1;
@@ -260,7 +260,7 @@ namespace Formulas
             else if (_arg1.IsUnaryFormula)
             {
                 var f1 = ((Formula.UnaryFormula)_arg1).item2;
-                if (((Formula.UnaryFormula)_arg1).item1 == Univariate.Negation)
+                if (((Formula.UnaryFormula)_arg1).item1 == Univariate.Neg)
                 {
                     return isMonomial.Invoke(f1);
                 }
@@ -329,7 +329,7 @@ namespace Formulas
             var fFactors = getNonTrivialFactors(f);
             return SetModule.ForAll(FuncConvert.FromFunc<Formula, bool>(u => SetModule.Exists(FuncConvert.FromFunc<Formula, bool>(v =>
                     {
-                        var q = Formula.NewBinaryFormula(Bivariate.Divide, u, v);
+                        var q = Formula.NewF2(Bivariate.Divide, u, v);
                         return Formulas.FormulaProperties.probablyConstant(q, SeqModule.ToList(f.Variables), 0);
                     }),
                 fFactors)),
@@ -351,7 +351,7 @@ namespace Formulas
             {
                 Formula numerator;
                 Formula denominator;
-                if (f.IsUnaryFormula && ((Formula.UnaryFormula)f).item1 == Univariate.Negation &&
+                if (f.IsUnaryFormula && ((Formula.UnaryFormula)f).item1 == Univariate.Neg &&
                     ((Formula.UnaryFormula)f).item2.IsBinaryFormula &&
                     ((Formula.BinaryFormula)((Formula.UnaryFormula)f).item2).item1 == Bivariate.Divide)
                 {
@@ -440,7 +440,7 @@ namespace Formulas
                 }
                 else if (g.IsResult &&
                     f.IsUnaryFormula &&
-                    ((Formula.UnaryFormula)f).item1 == Univariate.Negation &&
+                    ((Formula.UnaryFormula)f).item1 == Univariate.Neg &&
                     ((Formula.UnaryFormula)f).item2.IsResult &&
                     ((Formula.Result)((Formula.UnaryFormula)f).item2).item.IsPositive)
                 {
@@ -638,7 +638,7 @@ namespace Formulas
                 Formula newF1;
                 if (multiplicative)
                 {
-                    newF1 = Formula.NewBinaryFormula(Bivariate.Divide, f, g);
+                    newF1 = Formula.NewF2(Bivariate.Divide, f, g);
                 }
                 else
                 {
@@ -677,7 +677,7 @@ namespace Formulas
             if (multiplicative)
             {
                 var h = ListModule.OfSeq(g.Variables);
-                goodEnough = Formulas.FormulaProperties.probablyConstant(Formula.NewBinaryFormula(Bivariate.Divide, f, g), h, 0);
+                goodEnough = Formulas.FormulaProperties.probablyConstant(Formula.NewF2(Bivariate.Divide, f, g), h, 0);
             }
             else
             {
@@ -744,7 +744,7 @@ namespace Formulas
         /// </summary>
         internal static bool IsPositiveRational(Formula f, Unit unitVar)
         {
-            if (f.IsUnaryFormula && ((Formula.UnaryFormula)f).item1 == Univariate.Negation)
+            if (f.IsUnaryFormula && ((Formula.UnaryFormula)f).item1 == Univariate.Neg)
             {
                 var negated = ((Formula.UnaryFormula)f).item2;
                 if (negated.IsBinaryFormula &&
@@ -775,7 +775,7 @@ namespace Formulas
         /// </summary>
         public static FSharpResult<Unit, FPNotSatisfiedReason> isSatisfiedBy(Formula f, FormulaProperty fp)
         {
-            if (fp.IsRelation && ((FormulaProperty.Relation)fp).item1 == Relation.Equal)
+            if (fp.IsRelation && ((FormulaProperty.Relation)fp).item1 == Relation.Equals)
             {
                 var b = ((FormulaProperty.Relation)fp).item2;
                 // An inconclusive equality test counts as unequal.
@@ -897,7 +897,7 @@ namespace Formulas
             {
                 var b = ((FormulaProperty.EqualUpToMultiplicativeConstant)fp).item;
                 var f2 = ListModule.OfSeq(b.Variables);
-                if (Formulas.FormulaProperties.probablyConstant(Formula.NewBinaryFormula(Bivariate.Divide, f, b), f2, 0))
+                if (Formulas.FormulaProperties.probablyConstant(Formula.NewF2(Bivariate.Divide, f, b), f2, 0))
                 {
                     return FSharpResult<Unit, FPNotSatisfiedReason>.NewOk(null);
                 }
@@ -1258,7 +1258,7 @@ namespace Formulas
                                 else
                                 {
                                     if (f2.IsUnaryFormula &&
-                                        ((Formula.UnaryFormula)f2).item1 == Univariate.Negation)
+                                        ((Formula.UnaryFormula)f2).item1 == Univariate.Neg)
                                     {
                                         var x = ((Formula.UnaryFormula)f2).item2;
                                         matchValue = FSharpValueOption<Formula>.NewValueSome(x);

@@ -284,7 +284,7 @@ namespace Formulas
       switch(f) {
         // Division recurses on both sides, so nested quotients such as (a/b)/c collapse into one
         // numerator over one denominator.
-        case Formula.BinaryFormula f2 when f2.item1 == BinaryOperator.Divide:
+        case Formula.BinaryFormula f2 when f2.item1 == Mathematics.Results.Bivariate.Divide:
           {
             var den = f2.item3; var num = f2.item2;
             // Map2 yields None if either side fails, so one unusable operand rejects the whole

@@ -179,7 +179,7 @@ namespace Formulas {
     }
 
   [Serializable]
-  public class StatisticalFormula: IEquatable<StatisticalFormula>, System.Collections.IStructuralEquatable, IComparable<StatisticalFormula>, IComparable, System.Collections.IStructuralComparable {
+  public partial class StatisticalFormula: IEquatable<StatisticalFormula>, System.Collections.IStructuralEquatable, IComparable<StatisticalFormula>, IComparable, System.Collections.IStructuralComparable {
       internal readonly Int32 _tag;
       [System.Diagnostics.DebuggerNonUserCode]
       internal StatisticalFormula(Int32 _tag) {

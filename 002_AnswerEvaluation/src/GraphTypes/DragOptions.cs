@@ -345,7 +345,6 @@ namespace GraphTypes
         /// </summary>
         [Serializable()]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
-        [DebuggerTypeProxy(typeof(DragOptions.NormalDebugView))]
         public class  Normal : DragOptions {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)] internal readonly FSharpOption<char> _xVar;
             [DebuggerBrowsable(DebuggerBrowsableState.Never)] internal readonly FSharpOption<char> _yVar;
@@ -381,7 +380,6 @@ namespace GraphTypes
 
         [Serializable()]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
-        [DebuggerTypeProxy(typeof(DragOptions.ConstraintDebugView))]
         public class  Constraint : DragOptions {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)] internal readonly char _xVar;
             [DebuggerBrowsable(DebuggerBrowsableState.Never)] internal readonly char _yVar;
@@ -462,7 +460,6 @@ namespace GraphTypes
 
         [Serializable()]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
-        [DebuggerTypeProxy(typeof(DragOptions.FunctionDebugView))]
         public class  Function : DragOptions {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)] internal readonly char _xVar;
             [DebuggerBrowsable(DebuggerBrowsableState.Never)] internal readonly char _yVar;

@@ -706,7 +706,7 @@ namespace GraphTypes
                         // unchanged. So an entry the filter drops can still reach the bounds but
                         // never the body. A new Substitutions is built for this, and subs itself
                         // is left as it was.
-                        Mathematics.SymbolicAlgebra.Substitution.Substitutions innerSubs = new Mathematics.SymbolicAlgebra.Substitution.Substitutions(FSUtils.ImmArray.filter<Tuple<char, Formulas.Formula>>(new AnswerEvaluation.GraphComparers.VariableFilterAlt(_var), subs.formulaEntries), Microsoft.FSharp.Core.FSharpOption<IReadOnlyCollection<Tuple<char, Formulas.UnivariateDataF>>>.Some(subs.api));
+                        Mathematics.SymbolicAlgebra.Substitution.Substitutions innerSubs = new Mathematics.SymbolicAlgebra.Substitution.Substitutions(FSUtils.ImmArray.filter<Tuple<char, Formulas.Formula>>(new AnswerEvaluation.GraphComparers.VariableFilterAlt(_var), subs.formulaEntries), Microsoft.FSharp.Core.FSharpOption<IReadOnlyCollection<Tuple<char, Formulas.UnivariateDataF>>>.Some(subs.dataEntries));
                         return GraphTypes.Graph2.NewForFromTo(_var, Mathematics.SymbolicAlgebra.Substitution.Formula.replace(subs, forFromTo._from), Mathematics.SymbolicAlgebra.Substitution.Formula.replace(subs, forFromTo._step), Mathematics.SymbolicAlgebra.Substitution.Formula.replace(subs, forFromTo._goesTo), forFromTo.item5.Replace(innerSubs));
                     }
                 case 23:
@@ -718,7 +718,7 @@ namespace GraphTypes
                         // Same split as the counted loop with from and to: the count n is replaced
                         // with the full subs, and the body gets the formula entries that pass a
                         // filter built from the loop variable, plus the same api entries.
-                        Mathematics.SymbolicAlgebra.Substitution.Substitutions innerSubs = new Mathematics.SymbolicAlgebra.Substitution.Substitutions(FSUtils.ImmArray.filter<Tuple<char, Formulas.Formula>>(new AnswerEvaluation.GraphComparers.VariableFilter(_var), subs.formulaEntries), Microsoft.FSharp.Core.FSharpOption<IReadOnlyCollection<Tuple<char, Formulas.UnivariateDataF>>>.Some(subs.api));
+                        Mathematics.SymbolicAlgebra.Substitution.Substitutions innerSubs = new Mathematics.SymbolicAlgebra.Substitution.Substitutions(FSUtils.ImmArray.filter<Tuple<char, Formulas.Formula>>(new AnswerEvaluation.GraphComparers.VariableFilter(_var), subs.formulaEntries), Microsoft.FSharp.Core.FSharpOption<IReadOnlyCollection<Tuple<char, Formulas.UnivariateDataF>>>.Some(subs.dataEntries));
                         return GraphTypes.Graph2.NewFor(_var, Mathematics.SymbolicAlgebra.Substitution.Formula.replace(subs, _n), body.Replace(innerSubs));
                     }
                 case 24:
@@ -796,7 +796,7 @@ namespace GraphTypes
         /// ѪPlot, tag 0: one formula with an optional left and right limit. Either limit may be
         /// None.
         /// </summary>
-        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}"), System.Diagnostics.DebuggerTypeProxy(typeof(GraphTypes.Graph2.PlotElementProxy))]
+        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class ѪPlot : Graph2
         {
             /// <summary>
@@ -860,7 +860,7 @@ namespace GraphTypes
         /// ѪBetween, tag 1: two formulas, optional limits, and an optional colour gBelowFCol. The
         /// colour takes no part in substitution.
         /// </summary>
-        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}"), System.Diagnostics.DebuggerTypeProxy(typeof(GraphTypes.Graph2.BetweenCurvesProxy))]
+        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class ѪBetween : Graph2
         {
             [DebuggerNonUserCode]
@@ -945,7 +945,6 @@ namespace GraphTypes
         /// </summary>
         [Serializable]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
-        [DebuggerTypeProxy(typeof(Graph2.ParametricCurveProxy))]
         public class ѪParametric : Graph2
         {
             [DebuggerNonUserCode]
@@ -1027,7 +1026,7 @@ namespace GraphTypes
         /// <summary>
         /// ѪPoint, tag 3: a point with a plain size and an optional Label.
         /// </summary>
-        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}"), System.Diagnostics.DebuggerTypeProxy(typeof(Graph2.PointMarkProxy))]
+        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class ѪPoint : Graph2
         {
             [DebuggerNonUserCode]
@@ -1083,7 +1082,7 @@ namespace GraphTypes
         /// ѪLineGeneral, tag 4: two points, a LineEnd for each, an optional LineDecoration, and an
         /// optional FormulaTerm label.
         /// </summary>
-        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}"), System.Diagnostics.DebuggerTypeProxy(typeof(Graph2.GeneralLineProxy))]
+        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class ѪLineGeneral : Graph2
         {
             [DebuggerNonUserCode]
@@ -1183,7 +1182,6 @@ namespace GraphTypes
         /// </summary>
         [Serializable]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
-        [DebuggerTypeProxy(typeof(Graph2.ShapeProxy))]
         public class Shape : Graph2
         {
             [DebuggerNonUserCode]
@@ -1226,7 +1224,6 @@ namespace GraphTypes
         /// </summary>
         [Serializable]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
-        [DebuggerTypeProxy(typeof(Graph2.ArcOrSectorProxy))]
         public class ArcOrSector : Graph2
         {
             [DebuggerNonUserCode]
@@ -1309,7 +1306,7 @@ namespace GraphTypes
         /// ѪLabelAbs, tag 7: placed by a Vector2D rather than a Point, with a FormulaTerm text and
         /// a plain size.
         /// </summary>
-        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}"), System.Diagnostics.DebuggerTypeProxy(typeof(Graph2.AbsoluteLabelProxy))]
+        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class ѪLabelAbs : Graph2
         {
             [DebuggerNonUserCode]
@@ -1363,7 +1360,7 @@ namespace GraphTypes
         /// <summary>
         /// ѪLabelRel, tag 8: placed by a Point, with a Label text and a plain size.
         /// </summary>
-        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}"), System.Diagnostics.DebuggerTypeProxy(typeof(Graph2.RelativeLabelProxy))]
+        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class ѪLabelRel : Graph2
         {
             [DebuggerNonUserCode]
@@ -1417,7 +1414,7 @@ namespace GraphTypes
         /// <summary>
         /// Contour, tag 9: one equation.
         /// </summary>
-        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}"), System.Diagnostics.DebuggerTypeProxy(typeof(Graph2.ContourProxy))]
+        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class Contour : Graph2
         {
             [DebuggerNonUserCode]
@@ -1444,7 +1441,7 @@ namespace GraphTypes
         /// ѪBars, tag 10: a letter, four formulas (height, nBars, left, width), a fat flag, and an
         /// optional colour.
         /// </summary>
-        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}"), System.Diagnostics.DebuggerTypeProxy(typeof(Graph2.BarChartProxy))]
+        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class ѪBars : Graph2
         {
             [DebuggerNonUserCode]
@@ -1555,7 +1552,7 @@ namespace GraphTypes
         /// DiscreteHistogram, tag 11: univariate data, an optional colour, and the probabilityScale
         /// flag.
         /// </summary>
-        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}"), System.Diagnostics.DebuggerTypeProxy(typeof(Graph2.DiscreteHistogramProxy))]
+        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class DiscreteHistogram : Graph2
         {
             [DebuggerNonUserCode]
@@ -1611,7 +1608,6 @@ namespace GraphTypes
         /// </summary>
         [Serializable]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
-        [DebuggerTypeProxy(typeof(Graph2.ContinuousHistogramProxy))]
         public class ContinuousHistogram : Graph2
         {
             [DebuggerNonUserCode]
@@ -1680,7 +1676,7 @@ namespace GraphTypes
         /// ContinuousDataBars, tag 13: two arrays of plain numbers. Being ImmutableArray, their
         /// contents cannot change after construction.
         /// </summary>
-        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}"), System.Diagnostics.DebuggerTypeProxy(typeof(Graph2.ContinuousDataBarsProxy))]
+        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class ContinuousDataBars : Graph2
         {
             [DebuggerNonUserCode]
@@ -1720,7 +1716,7 @@ namespace GraphTypes
         /// <summary>
         /// FixedBars, tag 14: pairs of doubles in a plain array and one width, with no formulas.
         /// </summary>
-        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}"), System.Diagnostics.DebuggerTypeProxy(typeof(Graph2.FixedBarsProxy))]
+        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class FixedBars : Graph2
         {
             [DebuggerNonUserCode]
@@ -1763,7 +1759,7 @@ namespace GraphTypes
         /// <summary>
         /// ѪDataXY, tag 15: fixed (x, y) pairs, a lines flag, and a size.
         /// </summary>
-        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}"), System.Diagnostics.DebuggerTypeProxy(typeof(Graph2.XYDataProxy))]
+        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class ѪDataXY : Graph2
         {
             [DebuggerNonUserCode]
@@ -1817,7 +1813,7 @@ namespace GraphTypes
         /// <summary>
         /// DraggablePointGeneral, tag 16: wraps one DraggablePoint.
         /// </summary>
-        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}"), System.Diagnostics.DebuggerTypeProxy(typeof(Graph2.DraggablePointGeneralProxy))]
+        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class DraggablePointGeneral : Graph2
         {
             [DebuggerNonUserCode]
@@ -1846,7 +1842,6 @@ namespace GraphTypes
         /// </summary>
         [Serializable]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
-        [DebuggerTypeProxy(typeof(Graph2.OpenClosedDraggableProxy))]
         public class OpenClosedDraggable : Graph2
         {
             [DebuggerNonUserCode]
@@ -1902,7 +1897,6 @@ namespace GraphTypes
         /// </summary>
         [Serializable]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
-        [DebuggerTypeProxy(typeof(Graph2.ClickToToggleProxy))]
         public class ClickToToggle : Graph2
         {
             [DebuggerNonUserCode]
@@ -1958,7 +1952,6 @@ namespace GraphTypes
         /// </summary>
         [Serializable]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
-        [DebuggerTypeProxy(typeof(Graph2.ClickToToggleShapeProxy))]
         public class ClickToToggleShape : Graph2
         {
             [DebuggerNonUserCode]
@@ -2013,7 +2006,7 @@ namespace GraphTypes
         /// ѪAngle, tag 20: the fields p, o and q are exposed as FirstPoint, Vertex and SecondPoint,
         /// with a radius formula and an optional label.
         /// </summary>
-        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}"), System.Diagnostics.DebuggerTypeProxy(typeof(Graph2.AngleMarkProxy))]
+        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class ѪAngle : Graph2
         {
             [DebuggerNonUserCode]
@@ -2096,7 +2089,7 @@ namespace GraphTypes
         /// RightAngle, tag 21: the constructor and NewRightAngle take o first and then p. ѪAngle
         /// takes p, then o, then q, so arguments moved between the two need reordering.
         /// </summary>
-        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}"), System.Diagnostics.DebuggerTypeProxy(typeof(Graph2.RightAngleProxy))]
+        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class RightAngle : Graph2
         {
             [DebuggerNonUserCode]
@@ -2150,7 +2143,7 @@ namespace GraphTypes
         /// <summary>
         /// ForFromTo, tag 22: a loop letter, from, step and goesTo formulas, and a body graph.
         /// </summary>
-        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}"), System.Diagnostics.DebuggerTypeProxy(typeof(Graph2.ForFromToProxy))]
+        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class ForFromTo : Graph2
         {
             [DebuggerNonUserCode]
@@ -2232,7 +2225,7 @@ namespace GraphTypes
         /// <summary>
         /// For, tag 23: a loop letter, a count formula n, and a body graph.
         /// </summary>
-        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}"), System.Diagnostics.DebuggerTypeProxy(typeof(Graph2.ForProxy))]
+        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class For : Graph2
         {
             [DebuggerNonUserCode]
@@ -2286,7 +2279,7 @@ namespace GraphTypes
         /// <summary>
         /// Seq, tag 24: an F# list of graphs. An empty list is allowed.
         /// </summary>
-        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}"), System.Diagnostics.DebuggerTypeProxy(typeof(Graph2.SeqProxy))]
+        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class Seq : Graph2
         {
             [DebuggerNonUserCode]
@@ -2312,7 +2305,7 @@ namespace GraphTypes
         /// <summary>
         /// Conditional, tag 25: an ordered list of (statement, graph) pairs, plus an else graph.
         /// </summary>
-        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}"), System.Diagnostics.DebuggerTypeProxy(typeof(Graph2.ConditionalProxy))]
+        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class Conditional : Graph2
         {
             [DebuggerNonUserCode]
@@ -2353,7 +2346,7 @@ namespace GraphTypes
         /// PieChart, tag 26: an ordered list of (formula, colour) slices, an origin point, and a
         /// radius formula.
         /// </summary>
-        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}"), System.Diagnostics.DebuggerTypeProxy(typeof(Graph2.PieChartProxy))]
+        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class PieChart : Graph2
         {
             [DebuggerNonUserCode]
@@ -2407,7 +2400,7 @@ namespace GraphTypes
         /// <summary>
         /// Transform, tag 27: a Transformation and the graph it applies to.
         /// </summary>
-        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}"), System.Diagnostics.DebuggerTypeProxy(typeof(Graph2.TransformProxy))]
+        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class Transform : Graph2
         {
             [DebuggerNonUserCode]
@@ -2447,7 +2440,7 @@ namespace GraphTypes
         /// <summary>
         /// Segments, tag 28: an ordered F# list of points.
         /// </summary>
-        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}"), System.Diagnostics.DebuggerTypeProxy(typeof(Graph2.SegmentsProxy))]
+        [Serializable, System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class Segments : Graph2
         {
             [DebuggerNonUserCode]

@@ -600,7 +600,6 @@ namespace GraphTypes
         /// </summary>
         [Serializable]
         [SpecialName]
-        [DebuggerTypeProxy(typeof(Transformation.RotateDebugProxy))]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class Rotate : Transformation
         {
@@ -648,7 +647,6 @@ namespace GraphTypes
         /// </summary>
         [Serializable]
         [SpecialName]
-        [DebuggerTypeProxy(typeof(Transformation.TranslateDebugProxy))]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class Translate : Transformation
         {
@@ -681,7 +679,6 @@ namespace GraphTypes
         /// </summary>
         [Serializable]
         [SpecialName]
-        [DebuggerTypeProxy(typeof(Transformation.ComposeDebugProxy))]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class Compose : Transformation
         {
@@ -713,7 +710,6 @@ namespace GraphTypes
         /// </summary>
         [Serializable]
         [SpecialName]
-        [DebuggerTypeProxy(typeof(Transformation.MatrixDebugProxy))]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class Matrix : Transformation
         {

@@ -364,11 +364,11 @@ namespace Intervals
       {
         case IntervalBound.OpenBounded _:
           IntervalBound.OpenBounded openBounded3 = (IntervalBound.OpenBounded) this.startBound;
-          str5 = $"({global::TeX.Display.formulaDefault.Invoke(openBounded3.item)}";
+          str5 = $"({(global::TeX.Display.formulaDefault.Invoke(openBounded3.item))}";
           break;
         case IntervalBound.Closed _:
           IntervalBound.Closed closed = (IntervalBound.Closed) this.startBound;
-          str5 = $"[{global::TeX.Display.formulaDefault.Invoke(closed.item)}";
+          str5 = $"[{(global::TeX.Display.formulaDefault.Invoke(closed.item))}";
           break;
         // An unbounded start is always written open, as "(-\infty".
         default:
@@ -381,11 +381,11 @@ namespace Intervals
       {
         case IntervalBound.OpenBounded _:
           IntervalBound.OpenBounded openBounded4 = (IntervalBound.OpenBounded) this.endBound;
-          str7 = $"{global::TeX.Display.formulaDefault.Invoke(openBounded4.item)})";
+          str7 = $"{(global::TeX.Display.formulaDefault.Invoke(openBounded4.item))})";
           break;
         case IntervalBound.Closed _:
           IntervalBound.Closed closed = (IntervalBound.Closed) this.endBound;
-          str7 = $"{global::TeX.Display.formulaDefault.Invoke(closed.item)}]";
+          str7 = $"{(global::TeX.Display.formulaDefault.Invoke(closed.item))}]";
           break;
         // An unbounded end is always written open, as "\infty)".
         default:

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Immutable;
 using Microsoft.FSharp.Core;
 using Mathematics.SymbolicAlgebra;
+using Substitution = Mathematics.SymbolicAlgebra.Substitution;
 
 namespace MachineCalc
 {

@@ -4,7 +4,7 @@ using Microsoft.FSharp.Core;
 namespace MachineCalc
 {
     [Serializable]
-    public class MachineCalc
+    public partial class MachineCalc
     {
         internal FSharpOption<char> yVar;
         internal FSharpOption<char> xVar;

@@ -375,7 +375,7 @@ namespace MachineCalc
     internal int Operand2;
   }
   [Serializable]  
-  internal class CalcData
+  internal partial class CalcData
   {
     internal static Formula noDuplicateVars(Formula f)
     {
@@ -482,7 +482,7 @@ namespace MachineCalc
                   }
                 default:
                   {
-                    f = ((StatisticalFormula.SingleArgumentStatistic)statisticalFormula)._x;
+                    f = ((StatisticalFormula.CF)statisticalFormula)._x;
                     continue;
                   }
               }
@@ -588,7 +588,7 @@ namespace MachineCalc
                 }
               default:
                 {
-                  return 1 + CalcData.countCalcs(((StatisticalFormula.SingleArgumentStatistic)statisticalFormula)._x);
+                  return 1 + CalcData.countCalcs(((StatisticalFormula.CF)statisticalFormula)._x);
                 }
             }
           }
@@ -645,7 +645,7 @@ namespace MachineCalc
             {
               ImmutableArray<double> source = this.dataSets[this.procUDF(inner)];
               Int32 index = this.datasetNum;
-              this.dataSets[index] = ImmArray.sortBy<double, double>(AnswerEvaluation.FastCalculator.IdentityFunction.Instance, source);
+              this.dataSets[index] = ImmArray.sortBy<double, double>(Mathematics.Statistics.UnivariateData.IdentityFunction.Instance, source);
               this.datasetNum = this.datasetNum + 1;
               return index;
             }

@@ -109,9 +109,9 @@ namespace Mathematics
 #pragma warning disable IDE0004 // Remove Unnecessary Cast
                             return treatSurdsAsSimple ? ComplexBivariateOrUnivariate : ComplexBivariateOrUnivariate + PositiveFraction;
 #pragma warning restore IDE0004 // Remove Unnecessary Cast
-                        case Univariate.Negate:
+                        case Univariate.Neg:
                             return UnaryNegation;
-                        case Univariate.Pos:
+                        case Univariate.Identity:
                             return new Complexity(0, 0, 0, 0, 0);
                         default:
                             return ComplexBivariateOrUnivariate;
@@ -287,7 +287,7 @@ namespace Mathematics
                                             {
                                                 exponent = Arithmetic + PositiveInteger + OfResult(-exponentResult.item);
                                             }
-                                            else if (exponentUnary != null && exponentUnary.item1 == Univariate.Negate)
+                                            else if (exponentUnary != null && exponentUnary.item1 == Univariate.Neg)
                                             {
                                                 exponent = Arithmetic + PositiveInteger + ofFormula(specialLogicForOneOver, treatSurdsAsSimple, exponentUnary.item2);
                                             }
@@ -396,7 +396,7 @@ namespace Mathematics
                                     case 1:
                                         return High + ofFormula(specialLogicForOneOver, treatSurdsAsSimple, ((StatisticalFormula.Percentile)statistic)._percentile);
                                     case 2:
-                                        return High + ofFormula(specialLogicForOneOver, treatSurdsAsSimple, ((StatisticalFormula.SingleArgumentStatistic)statistic)._x);
+                                        return High + ofFormula(specialLogicForOneOver, treatSurdsAsSimple, ((StatisticalFormula.CF)statistic)._x);
                                     case 4:
                                         {
                                             StatisticalFormula.CountWhere countWhere = (StatisticalFormula.CountWhere)statistic;

@@ -79,7 +79,6 @@ namespace Questions
         /// <summary>Case: Required</summary>
         [Serializable]
         [SpecialName]
-        [DebuggerTypeProxy(typeof(RequiredDebugView))]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class Required : NamedVarCond
         {
@@ -118,7 +117,6 @@ namespace Questions
         /// <summary>Case: Disallowed</summary>
         [Serializable]
         [SpecialName]
-        [DebuggerTypeProxy(typeof(DisallowedDebugView))]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class Disallowed : NamedVarCond
         {

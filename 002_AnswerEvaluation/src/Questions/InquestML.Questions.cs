@@ -19,7 +19,7 @@ namespace Questions
     [RequireQualifiedAccess]
     [DebuggerDisplay("{__DebugDisplay(),nq}")]
     [CompilationMapping(SourceConstructFlags.SumType)]
-    public abstract class QPF : IEquatable<QPF>, IStructuralEquatable
+    public abstract partial class QPF : IEquatable<QPF>, IStructuralEquatable
     {
         /// <summary>
         /// Set once by the case constructor and never changed afterwards. Equality, Replace and

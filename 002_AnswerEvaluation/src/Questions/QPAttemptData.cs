@@ -7,7 +7,7 @@ namespace Questions
 /// QPAttemptData class
 /// </summary>
 [Serializable, CompilationMapping (SourceConstructFlags.ObjectType)]
-public class QPAttemptData
+public partial class QPAttemptData
 {
     /// <summary>
     /// Same fields as QorSampledRQLAttempt, minus the id and part number.

@@ -16,7 +16,7 @@ namespace Questions
     /// Right and GaveUp are shared instances, so the tag alone identifies them.
     /// </summary>
     [Serializable]
-    public class QPAttemptEval : IEquatable<QPAttemptEval>, IStructuralEquatable, IComparable<QPAttemptEval>, IComparable, IStructuralComparable
+    public partial class QPAttemptEval : IEquatable<QPAttemptEval>, IStructuralEquatable, IComparable<QPAttemptEval>, IComparable, IStructuralComparable
     {
         /// <summary>
         /// The tag values set the sort order used by CompareTo (Right &lt; Wrong &lt; GaveUp &lt;
@@ -182,10 +182,10 @@ namespace Questions
             {
                 // A formula given for a numeric question is never Right. At best it is right but
                 // still needs reducing to a number or has the context substituted in.
-                case QuestionAnswer.FormulaAnswer formulaAnswer:
+                case QuestionAnswer.Fa formulaAnswer:
                 {
                     Formula formula = formulaAnswer.item;
-                    if (qp is Question2.Int intQuestion)
+                    if (qp is Question2.ѪInt intQuestion)
                     {
                         int exactInt = intQuestion.item1;
                         // Integer targets are compared as floats to 10 decimal places.
@@ -201,7 +201,7 @@ namespace Questions
                             intEvaluation = NewWrong(Mathematics.QPWrongReason.WrongFormula);
                         result = FSharpValueOption<QPAttemptEval>.NewValueSome(intEvaluation);
                     }
-                    else if (qp is Question2.FlPrec floatQuestion)
+                    else if (qp is Question2.ѪFlPrec floatQuestion)
                     {
                         FloatPrecision floatPrecision = floatQuestion.item2;
                         double exactFloat = floatQuestion._exactAns;
@@ -216,7 +216,7 @@ namespace Questions
                             floatEvaluation = NewWrong(Mathematics.QPWrongReason.WrongFormula);
                         result = FSharpValueOption<QPAttemptEval>.NewValueSome(floatEvaluation);
                     }
-                    else if (qp is Question2.FaEqualPlusCond equalQuestion)
+                    else if (qp is Question2.ѪFaEqualPlusCond equalQuestion)
                     {
                         result = FSharpValueOption<QPAttemptEval>.NewValueSome(AnswerEvaluator.EvaluateFormulaAnswer(equalQuestion.item1, equalQuestion.item2, equalQuestion._context, formula));
                     }
@@ -239,9 +239,9 @@ namespace Questions
                         result = FSharpValueOption<QPAttemptEval>.NewValueSome(AnswerEvaluator.EvaluateComplexAnswer(complexQuestion.item1, complexQuestion._precision, complexAnswer.item));
                     break;
                 }
-                case QuestionAnswer.IntAnswer intAnswer:
+                case QuestionAnswer.Int intAnswer:
                 {
-                    if (qp is Question2.Int intQuestion)
+                    if (qp is Question2.ѪInt intQuestion)
                     {
                         QPAttemptEval intEvaluation;
                         // Only an exact integer match is Right. A mismatch carries the Empty
@@ -257,7 +257,7 @@ namespace Questions
                 case QuestionAnswer.Equation equationAnswer:
                 {
                     Equation equation = equationAnswer.item;
-                    if (qp is Question2.Int intQuestion)
+                    if (qp is Question2.ѪInt intQuestion)
                     {
                         int exactInt = intQuestion.item1;
                         FloatPrecision intPrecision = FloatPrecision.NewDP(10);
@@ -265,7 +265,7 @@ namespace Questions
                         // check and as the rational formula exactInt/1.
                         result = FSharpValueOption<QPAttemptEval>.NewValueSome(AnswerEvaluator.EvaluateSingleFreeVariable(SetModule.Empty<char>(), equation, new AnswerEvaluator.FloatCorrectnessCheck(exactInt, intPrecision), Formula.NewResult(Mathematics.Results.Result.NewRA(new Mathematics.Results.Rational(exactInt, 1))), intQuestion._context));
                     }
-                    else if (qp is Question2.FlPrec floatQuestion)
+                    else if (qp is Question2.ѪFlPrec floatQuestion)
                     {
                         FloatPrecision floatPrecision = floatQuestion.item2;
                         double exactFloat = floatQuestion._exactAns;
@@ -273,7 +273,7 @@ namespace Questions
                         // FloatCorrectnessCheck's argument order.
                         result = FSharpValueOption<QPAttemptEval>.NewValueSome(AnswerEvaluator.EvaluateSingleFreeVariable(SetModule.Empty<char>(), equation, new AnswerEvaluator.FloatCorrectnessCheckSwapped(floatPrecision, exactFloat), Formula.NewResult(Mathematics.Results.Result.NewFL(exactFloat)), floatQuestion._context));
                     }
-                    else if (qp is Question2.FaEqualPlusCond equalQuestion)
+                    else if (qp is Question2.ѪFaEqualPlusCond equalQuestion)
                     {
                         Formula expected = equalQuestion.item1;
                         // The expected formula's own variables may stay free in the answer.
@@ -300,9 +300,9 @@ namespace Questions
                     }
                     break;
                 }
-                case QuestionAnswer.FloatAnswer floatAnswer:
+                case QuestionAnswer.Fl floatAnswer:
                 {
-                    if (qp is Question2.FlPrec floatQuestion)
+                    if (qp is Question2.ѪFlPrec floatQuestion)
                         result = FSharpValueOption<QPAttemptEval>.NewValueSome(AnswerEvaluator.EvaluateFloatAnswer(floatQuestion._exactAns, floatQuestion.item2, floatAnswer.item));
                     break;
                 }
@@ -312,21 +312,21 @@ namespace Questions
                         result = FSharpValueOption<QPAttemptEval>.NewValueSome(AnswerEvaluator.EvaluateBool(string.Equals(stringAnswer.item, stringQuestion.item)));
                     break;
                 }
-                case QuestionAnswer.FloatMatrixAnswer floatMatrixAnswer:
+                case QuestionAnswer.MatFl floatMatrixAnswer:
                 {
-                    if (qp is Question2.Mat matrixQuestion)
+                    if (qp is Question2.ѪMat matrixQuestion)
                         result = FSharpValueOption<QPAttemptEval>.NewValueSome(AnswerEvaluator.EvaluateFloatMatrices(matrixQuestion.item1, FloatPrecision.NewDP(matrixQuestion.decimalPlaces), floatMatrixAnswer.item));
                     break;
                 }
                 case QuestionAnswer.MatFormulas formulaMatrixAnswer:
                 {
-                    if (qp is Question2.MatFormulas formulaMatrixQuestion)
+                    if (qp is Question2.ѪMatFormulas formulaMatrixQuestion)
                         result = FSharpValueOption<QPAttemptEval>.NewValueSome(AnswerEvaluator.EvaluateFormulaMatrices(formulaMatrixQuestion.item1, formulaMatrixQuestion._additionalGlobalRequirement, formulaMatrixAnswer.item));
                     break;
                 }
                 case QuestionAnswer.Choice choiceAnswer:
                 {
-                    if (qp is Question2.MCf choiceQuestion)
+                    if (qp is Question2.ѪMCf choiceQuestion)
                     {
                         FSharpOption<Formula> givenFormula = choiceAnswer.item2;
                         FSharpOption<Formula> correctFormula = choiceQuestion._correctFormula;
@@ -352,7 +352,7 @@ namespace Questions
                 }
                 case QuestionAnswer.Choices choicesAnswer:
                 {
-                    if (qp is Question2.MCs choicesQuestion)
+                    if (qp is Question2.ѪMCs choicesQuestion)
                     {
                         // The expected flags are compared with the learner's array element by
                         // element, so the lengths must match as well.

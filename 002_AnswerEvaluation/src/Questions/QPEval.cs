@@ -169,9 +169,9 @@ namespace Questions
             switch (qpae)
             {
                 case QPAttemptEval.Wrong ps:
-                    return NewWrong(ps.Item.UserMessage);
+                    return NewWrong(ps.item.UserMessage);
                 case QPAttemptEval.RightButNotFinal k:
-                    return exists1 ? NewCorrectedButNotFinal(k.Item) : NewRightButNotFinal(k.Item);
+                    return exists1 ? NewCorrectedButNotFinal(k.item) : NewRightButNotFinal(k.item);
             }
             // GaveUp is checked after the typed cases and ignores the history, so giving up after
             // a mistake is still GaveUp, never Corrected.
@@ -203,7 +203,7 @@ namespace Questions
         public static FSharpValueOption<QPEval> EvaluateQPAnswers(Question2 qp, ImmutableArray<QuestionAnswer> qpAns)
         {
             var attempts = ImmArray.map(
-                FuncConvert.FromFunc<QuestionAnswer, FSharpValueOption<QPAttemptEval>>(a => Mathematics.TryCheckQPAnswer(qp, a.ans)),
+                FuncConvert.FromFunc<QuestionAnswer, FSharpValueOption<QPAttemptEval>>(a => QPAttemptEval.EvaluateQPAns(qp, a)),
                 qpAns);
             //Not cut off by vNone earlier because want to accept partial lists
             return EvaluateQPEvals(ImmArray.chooseV(

@@ -28,7 +28,7 @@ namespace Questions
       Tuple<string, bool> tuple;
       switch (ans)
       {
-        case QuestionAnswer.IntAnswer intAnswer:
+        case QuestionAnswer.Int intAnswer:
           {
             // InvariantCulture keeps the output free of culture-specific digits or signs, so the
             // TeX does not depend on the server locale.
@@ -38,7 +38,7 @@ namespace Questions
         case QuestionAnswer.Complex complex:
           {
             System.Numerics.Complex value = complex.item;
-            tuple = new Tuple<string, bool>(Display.formula(FloatDisplay.DefaultFloatDisplay).Invoke(Formula.NewResult(Results.Result.NewCX(value))), true);
+            tuple = new Tuple<string, bool>(Display.formula(FloatDisplay.DefaultFloatDisplay).Invoke(Formula.NewResult(Mathematics.Results.Result.NewCX(value))), true);
             break;
           }
         case QuestionAnswer.ComplexList complexList:
@@ -49,7 +49,7 @@ namespace Questions
             tuple = new Tuple<string, bool>("\\{" + StringModule.Concat(",", items) + "\\}", true);
             break;
           }
-        case QuestionAnswer.FloatAnswer floatAnswer:
+        case QuestionAnswer.Fl floatAnswer:
           {
             tuple = new Tuple<string, bool>(floatAnswer.item.ToTex, true);
             break;
@@ -59,7 +59,7 @@ namespace Questions
             tuple = new Tuple<string, bool>(str.item, false);
             break;
           }
-        case QuestionAnswer.FloatMatrixAnswer matFl:
+        case QuestionAnswer.MatFl matFl:
           {
             tuple = new Tuple<string, bool>(Display.matrixToTeX(Array2DModule.Map<FloatProperties, string>(QuizHelpers.FloatPropertiesToTex.Instance, matFl.item)), true);
             break;
@@ -170,7 +170,7 @@ namespace Questions
             }
             break;
           }
-        case QuestionAnswer.FormulaAnswer formulaAnswer:
+        case QuestionAnswer.Fa formulaAnswer:
           {
             tuple = new Tuple<string, bool>(Display.formulaDefault.Invoke(formulaAnswer.item), true);
             break;

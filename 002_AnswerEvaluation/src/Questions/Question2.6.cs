@@ -414,7 +414,6 @@ namespace Questions {
         /// nq suffix drops the surrounding quotes.
         /// </summary>
         [System.Serializable]
-        [System.Diagnostics.DebuggerTypeProxyAttribute(typeof(Question2.IntegerAnswerProxy))]
         [System.Diagnostics.DebuggerDisplayAttribute("{__DebugDisplay(),nq}")]
         [System.Runtime.CompilerServices.SpecialName]
         public class ѪInt : Question2 {
@@ -469,7 +468,6 @@ namespace Questions {
             internal readonly Mathematics.SymbolicAlgebra.Substitution.Substitutions _context;
         }
         [System.Serializable]
-        [System.Diagnostics.DebuggerTypeProxyAttribute(typeof(Question2.FloatAnswerProxy))]
         [System.Diagnostics.DebuggerDisplayAttribute("{__DebugDisplay(),nq}")]
         [System.Runtime.CompilerServices.SpecialName]
         public class ѪFlPrec : Question2 {
@@ -545,7 +543,6 @@ namespace Questions {
         /// complex value in this file is written fully qualified.
         /// </summary>
         [System.Serializable]
-        [System.Diagnostics.DebuggerTypeProxyAttribute(typeof(Question2.ComplexProxy))]
         [System.Diagnostics.DebuggerDisplayAttribute("{__DebugDisplay(),nq}")]
         [System.Runtime.CompilerServices.SpecialName]
         public class Complex : Question2 {
@@ -580,7 +577,6 @@ namespace Questions {
             internal readonly double _precision;
         }
         [System.Serializable]
-        [System.Diagnostics.DebuggerTypeProxyAttribute(typeof(Question2.StrProxy))]
         [System.Diagnostics.DebuggerDisplayAttribute("{__DebugDisplay(),nq}")]
         [System.Runtime.CompilerServices.SpecialName]
         public class Str : Question2 {
@@ -604,7 +600,6 @@ namespace Questions {
             }
         }
         [System.Serializable]
-        [System.Diagnostics.DebuggerTypeProxyAttribute(typeof(Question2.MatrixAnswerProxy))]
         [System.Diagnostics.DebuggerDisplayAttribute("{__DebugDisplay(),nq}")]
         [System.Runtime.CompilerServices.SpecialName]
         public class ѪMat : Question2 {

@@ -18,7 +18,6 @@ namespace Questions
         /// </summary>
         [Serializable]
         [global::System.Runtime.CompilerServices.SpecialName]
-        [global::System.Diagnostics.DebuggerTypeProxy(typeof(Question2.FlSetProxy))]
         [global::System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class FlSet : Question2
         {
@@ -111,7 +110,6 @@ namespace Questions
         /// </summary>
         [Serializable]
         [global::System.Runtime.CompilerServices.SpecialName]
-        [global::System.Diagnostics.DebuggerTypeProxy(typeof(Question2.SetMatFlProxy))]
         [global::System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class SetMatFl : Question2
         {
@@ -193,7 +191,6 @@ namespace Questions
         /// </summary>
         [Serializable]
         [global::System.Runtime.CompilerServices.SpecialName]
-        [global::System.Diagnostics.DebuggerTypeProxy(typeof(Question2.SetMatFaProxy))]
         [global::System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class SetMatFa : Question2
         {
@@ -255,7 +252,6 @@ namespace Questions
         /// </summary>
         [Serializable]
         [global::System.Runtime.CompilerServices.SpecialName]
-        [global::System.Diagnostics.DebuggerTypeProxy(typeof(Question2.SetCoordsFlProxy))]
         [global::System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class SetCoordsFl : Question2
         {
@@ -317,7 +313,6 @@ namespace Questions
         /// </summary>
         [Serializable]
         [global::System.Runtime.CompilerServices.SpecialName]
-        [global::System.Diagnostics.DebuggerTypeProxy(typeof(Question2.SetCoordsFaProxy))]
         [global::System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class SetCoordsFa : Question2
         {
@@ -364,12 +359,11 @@ namespace Questions
         /// </summary>
         [Serializable]
         [global::System.Runtime.CompilerServices.SpecialName]
-        [global::System.Diagnostics.DebuggerTypeProxy(typeof(Question2.ComplexSetProxy))]
         [global::System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class ComplexSet : Question2
         {
             [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            internal readonly FSharpList<Complex> _exactAnswers;
+            internal readonly FSharpList<System.Numerics.Complex> _exactAnswers;
 
             [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             internal readonly bool _revealNumber;
@@ -381,7 +375,7 @@ namespace Questions
             /// The constructor is internal, so this case can only be built inside this assembly.
             /// </summary>
             [global::System.Diagnostics.DebuggerNonUserCode]
-            internal ComplexSet(FSharpList<Complex> _exactAnswers, bool _revealNumber, double _precision)
+            internal ComplexSet(FSharpList<System.Numerics.Complex> _exactAnswers, bool _revealNumber, double _precision)
                 : base(20)
             {
                 this._exactAnswers = _exactAnswers;
@@ -391,7 +385,7 @@ namespace Questions
 
             [global::System.Diagnostics.DebuggerNonUserCode]
             [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 20, 0)]
-            public FSharpList<Complex> exactAnswers
+            public FSharpList<System.Numerics.Complex> exactAnswers
             {
                 [global::System.Diagnostics.DebuggerNonUserCode]
                 get
@@ -429,7 +423,6 @@ namespace Questions
         /// </summary>
         [Serializable]
         [global::System.Runtime.CompilerServices.SpecialName]
-        [global::System.Diagnostics.DebuggerTypeProxy(typeof(Question2.EquationProxy))]
         [global::System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class Equation : Question2
         {
@@ -466,7 +459,6 @@ namespace Questions
         /// </summary>
         [Serializable]
         [global::System.Runtime.CompilerServices.SpecialName]
-        [global::System.Diagnostics.DebuggerTypeProxy(typeof(Question2.IntervalsProxy))]
         [global::System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class Intervals : Question2
         {
@@ -533,7 +525,6 @@ namespace Questions
         /// </summary>
         [Serializable]
         [global::System.Runtime.CompilerServices.SpecialName]
-        [global::System.Diagnostics.DebuggerTypeProxy(typeof(Question2.RatioProxy))]
         [global::System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class Ratio : Question2
         {

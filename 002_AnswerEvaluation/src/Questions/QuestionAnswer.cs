@@ -15,7 +15,7 @@ namespace Questions
     /// distinct, because equality rejects any pair whose tags differ before it looks at content.
     /// </summary>
     [Serializable]
-    public class QuestionAnswer : IEquatable<QuestionAnswer>, IStructuralEquatable
+    public partial class QPAns : IEquatable<QPAns>, IStructuralEquatable
     {
         /// <summary>
         /// The tag is a serialized field, so renumbering a case changes how previously serialized
@@ -26,53 +26,53 @@ namespace Questions
         /// Created once. Every GiveUp access returns this same object, which carries nothing beyond
         /// its tag.
         /// </summary>
-        internal static readonly QuestionAnswer _unique_GiveUp = new QuestionAnswer(22);
+        internal static readonly QPAns _unique_GiveUp = new QPAns(22);
 
         /// <summary>
         /// Internal, so code outside this assembly can only get answers through the New* factories
         /// and GiveUp.
         /// </summary>
-        internal QuestionAnswer(int tag)
+        internal QPAns(int tag)
         {
             _tag = tag;
         }
 
-        public static QuestionAnswer NewFl(FloatProperties item) => new FloatAnswer(item);
-        public static QuestionAnswer NewInt(int item) => new IntAnswer(item);
+        public static QPAns NewFl(FloatProperties item) => new Fl(item);
+        public static QPAns NewInt(int item) => new Int(item);
         /// <summary>
         /// Inside this type the name Complex means the nested case class, so the numeric type must
         /// be fully qualified.
         /// </summary>
-        public static QuestionAnswer NewComplex(System.Numerics.Complex item) => new Complex(item);
-        public static QuestionAnswer NewChoice(int item1, FSharpOption<Formula> item2) => new Choice(item1, item2);
-        public static QuestionAnswer NewChoices(bool[] item) => new Choices(item);
-        public static QuestionAnswer NewOrder(Tuple<int, FSharpOption<QuestionAnswer>>[] item) => new Order(item);
-        public static QuestionAnswer NewStr(string item) => new Str(item);
-        public static QuestionAnswer NewMatFl(FloatProperties[,] item) => new FloatMatrixAnswer(item);
-        public static QuestionAnswer NewMatFormulas(Formula[,] item) => new MatFormulas(item);
-        public static QuestionAnswer NewCoords(FSharpList<FloatProperties> item) => new Coords(item);
-        public static QuestionAnswer NewFa(Formula item) => new FormulaAnswer(item);
+        public static QPAns NewComplex(System.Numerics.Complex item) => new Complex(item);
+        public static QPAns NewChoice(int item1, FSharpOption<Formula> item2) => new Choice(item1, item2);
+        public static QPAns NewChoices(bool[] item) => new Choices(item);
+        public static QPAns NewOrder(Tuple<int, FSharpOption<QPAns>>[] item) => new Order(item);
+        public static QPAns NewStr(string item) => new Str(item);
+        public static QPAns NewMatFl(FloatProperties[,] item) => new MatFl(item);
+        public static QPAns NewMatFormulas(Formula[,] item) => new MatFormulas(item);
+        public static QPAns NewCoords(FSharpList<FloatProperties> item) => new Coords(item);
+        public static QPAns NewFa(Formula item) => new Fa(item);
         /// <summary>
         /// The nested Equation class shadows Formulas.Equation here, hence the qualified parameter
         /// type.
         /// </summary>
-        public static QuestionAnswer NewEquation(Formulas.Equation item) => new Equation(item);
-        public static QuestionAnswer NewFaList(FSharpList<Formula> item) => new FaList(item);
-        public static QuestionAnswer NewFlList(FSharpList<FSharpChoice<FloatProperties, Formula>> item) => new FlList(item);
-        public static QuestionAnswer NewListMatFl(FSharpList<FloatProperties[,]> item) => new ListMatFl(item);
-        public static QuestionAnswer NewListMatFa(FSharpList<Formula[,]> item) => new ListMatFa(item);
-        public static QuestionAnswer NewListCoordsFl(FSharpList<FSharpList<FloatProperties>> item) => new ListCoordsFl(item);
-        public static QuestionAnswer NewListCoordsFa(FSharpList<FSharpList<Formula>> item) => new ListCoordsFa(item);
-        public static QuestionAnswer NewComplexList(FSharpList<System.Numerics.Complex> item) => new ComplexList(item);
+        public static QPAns NewEquation(Formulas.Equation item) => new Equation(item);
+        public static QPAns NewFaList(FSharpList<Formula> item) => new FaList(item);
+        public static QPAns NewFlList(FSharpList<FSharpChoice<FloatProperties, Formula>> item) => new FlList(item);
+        public static QPAns NewListMatFl(FSharpList<FloatProperties[,]> item) => new ListMatFl(item);
+        public static QPAns NewListMatFa(FSharpList<Formula[,]> item) => new ListMatFa(item);
+        public static QPAns NewListCoordsFl(FSharpList<FSharpList<FloatProperties>> item) => new ListCoordsFl(item);
+        public static QPAns NewListCoordsFa(FSharpList<FSharpList<Formula>> item) => new ListCoordsFa(item);
+        public static QPAns NewComplexList(FSharpList<System.Numerics.Complex> item) => new ComplexList(item);
         /// <summary>
         /// The nested Intervals class shadows the Intervals namespace, so global:: is needed to
         /// reach Interval and RangeDisplayType.
         /// </summary>
-        public static QuestionAnswer NewIntervals(FSharpList<global::Intervals.Interval> item1, global::Intervals.RangeDisplayType _displayType) => new Intervals(item1, _displayType);
-        public static QuestionAnswer NewMap(ImmutableArray<ValueTuple<char, double>> item) => new Map(item);
-        public static QuestionAnswer NewRatio(Formula item1, Formula item2) => new Ratio(item1, item2);
+        public static QPAns NewIntervals(FSharpList<global::Intervals.Interval> item1, global::Intervals.RangeDisplayType _displayType) => new Intervals(item1, _displayType);
+        public static QPAns NewMap(ImmutableArray<ValueTuple<char, double>> item) => new Map(item);
+        public static QPAns NewRatio(Formula item1, Formula item2) => new Ratio(item1, item2);
 
-        public static QuestionAnswer GiveUp => _unique_GiveUp;
+        public static QPAns GiveUp => _unique_GiveUp;
 
         public int Tag => _tag;
 
@@ -96,9 +96,9 @@ namespace Questions
 
         public bool Equals(object obj, IEqualityComparer comp)
         {
-            QuestionAnswer other = obj as QuestionAnswer;
+            QPAns other = obj as QPAns;
             // Checking tags first means the helper only ever receives two answers of the same
-            // kind. A FloatAnswer never equals an IntAnswer, even for the same number.
+            // kind. A Fl never equals an Int, even for the same number.
             if (other != null && _tag == other._tag)
             {
                 return QuizHelpers.QPAnsEqualsWithComparer(this, other, comp, null);
@@ -106,7 +106,7 @@ namespace Questions
             return false;
         }
 
-        public bool Equals(QuestionAnswer obj)
+        public bool Equals(QPAns obj)
         {
             // Same tag guard as the comparer overload, but this path calls the helper without an
             // explicit comparer.
@@ -123,7 +123,7 @@ namespace Questions
         /// </summary>
         public sealed override bool Equals(object obj)
         {
-            QuestionAnswer other = obj as QuestionAnswer;
+            QPAns other = obj as QPAns;
             if (other != null)
             {
                 return Equals(other);
@@ -132,23 +132,23 @@ namespace Questions
         }
 
         [Serializable]
-        public class FloatAnswer : QuestionAnswer
+        public class Fl : QPAns
         {
             internal readonly FloatProperties item;
-            internal FloatAnswer(FloatProperties item) : base(0) { this.item = item; }
+            internal Fl(FloatProperties item) : base(0) { this.item = item; }
             public FloatProperties Item => item;
         }
 
         [Serializable]
-        public class IntAnswer : QuestionAnswer
+        public class Int : QPAns
         {
             internal readonly int item;
-            internal IntAnswer(int item) : base(1) { this.item = item; }
+            internal Int(int item) : base(1) { this.item = item; }
             public int Item => item;
         }
 
         [Serializable]
-        public class Complex : QuestionAnswer
+        public class Complex : QPAns
         {
             internal readonly System.Numerics.Complex item;
             internal Complex(System.Numerics.Complex item) : base(2) { this.item = item; }
@@ -156,7 +156,7 @@ namespace Questions
         }
 
         [Serializable]
-        public class Choice : QuestionAnswer
+        public class Choice : QPAns
         {
             internal readonly int item1;
             internal readonly FSharpOption<Formula> item2;
@@ -170,7 +170,7 @@ namespace Questions
         }
 
         [Serializable]
-        public class Choices : QuestionAnswer
+        public class Choices : QPAns
         {
             /// <summary>
             /// The array is held by reference. Changing its elements after construction changes
@@ -182,19 +182,19 @@ namespace Questions
         }
 
         [Serializable]
-        public class Order : QuestionAnswer
+        public class Order : QPAns
         {
             /// <summary>
             /// Each entry pairs an int with an optional nested answer, so an Order can contain
             /// other answers, including further Orders.
             /// </summary>
-            internal readonly Tuple<int, FSharpOption<QuestionAnswer>>[] item;
-            internal Order(Tuple<int, FSharpOption<QuestionAnswer>>[] item) : base(5) { this.item = item; }
-            public Tuple<int, FSharpOption<QuestionAnswer>>[] Item => item;
+            internal readonly Tuple<int, FSharpOption<QPAns>>[] item;
+            internal Order(Tuple<int, FSharpOption<QPAns>>[] item) : base(5) { this.item = item; }
+            public Tuple<int, FSharpOption<QPAns>>[] Item => item;
         }
 
         [Serializable]
-        public class Str : QuestionAnswer
+        public class Str : QPAns
         {
             internal readonly string item;
             internal Str(string item) : base(6) { this.item = item; }
@@ -202,19 +202,19 @@ namespace Questions
         }
 
         [Serializable]
-        public class FloatMatrixAnswer : QuestionAnswer
+        public class MatFl : QPAns
         {
             /// <summary>
             /// Held by reference like the Choices array. Mutating cells later alters the content
             /// this answer compares by.
             /// </summary>
             internal readonly FloatProperties[,] item;
-            internal FloatMatrixAnswer(FloatProperties[,] item) : base(7) { this.item = item; }
+            internal MatFl(FloatProperties[,] item) : base(7) { this.item = item; }
             public FloatProperties[,] Item => item;
         }
 
         [Serializable]
-        public class MatFormulas : QuestionAnswer
+        public class MatFormulas : QPAns
         {
             internal readonly Formula[,] item;
             internal MatFormulas(Formula[,] item) : base(8) { this.item = item; }
@@ -222,7 +222,7 @@ namespace Questions
         }
 
         [Serializable]
-        public class Coords : QuestionAnswer
+        public class Coords : QPAns
         {
             internal readonly FSharpList<FloatProperties> item;
             internal Coords(FSharpList<FloatProperties> item) : base(9) { this.item = item; }
@@ -230,15 +230,15 @@ namespace Questions
         }
 
         [Serializable]
-        public class FormulaAnswer : QuestionAnswer
+        public class Fa : QPAns
         {
             internal readonly Formula item;
-            internal FormulaAnswer(Formula item) : base(10) { this.item = item; }
+            internal Fa(Formula item) : base(10) { this.item = item; }
             public Formula Item => item;
         }
 
         [Serializable]
-        public class Equation : QuestionAnswer
+        public class Equation : QPAns
         {
             internal readonly Formulas.Equation item;
             internal Equation(Formulas.Equation item) : base(11) { this.item = item; }
@@ -246,7 +246,7 @@ namespace Questions
         }
 
         [Serializable]
-        public class FaList : QuestionAnswer
+        public class FaList : QPAns
         {
             internal readonly FSharpList<Formula> item;
             internal FaList(FSharpList<Formula> item) : base(12) { this.item = item; }
@@ -254,7 +254,7 @@ namespace Questions
         }
 
         [Serializable]
-        public class FlList : QuestionAnswer
+        public class FlList : QPAns
         {
             internal readonly FSharpList<FSharpChoice<FloatProperties, Formula>> item;
             internal FlList(FSharpList<FSharpChoice<FloatProperties, Formula>> item) : base(13) { this.item = item; }
@@ -262,7 +262,7 @@ namespace Questions
         }
 
         [Serializable]
-        public class ListMatFl : QuestionAnswer
+        public class ListMatFl : QPAns
         {
             internal readonly FSharpList<FloatProperties[,]> item;
             internal ListMatFl(FSharpList<FloatProperties[,]> item) : base(14) { this.item = item; }
@@ -270,7 +270,7 @@ namespace Questions
         }
 
         [Serializable]
-        public class ListMatFa : QuestionAnswer
+        public class ListMatFa : QPAns
         {
             internal readonly FSharpList<Formula[,]> item;
             internal ListMatFa(FSharpList<Formula[,]> item) : base(15) { this.item = item; }
@@ -278,7 +278,7 @@ namespace Questions
         }
 
         [Serializable]
-        public class ListCoordsFl : QuestionAnswer
+        public class ListCoordsFl : QPAns
         {
             internal readonly FSharpList<FSharpList<FloatProperties>> item;
             internal ListCoordsFl(FSharpList<FSharpList<FloatProperties>> item) : base(16) { this.item = item; }
@@ -286,7 +286,7 @@ namespace Questions
         }
 
         [Serializable]
-        public class ListCoordsFa : QuestionAnswer
+        public class ListCoordsFa : QPAns
         {
             internal readonly FSharpList<FSharpList<Formula>> item;
             internal ListCoordsFa(FSharpList<FSharpList<Formula>> item) : base(17) { this.item = item; }
@@ -294,7 +294,7 @@ namespace Questions
         }
 
         [Serializable]
-        public class ComplexList : QuestionAnswer
+        public class ComplexList : QPAns
         {
             internal readonly FSharpList<System.Numerics.Complex> item;
             internal ComplexList(FSharpList<System.Numerics.Complex> item) : base(18) { this.item = item; }
@@ -302,7 +302,7 @@ namespace Questions
         }
 
         [Serializable]
-        public class Intervals : QuestionAnswer
+        public class Intervals : QPAns
         {
             internal readonly FSharpList<global::Intervals.Interval> item1;
             /// <summary>
@@ -320,7 +320,7 @@ namespace Questions
         }
 
         [Serializable]
-        public class Map : QuestionAnswer
+        public class Map : QPAns
         {
             /// <summary>
             /// ImmutableArray is a struct. A default instance has no backing array and throws on
@@ -332,7 +332,7 @@ namespace Questions
         }
 
         [Serializable]
-        public class Ratio : QuestionAnswer
+        public class Ratio : QPAns
         {
             internal readonly Formula item1;
             internal readonly Formula item2;

@@ -17,7 +17,7 @@ namespace Questions {
 // QorSampledRQLAttempt
 // """"""""""""""""""""""""""""
 [Serializable, CompilationMapping (SourceConstructFlags.ObjectType)]
-public class QorSampledRQLAttempt
+public partial class QorSampledRQLAttempt
 {
     internal Instant timestamp;
     internal QorSampledRQLId qOrSampledRQLId;

@@ -11,7 +11,6 @@ using Mathematics;
 using Mathematics.SymbolicAlgebra;
 using Mathematics.SymbolicAlgebra.Simplification;
 using Mathematics.SymbolicAlgebra.Substitution;
-using Mathematics.SymbolicAlgebra.Sign;
 
 using EduTypes;
 
@@ -27,17 +26,17 @@ namespace Questions
     // Qpart and QuestionData support the substitution in a mathematical formula
 
     [System.Serializable]
-    public class RQPart
+    public partial class RQPart
     {
         internal QPF qpf;
         internal FormulaTerm ft;
-        internal FSharpList<QuestionSegment> solutions;
+        internal FSharpList<SS> solutions;
         internal SimplificationLevel simplification;
         internal Double partMarks;
         internal FSharpOption<FormulaTerm> hintOption;
         public FormulaTerm FT => ft;
         public Double Marks => partMarks;
-        public FSharpList<QuestionSegment> Sol => solutions;
+        public FSharpList<SS> Sol => solutions;
         public QPF QPF => qpf;
         public FSharpValueOption<QPart> GetQPart(Substitutions subs)
         {
@@ -53,7 +52,7 @@ namespace Questions
                 // The part is None whenever ReplaceAndEval yields no value for these
                 // substitutions.
                 return ValueOption.Bind(
-                    FSharpFunc<Question2, FSharpValueOption<QPart>>.FromConverter(qp => FSharpValueOption<QPart>.Some(new QPart(qp, solutions, simplification, partMarks, stringOpt))),
+                    new ClosureHelpers.TryBuildQPart(this, subs, stringOpt),
                     qpf.ReplaceAndEval(subs));
             }
         }
@@ -61,7 +60,7 @@ namespace Questions
     }
 
     [System.Serializable]
-    public class RandomQuestion
+    public partial class RandomQuestion
     {
         internal FSharpList<Tag> tags;
         internal FSharpList<RQPart> rqParts;
@@ -126,7 +125,7 @@ namespace Questions
             // accepts any substitution.
             return rqParts.All(rqp => rqp.qpf.IsValidContext(r) &&
                                         ValidateOnlyWithConstraint(rqp.Sol, r) &&
-                                        Formula.ValidateIneqASS(rqp.Sol, rqp.simplification, r));
+                                        ValidateIneqASS(rqp.Sol, rqp.simplification, r));
         }
     }
 
@@ -229,7 +228,7 @@ namespace Questions
 
     [System.Serializable]
     [RequireQualifiedAccess]
-    public class RandomQuestionList
+    public partial class RandomQuestionList
     {
         internal FSharpOption<string> title;
         internal FSharpList<Tuple<Double, RandomQuestion>> rqsFreq;
@@ -300,12 +299,12 @@ namespace Questions
             get
             {
                 // A fixed question carries no replacements.
-                if (qOrSampledRqlId is QorSampledRQLId.QCodeId)
+                if (qOrSampledRqlId is QorSampledRQLId.Q)
                 {
                     return null;
                 }
                 // The cast takes every id that is not a QCodeId to be an RqlItemId.
-                var rqlId = ((QorSampledRQLId.RqlItemId)qOrSampledRqlId).item;
+                var rqlId = ((QorSampledRQLId.RQL)qOrSampledRqlId).item;
                 return FSharpOption<Replacements>.Some(rqlId.replacements);
             }
         }

@@ -107,7 +107,7 @@ namespace Questions {
         } else {
           TestItem.QuestionItem _arg3 = (TestItem.QuestionItem) this;
           Question _arg4 = _arg3.item;
-          QData _arg5 = _arg4.qData;
+          QuestionData _arg5 = _arg4.qData;
           return _arg5.Marks;
         }
       }

@@ -18,7 +18,7 @@ namespace StatisticalTypes {
     [CompilationMapping(SourceConstructFlags.SumType)]
     [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
     [RequireQualifiedAccess()]
-    public abstract class DiscreteDistribution : IEquatable<DiscreteDistribution>, IStructuralEquatable, IComparable<DiscreteDistribution>, IComparable, IStructuralComparable {
+    public abstract partial class DiscreteDistribution : IEquatable<DiscreteDistribution>, IStructuralEquatable, IComparable<DiscreteDistribution>, IComparable, IStructuralComparable {
         [EditorBrowsable(EditorBrowsableState.Never)]
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal readonly int _tag;
@@ -135,7 +135,6 @@ namespace StatisticalTypes {
             }
         }
         
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         [DebuggerNonUserCode()]
         public sealed override int GetHashCode() {
             // Hashes with F#'s generic equality comparer.
@@ -348,7 +347,6 @@ namespace StatisticalTypes {
             }
         }
         
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         [DebuggerNonUserCode()]
         public sealed override bool Equals(object obj) {
             // Null and any other type give false; otherwise the typed overload decides.

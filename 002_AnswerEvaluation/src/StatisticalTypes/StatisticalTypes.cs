@@ -4,7 +4,7 @@ using System.Collections.Immutable;
 using Microsoft.FSharp.Core;
 using AnswerEvaluation;
 
-using static Mathematics.Results;
+using Mathematics.Results;
 
 
 namespace StatisticalTypes

@@ -6,7 +6,6 @@ using System.Text;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using FSUtils;
-using MiscUtils;
 using EduTypes;
 
 namespace TeX
@@ -112,7 +111,7 @@ namespace TeX
                     switch (((Formulas.Formula.UnaryFormula)f).item1)
                     {
                         case Mathematics.Results.Univariate.Neg: return ProtectFrom.PowersAndNegs;
-                        case Mathematics.Results.Univariate.MinusUnity: case Mathematics.Results.Univariate.ComplexMinusUnity: case Mathematics.Results.Univariate.Exp: case Mathematics.Results.Univariate.ComplexExp: case Mathematics.Results.Univariate.Fact: case Mathematics.Results.Univariate.Floor:
+                        case Mathematics.Results.Univariate.Exp: case Mathematics.Results.Univariate.Fact: case Mathematics.Results.Univariate.Floor:
                             return ProtectFrom.Nothing;
                         default: return ProtectFrom.Powers;
                     }
@@ -302,7 +301,7 @@ namespace TeX
                     {
                             var f2 = ((Formulas.Formula.BinaryFormula)f);
                             var u2 = f2.item1; var n1 = f2.item2;
-                            if (u2 == Mathematics.Results.Bivariate.Exponent)
+                            if (u2 == Mathematics.Results.Bivariate.Power)
                             {
                                 var n = n1;
                                 if (protectWhen(n) > ProtectFrom.Powers)
@@ -383,7 +382,7 @@ namespace TeX
                         var m = ((Formulas.Formula.BinaryFormula)f);
                         switch (m.item1)
                         {
-                            case Mathematics.Results.Bivariate.Exponent:
+                            case Mathematics.Results.Bivariate.Power:
                                 {
                                     return true;
                                 }
@@ -397,13 +396,6 @@ namespace TeX
                         {
                             case Mathematics.Results.Univariate.Sqrt:
                             case Mathematics.Results.Univariate.ComplexSqrt:
-                                {
-                                    return true;
-                                }
-                            case Mathematics.Results.Univariate.ToPower2:
-                            case Mathematics.Results.Univariate.ToPowerMinus1:
-                            case Mathematics.Results.Univariate.ToPowerMinus2:
-                            case Mathematics.Results.Univariate.ToPowerMinusHalf:
                                 {
                                     return true;
                                 }
@@ -502,34 +494,34 @@ namespace TeX
                                     cs = $@"\frac{{{recall(ProtectFrom.Everything)(m2)}}}{{{recall(ProtectFrom.Everything)(m3)}}}";
                                     break;
                                 }
-                            case Mathematics.Results.Bivariate.Exponent:
+                            case Mathematics.Results.Bivariate.Power:
                                 {
                                     cs = $@"{{{recall(ProtectFrom.Powers)(m2)}}}^{{{recall(ProtectFrom.Everything)(m3)}}}";
                                     break;
                                 }
-                            case Mathematics.Results.Bivariate.Log_:
+                            case Mathematics.Results.Bivariate.LogBase:
                                 {
                                     // item3 is the base and goes in the subscript; item2 is the
                                     // argument.
                                     cs = $@"\log_{{{recall(ProtectFrom.Everything)(m3)}}}{recall(ProtectFrom.Nothing)(m2)}";
                                     break;
                                 }
-                            case Mathematics.Results.Bivariate.CreateVector:
+                            case Mathematics.Results.Bivariate.Choose:
                                 {
                                     cs = $@"\begin{{pmatrix}} {recall(ProtectFrom.Everything)(m2)} \\ {recall(ProtectFrom.Everything)(m3)} \end{{pmatrix}}";
                                     break;
                                 }
-                            case Mathematics.Results.Bivariate.MinEx:
+                            case Mathematics.Results.Bivariate.Min:
                                 {
                                     cs = $@"\min \left({recall(ProtectFrom.Everything)(m2)},{recall(ProtectFrom.Everything)(m3)}\right)";
                                     break;
                                 }
-                            case Mathematics.Results.Bivariate.Log:
+                            case Mathematics.Results.Bivariate.Atan2:
                                 {
-                                    cs = $@"\log{recall(ProtectFrom.Nothing)(m2)}";
+                                    cs = $@"\operatorname{{atan2}}\left({recall(ProtectFrom.Everything)(m2)},{recall(ProtectFrom.Everything)(m3)}\right)";
                                     break;
                                 }
-                            case Mathematics.Results.Bivariate.MaxEx:
+                            case Mathematics.Results.Bivariate.Max:
                                 {
                                     cs = $@"\max \left({recall(ProtectFrom.Everything)(m2)},{recall(ProtectFrom.Everything)(m3)}\right)";
                                     break;
@@ -639,7 +631,7 @@ namespace TeX
             get
             {
                 // A new converter is built on every read, always with three significant figures.
-                return FSharpFunc<Formulas.Formula, string>.FromConverter((g) => FormulaToTeX(FloatDisplay.ThreeSigFigs, ProtectFrom.BeyondEverything, g));
+                return FSharpFunc<Formulas.Formula, string>.FromConverter((g) => FormulaToTeX(FloatDisplay.NewSF(3), ProtectFrom.BeyondEverything, g));
             }
         }
 

@@ -96,9 +96,8 @@ namespace TeX
         case FormulaProperty.EvaluatesTo _:
           var p = ((FormulaProperty.EvaluatesTo) fp);
           var l = p.item1;
-          // Only entries whose second element is Some supply variables, and None entries are
-          // skipped.
-          var varList = SeqModule.ToList(l.Where(t => OptionModule.IsSome(t.Item2)).Select(t => t.Item2.Value));
+          // The letters given values by the inputs are the ones needed.
+          var varList = SeqModule.ToList(l.numeric.Select(t => t.Key));
           var vars = new FSharpSet<char>(varList);
           return new ParsingContext(vars, false, false, false);
 

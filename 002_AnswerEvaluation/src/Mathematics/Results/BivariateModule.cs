@@ -17,10 +17,10 @@ namespace Mathematics.Results
         {
             switch (t)
             {
-                case Bivariate.Division:
+                case Bivariate.Divide:
                 case Bivariate.LogBase:
                 case Bivariate.Atan2:
-                case Bivariate.Gcd:
+                case Bivariate.GCD:
                     return false;
                 case Bivariate.Power:
                 case Bivariate.Choose:
@@ -40,13 +40,13 @@ namespace Mathematics.Results
         {
             switch (t)
             {
-                case Bivariate.Division:
+                case Bivariate.Divide:
                 case Bivariate.Power:
                 case Bivariate.LogBase:
                 case Bivariate.Min:
                 case Bivariate.Atan2:
                 case Bivariate.Max:
-                case Bivariate.Gcd:
+                case Bivariate.GCD:
                     return false;
                 case Bivariate.Choose:
                     return true;
@@ -63,7 +63,7 @@ namespace Mathematics.Results
         {
             switch (b)
             {
-                case Bivariate.Division:
+                case Bivariate.Divide:
                     return "/";
                 case Bivariate.Power:
                     return "^";
@@ -77,7 +77,7 @@ namespace Mathematics.Results
                     return "Atan2";
                 case Bivariate.Max:
                     return "Max";
-                case Bivariate.Gcd:
+                case Bivariate.GCD:
                     return "GCD";
                 default:
                     throw new Microsoft.FSharp.Core.MatchFailureException("D:\\a\\1\\s\\Mathematics\\Primitives\\Result.fs", 54, 14);
@@ -91,7 +91,7 @@ namespace Mathematics.Results
         {
             switch (b)
             {
-                case Bivariate.Division:
+                case Bivariate.Divide:
                 case Bivariate.Power:
                 case Bivariate.LogBase:
                 case Bivariate.Choose:
@@ -99,7 +99,7 @@ namespace Mathematics.Results
                     return false;
                 case Bivariate.Min:
                 case Bivariate.Max:
-                case Bivariate.Gcd:
+                case Bivariate.GCD:
                     return true;
                 default:
                     throw new Microsoft.FSharp.Core.MatchFailureException("D:\\a\\1\\s\\Mathematics\\Primitives\\Result.fs", 64, 14);

@@ -11,7 +11,7 @@ namespace Mathematics.Results {
   [Serializable]
   [Struct]
   [CompilationMapping(SourceConstructFlags.ObjectType)]
-  public struct Rational : IEquatable<Rational>, IStructuralEquatable, IComparable<Rational>, IComparable, IStructuralComparable {
+  public partial struct Rational : IEquatable<Rational>, IStructuralEquatable, IComparable<Rational>, IComparable, IStructuralComparable {
     internal int Numerator;
     internal int Denominator;
 

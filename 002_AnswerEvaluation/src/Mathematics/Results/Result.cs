@@ -19,7 +19,7 @@ namespace Mathematics.Results {
   [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
   [global::Microsoft.FSharp.Core.RequireQualifiedAccess]
   [global::System.Serializable]
-  public abstract class Result : global::System.IComparable {
+  public abstract partial class Result : global::System.IComparable {
     [global::System.Diagnostics.DebuggerNonUserCode]
     internal Result(int _tag) {
       this._tag = _tag;
@@ -1220,7 +1220,7 @@ namespace Mathematics.Results {
           return Pow(x, y);
         // Math.Log(a, b) is the logarithm of x to base y, so log(8, 2) = 3. The complex branch
         // keeps the same order as ln x / ln y.
-        case Bivariate.Log: {
+        case Bivariate.LogBase: {
             var matchValue = ResultAPs.AsMaybeFloat(x);
             if (matchValue != null) {
               var matchValue_1 = ResultAPs.AsMaybeFloat(y);
@@ -1291,7 +1291,7 @@ namespace Mathematics.Results {
             return FSharpValueOption<Result>.ValueNone;
           }
         // Gcd needs two integer-valued arguments and returns an exact integer.
-        case Bivariate.Gcd: {
+        case Bivariate.GCD: {
             var matchValue = ResultAPs.AsMaybeInt(x);
             if (matchValue != null) {
               var matchValue_1 = ResultAPs.AsMaybeInt(y);

@@ -15,9 +15,9 @@ namespace Mathematics.Results
         {
             switch (r)
             {
-                case Result.FL floating:
+                case Result.FloatResult floating:
                     return Numeric.maybeInt(floating.item);
-                case Result.CX complex:
+                case Result.ComplexResult complex:
                 {
                     Complex value = complex.item;
                     if (value.Imaginary == 0.0)
@@ -26,7 +26,7 @@ namespace Mathematics.Results
                     }
                     return FSharpOption<int>.None;
                 }
-                case Result.CXRA complexRational:
+                case Result.ComplexRationalResult complexRational:
                 {
                     Rational re = complexRational._re;
                     Rational im = complexRational._im;
@@ -59,9 +59,9 @@ namespace Mathematics.Results
         {
             switch (r)
             {
-                case Result.FL floating:
+                case Result.FloatResult floating:
                     return FSharpOption<double>.Some(floating.item);
-                case Result.CX complex:
+                case Result.ComplexResult complex:
                 {
                     Complex value = complex.item;
                     if (value.Imaginary == 0.0)
@@ -70,7 +70,7 @@ namespace Mathematics.Results
                     }
                     return FSharpOption<double>.None;
                 }
-                case Result.CXRA complexRational:
+                case Result.ComplexRationalResult complexRational:
                 {
                     Rational re = complexRational._re;
                     Rational im = complexRational._im;
@@ -100,7 +100,7 @@ namespace Mathematics.Results
         {
             switch (r)
             {
-                case Result.FL floating:
+                case Result.FloatResult floating:
                 {
                     double value = floating.item;
                     if (value == 0.0)
@@ -109,7 +109,7 @@ namespace Mathematics.Results
                     }
                     return FSharpOption<Unit>.None;
                 }
-                case Result.CX complex:
+                case Result.ComplexResult complex:
                 {
                     Complex value = complex.item;
                     if (value.Real == 0.0 && value.Imaginary == 0.0)
@@ -118,7 +118,7 @@ namespace Mathematics.Results
                     }
                     return FSharpOption<Unit>.None;
                 }
-                case Result.CXRA complexRational:
+                case Result.ComplexRationalResult complexRational:
                 {
                     Rational re = complexRational._re;
                     Rational im = complexRational._im;
@@ -148,7 +148,7 @@ namespace Mathematics.Results
         {
             switch (r)
             {
-                case Result.FL floating:
+                case Result.FloatResult floating:
                 {
                     double value = floating.item;
                     if (value == 1.0)
@@ -157,7 +157,7 @@ namespace Mathematics.Results
                     }
                     return FSharpOption<Unit>.None;
                 }
-                case Result.CX complex:
+                case Result.ComplexResult complex:
                 {
                     Complex value = complex.item;
                     if (value.Real == 1.0 && value.Imaginary == 0.0)
@@ -166,7 +166,7 @@ namespace Mathematics.Results
                     }
                     return FSharpOption<Unit>.None;
                 }
-                case Result.CXRA complexRational:
+                case Result.ComplexRationalResult complexRational:
                 {
                     Rational re = complexRational._re;
                     Rational im = complexRational._im;

@@ -32,7 +32,7 @@ namespace Mathematics.SymbolicAlgebra
         internal static Formula DifferentiateBinary(char x, Formula f, FSharpFunc<Formula, Formula> Dx, Unit unitVar)
         {
             // The cast throws if f is not an F2, so callers must pass only binary formulas.
-            Formula.F2 f2 = (Formula.F2)f;
+            Formula.BinaryFormula f2 = (Formula.BinaryFormula)f;
             // item2 is the left operand and item3 the right. For a/b, arg1 = a and arg2 = b.
             Formula arg2 = f2.item3, arg1 = f2.item2;
             switch (f2.item1)
@@ -44,7 +44,7 @@ namespace Mathematics.SymbolicAlgebra
                         return Formula.NewF2(Bivariate.Divide, f1 - f4, Formula.Pow(arg2, 2)); }
                 case Bivariate.Power:
                     return DifferentiatePower(f, Dx, arg2, arg1, null);
-                case Bivariate.Log:
+                case Bivariate.LogBase:
                     // Change of base turns this into log(arg1)/log(arg2). If arg2 depends on x,
                     // the whole quotient is differentiated. Otherwise log(arg2) is a constant
                     // divisor.
@@ -56,7 +56,7 @@ namespace Mathematics.SymbolicAlgebra
                     throw new Exception("differentiation of Choose not implemented");
                 case Bivariate.Max:
                     return Formula.IfWeaklyPositiveElse(arg1 - arg2, Dx.Invoke(arg2), Dx.Invoke(arg1));
-                case Bivariate.StatisticalDistance:
+                case Bivariate.Atan2:
                     Formula arg1Squared = Formula.Pow(arg1, 2), arg2Squared = Formula.Pow(arg2, 2);
                     Formula normSquared = arg1Squared + arg2Squared;
                     Formula lambdaX = Formula.NewF2(Bivariate.Divide, arg2, normSquared), Dij = Dx.Invoke(arg1);
@@ -266,7 +266,7 @@ namespace Mathematics.SymbolicAlgebra
                     char y =  v.item;
                     large =  y == x ? Formula.NewResult( Result.NewRA(new Rational(1, 1))): Formula.NewResult( Result.NewRA(new Rational(0, 1)));
                     break;
-                case Formula.F2 f2: 
+                case Formula.BinaryFormula f2: 
                     large = DifferentiateBinary(x, f, diff, null);
                     break;
                 case Formula.Sum su:
@@ -280,7 +280,7 @@ namespace Mathematics.SymbolicAlgebra
                     // f*g*h becomes f'gh + fg'h + fgh'. An empty product gives an empty sum.
                     large = Formula.NewSum(ListModule.Initialize<Formula>(reppro.Length, new ProductRuleTerms(simplifier, x, reppro)));  // d(fg)/dx = f'g + fg'
                     break;
-                case Formula.F1 f1:
+                case Formula.UnaryFormula f1:
                     Univariate u = f1.item1;
                     Formula ba = f1.item2;
                     switch (u)
@@ -296,7 +296,7 @@ namespace Mathematics.SymbolicAlgebra
                             large = DifferentiateUnivariate(diff, u, ba, null); break;
                     }
                     break;
-                case Formula.D d:
+                case Formula.NamedFunction d:
                     throw new Exception("Derivatives of named function not supported");
                 case Formula.Let  le:
                     y = le.item1;
@@ -366,7 +366,7 @@ namespace Mathematics.SymbolicAlgebra
                      // then differentiated with respect to x.
                      large = DwithSimpUnsafe(simplifier, x, FSharpFunc<char, Formula>.InvokeFast<Formula>(bArg, y, diffTerm)); 
                     break;
-                case Formula.Function _:
+                case Formula.Statistical _:
                     throw new Exception("Cannot differentiate statistical functions");
                 default:
                     // Any other constructor is treated as constant, with derivative 0.

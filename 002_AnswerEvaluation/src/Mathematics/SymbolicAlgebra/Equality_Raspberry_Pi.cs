@@ -201,7 +201,7 @@ namespace Mathematics.SymbolicAlgebra
 
                 // Same unary function on both sides: the comparison descends to the arguments, so
                 // f(a) against f(b) is decided as a against b.
-                if (f1 is Formula.F1 uf1 && f2 is Formula.F1 uf2 && uf1.item1 == uf2.item1)
+                if (f1 is Formula.UnaryFormula uf1 && f2 is Formula.UnaryFormula uf2 && uf1.item1 == uf2.item1)
                 {
                     var inner1 = uf1.item2;
                     var inner2 = uf2.item2;
@@ -214,7 +214,7 @@ namespace Mathematics.SymbolicAlgebra
 
                 // Same binary operator on both sides. Both operand pairs are compared first, and
                 // then it is decided whether one unequal pair still settles the whole question.
-                if (f1 is Formula.F2 bf1 && f2 is Formula.F2 bf2 && bf2.item1 == bf1.item1)
+                if (f1 is Formula.BinaryFormula bf1 && f2 is Formula.BinaryFormula bf2 && bf2.item1 == bf1.item1)
                 {
                     var func1 = bf1.item1;
                     var left1 = bf1.item2;
@@ -407,18 +407,17 @@ namespace Mathematics.SymbolicAlgebra
         {
             switch (b)
             {
-                case Bivariate.Plus:
-                case Bivariate.Minus:
-                case Bivariate.Multiply:
-                    return true;
                 case Bivariate.Power:
                     return simpSymEqTest(fst, Formula.NewResult(Result.NewRA(new RV(0, 1)))).Equals(SymEqResult.False)
                         && simpSymEqTest(fst, Formula.NewResult(Result.NewRA(new RV(1, 1)))).Equals(SymEqResult.False)
                         && simpSymEqTest(fst, Formulas.NumericLiteralZ.FromInt32(-1)).Equals(SymEqResult.False);
                 case Bivariate.Divide:
-                case Bivariate.Modulo:
-                case Bivariate.Maximum:
-                case Bivariate.Minimum:
+                case Bivariate.LogBase:
+                case Bivariate.Choose:
+                case Bivariate.Atan2:
+                case Bivariate.GCD:
+                case Bivariate.Max:
+                case Bivariate.Min:
                     return false;
                 default:
                     throw new MatchFailureException("D:\\a\\1\\s\\Mathematics\\SymbolicAlgebra\\Equality.fs", 75, 26);
@@ -433,10 +432,7 @@ namespace Mathematics.SymbolicAlgebra
         {
             switch (b)
             {
-                case Bivariate.Plus:
-                case Bivariate.Minus:
                 case Bivariate.Divide:
-                case Bivariate.Multiply:
                     return true;
                 case Bivariate.Power:
                     if (snd is Formula.Result res)
@@ -452,9 +448,12 @@ namespace Mathematics.SymbolicAlgebra
                     }
 
                     return false;
-                case Bivariate.Modulo:
-                case Bivariate.Maximum:
-                case Bivariate.Minimum:
+                case Bivariate.LogBase:
+                case Bivariate.Choose:
+                case Bivariate.Atan2:
+                case Bivariate.GCD:
+                case Bivariate.Max:
+                case Bivariate.Min:
                     return false;
                 default:
                     throw new MatchFailureException("D:\\a\\1\\s\\Mathematics\\SymbolicAlgebra\\Equality.fs", 87, 26);
@@ -473,7 +472,7 @@ namespace Mathematics.SymbolicAlgebra
 
             switch (_arg1)
             {
-                case Formula.F1 f1:
+                case Formula.UnaryFormula f1:
                     {
                         var uni = f1.item1;
 
@@ -482,7 +481,7 @@ namespace Mathematics.SymbolicAlgebra
                         return Formula.NewF1(uni, CanonicalizeFormula(fun));
                     }
 
-                case Formula.F2 f2:
+                case Formula.BinaryFormula f2:
                     {
                         var fun = f2.item3;
 

@@ -290,7 +290,7 @@ namespace Mathematics.SymbolicAlgebra
                             return unchanged;
                         }
                     }
-                    else if (binary.item1 == Bivariate.Log)
+                    else if (binary.item1 == Bivariate.LogBase)
                     {
                         var logBase = binary.item3;
                         if (logBase.Variables.Contains(x))

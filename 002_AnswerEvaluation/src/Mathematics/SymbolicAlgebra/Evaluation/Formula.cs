@@ -54,11 +54,11 @@ namespace Mathematics.SymbolicAlgebra.Evaluation
         case Formulas.Formula.Tags.Pi:
             return FSharpValueOption<R>.NewValueSome(R.NewFL(System.Math.PI));
             
-        case Formulas.Formula.Tags.E_:
+        case Formulas.Formula.Tags.E:
             return FSharpValueOption<R>.NewValueSome(R.NewFL(System.Math.E));
             
         case Formulas.Formula.Tags.F2:
-            var f2F = (Formulas.Formula.F2) f;
+            var f2F = (Formulas.Formula.BinaryFormula) f;
             FSharpValueOption<R> leftVOpt = eval(args, f2F.item2);
             FSharpValueOption<R> rightVOpt = eval(args, f2F.item3);
             if (leftVOpt.IsValueSome && rightVOpt.IsValueSome) {
@@ -68,7 +68,7 @@ namespace Mathematics.SymbolicAlgebra.Evaluation
             }
             
         case Formulas.Formula.Tags.F1:
-            var f1F = (Formulas.Formula.F1) f;
+            var f1F = (Formulas.Formula.UnaryFormula) f;
             return ValueOption.Bind<R, R>(new UnivariateApplier(f1F.item1), eval(args, f1F.item2));
 
         case Formulas.Formula.Tags.Sum:

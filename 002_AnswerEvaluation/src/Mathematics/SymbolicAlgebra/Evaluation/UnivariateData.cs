@@ -3,7 +3,7 @@ using Formulas;
 using Mathematics.Results;
 using FSUtils;
 using Microsoft.FSharp.Core;
-using Statistics;
+using Statistics = Mathematics.Statistics;
 
 namespace Mathematics.SymbolicAlgebra.Evaluation
 {
@@ -55,7 +55,7 @@ namespace Mathematics.SymbolicAlgebra.Evaluation
 
             public override ImmutableArray<double> Invoke(ImmutableArray<double> data)
             {
-                return global::Statistics.UnivariateData.mode(data);
+                return Statistics.UnivariateData.mode(data);
             }
         }
 

@@ -9,7 +9,7 @@ namespace Mathematics.SymbolicAlgebra.Substitution
   /// Two traversals over the same formula tree: substituteMany leaves bound variables alone, and
   /// replace rewrites every occurrence.
   /// </summary>
-  public static class Formula
+  public static partial class Formula
   {
     /// <summary>
     /// Returns a new tree and never mutates t. Node kinds without a case here are returned as the
@@ -27,11 +27,11 @@ namespace Mathematics.SymbolicAlgebra.Substitution
           // A variable with no substitution is rebuilt as a fresh Var holding the same name, not
           // returned as t.
           return fsubs.ContainsKey(variable.Item) ? fsubs[variable.Item] : Formulas.Formula.NewVar(variable.Item);
-        case Formulas.Formula.F1 f1:
+        case Formulas.Formula.UnaryFormula f1:
           return Formulas.Formula.NewF1(f1.Item1, substituteMany(subs, f1.Item2));
         case Formulas.Formula.NamedFunction named:
-          return Formulas.Formula.NewNamedFunction(named.name, substituteMany(subs, named.argument));
-        case Formulas.Formula.F2 f2:
+          return Formulas.Formula.NewNamedFunction(named.Name, substituteMany(subs, named.argument));
+        case Formulas.Formula.BinaryFormula f2:
           return Formulas.Formula.NewF2(f2.Item1, substituteMany(subs, f2.Item2), substituteMany(subs, f2.Item3));
         case Formulas.Formula.Product product:
           return Formulas.Formula.NewProduct(ListModule.Map(f, product.Item));
@@ -53,16 +53,16 @@ namespace Mathematics.SymbolicAlgebra.Substitution
           return Formulas.Formula.NewFixedPoint(fixedPoint.Item1, substituteMany(subs, fixedPoint.Item2), substituteMany(subs, fixedPoint.initial));
         case Formulas.Formula.Root root:
           if (fsubs.ContainsKey(root.Item1))
-            return Formulas.Formula.NewRoot(root.Item1, root.Item2, substituteMany(subs, root.l), substituteMany(subs, root.u));
-          return Formulas.Formula.NewRoot(root.Item1, substituteMany(subs, root.Item2), substituteMany(subs, root.l), substituteMany(subs, root.u));
+            return Formulas.Formula.NewRoot(root.Item1, root.Item2, substituteMany(subs, root.Lower), substituteMany(subs, root.Upper));
+          return Formulas.Formula.NewRoot(root.Item1, substituteMany(subs, root.Item2), substituteMany(subs, root.Lower), substituteMany(subs, root.Upper));
         case Formulas.Formula.SumF sumF:
           if (fsubs.ContainsKey(sumF.Item1))
-            return Formulas.Formula.NewSumF(sumF.Item1, sumF.Item2, substituteMany(subs, sumF.l), substituteMany(subs, sumF.u));
-          return Formulas.Formula.NewSumF(sumF.Item1, substituteMany(subs, sumF.Item2), substituteMany(subs, sumF.l), substituteMany(subs, sumF.u));
+            return Formulas.Formula.NewSumF(sumF.Item1, sumF.Item2, substituteMany(subs, sumF.Lower), substituteMany(subs, sumF.Upper));
+          return Formulas.Formula.NewSumF(sumF.Item1, substituteMany(subs, sumF.Item2), substituteMany(subs, sumF.Lower), substituteMany(subs, sumF.Upper));
         case Formulas.Formula.Integral integral:
           if (fsubs.ContainsKey(integral.Item1))
-            return Formulas.Formula.NewIntegral(integral.Item1, integral.Item2, substituteMany(subs, integral.l), substituteMany(subs, integral.y));
-          return Formulas.Formula.NewIntegral(integral.Item1, substituteMany(subs, integral.Item2), substituteMany(subs, integral.l), substituteMany(subs, integral.y));
+            return Formulas.Formula.NewIntegral(integral.Item1, integral.Item2, substituteMany(subs, integral.Lower), substituteMany(subs, integral.Upper));
+          return Formulas.Formula.NewIntegral(integral.Item1, substituteMany(subs, integral.Item2), substituteMany(subs, integral.Lower), substituteMany(subs, integral.Upper));
         case Formulas.Formula.Derivative derivative:
           {
             char x = derivative.Item1;
@@ -74,10 +74,10 @@ namespace Mathematics.SymbolicAlgebra.Substitution
               // Let. For example, d/dx(x*y) with x:=2, y:=3 becomes Let x=2 in d/dx(x*3), not
               // d/d2(2*3).
               IReadOnlyCollection<Tuple<char, Formulas.Formula>> kept =
-                FSUtils.ImmArray.filter(FSharpFunc<Tuple<char, Formulas.Formula>, bool>.FromConverter(entry => entry.Item1 != x), subs.aph);
+                FSUtils.ImmArray.filter(FSharpFunc<Tuple<char, Formulas.Formula>, bool>.FromConverter(entry => entry.Item1 != x), subs.formulaEntries);
               // Dataset substitutions are passed on unchanged. Only the formula entry for x is
               // dropped.
-              IReadOnlyCollection<Tuple<char, Formulas.UnivariateDataF>> data = subs.api;
+              IReadOnlyCollection<Tuple<char, Formulas.UnivariateDataF>> data = subs.dataEntries;
               var restricted = new Substitutions(kept, FSharpOption<IReadOnlyCollection<Tuple<char, Formulas.UnivariateDataF>>>.Some(data));
               Func<Formulas.Formula, Formulas.Formula> transform = e => substituteMany(restricted, e);
               return Formulas.Formula.NewLet(x, fsubs[x], Formulas.Formula.NewDerivative(x, transform(derivative.Item2)));
@@ -105,9 +105,9 @@ namespace Mathematics.SymbolicAlgebra.Substitution
         case Formulas.Formula.Var variable:
           // A variable with no substitution is returned as the same instance.
           return subs.formulasMap.ContainsKey(variable.Item) ? subs.formulasMap[variable.Item] : t;
-        case Formulas.Formula.F1 f1:
+        case Formulas.Formula.UnaryFormula f1:
           return Formulas.Formula.NewF1(f1.Item1, replace(subs, f1.Item2));
-        case Formulas.Formula.F2 f2:
+        case Formulas.Formula.BinaryFormula f2:
           return Formulas.Formula.NewF2(f2.Item1, replace(subs, f2.Item2), replace(subs, f2.Item3));
         case Formulas.Formula.Sum sum:
           return Formulas.Formula.NewSum(ListModule.Map(f, sum.Item));
@@ -118,13 +118,13 @@ namespace Mathematics.SymbolicAlgebra.Substitution
         case Formulas.Formula.FixedPoint fixedPoint:
           return Formulas.Formula.NewFixedPoint(fixedPoint.Item1, replace(subs, fixedPoint.Item2), replace(subs, fixedPoint.initial));
         case Formulas.Formula.Root root:
-          return Formulas.Formula.NewRoot(root.Item1, replace(subs, root.Item2), replace(subs, root.l), replace(subs, root.u));
+          return Formulas.Formula.NewRoot(root.Item1, replace(subs, root.Item2), replace(subs, root.Lower), replace(subs, root.Upper));
         case Formulas.Formula.SumF sumF:
-          return Formulas.Formula.NewSumF(sumF.Item1, replace(subs, sumF.Item2), replace(subs, sumF.l), replace(subs, sumF.u));
+          return Formulas.Formula.NewSumF(sumF.Item1, replace(subs, sumF.Item2), replace(subs, sumF.Lower), replace(subs, sumF.Upper));
         case Formulas.Formula.Integral integral:
-          return Formulas.Formula.NewIntegral(integral.Item1, replace(subs, integral.Item2), replace(subs, integral.l), replace(subs, integral.y));
+          return Formulas.Formula.NewIntegral(integral.Item1, replace(subs, integral.Item2), replace(subs, integral.Lower), replace(subs, integral.Upper));
         case Formulas.Formula.NamedFunction named:
-          return Formulas.Formula.NewNamedFunction(named.name, replace(subs, named.argument));
+          return Formulas.Formula.NewNamedFunction(named.Name, replace(subs, named.argument));
         case Formulas.Formula.Derivative derivative:
           return Formulas.Formula.NewDerivative(derivative.Item1, replace(subs, derivative.Item2));
         case Formulas.Formula.Statistical statistical:

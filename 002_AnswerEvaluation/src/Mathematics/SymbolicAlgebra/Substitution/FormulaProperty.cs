@@ -97,7 +97,7 @@ namespace Mathematics.SymbolicAlgebra.Substitution
             var _freeVars = outerForm._freeVars;
             var _f = outerForm._outerForm;
             // Collects the variables that subs replaces, which are the left sides of its pairs.
-            var varss = ImmArray.map(FreeVariableSelector.Instance, subs.aph);
+            var varss = ImmArray.map(FreeVariableSelector.Instance, subs.formulaEntries);
             // If any variable subs replaces is one of the free variables, e.g. subs replaces x
             // while the free variables are x and y, the intersection holds x and the call throws.
             var itt = SetModule.Intersect(new FSharpSet<char>(varss), new FSharpSet<char>(_freeVars));
@@ -120,7 +120,7 @@ namespace Mathematics.SymbolicAlgebra.Substitution
             var _f = outerForm._outerForm;
             // Inner variables are the left sides of the inner equalities; none of them may be a
             // variable that subs replaces.
-            var varss0 = ImmArray.map(SubstitutionVariableSelector.Instance, subs.aph);
+            var varss0 = ImmArray.map(SubstitutionVariableSelector.Instance, subs.formulaEntries);
             // Pairs the variables that subs replaces with the inner variables; any shared name
             // sends the call into the throw branch.
             var itt = SetModule.Intersect(new FSharpSet<char>(varss0), new FSharpSet<char>(ImmArray.map(InnerVariableSelector.Instance, _innerVars)));
@@ -168,9 +168,9 @@ namespace Mathematics.SymbolicAlgebra.Substitution
             Formulas.FForm replacedForm;
             // Int holds no formula, so it is rebuilt as it is; every other form is treated as
             // Minus.
-            if (form.IsInt)
+            if (form.IsInteger)
             {
-              replacedForm = Formulas.FForm.Int;
+              replacedForm = Formulas.FForm.Integer;
             }
             else
             {

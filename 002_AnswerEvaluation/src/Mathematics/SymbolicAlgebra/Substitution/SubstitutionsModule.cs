@@ -19,12 +19,12 @@ namespace  Mathematics.SymbolicAlgebra.Substitution
     /// </summary>
     public static Substitutions replace(Substitutions replacementSubs, Substitutions originalSubs)
     {
-      var item = originalSubs.aph;
+      var item = originalSubs.formulaEntries;
       var qqq = ImmArray.map(new ReplacementMapper(replacementSubs), item);
 
       // The second part of originalSubs is carried over unchanged; replacementSubs contributes
       // only through the rewritten formulas.
-      return new Substitutions(qqq, FSharpOption<IReadOnlyCollection<Tuple<char, UnivariateDataF>>>.Some(originalSubs.api));
+      return new Substitutions(qqq, FSharpOption<IReadOnlyCollection<Tuple<char, UnivariateDataF>>>.Some(originalSubs.dataEntries));
     }
 
     [Serializable]
