@@ -11,7 +11,6 @@ using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 
 using Firebase;
-using Persistence;
 
 /// <summary>Analytics extensions for F# for app start, and engage</summary>
 [RequireQualifiedAccessAttribute]

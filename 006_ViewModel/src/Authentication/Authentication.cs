@@ -33,114 +33,25 @@ namespace Authentication {
         /// becomes OtherError.
         /// </summary>
         async Task<FSharpResult<AuthenticationResult, LoginError>> IAuthenticationService.Authenticate(M.AuthenticationProvider provider, bool useEmbeddedWebView) {
-
-            async Task<FSharpResult<AuthenticationResult, LoginError>> authenticateAux() {
-                var pca = await getPca(provider, PolicyType.UserFlow);
-                try {
-                    await pca.CcaSafeAcquireTokenSilentAsync(scopes);
-                    return FSharpResult<AuthenticationResult, LoginError>.NewOk(AuthenticationResult.AlreadyAuthenticated);
-                }
-                catch (MsalUiRequiredException) {
-                    return await normalFlow();
-                }
-            }
-
-            async Task<FSharpResult<AuthenticationResult, LoginError>> normalFlow() { //no previous authentication result
-                var pca = await getPca(provider, PolicyType.UserFlow);
-                var ar = await pca.CcaAcquireTokenAsync(scopes, useEmbeddedWebView, parentActivityOrWindow, platformAuthAction);
-                if (ar.IsOk)
-                    return FSharpResult<AuthenticationResult, LoginError>.NewOk(ar.ResultValue);
-
-                // Any failed interactive sign-in, not only a password-reset request, opens the
-                // reset flow. A successful reset recurses into normalFlow, so the user can be led
-                // through sign-in and reset repeatedly with no limit other than their own choices.
-                var resetResult = await localAccountPasswordReset();
-                if (resetResult.IsPasswordResetSuccess)
-                    return await normalFlow();
-                return FSharpResult<AuthenticationResult, LoginError>.NewError(resetResult);
-            }
-
-            try {
-                return await authenticateAux();
-            }
-            catch (Exception ex) {
-                Log.Error($"Error on login authentifcation of CcaAcquire. Error:{ex}");
-                return FSharpResult<AuthenticationResult, LoginError>.NewError(LoginError.OtherError);
-            }
+            return await FSharp.Control.Tasks.TaskBuilder.run(new GraphRendering.AuthFlowClosures.LoginWithErrorHandling(this, provider, useEmbeddedWebView));
         }
 
         Task<LoginError> IAuthenticationService.PasswordReset() {
-            var self = this;
-            return self.localAccountPasswordReset();
+            return FSharp.Control.Tasks.TaskBuilder.run(new GraphRendering.AuthFlowClosures.PasswordResetWithErrorHandling { @this = this });
         }
 
         async Task<FSharpResult<RefreshAccessTokenResult, string>> IAuthenticationService.RefreshAccessToken(M.B2CData b2cd) {
-            return await new AuthenticationService(Configuration.B2CConfig)
-                    .RefreshTokenIfAccessTokenExpired(b2cd.RefreshInfo)
-                    .ContinueWith(t => {
-                        try {
-                            if (t.Status == TaskStatus.RanToCompletion)
-                                return FSharpResult<RefreshAccessTokenResult, string>.NewOk(t.Result);
-                            else
-                                return FSharpResult<RefreshAccessTokenResult, string>.NewError("Unreachable error code4");
-                        }
-                        catch (Exception ex) {
-                            Log.Error($"Error while trying to refresh access token. Error:{ex}");
-                            return FSharpResult<RefreshAccessTokenResult, string>.NewError("Unreachable error code6");
-                        }
-
-                    });
+            return await FSharp.Control.Tasks.TaskBuilder.run(new GraphRendering.AuthFlowClosures.RefreshWithErrorHandling(this, b2cd));
         }
 
 
         async Task IAuthenticationService.LogoutAsync(M.B2CData b2cData) {
-            const string failureFallback = "idp";
-
-            Func<IPublicClientApplication, Task> removeAccounts = async (pca) => //Remove the accounts from cache of PCA
-            {
-                var accounts = (await pca.GetAccountsAsync());
-                if (accounts != null) //account can be null when logging out in Android (seems like its already been removed?)
-                    foreach (var acct in accounts)
-                        await pca.RemoveAsync(acct).ContinueWithOnAnyThread(t => { /* do nothing */ }); //Shouldn't need to use ContextInsensitive version since not used with WebView and UI....but being safe.
-            };
-
-            // For local-account login info, the provider is derived from the local account.
-            // Otherwise the provider recorded on the B2C info is used.
-            var chosenProvider = b2cData.LoginInfo.Match((M.LocalAccountAndTokens lAndT) => M.authProviderFromAccountA(lAndT.LocalAccount), b2c => b2c.Account);
-
-            // Local accounts clear their own PCA cache. Every other provider clears the cache of
-            // the fallback provider's PCA.
-            if (chosenProvider == M.AuthenticationProvider.LocalAccount)
-                await removeAccounts(await getPca(chosenProvider, PolicyType.UserFlow));
-            else
-                await removeAccounts(await getPca(PlatformConfig.Instance.FailureEmergencyFallbackProvider, PolicyType.UserFlow));
-
-            // A failed sign-out is only logged. The account cache has already been cleared by this
-            // point, so logout still completes.
-            try {
-                // A local-account logout signs out against the fallback provider's name. An
-                // Unknown provider uses the literal "idp".
-                var logoutUri = (
-                    (chosenProvider == M.AuthenticationProvider.LocalAccount) ?
-                    Configuration.B2CConfig.LogoutUriString(M.authProviderAsString(PlatformConfig.Instance.FailureEmergencyFallbackProvider)) :
-                    Configuration.B2CConfig.LogoutUriString(chosenProvider == M.AuthenticationProvider.Unknown ? failureFallback : M.authProviderAsString(chosenProvider)));
-
-                var response = await (new AuthenticationService(Configuration.B2CConfig)).SignOut(b2cData.LoginInfo, logoutUri);
-
-                Log.Info($"Successful OpenID Logout. Log Uri: {logoutUri}");
-            }
-            catch (Exception ex) {
-                Log.Error($"Error Logging out via OpenId Connect. {ex}");
-            }
+            await FSharp.Control.Tasks.TaskBuilder.run(new GraphRendering.AuthFlowClosures.RemoveAccountsForProvider(this, b2cData));
         }
 
 
         internal async Task<IPublicClientApplication> getPca(M.AuthenticationProvider authProvider, PolicyType policyType) {
-            var configForProvider = Configuration.B2CConfig.getPCAConfig(authProvider, policyType, Platform.Instance.PlatformLocalAccounts);
-
-            var pcaOpt = await PublicClientWrapper.ValidateAndCreateApplication(configForProvider, withLogging: true, deviceOS: deviceOS, applicationId: appId);
-            // A None result throws here. Inside Authenticate this surfaces as OtherError.
-            return pcaOpt.Value;
+            return await FSharp.Control.Tasks.TaskBuilder.run(new GraphRendering.AuthFlowClosures.CreatePcaStep { @this = this, authProvider = authProvider, policyType = policyType });
         }
 
         /// <summary>
@@ -205,7 +116,7 @@ namespace Authentication {
                 parseAuthProvider(unparsedAuthProvider.Value.ToString()) :
                 M.AuthenticationProvider.Unknown;
 
-            var parseNameAndProvider = M.getUserInfoParser(authProvider);
+            var parseNameAndProvider = new GraphRendering.AuthFlowClosures.EmailLookup(obj, authProvider);
 
             var assignedName = AuthFlowClosures.TryGetJsonProperty(obj, "given_name");
             var assignedLast = AuthFlowClosures.TryGetJsonProperty(obj, "family_name");
@@ -250,46 +161,7 @@ namespace Authentication {
         /// It simply changes the password.
         /// </summary>
         internal async Task<LoginError> localAccountPasswordReset() {
-            var pca = await getPca(M.AuthenticationProvider.Self, PolicyType.ResetPassword);
-
-            var b2c_reset_config = Configuration.B2CConfig.getPCAConfig(M.AuthenticationProvider.Self, PolicyType.ResetPassword, Platform.Instance.PlatformLocalAccounts);
-
-            try {
-                var acquireBuilder = pca.AcquireTokenInteractive(scopes)
-                    .WithParentActivityOrWindow(parentActivityOrWindow)
-                    .WithAuthority(b2c_reset_config.Authority, true);
-
-                // The platform hook runs on the reset PCA before the interactive request executes,
-                // as it does in the normal sign-in flow.
-                await platformAuthAction.Invoke(pca);
-                await acquireBuilder.ExecuteAsync();
-
-                Log.Info($"Acquired token from PCA in Password Reset");
-
-                //If we got past here, then everything ran smoothly
-                return LoginError.PasswordResetSuccess;
-            }
-            catch (Exception e) {
-                Log.Info($"Error encountered while Password Reset: {e.Message}. Exception Object: {e}");
-                // An empty exception message is replaced by the fallback message, so parseMessage
-                // always gets text to classify.
-                var pwdReset =
-                    string.IsNullOrEmpty(e.Message) ?
-                    MakeAndroidMessageHandleINotPlayWellWithFSharp().Item1 :
-                    e.Message;
-
-                //Sometimes, for some reason, e.Message can be an empty string
-
-                var reply = pwdReset.Apply(MessageModule.parseMessage).Match(
-                    onAADB2CPasswordResetError: m => LoginError.NewPasswordResetNotHandledError(m),
-                    onAADB2CPasswordResetForgotten: m => LoginError.UserSelectedCancel,
-                    onNetFail: m => LoginError.NewPasswordResetNotHandledError("Networking error"),
-                    onCancel: m => LoginError.UserSelectedCancel,
-                    onB2CResetEmailInUse: m => LoginError.NewEmailAddressExists(m)
-                    );
-                return reply;
-
-            }
+            return await FSharp.Control.Tasks.TaskBuilder.run(new GraphRendering.AuthFlowClosures.PasswordResetWithErrorHandling { @this = this });
         }
 
         //Remove accounts from PCA
@@ -335,7 +207,7 @@ namespace Authentication {
         public FSharpAsync<FSharpResult<string, string>> ChangePassword() =>
             Queuer.queue(
                 Microsoft.FSharp.Core.FSharpResult<string, string>.NewError("Another operation in progress."), "ChangePassword",
-                DefaultAsyncBuilder.Delay(FuncConvert.FromFunc(() => maybeChangePassword())));
+                DefaultAsyncBuilder.Delay(new GraphRendering.AuthFlowClosures.PasswordResetAsync(this)));
 
         public FSharpFunc<Microsoft.FSharp.Core.Unit, FSharpAsync<Microsoft.FSharp.Core.Unit>> Logout =>
             FuncConvert.FromFunc((Microsoft.FSharp.Core.Unit _) => logout());
@@ -344,19 +216,10 @@ namespace Authentication {
         public Gjallarhorn.ISignal<FSharpOption<M.AuthenticationProvider>> AuthProvider => authProvider;
 
         /// <summary>
-        /// Delayed so the event and the store update happen only when the async is run, not when
-        /// logout() is called.
+        /// Delayed so the service logout, the store update and the event happen only when the
+        /// async is run, not when logout() is called.
         /// </summary>
-        internal FSharpAsync<Microsoft.FSharp.Core.Unit> logout() => DefaultAsyncBuilder.Delay(FuncConvert.FromFunc(() => {
-            var self = this;
-
-            //Set A2O of B2C data to None. This then cascades through my signals, such that IsAuthenticated on the Elmish side is false, 
-            //Which causes the relevant UI to load. - Can now update A2O B2C or just serialize to local DB.
-            self.loggedOut.Trigger(null); //Resetting all of the signals gets done in Facade as it takes time
-
-            self.setB2CDataResult.Invoke(FSharpResult<M.B2CData, LoginError>.NewError(LoginError.LoggedOut));
-            return DefaultAsyncBuilder.Zero();
-        }));
+        internal FSharpAsync<Microsoft.FSharp.Core.Unit> logout() => DefaultAsyncBuilder.Delay(new GraphRendering.AuthFlowClosures.LogoutFlow { @this = this });
 
 
         /// <summary>
@@ -365,107 +228,12 @@ namespace Authentication {
         /// </summary>
         internal FSharpAsync<Tuple<FSharpOption<string>, bool>>
                 tryRefreshReturningNewAccessToken() => Queuer.queue(new Tuple<FSharpOption<string>, bool>(null, false), "tryRefreshReturningNewAccessToken",
-                DefaultAsyncBuilder.Delay(FuncConvert.FromFunc(() => {
-                    var self = this;
-
-                    async Task<Tuple<FSharpOption<string>, bool>> refresh(M.B2CData b2cd) {
-                        var ar = await self.authService.RefreshAccessToken(b2cd);
-                        if (ar.IsOk) {
-                            var tupleOpt = ar.ResultValue.OptionOfResultTuple(); //Should only matter if it was refreshed or not.
-                            if (tupleOpt != null) {
-                                var tuple = tupleOpt.Value;
-                                var wasRefreshedOrNewObtained = tuple.Item3;
-                                if (wasRefreshedOrNewObtained) {
-                                    var newAccessToken = tuple.Item1;
-
-                                    //set the new access token --- maybe event this is too cascading
-                                    var newLoginInfo =
-                                        M.B2CLoginInfo.LoginInfoFromB2CWithEncryptSerialize(
-                                            self.b2cDataResult.Value.ResultValue.LoginInfo,
-                                            newAccessToken);
-                                    var newB2CData =
-                                        new M.B2CData(newLoginInfo, b2cd.Account);
-                                    self.setB2CDataResult.Invoke(FSharpResult<M.B2CData, LoginError>.NewOk(newB2CData));
-                                    return new Tuple<FSharpOption<string>, bool>(FSharpOption<string>.Some(newAccessToken), true);
-                                } else {
-                                    //The callers will know, that there access token we return is not new, the specific handlers that matter will handle the fact that it is a new access token
-                                    return new Tuple<FSharpOption<string>, bool>(FSharpOption<string>.Some(self.b2cDataResult.Value.ResultValue.AccessToken), false);
-                                }
-                            } else {
-                                Log.Warning("Refreshing b2c Data, but control path is Unreachable");
-                                return new Tuple<FSharpOption<string>, bool>(FSharpOption<string>.None, false);
-                            }
-                        } else {
-                            var e = ar.ErrorValue;
-                            Log.Error($"Failed to refresh Access Token. Error: {e}");
-                            //Set authenticationResult to error it'll eventually hit a Login call at some point in time that will get the new access token that way
-                            self.setB2CDataResult.Invoke(FSharpResult<M.B2CData, LoginError>.NewError(LoginError.NewRefreshTokenFail(e)));
-                            return new Tuple<FSharpOption<string>, bool>(FSharpOption<string>.None, false);
-                        }
-                    }
-
-                    var current = self.b2cDataResult.Value;
-                    // A stored error short-circuits with no call to the service. After a refresh
-                    // failure, no further refresh is attempted until a login replaces the stored
-                    // error.
-                    if (current.IsError)
-                        return FSharpAsync.AwaitTask(Task.FromResult(new Tuple<FSharpOption<string>, bool>(FSharpOption<string>.None, false)));
-                    return FSharpAsync.AwaitTask(refresh(current.ResultValue));
-                }))
-        );
+                DefaultAsyncBuilder.Delay(new GraphRendering.AuthFlowClosures.AccessTokenProvider { @this = this }));
 
         internal FSharpAsync<FSharpResult<Microsoft.FSharp.Core.Unit, LoginError>> login(
             FSharpFunc<string, FSharpFunc<M.UserInfo, FSharpAsync<FSharpResult<Microsoft.FSharp.Core.Unit, LoginError>>>> createOrUpdateUser,
             M.AuthenticationProvider provider, bool useEmbeddedWebView)
             => Queuer.queue(FSharpResult<Microsoft.FSharp.Core.Unit, LoginError>.NewError(LoginError.NewAuthServiceError("Queue timeout")), "login",
-                DefaultAsyncBuilder.Delay(FuncConvert.FromFunc(() => {
-                    var self = this;
-
-                    async Task<FSharpResult<M.B2CData, LoginError>> loginAuxAction() {
-                        var fsResult = await self.authService.Authenticate(provider, useEmbeddedWebView);
-                        if (fsResult.IsError)
-                            return FSharpResult<M.B2CData, LoginError>.NewError(fsResult.ErrorValue);
-
-                        //set shared accessResult var
-                        try {
-                            // Any exception while obtaining B2C data becomes an AuthServiceError.
-                            // The result is stored even when it is an error.
-                            var result = await FSharpAsync.StartAsTask(M.B2CData.obtainNewOrCachedB2CData(M.B2CData.newOrCached(fsResult.ResultValue)), null, null);
-                            self.setB2CDataResult.Invoke(result);
-                            return result;
-                        }
-                        catch (Exception) {
-                            Log.Error($"Unreachable code (loginAuxAction). Provider = {provider}");
-                            return FSharpResult<M.B2CData, LoginError>.NewError(LoginError.NewAuthServiceError("Unrechable error2"));
-                        }
-                    }
-
-                    async Task<FSharpResult<Microsoft.FSharp.Core.Unit, LoginError>> loginProcedure() {
-                        var b2cdResult = await loginAuxAction();
-                        try {
-                            await self.b2cDataResult.WaitUntil(b2cDResult1 => !self.b2cDataResult.Value.IsOk, 60000, LoginError.ServerResponseTimeout);
-                            if (b2cdResult.IsOk) {
-                                var tokenStrings = M.B2CData.getB2CTokenStrings(b2cdResult.ResultValue);
-                                var createOrUpdate =
-                                    createOrUpdateUser
-                                        .Invoke(M.parseJwtToken(tokenStrings.Item1, tokenStrings.Item2))
-                                        .Invoke(self.b2cDataResult.Value.ResultValue.Account);
-                                return await FSharpAsync.StartAsTask(createOrUpdate, null, null);
-                            }
-                            else {
-                                var err = b2cdResult.ErrorValue;
-                                Log.Error($"LoginError in runLoginProcedureReturnsResult: {err}");
-                                return FSharpResult<Microsoft.FSharp.Core.Unit, LoginError>.NewError(err);
-                            }
-                        }
-                        catch (Exception ex) {
-                            // Any exception here, including the wait's timeout, becomes an
-                            // AuthServiceError carrying the full exception text.
-                            return FSharpResult<Microsoft.FSharp.Core.Unit, LoginError>.NewError(LoginError.NewAuthServiceError(ex.ToString()));
-                        }
-                    }
-
-                    return FSharpAsync.AwaitTask(loginProcedure());
-                })));
+                DefaultAsyncBuilder.Delay(new GraphRendering.AuthFlowClosures.AuthenticateFlow { @this = this, createOrUpdateUser = createOrUpdateUser, provider = provider, useEmbeddedWebView = useEmbeddedWebView }));
     }
 }

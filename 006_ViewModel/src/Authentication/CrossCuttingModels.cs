@@ -12,7 +12,7 @@ namespace Authentication
     [System.Serializable]
     [Microsoft.FSharp.Core.RequireQualifiedAccessAttribute]
     [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
-    public class LoginError : System.IEquatable<LoginError>, System.Collections.IStructuralEquatable, System.IComparable<LoginError>, System.IComparable, System.Collections.IStructuralComparable
+    public partial class LoginError : System.IEquatable<LoginError>, System.Collections.IStructuralEquatable, System.IComparable<LoginError>, System.IComparable, System.Collections.IStructuralComparable
     {
 
 
@@ -404,7 +404,7 @@ namespace Authentication
     /// </summary>
     [System.Serializable]
     [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
-    public sealed class AuthenticationResult : System.IEquatable<AuthenticationResult>, System.Collections.IStructuralEquatable
+    public sealed partial class AuthenticationResult : System.IEquatable<AuthenticationResult>, System.Collections.IStructuralEquatable
     {
         /// <summary>
         /// The arguments are stored as given, without null or expiry checks.

@@ -8,6 +8,8 @@ namespace Authentication {
     [Serializable]
     enum PolicyType {
         Authenticate,
-        PasswordReset
+        PasswordReset,
+        UserFlow = Authenticate,
+        ResetPassword = PasswordReset
     };
 }

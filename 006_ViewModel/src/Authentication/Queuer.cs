@@ -18,11 +18,11 @@ namespace Authentication
             return sb.ToString();
         }
 
-        internal static AutoResetEvent accessAuthServiceEvent => AuthFlow.AuthFlowClosures.AuthSignal;
+        internal static AutoResetEvent accessAuthServiceEvent => GraphRendering.AuthFlowClosures.AuthSignal;
 
-        internal static System.TimeSpan timeout => AuthFlow.AuthFlowClosures.ResetTimeout;
+        internal static System.TimeSpan timeout => GraphRendering.AuthFlowClosures.ResetTimeout;
 
-        internal static ConcurrentBag<QueuerDetails> queuers => AuthFlow.AuthFlowClosures.PendingQueuerDetails;
+        internal static ConcurrentBag<QueuerDetails> queuers => GraphRendering.AuthFlowClosures.PendingQueuerDetails;
 
         internal static FSharpAsync<T> queue<T>(T queueTimeoutDefault, string details, FSharpAsync<T> authOperation)
         {

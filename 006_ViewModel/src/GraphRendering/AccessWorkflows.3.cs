@@ -3,7 +3,7 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using System;
-using Model.ApiMessage;
+using static Model.ApiMessage;
 namespace GraphRendering
 {
     internal static partial class AccessWorkflows

@@ -1,7 +1,7 @@
 using System;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Control;
-using Model.ApiMessage;
+using static Model.ApiMessage;
 
 namespace GraphRendering
 {

@@ -8,8 +8,8 @@ namespace GraphRendering
     using ServerComm;
     using ServerComm.Helpers;
     using Model;
-    using Model.ApiMessage;
-    using Model.Subscriptions;
+    using static Model.ApiMessage;
+    using static Model.Subscriptions;
     using Model.UsersAndInstitutions;
 
     internal static partial class AccessWorkflows
@@ -367,10 +367,10 @@ namespace GraphRendering
         [Serializable]
         internal sealed class UpdateClassesClosure : FSharpFunc<Unit, FSharpAsync<FSharpResult<string, string>>>
         {
-            public ServerComm.ServerComm Server;
+            public global::ServerComm.ServerComm Server;
 
             [DebuggerNonUserCode]
-            internal UpdateClassesClosure(ServerComm.ServerComm server)
+            internal UpdateClassesClosure(global::ServerComm.ServerComm server)
             {
                 this.Server = server;
             }
@@ -385,10 +385,10 @@ namespace GraphRendering
         [Serializable]
         internal sealed class UpdateMyClassesClosure : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
-            public ServerComm.ServerComm Server;
+            public global::ServerComm.ServerComm Server;
 
             [DebuggerNonUserCode]
-            internal UpdateMyClassesClosure(ServerComm.ServerComm server)
+            internal UpdateMyClassesClosure(global::ServerComm.ServerComm server)
             {
                 this.Server = server;
             }
@@ -404,10 +404,10 @@ namespace GraphRendering
         [Serializable]
         internal sealed class VerifyInAppReceiptClosure : FSharpFunc<InAppReceipt, FSharpAsync<FSharpResult<Unit, string>>>
         {
-            public ServerComm.ServerComm Server;
+            public global::ServerComm.ServerComm Server;
 
             [DebuggerNonUserCode]
-            internal VerifyInAppReceiptClosure(ServerComm.ServerComm server)
+            internal VerifyInAppReceiptClosure(global::ServerComm.ServerComm server)
             {
                 this.Server = server;
             }
@@ -498,7 +498,7 @@ namespace GraphRendering
         [Serializable]
         internal sealed partial class ClassUsersClosure : FSharpFunc<Unit, FSharpAsync<FSharpResult<Tuple<User, Role>[], string>>>
         {
-            public ServerComm.ServerComm Comm;
+            public global::ServerComm.ServerComm Comm;
             public int classId;
         }
     }

@@ -58,6 +58,7 @@ namespace GraphRendering {
         {
             [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
             public ViewModel.Assignments.InstAssignmentsVM @this;
+            internal LoadAssignmentsHandler(ViewModel.Assignments.InstAssignmentsVM this_) { this.@this = this_; }
             public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.FSharpResult<string, string>> Invoke(Microsoft.FSharp.Core.FSharpResult<Microsoft.FSharp.Collections.FSharpList<Model.ApiMessage.Response>, string> responseResult)
             {
                 Microsoft.FSharp.Core.FSharpResult<string, string> result;
@@ -142,12 +143,13 @@ namespace GraphRendering {
         {
             [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
             public ViewModel.Assignments.InstAssignmentsVM @this;
+            internal FetchInstitutionalAssignments(ViewModel.Assignments.InstAssignmentsVM this_) { this.@this = this_; }
             public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.FSharpResult<string, string>> Invoke(Microsoft.FSharp.Core.Unit unitVar)
             {
                 // The assignments request is first and the institutional tests request second;
                 // LoadAssignmentsHandler expects the replies in this same order.
                 Microsoft.FSharp.Collections.FSharpList<Model.ApiMessage.Message> messages = Microsoft.FSharp.Collections.FSharpList<Model.ApiMessage.Message>.Cons(Model.ApiMessage.Message.NewGetTestAssignmentsAtInstitution(this.@this.institutionId), Microsoft.FSharp.Collections.FSharpList<Model.ApiMessage.Message>.Cons(Model.ApiMessage.Message.NewGetInstitutionalTests(this.@this.institutionId), Microsoft.FSharp.Collections.FSharpList<Model.ApiMessage.Message>.Empty));
-                ServerComm.ServerComm serverComm = this.@this.sc;
+                ServerComm.ServerComm serverComm = this.@this.ServerConnection;
                 ServerComm.ServerResponder responder = serverComm.sr;
                 Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.FSharpResult<Microsoft.FSharp.Collections.FSharpList<Model.ApiMessage.Response>, string>> responseResult = responder.postManyToServer.Invoke(null).Invoke(messages);
                 Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpResult<Microsoft.FSharp.Collections.FSharpList<Model.ApiMessage.Response>, string>, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.FSharpResult<string, string>>> handler = new AssignmentHelpers.LoadAssignmentsHandler(this.@this);
@@ -263,6 +265,7 @@ namespace GraphRendering {
         internal sealed partial class AssignmentUpdateHandler : Microsoft.FSharp.Core.FSharpFunc<Model.ApiMessage.Response, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.FSharpResult<string, string>>>
         {
             public ViewModel.Assignments.AssignmentEditorVM @this;
+            internal AssignmentUpdateHandler(ViewModel.Assignments.AssignmentEditorVM this_) { this.@this = this_; }
             public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.FSharpResult<string, string>> Invoke(Model.ApiMessage.Response response)
             {
                 switch (response.Tag)

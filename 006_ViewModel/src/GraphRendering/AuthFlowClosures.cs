@@ -889,6 +889,7 @@ namespace GraphRendering
         internal sealed partial class PasswordResetResultMapper : FSharpFunc<AuthenticationResult, TaskBuilder.Step<LoginError>>
         {
             public AzureAuthenticationService @this;
+            internal PasswordResetResultMapper(AzureAuthenticationService this_) { this.@this = this_; }
 
             public override TaskBuilder.Step<LoginError> Invoke(AuthenticationResult msalResult)
             {
@@ -910,6 +911,7 @@ namespace GraphRendering
         internal sealed partial class EmbeddedWebViewLogin : FSharpFunc<IPublicClientApplication, TaskBuilder.Step<LoginError>>
         {
             public AzureAuthenticationService @this;
+            internal EmbeddedWebViewLogin(AzureAuthenticationService this_) { this.@this = this_; }
 
             /// <summary>
             /// The reset prompt always uses the embedded web view, whatever the caller chose for
@@ -925,6 +927,7 @@ namespace GraphRendering
         internal sealed partial class PasswordResetPcaStep : FSharpFunc<Unit, TaskBuilder.Step<LoginError>>
         {
             public AzureAuthenticationService @this;
+            internal PasswordResetPcaStep(AzureAuthenticationService this_) { this.@this = this_; }
 
             public override TaskBuilder.Step<LoginError> Invoke(Unit unused)
             {
@@ -1253,6 +1256,7 @@ namespace GraphRendering
         internal sealed partial class LogoutSignal : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             public AuthenticationStore @this;
+            internal LogoutSignal(AuthenticationStore this_) { this.@this = this_; }
 
             /// <summary>
             /// Runs after the service logout. The result is set to LoggedOut, which also clears the
@@ -1322,6 +1326,7 @@ namespace GraphRendering
         {
             public AuthenticationStore @this;
             public B2CData oldB2cData;
+            internal RefreshResultHandler(AuthenticationStore this_, B2CData oldB2cData_) { this.@this = this_; this.oldB2cData = oldB2cData_; }
 
             public override FSharpAsync<TokenTuple> Invoke(RefreshResult refreshResult)
             {
@@ -1447,6 +1452,7 @@ namespace GraphRendering
         internal sealed partial class B2CResultSetter : FSharpFunc<B2CDataResult, FSharpAsync<UnitResult>>
         {
             public AuthenticationStore @this;
+            internal B2CResultSetter(AuthenticationStore this_) { this.@this = this_; }
 
             public override FSharpAsync<UnitResult> Invoke(B2CDataResult result)
             {
@@ -1463,6 +1469,7 @@ namespace GraphRendering
             public AuthenticationStore @this;
             public FSharpFunc<string, FSharpFunc<UserInfo, FSharpAsync<UnitResult>>> createOrUpdateUser;
             public AuthenticationProvider provider;
+            internal AuthResultHandler(AuthenticationStore this_, FSharpFunc<string, FSharpFunc<UserInfo, FSharpAsync<UnitResult>>> createOrUpdateUser_, AuthenticationProvider provider_) { this.@this = this_; this.createOrUpdateUser = createOrUpdateUser_; this.provider = provider_; }
 
             public override FSharpAsync<UnitResult> Invoke(LoginResult loginResult)
             {

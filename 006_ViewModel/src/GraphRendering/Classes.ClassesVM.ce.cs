@@ -12,6 +12,7 @@ namespace GraphRendering
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public ViewModel.Classes.ClassesVM @this;
+            internal StoreMessageResult(ViewModel.Classes.ClassesVM this_) { this.@this = this_; }
 
             public override FSharpAsync<Unit> Invoke(FSharpResult<string, string> _arg1)
             {
@@ -59,7 +60,7 @@ namespace GraphRendering
             {
                 // Invoking the sync service only builds the async computation; the refresh itself
                 // starts when this workflow is run and the bind step executes.
-                FSharpAsync<FSharpResult<string, string>> computation = this.@this.sc.UpdateClasses.Invoke(null);
+                FSharpAsync<FSharpResult<string, string>> computation = this.@this.serverComm.UpdateClasses.Invoke(null);
 
                 FSharpFunc<FSharpResult<string, string>, FSharpAsync<Unit>> binder = new ClassUpdateClosures.StoreMessageResult(@this);
 

@@ -1,23 +1,13 @@
 using System;
 using System.Runtime.CompilerServices;
 using ViewModel.HomeVM;
-using ViewModel.ModelViewBindings;
 using EduTypes;
 using Gjallarhorn;
-using Gjallarhorn.Bindable;
-using Gjallarhorn.Binding;
-using Gjallarhorn.Validation;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
-using ViewModelTypes.Result;
 using LocalDb;
 using LocalDbTypesQueries;
-using GlobalTypes;
-using Utils;
-using StrFrontMarkup;
-using Utils.TaskHelpers;
-using static EduTypes.StateTypes;
 
 namespace GraphRendering
 {

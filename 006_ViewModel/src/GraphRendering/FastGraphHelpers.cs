@@ -21,7 +21,7 @@ namespace GraphRendering
         /// </summary>
         internal static Formulas.Formula SimplifyOrZero(Formulas.Formula f)
         {
-            FSharpValueOption<Formulas.Formula> simplF = Mathematics.SymbolicAlgebra.Simplification.Simplify.simplify(Mathematics.SymbolicAlgebra.Simplification.SimplificationLevel.Complicated, f);
+            FSharpValueOption<Formulas.Formula> simplF = Mathematics.SymbolicAlgebra.Simplification.Simplify.simplify(Mathematics.SymbolicAlgebra.Simplification.SimplificationLevel.Full, f);
             if (simplF.IsNone) { Log.Error("Could not simplify " + f.ToString()); return Formulas.NumericLiteralZ.FromZero(); }
             else return simplF.Item;
         }
@@ -233,7 +233,7 @@ namespace GraphRendering
                     ViewModel.FastGraphs.CalculatedShape.Polygon polygon2 = (ViewModel.FastGraphs.CalculatedShape.Polygon)obj;
                     // Arrays compare by F# generic rules, so a shorter array can order before a
                     // longer one whose prefix is equal.
-                    result = (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<GraphTypes.V2D[]>(Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer, polygon._points, polygon2._points));
+                    result = (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<GraphTypes.Vector2D[]>(Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer, polygon._points, polygon2._points));
                 }
             }
             else
@@ -328,7 +328,7 @@ namespace GraphRendering
                 {
                     polygon = (ViewModel.FastGraphs.CalculatedShape.Polygon)@this;
                     ViewModel.FastGraphs.CalculatedShape.Polygon polygon2 = (ViewModel.FastGraphs.CalculatedShape.Polygon)objTemp;
-                    result = (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<GraphTypes.V2D[]>(comp, polygon._points, polygon2._points));
+                    result = (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<GraphTypes.Vector2D[]>(comp, polygon._points, polygon2._points));
                 }
             }
             else
@@ -439,7 +439,7 @@ namespace GraphRendering
                 {
                     polygon = (ViewModel.FastGraphs.CalculatedShape.Polygon)@this;
                     num = (1);
-                    num = (-1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<GraphTypes.V2D[]>(comp, polygon._points) + ((num << 6) + (num >> 2)));
+                    num = (-1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<GraphTypes.Vector2D[]>(comp, polygon._points) + ((num << 6) + (num >> 2)));
                 }
             }
             else
@@ -485,7 +485,7 @@ namespace GraphRendering
                 {
                     polygon = (ViewModel.FastGraphs.CalculatedShape.Polygon)@this;
                     ViewModel.FastGraphs.CalculatedShape.Polygon polygon2 = (ViewModel.FastGraphs.CalculatedShape.Polygon)that;
-                    result = (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<GraphTypes.V2D[]>(comp, polygon._points, polygon2._points));
+                    result = (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<GraphTypes.Vector2D[]>(comp, polygon._points, polygon2._points));
                 }
             }
             else
@@ -528,7 +528,7 @@ namespace GraphRendering
                 {
                     polygon = (ViewModel.FastGraphs.CalculatedShape.Polygon)@this;
                     ViewModel.FastGraphs.CalculatedShape.Polygon polygon2 = (ViewModel.FastGraphs.CalculatedShape.Polygon)obj;
-                    result = (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<GraphTypes.V2D[]>(polygon._points, polygon2._points));
+                    result = (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<GraphTypes.Vector2D[]>(polygon._points, polygon2._points));
                 }
             }
             else
@@ -562,21 +562,21 @@ namespace GraphRendering
                             ViewModel.FastGraphs.FastShape.Point point = (ViewModel.FastGraphs.FastShape.Point)@this;
                             num = (4);
                             num = (-1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, point._size) + ((num << 6) + (num >> 2)));
-                            num = (-1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<ViewModel.FastGraphs.MachinePoint>(comp, point._p) + ((num << 6) + (num >> 2)));
+                            num = (-1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<ViewModel.FastGraphs.MachinePoint>(comp, point.Location) + ((num << 6) + (num >> 2)));
                         }
                         else
                         {
                             halfPlane = (ViewModel.FastGraphs.FastShape.HalfPlane)@this;
                             num = (3);
-                            num = (-1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<ViewModel.FastGraphs.MachinePoint>(comp, halfPlane._p2) + ((num << 6) + (num >> 2)));
-                            num = (-1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<ViewModel.FastGraphs.MachinePoint>(comp, halfPlane._p1) + ((num << 6) + (num >> 2)));
+                            num = (-1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<ViewModel.FastGraphs.MachinePoint>(comp, halfPlane.End) + ((num << 6) + (num >> 2)));
+                            num = (-1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<ViewModel.FastGraphs.MachinePoint>(comp, halfPlane.Start) + ((num << 6) + (num >> 2)));
                         }
                     }
                     else
                     {
                         polygonFa = (ViewModel.FastGraphs.FastShape.PolygonFa)@this;
                         num = (2);
-                        num = (-1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<MachineCalc.MachineCalc>(comp, polygonFa._n) + ((num << 6) + (num >> 2)));
+                        num = (-1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<MachineCalc.MachineCalc>(comp, polygonFa.Count) + ((num << 6) + (num >> 2)));
                         num = (-1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<ViewModel.FastGraphs.MachinePoint>(comp, polygonFa._pointi) + ((num << 6) + (num >> 2)));
                     }
                 }
@@ -592,8 +592,8 @@ namespace GraphRendering
                 ellipse = (ViewModel.FastGraphs.FastShape.Ellipse)@this;
                 num = (0);
                 num = (-1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<MachineCalc.MachineCalc>(comp, ellipse._θ) + ((num << 6) + (num >> 2)));
-                num = (-1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<MachineCalc.MachineCalc>(comp, ellipse._b) + ((num << 6) + (num >> 2)));
-                num = (-1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<MachineCalc.MachineCalc>(comp, ellipse._a) + ((num << 6) + (num >> 2)));
+                num = (-1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<MachineCalc.MachineCalc>(comp, ellipse.SemiAxisB) + ((num << 6) + (num >> 2)));
+                num = (-1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<MachineCalc.MachineCalc>(comp, ellipse.SemiAxisA) + ((num << 6) + (num >> 2)));
                 num = (-1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<ViewModel.FastGraphs.MachinePoint>(comp, ellipse._point) + ((num << 6) + (num >> 2)));
             }
             return num;
@@ -620,20 +620,20 @@ namespace GraphRendering
                         {
                             ViewModel.FastGraphs.FastShape.Point point = (ViewModel.FastGraphs.FastShape.Point)@this;
                             ViewModel.FastGraphs.FastShape.Point point2 = (ViewModel.FastGraphs.FastShape.Point)that;
-                            result = (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<ViewModel.FastGraphs.MachinePoint>(comp, point._p, point2._p) && point._size == point2._size);
+                            result = (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<ViewModel.FastGraphs.MachinePoint>(comp, point.Location, point2.Location) && point._size == point2._size);
                         }
                         else
                         {
                             halfPlane = (ViewModel.FastGraphs.FastShape.HalfPlane)@this;
                             ViewModel.FastGraphs.FastShape.HalfPlane halfPlane2 = (ViewModel.FastGraphs.FastShape.HalfPlane)that;
-                            result = (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<ViewModel.FastGraphs.MachinePoint>(comp, halfPlane._p1, halfPlane2._p1) && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<ViewModel.FastGraphs.MachinePoint>(comp, halfPlane._p2, halfPlane2._p2));
+                            result = (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<ViewModel.FastGraphs.MachinePoint>(comp, halfPlane.Start, halfPlane2.Start) && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<ViewModel.FastGraphs.MachinePoint>(comp, halfPlane.End, halfPlane2.End));
                         }
                     }
                     else
                     {
                         polygonFa = (ViewModel.FastGraphs.FastShape.PolygonFa)@this;
                         ViewModel.FastGraphs.FastShape.PolygonFa polygonFa2 = (ViewModel.FastGraphs.FastShape.PolygonFa)that;
-                        result = (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<ViewModel.FastGraphs.MachinePoint>(comp, polygonFa._pointi, polygonFa2._pointi) && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<MachineCalc.MachineCalc>(comp, polygonFa._n, polygonFa2._n));
+                        result = (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<ViewModel.FastGraphs.MachinePoint>(comp, polygonFa._pointi, polygonFa2._pointi) && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<MachineCalc.MachineCalc>(comp, polygonFa.Count, polygonFa2.Count));
                     }
                 }
                 else
@@ -647,7 +647,7 @@ namespace GraphRendering
             {
                 ellipse = (ViewModel.FastGraphs.FastShape.Ellipse)@this;
                 ViewModel.FastGraphs.FastShape.Ellipse ellipse2 = (ViewModel.FastGraphs.FastShape.Ellipse)that;
-                result = ((((Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<ViewModel.FastGraphs.MachinePoint>(comp, ellipse._point, ellipse2._point) && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<MachineCalc.MachineCalc>(comp, ellipse._a, ellipse2._a)) && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<MachineCalc.MachineCalc>(comp, ellipse._b, ellipse2._b)) && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<MachineCalc.MachineCalc>(comp, ellipse._θ, ellipse2._θ)));
+                result = ((((Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<ViewModel.FastGraphs.MachinePoint>(comp, ellipse._point, ellipse2._point) && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<MachineCalc.MachineCalc>(comp, ellipse.SemiAxisA, ellipse2.SemiAxisA)) && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<MachineCalc.MachineCalc>(comp, ellipse.SemiAxisB, ellipse2.SemiAxisB)) && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<MachineCalc.MachineCalc>(comp, ellipse._θ, ellipse2._θ)));
             }
             return result;
         }
@@ -655,9 +655,9 @@ namespace GraphRendering
         /// Evaluates both coordinate calculations at the moment of the call. The result is a
         /// snapshot of the current variable values.
         /// </summary>
-        internal static GraphTypes.V2D ToV2D(ViewModel.FastGraphs.MachinePoint p)
+        internal static GraphTypes.Vector2D ToV2D(ViewModel.FastGraphs.MachinePoint p)
         {
-            return new GraphTypes.V2D(p.x.Calculate(), p.y.Calculate());
+            return new GraphTypes.Vector2D(p.XCalc.Calculate(), p.YCalc.Calculate());
         }
         /// <summary>
         /// ER equality. The double size goes through the ER intrinsic, so a NaN size equals a NaN
@@ -681,20 +681,20 @@ namespace GraphRendering
                         {
                             ViewModel.FastGraphs.FastShape.Point point = (ViewModel.FastGraphs.FastShape.Point)@this;
                             ViewModel.FastGraphs.FastShape.Point point2 = (ViewModel.FastGraphs.FastShape.Point)obj;
-                            result = (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<ViewModel.FastGraphs.MachinePoint>(point._p, point2._p) && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<double>(point._size, point2._size));
+                            result = (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<ViewModel.FastGraphs.MachinePoint>(point.Location, point2.Location) && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<double>(point._size, point2._size));
                         }
                         else
                         {
                             halfPlane = (ViewModel.FastGraphs.FastShape.HalfPlane)@this;
                             ViewModel.FastGraphs.FastShape.HalfPlane halfPlane2 = (ViewModel.FastGraphs.FastShape.HalfPlane)obj;
-                            result = (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<ViewModel.FastGraphs.MachinePoint>(halfPlane._p1, halfPlane2._p1) && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<ViewModel.FastGraphs.MachinePoint>(halfPlane._p2, halfPlane2._p2));
+                            result = (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<ViewModel.FastGraphs.MachinePoint>(halfPlane.Start, halfPlane2.Start) && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<ViewModel.FastGraphs.MachinePoint>(halfPlane.End, halfPlane2.End));
                         }
                     }
                     else
                     {
                         polygonFa = (ViewModel.FastGraphs.FastShape.PolygonFa)@this;
                         ViewModel.FastGraphs.FastShape.PolygonFa polygonFa2 = (ViewModel.FastGraphs.FastShape.PolygonFa)obj;
-                        result = (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<ViewModel.FastGraphs.MachinePoint>(polygonFa._pointi, polygonFa2._pointi) && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<MachineCalc.MachineCalc>(polygonFa._n, polygonFa2._n));
+                        result = (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<ViewModel.FastGraphs.MachinePoint>(polygonFa._pointi, polygonFa2._pointi) && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<MachineCalc.MachineCalc>(polygonFa.Count, polygonFa2.Count));
                     }
                 }
                 else
@@ -708,7 +708,7 @@ namespace GraphRendering
             {
                 ellipse = (ViewModel.FastGraphs.FastShape.Ellipse)@this;
                 ViewModel.FastGraphs.FastShape.Ellipse ellipse2 = (ViewModel.FastGraphs.FastShape.Ellipse)obj;
-                result = ((((Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<ViewModel.FastGraphs.MachinePoint>(ellipse._point, ellipse2._point) && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<MachineCalc.MachineCalc>(ellipse._a, ellipse2._a)) && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<MachineCalc.MachineCalc>(ellipse._b, ellipse2._b)) && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<MachineCalc.MachineCalc>(ellipse._θ, ellipse2._θ)));
+                result = ((((Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<ViewModel.FastGraphs.MachinePoint>(ellipse._point, ellipse2._point) && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<MachineCalc.MachineCalc>(ellipse.SemiAxisA, ellipse2.SemiAxisA)) && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<MachineCalc.MachineCalc>(ellipse.SemiAxisB, ellipse2.SemiAxisB)) && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<MachineCalc.MachineCalc>(ellipse._θ, ellipse2._θ)));
             }
             return result;
         }
@@ -727,11 +727,11 @@ namespace GraphRendering
         /// example, width 2 at x = 3 spans 2 to 4. The final true flag is the only difference from
         /// the bars built by BarGraphFromHeights.
         /// </summary>
-        internal static Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT> NewBarGraph(double width, double tupledArg0, double tupledArg1)
+        internal static Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride> NewBarGraph(double width, double tupledArg0, double tupledArg1)
         {
             double item = tupledArg0;
             double item2 = tupledArg1;
-            return new Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT>(ViewModel.FastGraphs.FastGraph.NewBar(item - width / 2.0, item + width / 2.0, item2, true), ViewModel.FastGraphs.GPWT.Empty);
+            return new Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride>(ViewModel.FastGraphs.FastGraph.NewBar(item - width / 2.0, item + width / 2.0, item2, true), ViewModel.FastGraphs.GraphStyleOverride.Empty);
         }
 
         /// <summary>
@@ -740,7 +740,7 @@ namespace GraphRendering
         /// </summary>
         static FastGraphHelpers()
         {
-            ViewModel.FastGraphs.GPWT.empty = new ViewModel.FastGraphs.GPWT(null, null, null, FSharpValueOption<ViewModel.FastGraphs.MatrixTransform>.ValueNone);
+            ViewModel.FastGraphs.GraphStyleOverride.empty = new ViewModel.FastGraphs.GraphStyleOverride(null, null, null, FSharpValueOption<ViewModel.FastGraphs.MatrixTransform>.ValueNone);
             ViewModel.FastGraphs.MachineGraph.externalXTextHeightConstant = 35.0;
             ViewModel.FastGraphs.MachineGraph.externalYTextWidthConstant = 45.0;
         }
@@ -958,11 +958,11 @@ namespace GraphRendering
         /// </summary>
         internal sealed class MachinePointSeq : GeneratedSequenceBase<ViewModel.FastGraphs.MachinePoint>
         {
-            public FSharpList<GraphTypes.P> Points;
-            public IEnumerator<GraphTypes.P> @enum;
+            public FSharpList<GraphTypes.Point> Points;
+            public IEnumerator<GraphTypes.Point> @enum;
             public int StateIndex;
             public ViewModel.FastGraphs.MachinePoint current;
-            public MachinePointSeq(FSharpList<GraphTypes.P> points, IEnumerator<GraphTypes.P> @enum, int stateIndex, ViewModel.FastGraphs.MachinePoint current)
+            public MachinePointSeq(FSharpList<GraphTypes.Point> points, IEnumerator<GraphTypes.Point> @enum, int stateIndex, ViewModel.FastGraphs.MachinePoint current)
             {
                 this.Points = points;
                 this.@enum = @enum;
@@ -979,12 +979,12 @@ namespace GraphRendering
                 bool advance = StateIndex != 1;
                 if (StateIndex != 1 && StateIndex != 2)
                 {
-                    @enum = ((IEnumerable<GraphTypes.P>)Points).GetEnumerator();
+                    @enum = ((IEnumerable<GraphTypes.Point>)Points).GetEnumerator();
                     StateIndex = 1;
                 }
                 if (advance && @enum.MoveNext())
                 {
-                    GraphTypes.P p = @enum.Current;
+                    GraphTypes.Point p = @enum.Current;
                     StateIndex = 2;
                     current = new ViewModel.FastGraphs.MachinePoint(p, null);
                     return 1;
@@ -1296,20 +1296,20 @@ namespace GraphRendering
         /// Combines each graph's own properties with the outer style's GPWT, in the order (inner,
         /// outer). It then converts the result to native properties and attaches the appearance.
         /// </summary>
-        internal sealed class WithNativeProperties : FSharpFunc<Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT>, Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.NativeGProperties, GraphTypes.GAppear>>
+        internal sealed class WithNativeProperties : FSharpFunc<Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride>, Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.NativeGProperties, GraphTypes.GAppear>>
         {
             public GraphTypes.GAppear ã;
-            public ViewModel.FastGraphs.GPWT outerGpwt;
-            internal WithNativeProperties(GraphTypes.GAppear ã, ViewModel.FastGraphs.GPWT outerGpwt)
+            public ViewModel.FastGraphs.GraphStyleOverride outerGpwt;
+            internal WithNativeProperties(GraphTypes.GAppear ã, ViewModel.FastGraphs.GraphStyleOverride outerGpwt)
             {
                 this.ã = ã;
                 this.outerGpwt = outerGpwt;
             }
-            public override Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.NativeGProperties, GraphTypes.GAppear> Invoke(Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT> tupledArg)
+            public override Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.NativeGProperties, GraphTypes.GAppear> Invoke(Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride> tupledArg)
             {
                 ViewModel.FastGraphs.FastGraph graph = tupledArg.Item1;
-                ViewModel.FastGraphs.GPWT gpwt = tupledArg.Item2;
-                return new Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.NativeGProperties, GraphTypes.GAppear>(graph, ViewModel.FastGraphs.NativeGProperties.FromGPWT(ViewModel.FastGraphs.GPWT.Combine(gpwt, outerGpwt)), ã);
+                ViewModel.FastGraphs.GraphStyleOverride gpwt = tupledArg.Item2;
+                return new Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.NativeGProperties, GraphTypes.GAppear>(graph, ViewModel.FastGraphs.NativeGProperties.FromGPWT(ViewModel.FastGraphs.GraphStyleOverride.Combine(gpwt, outerGpwt)), ã);
             }
         }
 
@@ -1317,18 +1317,18 @@ namespace GraphRendering
         /// Expands one styled, appearing graph into its fast graphs. Each piece keeps the shared
         /// appearance and the style from its parent.
         /// </summary>
-        internal sealed class GetFastGraphsWithAppear : FSharpFunc<Tuple<GraphTypes.G, GraphTypes.GStyle, GraphTypes.GAppear>, System.Collections.Immutable.ImmutableArray<Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.NativeGProperties, GraphTypes.GAppear>>>
+        internal sealed class GetFastGraphsWithAppear : FSharpFunc<Tuple<GraphTypes.Graph2, GraphTypes.GStyle, GraphTypes.GAppear>, System.Collections.Immutable.ImmutableArray<Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.NativeGProperties, GraphTypes.GAppear>>>
         {
             public ViewModel.FastGraphs.MachineGraph @this;
             public ViewModel.MutableVarHolder.IGetSubs VarHolder;
-            public override System.Collections.Immutable.ImmutableArray<Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.NativeGProperties, GraphTypes.GAppear>> Invoke(Tuple<GraphTypes.G, GraphTypes.GStyle, GraphTypes.GAppear> tupledArg)
+            public override System.Collections.Immutable.ImmutableArray<Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.NativeGProperties, GraphTypes.GAppear>> Invoke(Tuple<GraphTypes.Graph2, GraphTypes.GStyle, GraphTypes.GAppear> tupledArg)
             {
-                GraphTypes.G graph = tupledArg.Item1;
+                GraphTypes.Graph2 graph = tupledArg.Item1;
                 GraphTypes.GStyle style = tupledArg.Item2;
                 GraphTypes.GAppear appear = tupledArg.Item3;
-                ViewModel.FastGraphs.GPWT gpwt = ViewModel.FastGraphs.GPWT.FromGStyle(style);
-                System.Collections.Immutable.ImmutableArray<Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT>> fastGraphs = this.@this.getFastGraphs(graph, VarHolder);
-                return FSUtils.ImmArray.map<Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT>, Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.NativeGProperties, GraphTypes.GAppear>>(new WithNativeProperties(appear, gpwt), fastGraphs);
+                ViewModel.FastGraphs.GraphStyleOverride gpwt = ViewModel.FastGraphs.GraphStyleOverride.FromGStyle(style);
+                System.Collections.Immutable.ImmutableArray<Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride>> fastGraphs = this.@this.getFastGraphs(graph, VarHolder);
+                return FSUtils.ImmArray.map<Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride>, Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.NativeGProperties, GraphTypes.GAppear>>(new WithNativeProperties(appear, gpwt), fastGraphs);
             }
         }
 
@@ -1379,14 +1379,14 @@ namespace GraphRendering
             internal static readonly ColorToSkColor Instance = new ColorToSkColor();
         }
 
-        internal sealed class ToUpdatingFT : FSharpFunc<EduTypes.FT, ViewModel.FastGraphs.UpdatingFT>
+        internal sealed class ToUpdatingFT : FSharpFunc<EduTypes.FormulaTerm, ViewModel.FastGraphs.UpdatingFT>
         {
             public ViewModel.MutableVarHolder.IGetSubs GetSubs;
             internal ToUpdatingFT(ViewModel.MutableVarHolder.IGetSubs getSubs)
             {
                 this.GetSubs = getSubs;
             }
-            public override ViewModel.FastGraphs.UpdatingFT Invoke(EduTypes.FT ft)
+            public override ViewModel.FastGraphs.UpdatingFT Invoke(EduTypes.FormulaTerm ft)
             {
                 return new ViewModel.FastGraphs.UpdatingFT(ft, GetSubs);
             }
@@ -1398,7 +1398,7 @@ namespace GraphRendering
         /// 5 gives 2. Boundaries needs one more entry than Heights, and equal neighbouring
         /// boundaries divide by zero.
         /// </summary>
-        internal sealed class BarGraphFromHeights : FSharpFunc<int, Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT>>
+        internal sealed class BarGraphFromHeights : FSharpFunc<int, Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride>>
         {
             public System.Collections.Immutable.ImmutableArray<double> Heights;
             public System.Collections.Immutable.ImmutableArray<double> Boundaries;
@@ -1407,10 +1407,10 @@ namespace GraphRendering
                 this.Heights = heights;
                 this.Boundaries = boundaries;
             }
-            public override Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT> Invoke(int i)
+            public override Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride> Invoke(int i)
             {
                 double density = Heights[i] / (Boundaries[i + 1] - Boundaries[i]);
-                return new Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT>(ViewModel.FastGraphs.FastGraph.NewBar(Boundaries[i], Boundaries[i + 1], density, false), ViewModel.FastGraphs.GPWT.Empty);
+                return new Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride>(ViewModel.FastGraphs.FastGraph.NewBar(Boundaries[i], Boundaries[i + 1], density, false), ViewModel.FastGraphs.GraphStyleOverride.Empty);
             }
         }
 
@@ -1436,7 +1436,7 @@ namespace GraphRendering
         /// Wraps a graph in a loop over the values of Formula. The loop writes each value into
         /// Local. The style is passed through unchanged.
         /// </summary>
-        internal sealed class ForLoopGraph : FSharpFunc<Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT>, Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT>>
+        internal sealed class ForLoopGraph : FSharpFunc<Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride>, Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride>>
         {
             public char @var;
             public Formulas.Formula Formula;
@@ -1447,11 +1447,11 @@ namespace GraphRendering
                 this.Formula = formula;
                 Local = local;
             }
-            public override Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT> Invoke(Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT> tupledArg)
+            public override Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride> Invoke(Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride> tupledArg)
             {
                 ViewModel.FastGraphs.FastGraph graph = tupledArg.Item1;
-                ViewModel.FastGraphs.GPWT gpwt = tupledArg.Item2;
-                return new Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT>(ViewModel.FastGraphs.FastGraph.NewFor(@var, new MachineCalc.MachineCalc(Formula, FSharpOption<char>.None, FSharpOption<char>.None), graph, new SetLocalValue(Local)), gpwt);
+                ViewModel.FastGraphs.GraphStyleOverride gpwt = tupledArg.Item2;
+                return new Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride>(ViewModel.FastGraphs.FastGraph.NewFor(@var, new MachineCalc.MachineCalc(Formula, FSharpOption<char>.None, FSharpOption<char>.None), graph, new SetLocalValue(Local)), gpwt);
             }
         }
 
@@ -1473,7 +1473,7 @@ namespace GraphRendering
         /// Wraps a graph in a from, step, to loop. The constructor order is (from, step, to), which
         /// differs from this class's field order.
         /// </summary>
-        internal sealed class ForFromToGraphStep : FSharpFunc<Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT>, Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT>>
+        internal sealed class ForFromToGraphStep : FSharpFunc<Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride>, Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride>>
         {
             public char @var;
             public Formulas.Formula step;
@@ -1488,11 +1488,11 @@ namespace GraphRendering
                 this.from = from;
                 Local = local;
             }
-            public override Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT> Invoke(Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT> tupledArg)
+            public override Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride> Invoke(Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride> tupledArg)
             {
                 ViewModel.FastGraphs.FastGraph graph = tupledArg.Item1;
-                ViewModel.FastGraphs.GPWT gpwt = tupledArg.Item2;
-                return new Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT>(
+                ViewModel.FastGraphs.GraphStyleOverride gpwt = tupledArg.Item2;
+                return new Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride>(
                     ViewModel.FastGraphs.FastGraph.NewForFromTo(
                         @var,
                         new MachineCalc.MachineCalc(from, FSharpOption<char>.None, FSharpOption<char>.None),
@@ -1510,20 +1510,20 @@ namespace GraphRendering
         /// reference is advanced on every call, so slices must be built once each, in order.
         /// Rebuilding needs a fresh reference.
         /// </summary>
-        internal sealed class ArcSectorGraph : FSharpFunc<Tuple<Formulas.Formula, System.Drawing.Color>, Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT>>
+        internal sealed class ArcSectorGraph : FSharpFunc<Tuple<Formulas.Formula, System.Drawing.Color>, Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride>>
         {
             public Formulas.Formula Radius;
-            public GraphTypes.P Origin;
+            public GraphTypes.Point Origin;
             public Formulas.Formula total;
             public FSharpRef<Formulas.Formula> angle;
-            internal ArcSectorGraph(Formulas.Formula radius, GraphTypes.P origin, Formulas.Formula total, FSharpRef<Formulas.Formula> angle)
+            internal ArcSectorGraph(Formulas.Formula radius, GraphTypes.Point origin, Formulas.Formula total, FSharpRef<Formulas.Formula> angle)
             {
                 this.Radius = radius;
                 this.Origin = origin;
                 this.total = total;
                 this.angle = angle;
             }
-            public override Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT> Invoke(Tuple<Formulas.Formula, System.Drawing.Color> tupledArg)
+            public override Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride> Invoke(Tuple<Formulas.Formula, System.Drawing.Color> tupledArg)
             {
                 Formulas.Formula share = tupledArg.Item1;
                 System.Drawing.Color color = tupledArg.Item2;
@@ -1534,22 +1534,22 @@ namespace GraphRendering
                 Formulas.Formula sweep = Formulas.Formula.NewF2(Mathematics.Results.Bivariate.Divide, fullTurn * share, total);
                 Formulas.Formula finish = start + sweep;
                 angle.contents = finish;
-                return new Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT>(
+                return new Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride>(
                     ViewModel.FastGraphs.FastGraph.NewArcOrSector(
                         new ViewModel.FastGraphs.MachinePoint(Origin, null),
                         new MachineCalc.MachineCalc(start, FSharpOption<char>.None, FSharpOption<char>.None),
                         new MachineCalc.MachineCalc(finish, FSharpOption<char>.None, FSharpOption<char>.None),
                         new MachineCalc.MachineCalc(Radius, FSharpOption<char>.None, FSharpOption<char>.None),
                         true),
-                    ViewModel.FastGraphs.GPWT.FromGStyle(new GraphTypes.GStyle(FSharpOption<System.Drawing.Color>.Some(color), FSharpOption<GraphTypes.LineStyle>.None, FSharpOption<GraphTypes.LineWeight>.None)));
+                    ViewModel.FastGraphs.GraphStyleOverride.FromGStyle(new GraphTypes.GStyle(FSharpOption<System.Drawing.Color>.Some(color), FSharpOption<GraphTypes.LineStyle>.None, FSharpOption<GraphTypes.LineWeight>.None)));
             }
         }
 
-        internal sealed class GetFastGraphsFromG : FSharpFunc<GraphTypes.G, System.Collections.Immutable.ImmutableArray<Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT>>>
+        internal sealed class GetFastGraphsFromG : FSharpFunc<GraphTypes.Graph2, System.Collections.Immutable.ImmutableArray<Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride>>>
         {
             public ViewModel.FastGraphs.MachineGraph @this;
             public ViewModel.MutableVarHolder.IGetSubs GetSubs;
-            public override System.Collections.Immutable.ImmutableArray<Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT>> Invoke(GraphTypes.G graph)
+            public override System.Collections.Immutable.ImmutableArray<Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride>> Invoke(GraphTypes.Graph2 graph)
             {
                 return this.@this.getFastGraphs(graph, GetSubs);
             }
@@ -1559,35 +1559,35 @@ namespace GraphRendering
         /// Adds the transformation to the graph's own GPWT as (existing, transform). The geometry
         /// itself is not changed.
         /// </summary>
-        internal sealed class TransformFastGraph : FSharpFunc<Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT>, Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT>>
+        internal sealed class TransformFastGraph : FSharpFunc<Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride>, Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride>>
         {
             public GraphTypes.Transformation Transformation;
             internal TransformFastGraph(GraphTypes.Transformation transformation)
             {
                 this.Transformation = transformation;
             }
-            public override Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT> Invoke(Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT> tupledArg)
+            public override Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride> Invoke(Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride> tupledArg)
             {
                 ViewModel.FastGraphs.FastGraph graph = tupledArg.Item1;
-                ViewModel.FastGraphs.GPWT gpwt = tupledArg.Item2;
-                ViewModel.FastGraphs.GPWT transformGpwt = new ViewModel.FastGraphs.GPWT(null, null, null, FSharpValueOption<ViewModel.FastGraphs.MatrixTransform>.NewValueSome(ViewModel.FastGraphs.MatrixTransform.FromTransformation(Transformation)));
-                return new Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT>(graph, ViewModel.FastGraphs.GPWT.Combine(gpwt, transformGpwt));
+                ViewModel.FastGraphs.GraphStyleOverride gpwt = tupledArg.Item2;
+                ViewModel.FastGraphs.GraphStyleOverride transformGpwt = new ViewModel.FastGraphs.GraphStyleOverride(null, null, null, FSharpValueOption<ViewModel.FastGraphs.MatrixTransform>.NewValueSome(ViewModel.FastGraphs.MatrixTransform.FromTransformation(Transformation)));
+                return new Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride>(graph, ViewModel.FastGraphs.GraphStyleOverride.Combine(gpwt, transformGpwt));
             }
         }
 
         /// <summary>
         /// Straight line between two points, with default line ends and no style.
         /// </summary>
-        internal sealed class LineFromPoints : FSharpFunc<ValueTuple<GraphTypes.P, GraphTypes.P>, Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT>>
+        internal sealed class LineFromPoints : FSharpFunc<ValueTuple<GraphTypes.Point, GraphTypes.Point>, Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride>>
         {
             internal LineFromPoints()
             {
             }
-            public override Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT> Invoke(ValueTuple<GraphTypes.P, GraphTypes.P> points)
+            public override Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride> Invoke(ValueTuple<GraphTypes.Point, GraphTypes.Point> points)
             {
-                GraphTypes.P end = points.Item2;
-                GraphTypes.P start = points.Item1;
-                return new Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GPWT>(ViewModel.FastGraphs.FastGraph.NewLine(new ViewModel.FastGraphs.MachinePoint(start, null), new ViewModel.FastGraphs.MachinePoint(end, null), default(GraphTypes.LineEnd), default(GraphTypes.LineEnd), null, null), ViewModel.FastGraphs.GPWT.Empty);
+                GraphTypes.Point end = points.Item2;
+                GraphTypes.Point start = points.Item1;
+                return new Tuple<ViewModel.FastGraphs.FastGraph, ViewModel.FastGraphs.GraphStyleOverride>(ViewModel.FastGraphs.FastGraph.NewLine(new ViewModel.FastGraphs.MachinePoint(start, null), new ViewModel.FastGraphs.MachinePoint(end, null), default(GraphTypes.LineEnd), default(GraphTypes.LineEnd), null, null), ViewModel.FastGraphs.GraphStyleOverride.Empty);
             }
             internal static readonly LineFromPoints Instance = new LineFromPoints();
         }

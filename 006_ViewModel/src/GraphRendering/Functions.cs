@@ -15,6 +15,7 @@ namespace GraphRendering {
     using ViewModel.Question;
     using Unit = Microsoft.FSharp.Core.Unit;
     using FParseFail = TeX.Parse.FParseFail;
+    using QP = Questions.Question2;
     
     
     internal static class Functions {
@@ -67,29 +68,28 @@ namespace GraphRendering {
         }
         
         /// <summary>
-        /// IntervalBoundDisplayNames is only sized here, from bsf.Length, and is never filled, so
-        /// its entries stay null. The names are instead written into bsg in place and exposed as
-        /// IntervalBoundNames.
+        /// IntervalBoundDisplayNames is only sized here and is never filled, so its entries stay
+        /// null. The names are written into IntervalBoundNames instead.
         /// </summary>
         static Functions() {
             // The fixed order Closed, Open, Unbounded is the index order used wherever a bound is
             // looked up by position.
             IntervalBoundValues = new Intervals.IntervalBoundEnum[] {
                 Intervals.IntervalBoundEnum.Closed,
-                Intervals.IntervalBoundEnum.Open,
-                Intervals.IntervalBoundEnum.Unbounded
+                Intervals.IntervalBoundEnum.OpenBounded,
+                Intervals.IntervalBoundEnum.Infinite
             };
             AllIntervalBoundValues = IntervalsAndInequalitiesVM.allIntervalBoundEnums;
-            // bsf is checked for null, but the loop bound comes from bsg.Length. Each bsg slot is
-            // overwritten with azw applied to the bsf entry at the same index.
-            if (IntervalsAndInequalitiesVM.bsf == null) {
+            // Each name is the inequality symbol of the bound kind at the same index.
+            if (AllIntervalBoundValues == null) {
                 throw new ArgumentNullException("array");
             }
-            IntervalBoundDisplayNames = new string[IntervalsAndInequalitiesVM.bsf.Length];
-            for (int index = 0; index < IntervalsAndInequalitiesVM.bsg.Length; index = index + 1) {
-                IntervalsAndInequalitiesVM.bsg[index] = IntervalsAndInequalitiesVM.azw(IntervalsAndInequalitiesVM.bsf[index]);
+            IntervalBoundDisplayNames = new string[AllIntervalBoundValues.Length];
+            var names = new string[AllIntervalBoundValues.Length];
+            for (int index = 0; index < names.Length; index = index + 1) {
+                names[index] = IntervalsAndInequalitiesVM.IntervalBoundSymbol(AllIntervalBoundValues[index]);
             }
-            IntervalBoundNames = IntervalsAndInequalitiesVM.bsg;
+            IntervalBoundNames = names;
         }
         
         [Serializable()]
@@ -257,7 +257,7 @@ namespace GraphRendering {
             public override bool Invoke(bool beforeDue) {
                 if (this.@this.fullAccess) {
                     if (beforeDue) {
-                        return assignmentVm.ta.AssignmentSettings.AllowShowSolutionsBeforeDue;
+                        return assignmentVm.TestAssignment.AssignmentSettings.AllowShowSolutionsBeforeDue;
                     }
                     else {
                         return true;
@@ -281,7 +281,7 @@ namespace GraphRendering {
                     if (beforeDue) {
                         // Before the due time, anything except an Exam assignment is allowed.
                         // After it, exams are allowed too.
-                        return !((object)assignmentVm.ta.AssignmentSettings is Questions.AssignmentSettings.Exam);
+                        return !((object)assignmentVm.TestAssignment.AssignmentSettings is Questions.AssignmentSettings.Exam);
                     }
                     else {
                         return true;

@@ -6,12 +6,12 @@ using System.Runtime.CompilerServices;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Core.CompilerServices;
-using G = GraphTypes.G;
-using GC = GraphTypes.GC;
+using G = GraphTypes.Graph2;
+using GC = GraphTypes.GraphControl;
 using DraggablePoint = GraphTypes.DraggablePoint;
 using Transition = GraphTypes.Transition;
 using Figure = GraphTypes.Figure;
-using FT = EduTypes.FT;
+using FT = EduTypes.FormulaTerm;
 using Formula = Formulas.Formula;
 using Statement = Formulas.Statement;
 using UnivariateDataF = Formulas.UnivariateDataF;
@@ -197,7 +197,7 @@ internal static partial class GraphBindingHelpers
 
         public override FSharpValueOption<ValueTuple<char, double>> Invoke(GC g)
         {
-            FSharpFunc<double, ValueTuple<char, double>> fsharpFunc = new VarInitFromValue(this.@this, g);
+            FSharpFunc<double, ValueTuple<char, double>> fsharpFunc = new VarInitFromValue { @this = this.@this, Source = g };
             // A GC with no InitialFloat gives ValueNone, and then getInit is not consulted.
             return ValueOption.Map(fsharpFunc, g.InitialFloat);
         }

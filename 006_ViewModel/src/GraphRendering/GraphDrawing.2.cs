@@ -266,7 +266,7 @@ namespace GraphRendering
         /// Rebuilds the drawable paths for graphics entry i of t and swaps them into t.graphPaths
         /// at the same index. The index i must be valid for both t.graphics and t.graphPaths.
         /// </summary>
-        internal static void ReplaceGraphPath(ViewModel.Graph.GraphVM t, float skW, SkiaSharp.SKRect rect, float Ax, float Ay, Microsoft.FSharp.Core.FSharpFunc<double, float> toSKCoordX, Microsoft.FSharp.Core.FSharpFunc<double, float> toSKCoordY, Microsoft.FSharp.Core.FSharpFunc<GraphTypes.V2D, SkiaSharp.SKPoint> toSKPoint, Microsoft.FSharp.Core.FSharpFunc<ViewModel.FastGraphs.NativeGProperties, Microsoft.FSharp.Core.FSharpFunc<SkiaSharp.SKPaintStyle, SkiaSharp.SKPaint>> getPaintWithNgps, int i) {
+        internal static void ReplaceGraphPath(ViewModel.Graph.GraphVM t, float skW, SkiaSharp.SKRect rect, float Ax, float Ay, Microsoft.FSharp.Core.FSharpFunc<double, float> toSKCoordX, Microsoft.FSharp.Core.FSharpFunc<double, float> toSKCoordY, Microsoft.FSharp.Core.FSharpFunc<GraphTypes.Vector2D, SkiaSharp.SKPoint> toSKPoint, Microsoft.FSharp.Core.FSharpFunc<ViewModel.FastGraphs.NativeGProperties, Microsoft.FSharp.Core.FSharpFunc<SkiaSharp.SKPaintStyle, SkiaSharp.SKPaint>> getPaintWithNgps, int i) {
             var graphPaths = t.graphPaths;
             int j = i;
             // Item1 is the graph to draw and Item2 its properties; both are passed unchanged to

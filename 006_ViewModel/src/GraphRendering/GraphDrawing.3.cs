@@ -32,10 +32,10 @@ namespace GraphRendering
                 SkiaSharp.SKPoint perpendicular = SkiaExtensions.Rotate(u, (float)3.141592653589793 / 2f);
                 switch (Decoration)
                 {
-                    case GraphTypes.LineDecoration.SingleTick:
+                    case GraphTypes.LineDecoration.SingleDash:
                         GraphDrawing.AddTickMark(Graph, path, perpendicular, midPoint);
                         return null;
-                    case GraphTypes.LineDecoration.DoubleTick:
+                    case GraphTypes.LineDecoration.DoubleDash:
                         foreach (float offset in new float[]{ 4f, -4f })
                         {
                             // The two ticks sit 4 units either side of the midpoint along u,
@@ -235,7 +235,7 @@ namespace GraphRendering
                 }
                 SkiaSharp.SKPoint direction = normal.Item;
                 // The formula is rendered at a font size of 25.
-                CSharpMath.SkiaSharp.MathPainter mathPainter = GraphDrawing.CreateMathPainter(this.GraphVm, updating.GetTex(), this.Properties.skc, 25f);
+                CSharpMath.SkiaSharp.MathPainter mathPainter = GraphDrawing.CreateMathPainter(this.GraphVm, updating.GetTex(), this.Properties.SkiaColor, 25f);
                 Tuple<SkiaSharp.SKPoint, ViewModel.Graph.XTextAlign, ViewModel.Graph.YTextAlign> placement = GraphDrawing.MeasureLabelPlacement(this.GraphVm, direction, mathPainter);
                 ViewModel.Graph.YTextAlign yAlign = placement.Item3;
                 ViewModel.Graph.XTextAlign xAlign = placement.Item2;
@@ -357,7 +357,7 @@ namespace GraphRendering
         internal sealed class ProjectedPointSequence : Microsoft.FSharp.Core.CompilerServices.GeneratedSequenceBase<SkiaSharp.SKPoint>
         {
             
-            public readonly Microsoft.FSharp.Core.FSharpFunc<GraphTypes.V2D, SkiaSharp.SKPoint> toSKP;
+            public readonly Microsoft.FSharp.Core.FSharpFunc<GraphTypes.Vector2D, SkiaSharp.SKPoint> toSKP;
             
             public readonly System.Collections.Immutable.ImmutableArray<System.Tuple<double, double>> Points;
             
@@ -370,7 +370,7 @@ namespace GraphRendering
             [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
             public SkiaSharp.SKPoint current;
 
-            public ProjectedPointSequence(Microsoft.FSharp.Core.FSharpFunc<GraphTypes.V2D, SkiaSharp.SKPoint> toSKP, System.Collections.Immutable.ImmutableArray<System.Tuple<double, double>> points, System.Collections.Generic.IEnumerator<System.Tuple<double, double>> @enum, int pc, SkiaSharp.SKPoint current)
+            public ProjectedPointSequence(Microsoft.FSharp.Core.FSharpFunc<GraphTypes.Vector2D, SkiaSharp.SKPoint> toSKP, System.Collections.Immutable.ImmutableArray<System.Tuple<double, double>> points, System.Collections.Generic.IEnumerator<System.Tuple<double, double>> @enum, int pc, SkiaSharp.SKPoint current)
             {
                 this.toSKP = toSKP;
                 this.Points = points;
@@ -408,7 +408,7 @@ namespace GraphRendering
                     double y = point.Item2;
                     double x = point.Item1;
                     this.pc = 2;
-                    this.current = this.toSKP.Invoke(new GraphTypes.V2D(x, y));
+                    this.current = this.toSKP.Invoke(new GraphTypes.Vector2D(x, y));
                     return 1;
                 }
                 return this.Finish();
@@ -652,10 +652,10 @@ namespace GraphRendering
         [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
         [System.Runtime.CompilerServices.SpecialName]
         [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
-        internal sealed class V2DPointSequence : Microsoft.FSharp.Core.CompilerServices.GeneratedSequenceBase<GraphTypes.V2D>
+        internal sealed class V2DPointSequence : Microsoft.FSharp.Core.CompilerServices.GeneratedSequenceBase<GraphTypes.Vector2D>
         {
             
-            public readonly GraphTypes.V2D[] ps;
+            public readonly GraphTypes.Vector2D[] ps;
             
             [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
             public System.Collections.Generic.IEnumerator<int> @enum;
@@ -664,9 +664,9 @@ namespace GraphRendering
             public int pc;
             
             [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-            public GraphTypes.V2D current;
+            public GraphTypes.Vector2D current;
 
-            public V2DPointSequence(GraphTypes.V2D[] ps, System.Collections.Generic.IEnumerator<int> @enum, int pc, GraphTypes.V2D current)
+            public V2DPointSequence(GraphTypes.Vector2D[] ps, System.Collections.Generic.IEnumerator<int> @enum, int pc, GraphTypes.Vector2D current)
             {
                 this.ps = ps;
                 this.@enum = @enum;
@@ -674,7 +674,7 @@ namespace GraphRendering
                 this.current = current;
             }
             
-            public override int GenerateNext(ref System.Collections.Generic.IEnumerable<GraphTypes.V2D> next)
+            public override int GenerateNext(ref System.Collections.Generic.IEnumerable<GraphTypes.Vector2D> next)
             {
                 switch (this.pc)
                 {
@@ -683,7 +683,7 @@ namespace GraphRendering
                     case 2:
                         return this.MoveNextIndex();
                     case 3:
-                        this.current = default(GraphTypes.V2D);
+                        this.current = default(GraphTypes.Vector2D);
                         return 0;
                     default:
                         // The index range 1..Length-1 is copied into a list before iterating. For
@@ -712,7 +712,7 @@ namespace GraphRendering
                 this.pc = 3;
                 LanguagePrimitives.IntrinsicFunctions.Dispose<IEnumerator<int>>(this.@enum);
                 this.@enum = null;
-                this.current = default(GraphTypes.V2D);
+                this.current = default(GraphTypes.Vector2D);
                 return 0;
             }
             
@@ -730,7 +730,7 @@ namespace GraphRendering
                             LanguagePrimitives.IntrinsicFunctions.Dispose<IEnumerator<int>>(this.@enum);
                         }
                         this.pc = 3;
-                        this.current = default(GraphTypes.V2D);
+                        this.current = default(GraphTypes.Vector2D);
                     }
                     catch (System.Exception ex)
                     {
@@ -758,16 +758,16 @@ namespace GraphRendering
                 }
             }
             
-            public override GraphTypes.V2D LastGenerated
+            public override GraphTypes.Vector2D LastGenerated
             {
                 [System.Diagnostics.DebuggerNonUserCodeAttribute()]
                 get { return this.current; }
             }
 
             [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            public override System.Collections.Generic.IEnumerator<GraphTypes.V2D> GetFreshEnumerator()
+            public override System.Collections.Generic.IEnumerator<GraphTypes.Vector2D> GetFreshEnumerator()
             {
-                return new GraphDrawing.V2DPointSequence(this.ps, null, 0, default(GraphTypes.V2D));
+                return new GraphDrawing.V2DPointSequence(this.ps, null, 0, default(GraphTypes.Vector2D));
             }
         }
 

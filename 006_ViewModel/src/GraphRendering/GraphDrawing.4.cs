@@ -63,7 +63,7 @@ namespace GraphRendering{
 			public float Ay;
 			public FSharpFunc<double, float> toSKCoordX;
 			public FSharpFunc<double, float> toSKCoordY;
-			public FSharpFunc<GraphTypes.V2D, SkiaSharp.SKPoint> toSKPoint;
+			public FSharpFunc<GraphTypes.Vector2D, SkiaSharp.SKPoint> toSKPoint;
 			public FSharpFunc<ViewModel.FastGraphs.NativeGProperties, FSharpFunc<SkiaSharp.SKPaintStyle, SkiaSharp.SKPaint>> getPaintWithNgps;
 			public ViewModel.FastGraphs.NativeGProperties tupledArg1;
 			public FSUtils.ConcurrentCD tupledArg2;
@@ -71,7 +71,7 @@ namespace GraphRendering{
 			public FSharpFunc<double, Unit> setIterator;
 			public ViewModel.FastGraphs.FastGraph fg;
 			public int n;
-			public PaintableSweepEnumerator(ViewModel.Graph.GraphVM graph, float skW, SkiaSharp.SKRect rect, float Ax, float Ay, FSharpFunc<double, float> toSKCoordX, FSharpFunc<double, float> toSKCoordY, FSharpFunc<GraphTypes.V2D, SkiaSharp.SKPoint> toSKPoint, FSharpFunc<ViewModel.FastGraphs.NativeGProperties, FSharpFunc<SkiaSharp.SKPaintStyle, SkiaSharp.SKPaint>> getPaintWithNgps, ViewModel.FastGraphs.NativeGProperties tupledArg1, FSUtils.ConcurrentCD tupledArg2, char @var, FSharpFunc<double, Unit> setIterator, ViewModel.FastGraphs.FastGraph fg, int n) : base() {
+			public PaintableSweepEnumerator(ViewModel.Graph.GraphVM graph, float skW, SkiaSharp.SKRect rect, float Ax, float Ay, FSharpFunc<double, float> toSKCoordX, FSharpFunc<double, float> toSKCoordY, FSharpFunc<GraphTypes.Vector2D, SkiaSharp.SKPoint> toSKPoint, FSharpFunc<ViewModel.FastGraphs.NativeGProperties, FSharpFunc<SkiaSharp.SKPaintStyle, SkiaSharp.SKPaint>> getPaintWithNgps, ViewModel.FastGraphs.NativeGProperties tupledArg1, FSUtils.ConcurrentCD tupledArg2, char @var, FSharpFunc<double, Unit> setIterator, ViewModel.FastGraphs.FastGraph fg, int n) : base() {
 				this.graph = graph;
 				this.skW = skW;
 				this.rect = rect;
@@ -119,7 +119,7 @@ namespace GraphRendering{
 			public float Ay;
 			public FSharpFunc<double, float> toSKCoordX;
 			public FSharpFunc<double, float> toSKCoordY;
-			public FSharpFunc<GraphTypes.V2D, SkiaSharp.SKPoint> toSKPoint;
+			public FSharpFunc<GraphTypes.Vector2D, SkiaSharp.SKPoint> toSKPoint;
 			public FSharpFunc<ViewModel.FastGraphs.NativeGProperties, FSharpFunc<SkiaSharp.SKPaintStyle, SkiaSharp.SKPaint>> getPaintWithNgps;
 			public ViewModel.FastGraphs.NativeGProperties tupledArg1;
 			public FSUtils.ConcurrentCD tupledArg2;
@@ -129,7 +129,7 @@ namespace GraphRendering{
 			public MachineCalc.MachineCalc goesTo;
 			public MachineCalc.MachineCalc from;
 			public ViewModel.FastGraphs.FastGraph fg;
-			public PaintableRangeEnumerator(ViewModel.Graph.GraphVM graph, float skW, SkiaSharp.SKRect rect, float Ax, float Ay, FSharpFunc<double, float> toSKCoordX, FSharpFunc<double, float> toSKCoordY, FSharpFunc<GraphTypes.V2D, SkiaSharp.SKPoint> toSKPoint, FSharpFunc<ViewModel.FastGraphs.NativeGProperties, FSharpFunc<SkiaSharp.SKPaintStyle, SkiaSharp.SKPaint>> getPaintWithNgps, ViewModel.FastGraphs.NativeGProperties tupledArg1, FSUtils.ConcurrentCD tupledArg2, char @var, MachineCalc.MachineCalc step, FSharpFunc<double, Unit> setIterator, MachineCalc.MachineCalc goesTo, MachineCalc.MachineCalc from, ViewModel.FastGraphs.FastGraph fg) : base() {
+			public PaintableRangeEnumerator(ViewModel.Graph.GraphVM graph, float skW, SkiaSharp.SKRect rect, float Ax, float Ay, FSharpFunc<double, float> toSKCoordX, FSharpFunc<double, float> toSKCoordY, FSharpFunc<GraphTypes.Vector2D, SkiaSharp.SKPoint> toSKPoint, FSharpFunc<ViewModel.FastGraphs.NativeGProperties, FSharpFunc<SkiaSharp.SKPaintStyle, SkiaSharp.SKPaint>> getPaintWithNgps, ViewModel.FastGraphs.NativeGProperties tupledArg1, FSUtils.ConcurrentCD tupledArg2, char @var, MachineCalc.MachineCalc step, FSharpFunc<double, Unit> setIterator, MachineCalc.MachineCalc goesTo, MachineCalc.MachineCalc from, ViewModel.FastGraphs.FastGraph fg) : base() {
 				this.graph = graph;
 				this.skW = skW;
 				this.rect = rect;

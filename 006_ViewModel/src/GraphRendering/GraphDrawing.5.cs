@@ -8,30 +8,16 @@ using ViewModel;
 using ViewModel.Graph;
 using ViewModel.FastGraphs;
 
-using static Model.MathModule;
-using static Model.AlgebraTypes;
-using static Model.ProgramModule;
-using static Model.ProgramTypes;
-using static Model.MachineModule;
-using static Model.ConditionModule;
-using static Model.GraphSettingsModule;
-using static Model.GraphSizeModule;
 
-using static Model.ViewCommandModule;
-using static Model.SvgExportModule;
-using static Model.ComputationTypes;
-using static Model.ComputationModule;
-using static Model.Semanticizer1Module;
 
-using ViewModel.Commands;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
-using ViewModel.SomeControls;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Quotations;
 using GraphRendering;
 using SkiaSharp;
 using GraphTypes;
+using V2D = GraphTypes.Vector2D;
 
 namespace GraphRendering {
     using Boolean = System.Boolean;
@@ -189,7 +175,7 @@ namespace GraphRendering {
         /// Picks the draggable point of a graph only when that graph is shown at step gStep; hidden
         /// graphs give ValueNone.
         /// </summary>
-        internal sealed class DraggablePointSelector : FSharpFunc<Tuple<FastGraph, NativeGProperties, GAppear>, FSharpValueOption<(MutableFloat, MutableFloat, MachineDragOptions)>> {
+        internal sealed class DraggablePointSelectorAtStep : FSharpFunc<Tuple<FastGraph, NativeGProperties, GAppear>, FSharpValueOption<(MutableFloat, MutableFloat, MachineDragOptions)>> {
             public GraphVM @this;
             public int gStep;
 
@@ -206,7 +192,7 @@ namespace GraphRendering {
         /// <summary>
         /// Same rule as DraggablePointSelector, for toggle shapes.
         /// </summary>
-        internal sealed class ToggleShapeSelector : FSharpFunc<Tuple<FastGraph, NativeGProperties, GAppear>, FSharpValueOption<(char, FastShape, bool)>> {
+        internal sealed class ToggleShapeSelectorAtStep : FSharpFunc<Tuple<FastGraph, NativeGProperties, GAppear>, FSharpValueOption<(char, FastShape, bool)>> {
             public GraphVM @this;
             public int gStep;
 
@@ -223,7 +209,7 @@ namespace GraphRendering {
         /// <summary>
         /// Same rule as DraggablePointSelector, for toggle statements.
         /// </summary>
-        internal sealed class ToggleStatementSelector : FSharpFunc<Tuple<FastGraph, NativeGProperties, GAppear>, FSharpValueOption<(char, UpdatingCondition)>> {
+        internal sealed class ToggleStatementSelectorAtStep : FSharpFunc<Tuple<FastGraph, NativeGProperties, GAppear>, FSharpValueOption<(char, UpdatingCondition)>> {
             public GraphVM @this;
             public int gStep;
 
@@ -248,11 +234,11 @@ namespace GraphRendering {
                 FastGraph graph = entry.Item1;
                 NativeGProperties properties = entry.Item2;
                 // Graphs without a transform report only their own Params.
-                FSharpValueOption<FastTransform> transform = properties.ts;
+                FSharpValueOption<FastTransform> transform = properties.FastTransform;
                 if (transform.IsNone) {
                     return graph.Params;
                 }
-                return graph.Params + transform.Item.auq;
+                return graph.Params + transform.Item.Variables;
             }
 
             /// <summary>

@@ -108,7 +108,7 @@ namespace GraphRendering
         internal static FSharpFunc<int, Microsoft.FSharp.Core.Unit> CreateVariableUpdater(ViewModel.Graph.GraphVM @this, MachineCalc.MCUpdate mcu)
         {
             var t = @this;
-            return new MCUpdateInvoker(mcu, t);
+            return new GraphInvalidationUpdater { mcu = mcu, @this = t };
         }
 
         internal static bool SetVariableAndRefresh(ViewModel.Graph.GraphVM @this, char variable, double value)
@@ -133,7 +133,7 @@ namespace GraphRendering
             }
             // The method returns true when any affected graph matches, or when the bounds changed.
             // Either of these means a redraw is needed.
-            var linesRelevant = ArrayModule.Exists(new GraphVariableMatcher(t), graphsToUpdate);
+            var linesRelevant = ArrayModule.Exists(new GraphAppearingPredicate { @this = t }, graphsToUpdate);
             if (linesRelevant)
             {
                 return true;
@@ -144,7 +144,7 @@ namespace GraphRendering
         internal static void QueueInvalidateIfChanged(ViewModel.Graph.GraphVM @this, ImmutableArray<ValueTuple<char, double>> l)
         {
             var t = @this;
-            var lookups = FSUtils.ImmArray.map(new CharValueFilter(@this), l);
+            var lookups = FSUtils.ImmArray.map(new CharValueFilter { @this = @this }, l);
             // An invalidate is queued at most once per call, and only if at least one incoming
             // value passes the filter.
             if (SeqModule.Exists(IdentityBool.Instance, lookups))
@@ -168,7 +168,7 @@ namespace GraphRendering
             bb0.YAxisSettings = bb0.getYAS();
             t.axesValid = false;
             var source = t.graphics;
-            SeqModule.IterateIndexed(new GraphAppearanceUpdater(t, mcu), source);
+            SeqModule.IterateIndexed(new GraphAppearanceUpdater { @this = t, McUpdate = mcu }, source);
             // The graph map is rebuilt after the appearance updates, so that it reflects the
             // refreshed graphics.
             t.graphMap = t.getGraphMap();
@@ -228,16 +228,16 @@ namespace GraphRendering
             return initialValues.ToImmutable();
         }
 
-        internal static FSharpFunc<GraphTypes.V2D, SKPoint> CreateCoordinateTransform(FSharpFunc<double, float> toSKCoordX, FSharpFunc<double, float> toSKCoordY, ViewModel.FastGraphs.FastTransform ft)
+        internal static FSharpFunc<GraphTypes.Vector2D, SKPoint> CreateCoordinateTransform(FSharpFunc<double, float> toSKCoordX, FSharpFunc<double, float> toSKCoordY, ViewModel.FastGraphs.FastTransform ft)
         {
             var toSKCoordX0 = toSKCoordX;
             var toSKCoordY0 = toSKCoordY;
-            double a00 = ft.a00.Calculate();
-            double a01 = ft.a01.Calculate();
-            double a02 = ft.a02.Calculate();
-            double a10 = ft.a10.Calculate();
-            double a11 = ft.a11.Calculate();
-            double a12 = ft.a12.Calculate();
+            double a00 = ft.Calc00.Calculate();
+            double a01 = ft.Calc01.Calculate();
+            double a02 = ft.Calc02.Calculate();
+            double a10 = ft.Calc10.Calculate();
+            double a11 = ft.Calc11.Calculate();
+            double a12 = ft.Calc12.Calculate();
             return new AffineToSkMapper(toSKCoordX0, toSKCoordY0, a00, a01, a02, a10, a11, a12);
         }
 
@@ -256,19 +256,19 @@ namespace GraphRendering
             {
                 // If the previous point was inside but the pen had not drawn, the path starts a
                 // new contour there. Without this, LineTo would continue from an older contour.
-                if (state.auz && !state.ava)
+                if (state.Inside && !state.CurrDrawnTo)
                 {
-                    path.MoveTo(state.auy);
+                    path.MoveTo(state.CurrentPoint);
                 }
 
-                if (state.auz && ptWithinBound)
+                if (state.Inside && ptWithinBound)
                 {
                     path.LineTo(point);
                 }
-                else if (state.auz || ptWithinBound || !skipOutside)
+                else if (state.Inside || ptWithinBound || !skipOutside)
                 {
                     var lineNewPen = new PathLineAppender(path, state);
-                    var lastPoint = state.auy;
+                    var lastPoint = state.CurrentPoint;
                     var intersection = ViewModel.Graph.GraphVM.constrainedLine(rect, lastPoint, point, false, false);
                     Microsoft.FSharp.Core.ValueOption.Iterate(lineNewPen, intersection);
                 }
@@ -287,7 +287,7 @@ namespace GraphRendering
 
         internal static SKPaint CreateStrokePaint(ViewModel.Graph.GraphVM t, ViewModel.FastGraphs.NativeGProperties style, SKPaintStyle skps)
         {
-            SKColor col = style.skc;
+            SKColor col = style.SkiaColor;
             float weight = style.lineWidth * t.scale;
             SKPaint basicRes;
             var skp = new SKPaint();
@@ -298,7 +298,7 @@ namespace GraphRendering
             basicRes = skp;
             switch (style.lineStyle)
             {
-                case GraphTypes.LineStyle.Solid:
+                case GraphTypes.LineStyle.Normal:
                     {
                         return basicRes;
                     }
@@ -475,7 +475,7 @@ namespace GraphRendering
             return new ViewModel.Graph.RetainedPaintable(ViewModel.Graph.RetainedObject.NewRMaths(painter, new SKPoint(xComponent + 0f, yComponent + position.Y)), possibleRotation);
         }
 
-        internal static ViewModel.Graph.DrawingState TraceCurveSegments(ViewModel.Graph.GraphVM t, SKRect rect, ViewModel.FastGraphs.MachinePoint machinePoint, SKPath path, ViewModel.Graph.DrawingState initialState, bool forceDraw, bool largeRadius, bool appendSegments, double start, double end, FSharpFunc<GraphTypes.V2D, SKPoint> toSkPoint)
+        internal static ViewModel.Graph.DrawingState TraceCurveSegments(ViewModel.Graph.GraphVM t, SKRect rect, ViewModel.FastGraphs.MachinePoint machinePoint, SKPath path, ViewModel.Graph.DrawingState initialState, bool forceDraw, bool largeRadius, bool appendSegments, double start, double end, FSharpFunc<GraphTypes.Vector2D, SKPoint> toSkPoint)
         {
             var rect0 = rect;
             // Each call samples the interval at 100 equal steps and never evaluates start itself;
@@ -496,7 +496,7 @@ namespace GraphRendering
                 // if the segment from the last point crosses the rectangle no more than the clip
                 // test allows. Otherwise the step is retraced more finely.
                 if (IsWithinTolerance(appendSegments, searchRadiusSquared, drawingState, skp)
-                    || ViewModel.Graph.GraphVM.constrainedLine(rect0, drawingState.contents.auy, skp, false, false).Tag == 0)
+                    || ViewModel.Graph.GraphVM.constrainedLine(rect0, drawingState.contents.CurrentPoint, skp, false, false).Tag == 0)
                 {
                     drawingState.contents = UpdateDrawingState(rect0, path, appendSegments, drawingState.contents, skp, true);
                 }

@@ -8,6 +8,7 @@ using System.Drawing;
 using System.Linq;
 using FSUtils;
 using GraphTypes;
+using V2D = GraphTypes.Vector2D;
 using SkiaSharp;
 using CSharpMath.SkiaSharp;
 using Mathematics.SymbolicAlgebra.Substitution;
@@ -132,11 +133,11 @@ internal static RetainedPaintable[] CreateLineEndPaintables(GraphVM t, SKRect re
 	SKPaint fillPaint;
 	float r;
 	switch( lineEnd ) {
-		case LineEnd.Continuous:
-		case LineEnd.None:
+		case LineEnd.Infinite:
+		case LineEnd.Normal:
 			return new RetainedPaintable[0];
-		case LineEnd.HollowCircle:
-			fillPaint = CreateSolidPaint( ngps.skc );
+		case LineEnd.ClosedEnd:
+			fillPaint = CreateSolidPaint( ngps.SkiaColor );
 			r = 6f * t.scale;
 			return new RetainedPaintable[1]
 			{
@@ -145,7 +146,7 @@ internal static RetainedPaintable[] CreateLineEndPaintables(GraphVM t, SKRect re
 		// The disk is painted twice: first filled with the background colour to hide what lies
 		// under it, then outlined with the line paint. Reversing the order would cover the
 		// outline.
-		case LineEnd.HollowDisk:
+		case LineEnd.OpenEnd:
 		{
 			Color color = t.mBB.Bounds.BackgroundCol;
 			fillPaint = CreateSolidPaint( new SKColor( color.R, color.G, color.B ) );
@@ -482,7 +483,7 @@ internal sealed class GraphInvalidationUpdater : FSharpFunc<int, Unit>
 		Tuple<FastGraph, NativeGProperties, GAppear> tuple = @this.graphics[i];
 		NativeGProperties item = tuple.Item2;
 		FastGraph item2 = tuple.Item1;
-		FSharpValueOption<FastTransform> ts = item.ts;
+		FSharpValueOption<FastTransform> ts = item.FastTransform;
 		FastTransformUpdater updater = new FastTransformUpdater( mcu );
 		// The optional transform gets the same update as the graph, so the two stay consistent.
 		if(ts.IsSome)

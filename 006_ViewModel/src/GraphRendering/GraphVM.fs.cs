@@ -4,6 +4,7 @@ using CSharpMath.SkiaSharp;
 using EduTypes;
 using FSUtils;
 using GraphTypes;
+using V2D = GraphTypes.Vector2D;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Model;
@@ -45,7 +46,7 @@ namespace GraphRendering
                     {
                         // On a regular axis, x=0 is where the axis line itself sits, so the grid
                         // line there is skipped to avoid drawing over it.
-                        if (j == 0 && t.mBB.Bounds.YAxisSettings.AxisType == AxisType.Regular)
+                        if (j == 0 && t.mBB.Bounds.YAxisSettings.AxisType == AxisType.Shown)
                         {
                             continue;
                         }
@@ -65,7 +66,7 @@ namespace GraphRendering
                     int yMaxIdx = (int)Math.Floor(t.mBB.YAxisSettings.max / spacingy);
                     for (int k = yMinIdx; k <= yMaxIdx; k++)
                     {
-                        if (k == 0 && t.mBB.Bounds.XAxisSettings.AxisType == AxisType.Regular)
+                        if (k == 0 && t.mBB.Bounds.XAxisSettings.AxisType == AxisType.Shown)
                         {
                             continue;
                         }
@@ -133,7 +134,7 @@ namespace GraphRendering
             FSharpValueOption<ValueTuple<SKPoint, SKPoint>> xAxisLine;
             switch (t.mBB.XAxisSettings.aType)
             {
-                case AxisType.Regular:
+                case AxisType.Shown:
                     // A regular axis is drawn through y=0 only when 0 lies inside the visible y
                     // range. Otherwise it is left out, and the numbers fall back to the clamped
                     // zero position.
@@ -148,10 +149,10 @@ namespace GraphRendering
                         xAxisLine = FSharpValueOption<ValueTuple<SKPoint, SKPoint>>.ValueNone;
                     }
                     break;
-                case AxisType.Left:
+                case AxisType.Hidden:
                     xAxisLine = FSharpValueOption<ValueTuple<SKPoint, SKPoint>>.ValueNone;
                     break;
-                case AxisType.Right:
+                case AxisType.External:
                     // A "Right" axis type pins the x axis to the bottom edge instead of to zero.
                     xAxisLine =
                       FSharpValueOption<ValueTuple<SKPoint, SKPoint>>.NewValueSome(new ValueTuple<SKPoint, SKPoint>(new SKPoint(rect.Left, rect.Bottom),
@@ -165,7 +166,7 @@ namespace GraphRendering
             FSharpValueOption<ValueTuple<SKPoint, SKPoint>> yAxisLine;
             switch (t.mBB.YAxisSettings.aType)
             {
-                case AxisType.Regular:
+                case AxisType.Shown:
                     if (t.mBB.XAxisSettings.min <= 0.0 && t.mBB.XAxisSettings.max >= 0.0)
                     {
                         yAxisLine =
@@ -177,10 +178,10 @@ namespace GraphRendering
                         yAxisLine = FSharpValueOption<ValueTuple<SKPoint, SKPoint>>.ValueNone;
                     }
                     break;
-                case AxisType.Left:
+                case AxisType.Hidden:
                     yAxisLine = FSharpValueOption<ValueTuple<SKPoint, SKPoint>>.ValueNone;
                     break;
-                case AxisType.Right:
+                case AxisType.External:
                     yAxisLine =
                       FSharpValueOption<ValueTuple<SKPoint, SKPoint>>.NewValueSome(new ValueTuple<SKPoint, SKPoint>(new SKPoint(rect.Left, rect.Bottom),
                                                                                                                     new SKPoint(rect.Left, rect.Top)));
@@ -219,7 +220,7 @@ namespace GraphRendering
                         double spacingx = range.Item1;
                         for (int j = range.Item2; j <= range.Item3; j++)
                         {
-                            if (j == 0 && t.mBB.Bounds.YAxisSettings.AxisType == AxisType.Regular)
+                            if (j == 0 && t.mBB.Bounds.YAxisSettings.AxisType == AxisType.Shown)
                             {
                                 continue;
                             }
@@ -245,7 +246,7 @@ namespace GraphRendering
                         double spacingy = range.Item1;
                         for (int j = range.Item2; j <= range.Item3; j++)
                         {
-                            if (j == 0 && t.mBB.Bounds.XAxisSettings.AxisType == AxisType.Regular)
+                            if (j == 0 && t.mBB.Bounds.XAxisSettings.AxisType == AxisType.Shown)
                             {
                                 continue;
                             }
@@ -320,7 +321,7 @@ namespace GraphRendering
                         // The number 0 is left out where both axes cross, so the two zero labels
                         // do not clash. It is kept only when the axis is pinned to an edge
                         // ("Right" type).
-                        if (j == 0 && t.mBB.XAxisSettings.aType != AxisType.Right)
+                        if (j == 0 && t.mBB.XAxisSettings.aType != AxisType.External)
                         {
                             continue;
                         }
@@ -335,7 +336,7 @@ namespace GraphRendering
                     double spacingy = range.Item1;
                     for (int j = range.Item2; j <= range.Item3; j++)
                     {
-                        if (j == 0 && t.mBB.YAxisSettings.aType != AxisType.Right)
+                        if (j == 0 && t.mBB.YAxisSettings.aType != AxisType.External)
                         {
                             continue;
                         }
@@ -355,7 +356,7 @@ namespace GraphRendering
         {
             // Skips drawing once disposal has been requested, so resources already handed to the
             // tracker are never used.
-            if (disposeTracker.DisposedRequested)
+            if (disposeTracker.IsDisposed)
             {
                 return;
             }
@@ -367,16 +368,16 @@ namespace GraphRendering
             RetainedObject source = rp.RetainedSource;
             if (source is RetainedObject.REllipse e)
             {
-                canvas.DrawOval(e.Item1, e.Item2);
+                canvas.DrawOval(e.item1, e.item2);
             }
             else if (source is RetainedObject.RPath path)
             {
-                canvas.DrawPath(path.Item1, path.Item2);
+                canvas.DrawPath(path.item1, path.item2);
             }
             else if (source is RetainedObject.RMaths maths)
             {
-                SKPoint point = maths.Item2;
-                maths.Item1.Draw(canvas, point.X, point.Y);
+                SKPoint point = maths.item2;
+                maths.item1.Draw(canvas, point.X, point.Y);
             }
 
             if (rp.matrix.IsSome)
@@ -396,13 +397,13 @@ namespace GraphRendering
         {
             // A path that is not yet open (ava false) needs a MoveTo to the previous inside point
             // before any LineTo. Otherwise the first segment would start from the path origin.
-            if (drawState.auz && !drawState.ava)
+            if (drawState.Inside && !drawState.CurrDrawnTo)
             {
-                path.MoveTo(drawState.auy);
+                path.MoveTo(drawState.CurrentPoint);
             }
 
             FSharpValueOption<Tuple<SKPoint, SKPoint>> _;
-            if (drawState.auz)
+            if (drawState.Inside)
             {
                 if (nextInside)
                 {
@@ -412,7 +413,7 @@ namespace GraphRendering
 
                 // Leaving the area. The line is drawn only as far as where the segment crosses
                 // rect, then the outside point is clamped onto the edge.
-                SKPoint from = drawState.auy;
+                SKPoint from = drawState.CurrentPoint;
                 _ =
                   GraphVM.constrainedLine(rect, from,
                                           nextPoint, false,
@@ -429,7 +430,7 @@ namespace GraphRendering
             // drawn. If the segment never meets rect, nothing is added and the step is dropped.
             if (nextInside)
             {
-                SKPoint drawStatesLast = drawState.auy;
+                SKPoint drawStatesLast = drawState.CurrentPoint;
                 _ =
                   GraphVM.constrainedLine(rect, drawStatesLast,
                                           nextPoint, false, false);
@@ -446,7 +447,7 @@ namespace GraphRendering
             // across rect is still drawn.
             if (!shortLines)
             {
-                SKPoint from = drawState.auy;
+                SKPoint from = drawState.CurrentPoint;
                 _ =
                   GraphVM.constrainedLine(rect, from,
                                           nextPoint, false,
@@ -466,8 +467,8 @@ namespace GraphRendering
         /// </summary>
         internal static bool IsWithinTolerance(bool fill, float tolerance, FSharpRef<DrawingState> a, SKPoint skp)
         {
-            return Math.Abs(skp.X - (a.contents.auy.X)) +
-                 Math.Abs(skp.Y - (a.contents.auy.Y)) <
+            return Math.Abs(skp.X - (a.contents.CurrentPoint.X)) +
+                 Math.Abs(skp.Y - (a.contents.CurrentPoint.Y)) <
                  tolerance || fill;
         }
 

@@ -74,39 +74,39 @@ namespace GraphRendering {
       FormulaInputKeypadVM.MINUS = FSharpOption<KD>.Some(FormulaInputKeypadVM.arithGrey("−", K.Minus));
       FormulaInputKeypadVM.DOT   = FSharpOption<KD>.Some(FormulaInputKeypadVM.arithWhite("·", K.Decimal));
 
-      FormulaInputKeypadVM.E  = FormulaInputKeypadVM.math("e", Keys(K.SmallE), KDFontSize.Standard);
-      FormulaInputKeypadVM.PI = FormulaInputKeypadVM.math("𝜋", Keys(K.SmallPi), KDFontSize.Standard);
+      FormulaInputKeypadVM.EulerKey = FormulaInputKeypadVM.MathKey("e", Keys(K.SmallE), KDFontSize.Standard);
+      FormulaInputKeypadVM.PiKey = FormulaInputKeypadVM.MathKey("𝜋", Keys(K.SmallPi), KDFontSize.Standard);
 
       FormulaInputKeypadVM.LEFT  = FormulaInputKeypadVM.greySymbol("\uE82C", K.Left);
       FormulaInputKeypadVM.RIGHT = FormulaInputKeypadVM.greySymbol("\uE82D", K.Right);
 
       // Brackets typed on their own, unlike the function keys, which insert both brackets
       // together.
-      FormulaInputKeypadVM.LBKT = FormulaInputKeypadVM.grey("(", K.LeftRoundBracket);
-      FormulaInputKeypadVM.RBKT = FormulaInputKeypadVM.grey(")", K.RightRoundBracket);
+      FormulaInputKeypadVM.LeftBracketKey = FormulaInputKeypadVM.GreyKey("(", K.LeftRoundBracket);
+      FormulaInputKeypadVM.RightBracketKey = FormulaInputKeypadVM.GreyKey(")", K.RightRoundBracket);
 
       FormulaInputKeypadVM.BSPACE = FormulaInputKeypadVM.greySmall("DEL", K.Backspace);
       FormulaInputKeypadVM.CLEAR  = FormulaInputKeypadVM.greySmall("AC", K.Clear);
 
-      FormulaInputKeypadVM.SQRT    = FormulaInputKeypadVM.math("√", sqrt, KDFontSize.Standard);
+      FormulaInputKeypadVM.SqrtKey = FormulaInputKeypadVM.MathKey("√", sqrt, KDFontSize.Standard);
       // Power opens the exponent, 2 fills it and Right leaves it, so the cursor is back on the
       // baseline after the key.
-      FormulaInputKeypadVM.SQUARED = FormulaInputKeypadVM.math("𝑥²", Keys(K.Power, K.D2, K.Right), KDFontSize.Standard);
-      FormulaInputKeypadVM.POW     = FormulaInputKeypadVM.math("𝑥ⁿ", Keys(K.Power), KDFontSize.Standard);
-      FormulaInputKeypadVM.LN      = FormulaInputKeypadVM.math("ln", ln, KDFontSize.Standard);
-      FormulaInputKeypadVM.FACT    = FormulaInputKeypadVM.math("!", Keys(K.Factorial), KDFontSize.Standard);
-      FormulaInputKeypadVM.LOGBASE = FormulaInputKeypadVM.math("log", logBase, KDFontSize.Standard);
-      FormulaInputKeypadVM.MOD     = FormulaInputKeypadVM.math("\uE821", abs, KDFontSize.VerySmall);
+      FormulaInputKeypadVM.SQUARED = FormulaInputKeypadVM.MathKey("𝑥²", Keys(K.Power, K.D2, K.Right), KDFontSize.Standard);
+      FormulaInputKeypadVM.POW     = FormulaInputKeypadVM.MathKey("𝑥ⁿ", Keys(K.Power), KDFontSize.Standard);
+      FormulaInputKeypadVM.LnKey   = FormulaInputKeypadVM.MathKey("ln", ln, KDFontSize.Standard);
+      FormulaInputKeypadVM.FACT    = FormulaInputKeypadVM.MathKey("!", Keys(K.Factorial), KDFontSize.Standard);
+      FormulaInputKeypadVM.LOGBASE = FormulaInputKeypadVM.MathKey("log", logBase, KDFontSize.Standard);
+      FormulaInputKeypadVM.MOD     = FormulaInputKeypadVM.MathKey("\uE821", abs, KDFontSize.VerySmall);
 
-      FormulaInputKeypadVM.SIN  = FormulaInputKeypadVM.math("sin", sin, KDFontSize.Small);
-      FormulaInputKeypadVM.COS  = FormulaInputKeypadVM.math("cos", cos, KDFontSize.Small);
-      FormulaInputKeypadVM.TAN  = FormulaInputKeypadVM.math("tan", tan, KDFontSize.Small);
-      FormulaInputKeypadVM.ASIN = FormulaInputKeypadVM.math("sin⁻¹", asin, KDFontSize.VerySmall);
-      FormulaInputKeypadVM.ACOS = FormulaInputKeypadVM.math("cos⁻¹", acos, KDFontSize.VerySmall);
-      FormulaInputKeypadVM.ATAN = FormulaInputKeypadVM.math("tan⁻¹", atan, KDFontSize.VerySmall);
-      FormulaInputKeypadVM.HSIN = FormulaInputKeypadVM.math("sinh", sinh, KDFontSize.VerySmall);
-      FormulaInputKeypadVM.HCOS = FormulaInputKeypadVM.math("cosh", cosh, KDFontSize.VerySmall);
-      FormulaInputKeypadVM.HTAN = FormulaInputKeypadVM.math("tanh", tanh, KDFontSize.VerySmall);
+      FormulaInputKeypadVM.SIN  = FormulaInputKeypadVM.MathKey("sin", sin, KDFontSize.Small);
+      FormulaInputKeypadVM.COS  = FormulaInputKeypadVM.MathKey("cos", cos, KDFontSize.Small);
+      FormulaInputKeypadVM.TAN  = FormulaInputKeypadVM.MathKey("tan", tan, KDFontSize.Small);
+      FormulaInputKeypadVM.ASIN = FormulaInputKeypadVM.MathKey("sin⁻¹", asin, KDFontSize.VerySmall);
+      FormulaInputKeypadVM.ACOS = FormulaInputKeypadVM.MathKey("cos⁻¹", acos, KDFontSize.VerySmall);
+      FormulaInputKeypadVM.ATAN = FormulaInputKeypadVM.MathKey("tan⁻¹", atan, KDFontSize.VerySmall);
+      FormulaInputKeypadVM.HSIN = FormulaInputKeypadVM.MathKey("sinh", sinh, KDFontSize.VerySmall);
+      FormulaInputKeypadVM.HCOS = FormulaInputKeypadVM.MathKey("cosh", cosh, KDFontSize.VerySmall);
+      FormulaInputKeypadVM.HTAN = FormulaInputKeypadVM.MathKey("tanh", tanh, KDFontSize.VerySmall);
 
       // Typed words that are turned into the matching key presses.
       FormulaInputVM.replacements =
@@ -135,7 +135,7 @@ namespace GraphRendering {
       }
 
       public override KD Invoke(char c) {
-        return FormulaInputKeypadVM.@var(c);
+        return FormulaInputKeypadVM.VariableKey(c);
       }
     }
 

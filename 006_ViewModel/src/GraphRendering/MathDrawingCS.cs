@@ -184,7 +184,7 @@ TargetY=targetY;
 /// minimised over t.
 /// </summary>
 public override double Invoke(double t) {
-GraphTypes.V2D position=Point.CalculateWith(t);
+GraphTypes.Vector2D position=Point.CalculateWith(t);
 return ( (position.X - TargetX) * (position.X - TargetX)) + ( (position.Y - TargetY) * (position.Y - TargetY));
 }
 }
@@ -235,7 +235,7 @@ FSharpFunc<double,double> distance=new ParametricDistance(parametric,snappedX,sn
 // Searches the parameter range [tMin, tMax] for the t whose curve point lies nearest the snapped
 // pointer position; the point then moves to that curve position instead of the raw pointer.
 tBest=Mathematics.Numeric.minimum(distance,tMin,tMax,4,20);
-GraphTypes.V2D result=parametric.CalculateWith(tBest);
+GraphTypes.Vector2D result=parametric.CalculateWith(tBest);
 ImmutableArray<ValueTuple<char,double>> xValues=GraphDrawing.BuildDraggedPoints(Graph,xVar,result.X,mutableX);
 ImmutableArray<ValueTuple<char,double>> yValues=GraphDrawing.BuildDraggedPoints(Graph,yVar,result.Y,mutableY);
 Graph.mutables.TrySetVars(xValues.AddRange(yValues));
@@ -334,7 +334,7 @@ return ( ( ScaleY * ((float)y) ) + OffsetY);
 }
 
 [global::System.Serializable]      
-internal sealed class ToSkPointMapper : FSharpFunc<GraphTypes.V2D,SKPoint> {
+internal sealed class ToSkPointMapper : FSharpFunc<GraphTypes.Vector2D,SKPoint> {
 public   FSharpFunc<double,float> toSKCoordX;
 public   FSharpFunc<double,float> toSKCoordY;
 [global::System.Diagnostics.DebuggerNonUserCode( )]
@@ -343,7 +343,7 @@ this.toSKCoordX=toSKCoordX;
 this.toSKCoordY=toSKCoordY;
 }
 
-public override SKPoint Invoke(GraphTypes.V2D p) {
+public override SKPoint Invoke(GraphTypes.Vector2D p) {
 return new SKPoint(toSKCoordX.Invoke(p.X),toSKCoordY.Invoke(p.Y));
 }
 }
@@ -528,7 +528,7 @@ return new PaintableSequence(Graph,null,null,0,null);
 }
 
 [global::System.Serializable]      
-internal sealed class AffineToSkMapper : FSharpFunc<GraphTypes.V2D,SKPoint> {
+internal sealed class AffineToSkMapper : FSharpFunc<GraphTypes.Vector2D,SKPoint> {
 [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
 public   FSharpFunc<double,float> toSKCoordX;
 [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
@@ -551,9 +551,9 @@ this.M11=m11;
 this.M12=m12;
 }
 
-public override SKPoint Invoke(GraphTypes.V2D v2D) {
+public override SKPoint Invoke(GraphTypes.Vector2D v2D) {
 // Applies the 2x3 affine matrix in graph space first, then maps the result to canvas coordinates.
-GraphTypes.V2D transformed=new GraphTypes.V2D(( (M00*v2D.X)+( M01*v2D.Y) ) + M02,( (M10*v2D.X)+( M11*v2D.Y) ) + M12);
+GraphTypes.Vector2D transformed=new GraphTypes.Vector2D(( (M00*v2D.X)+( M01*v2D.Y) ) + M02,( (M10*v2D.X)+( M11*v2D.Y) ) + M12);
 return new SKPoint(toSKCoordX.Invoke(transformed.X),toSKCoordY.Invoke(transformed.Y));
 }
 }
@@ -575,7 +575,7 @@ var s=tupledArg.Item1;
 var e=tupledArg.Item2;
 // When tupledArg2.auz is set, the segment continues from the current path end without a MoveTo, so
 // consecutive segments join into one contour.
-if(!( tupledArg2.auz)){
+if(!( tupledArg2.Inside)){
 tupledArg0.MoveTo(s);
 }
 tupledArg0.LineTo(e);

@@ -5,7 +5,7 @@ using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Core.CompilerServices;
 using Gjallarhorn;
-using Model.ApiMessage;
+using static Model.ApiMessage;
 using Model.UsersAndInstitutions;
 
 namespace GraphRendering
@@ -80,6 +80,7 @@ namespace GraphRendering
         internal sealed partial class RoleToStatusMapper : FSharpFunc<Tuple<User, Role>, Tuple<User, InstitutionalStatus>>
         {
             public ViewModel.Members.MembersVM viewModel;
+            internal RoleToStatusMapper(ViewModel.Members.MembersVM viewModel_) { this.viewModel = viewModel_; }
 
             public override Tuple<User, InstitutionalStatus> Invoke(Tuple<User, Role> tupledArg)
             {
@@ -95,6 +96,7 @@ namespace GraphRendering
         internal sealed partial class InstitutionUsersHandler : FSharpFunc<Response, FSharpAsync<Unit>>
         {
             public ViewModel.Members.MembersVM viewModel;
+            internal InstitutionUsersHandler(ViewModel.Members.MembersVM viewModel_) { this.viewModel = viewModel_; }
 
             public override FSharpAsync<Unit> Invoke(Response _arg1)
             {
@@ -140,6 +142,7 @@ namespace GraphRendering
         internal sealed partial class FetchInstitutionUsersAsync : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             public ViewModel.Members.MembersVM viewModel;
+            internal FetchInstitutionUsersAsync(ViewModel.Members.MembersVM viewModel_) { this.viewModel = viewModel_; }
 
             public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
@@ -695,6 +698,7 @@ namespace GraphRendering
         internal sealed partial class ClassUsersResponseHandler : FSharpFunc<FSharpResult<Tuple<User, Role>[], string>, FSharpAsync<Unit>>
         {
             public ViewModel.Members.MembersAdminVM viewModel;
+            internal ClassUsersResponseHandler(ViewModel.Members.MembersAdminVM viewModel_) { this.viewModel = viewModel_; }
 
             public override FSharpAsync<Unit> Invoke(FSharpResult<Tuple<User, Role>[], string> _arg1)
             {
@@ -874,6 +878,7 @@ namespace GraphRendering
         internal sealed partial class ClassUsersResultHandler : FSharpFunc<FSharpResult<Tuple<User, Role>[], string>, FSharpAsync<Unit>>
         {
             public ViewModel.Members.ClassMembersVM viewModel;
+            internal ClassUsersResultHandler(ViewModel.Members.ClassMembersVM viewModel_) { this.viewModel = viewModel_; }
 
             public override FSharpAsync<Unit> Invoke(FSharpResult<Tuple<User, Role>[], string> _arg1)
             {
@@ -933,6 +938,7 @@ namespace GraphRendering
         internal sealed partial class RemoveUserFromClassResponseHandler : FSharpFunc<Response, FSharpAsync<Unit>>
         {
             public ViewModel.Members.ClassMembersVM viewModel;
+            internal RemoveUserFromClassResponseHandler(ViewModel.Members.ClassMembersVM viewModel_) { this.viewModel = viewModel_; }
 
             public override FSharpAsync<Unit> Invoke(Response _arg2)
             {
@@ -1014,6 +1020,7 @@ namespace GraphRendering
         internal sealed partial class AddUserToClassResponseHandler : FSharpFunc<Response, FSharpAsync<Unit>>
         {
             public ViewModel.Members.ClassMembersVM viewModel;
+            internal AddUserToClassResponseHandler(ViewModel.Members.ClassMembersVM viewModel_) { this.viewModel = viewModel_; }
 
             public override FSharpAsync<Unit> Invoke(Response _arg3)
             {

@@ -564,6 +564,7 @@ namespace GraphRendering
             public ServerComm.ServerComm Server;
             public Model.Navigation.NavPageRecord CurrentRecord;
             public int AssignmentId;
+            internal FetchAssignmentResponseHandler(ViewModel.MainWindow.MainWindowVM this_, ServerComm.ServerComm Server_, Model.Navigation.NavPageRecord CurrentRecord_, int AssignmentId_) { this.@this = this_; this.Server = Server_; this.CurrentRecord = CurrentRecord_; this.AssignmentId = AssignmentId_; }
             public override Microsoft.FSharp.Control.FSharpAsync<Model.Navigation.NavPage> Invoke(Model.ApiMessage.Response response)
             {
                 Model.Navigation.NavPage page;
@@ -771,6 +772,7 @@ namespace GraphRendering
             public ServerComm.ServerComm Server;
             public Model.Navigation.NavPageRecord CurrentRecord;
             public int AssignmentId;
+            internal FetchAssignedTestResponseHandler(ViewModel.MainWindow.MainWindowVM this_, ServerComm.ServerComm Server_, Model.Navigation.NavPageRecord CurrentRecord_, int AssignmentId_) { this.@this = this_; this.Server = Server_; this.CurrentRecord = CurrentRecord_; this.AssignmentId = AssignmentId_; }
             public override Microsoft.FSharp.Control.FSharpAsync<Model.Navigation.NavPage> Invoke(Model.ApiMessage.Response response)
             {
                 Model.Navigation.NavPage page;
@@ -1578,6 +1580,7 @@ namespace GraphRendering
             public ViewModel.MainWindow.MainWindowVM @this;
             public ServerComm.ServerComm Server;
             public Model.Navigation.NavPageRecord CurrentRecord;
+            internal RoutePageAsync(ViewModel.MainWindow.MainWindowVM this_, ServerComm.ServerComm Server_, Model.Navigation.NavPageRecord CurrentRecord_) { this.@this = this_; this.Server = Server_; this.CurrentRecord = CurrentRecord_; }
             public override Microsoft.FSharp.Control.FSharpAsync<Model.Navigation.NavPage> Invoke(Microsoft.FSharp.Core.Unit unitVar)
             {
                 Microsoft.FSharp.Core.FSharpOption<Model.UsersAndInstitutions.InstitutionalStatus> statusOption = ServerComm.ServerCommData.CurrentInstitutionalStatus.Value;

@@ -12,7 +12,7 @@ using Gjallarhorn;
 using FSUtils;
 using EduTypes;
 using ViewModel.Search;
-using static ViewModel.SearchResultItem;
+using ViewModel.SearchResultItem;
 
 namespace GraphRendering
 {
@@ -422,6 +422,7 @@ namespace GraphRendering
         internal sealed partial class StoreFoundResults : FSharpFunc<ImmutableArray<SearchResult>, FSharpAsync<Unit>>
         {
             public SearchVM searchVM;
+            internal StoreFoundResults(SearchVM searchVM_) { this.searchVM = searchVM_; }
 
             public override FSharpAsync<Unit> Invoke(ImmutableArray<SearchResult> results)
             {
@@ -455,6 +456,7 @@ namespace GraphRendering
             public string[] searchWords;
             public SearchRestriction restriction;
             public SearchVM resultsOwner;
+            internal SearchAsyncStart(SearchVM searchVM_, SearchFor searchFor_, string[] searchWords_, SearchRestriction restriction_, SearchVM resultsOwner_) { this.searchVM = searchVM_; this.searchFor = searchFor_; this.searchWords = searchWords_; this.restriction = restriction_; this.resultsOwner = resultsOwner_; }
 
             public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
@@ -623,6 +625,7 @@ namespace GraphRendering
             public SearchVM searchVM;
             public Stopwatch sw;
             public List<SearchResult> results;
+            internal CollectResultsWithTiming(SearchVM searchVM_, Stopwatch sw_, List<SearchResult> results_) { this.searchVM = searchVM_; this.sw = sw_; this.results = results_; }
 
             public override FSharpAsync<ImmutableArray<SearchResult>> Invoke(Unit unitVar)
             {
@@ -684,6 +687,7 @@ namespace GraphRendering
             public SearchRestriction sr;
             public Stopwatch sw;
             public List<SearchResult> results;
+            internal SearchRqlAsync(SearchVM searchVM_, SearchFor sf_, string[] searchStrings_, SearchRestriction sr_, Stopwatch sw_, List<SearchResult> results_) { this.searchVM = searchVM_; this.sf = sf_; this.searchStrings = searchStrings_; this.sr = sr_; this.sw = sw_; this.results = results_; }
 
             public override FSharpAsync<ImmutableArray<SearchResult>> Invoke(Unit unitVar)
             {
@@ -739,6 +743,7 @@ namespace GraphRendering
             public SearchRestriction sr;
             public Stopwatch sw;
             public List<SearchResult> results;
+            internal SearchQuestionsAsync(SearchVM searchVM_, SearchFor sf_, string[] searchStrings_, SearchRestriction sr_, Stopwatch sw_, List<SearchResult> results_) { this.searchVM = searchVM_; this.sf = sf_; this.searchStrings = searchStrings_; this.sr = sr_; this.sw = sw_; this.results = results_; }
 
             public override FSharpAsync<ImmutableArray<SearchResult>> Invoke(Unit unitVar)
             {
@@ -793,6 +798,7 @@ namespace GraphRendering
             public SearchRestriction sr;
             public Stopwatch sw;
             public List<SearchResult> results;
+            internal SearchTestsAsync(SearchVM searchVM_, SearchFor sf_, string[] searchStrings_, SearchRestriction sr_, Stopwatch sw_, List<SearchResult> results_) { this.searchVM = searchVM_; this.sf = sf_; this.searchStrings = searchStrings_; this.sr = sr_; this.sw = sw_; this.results = results_; }
 
             public override FSharpAsync<ImmutableArray<SearchResult>> Invoke(Unit unitVar)
             {
@@ -847,6 +853,7 @@ namespace GraphRendering
             public SearchRestriction sr;
             public Stopwatch sw;
             public List<SearchResult> results;
+            internal SearchGPanelsAsync(SearchVM searchVM_, SearchFor sf_, string[] searchStrings_, SearchRestriction sr_, Stopwatch sw_, List<SearchResult> results_) { this.searchVM = searchVM_; this.sf = sf_; this.searchStrings = searchStrings_; this.sr = sr_; this.sw = sw_; this.results = results_; }
 
             public override FSharpAsync<ImmutableArray<SearchResult>> Invoke(Unit unitVar)
             {
@@ -901,6 +908,7 @@ namespace GraphRendering
             public SearchRestriction sr;
             public Stopwatch sw;
             public List<SearchResult> results;
+            internal SearchDocumentsAsync(SearchVM searchVM_, SearchFor sf_, string[] searchStrings_, SearchRestriction sr_, Stopwatch sw_, List<SearchResult> results_) { this.searchVM = searchVM_; this.sf = sf_; this.searchStrings = searchStrings_; this.sr = sr_; this.sw = sw_; this.results = results_; }
 
             public override FSharpAsync<ImmutableArray<SearchResult>> Invoke(Unit unitVar)
             {
@@ -953,6 +961,7 @@ namespace GraphRendering
             public SearchFor sf;
             public string[] searchStrings;
             public SearchRestriction sr;
+            internal SearchFoldersAsync(SearchVM searchVM_, SearchFor sf_, string[] searchStrings_, SearchRestriction sr_) { this.searchVM = searchVM_; this.sf = sf_; this.searchStrings = searchStrings_; this.sr = sr_; }
 
             /// <summary>
             /// First stage of the query chain: folders, then documents, graph panels, tests,
@@ -1065,6 +1074,7 @@ namespace GraphRendering
         internal sealed partial class SetPreviewContent : FSharpFunc<ContentResult<PreviewableContent>, FSharpAsync<Unit>>
         {
             public SearchPreviewVM preview;
+            internal SetPreviewContent(SearchPreviewVM preview_) { this.preview = preview_; }
 
             public override FSharpAsync<Unit> Invoke(ContentResult<PreviewableContent> content)
             {

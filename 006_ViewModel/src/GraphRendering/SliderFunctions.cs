@@ -167,7 +167,7 @@ namespace GraphRendering
             /// </summary>
             public override FSharpValueOption<double> Invoke(double v)
             {
-                if (v >= slider.s.Min && v <= slider.s.Max)
+                if (v >= slider.sliderData.Min && v <= slider.sliderData.Max)
                 {
                     return FSharpValueOption<double>.NewValueSome(v);
                 }
@@ -279,8 +279,8 @@ namespace GraphRendering
                 // 2 and exactly Max becomes Min. Otherwise the value clamps at Max; no lower clamp
                 // is applied, so a negative speed can pass below Min.
                 double newValue = reversible
-                    ? (advanced - slider.s.Min) % slider.range + slider.s.Min
-                    : Math.Min(advanced, slider.s.Max);
+                    ? (advanced - slider.sliderData.Min) % slider.range + slider.sliderData.Min
+                    : Math.Min(advanced, slider.sliderData.Max);
                 slider.processChange(newValue);
                 return null;
             }

@@ -979,6 +979,7 @@ namespace GraphRendering {
     internal sealed class PurchaseResultFilter : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpResult<Microsoft.FSharp.Core.Unit, string>, bool> {
       [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
       public ViewModel.Subscriptions.InAppSubscriptionVM @this;
+      internal PurchaseResultFilter(ViewModel.Subscriptions.InAppSubscriptionVM this_) { this.@this = this_; }
       public override bool Invoke(Microsoft.FSharp.Core.FSharpResult<Microsoft.FSharp.Core.Unit, string> r) {
         if (r.Tag == 1) {
           string message = r.ErrorValue;
@@ -1002,6 +1003,7 @@ namespace GraphRendering {
     internal sealed class PurchaseVerifier : Plugin.InAppBilling.IInAppBillingVerifyPurchase {
       [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
       public ViewModel.Subscriptions.InAppSubscriptionVM @this;
+      internal PurchaseVerifier(ViewModel.Subscriptions.InAppSubscriptionVM this_) { this.@this = this_; }
       System.Threading.Tasks.Task<bool> Plugin.InAppBilling.IInAppBillingVerifyPurchase.VerifyPurchase(string signedData, string signature, [System.Runtime.InteropServices.Optional] string productId, [System.Runtime.InteropServices.Optional] string transactionId) {
         this.@this.purchaseProductStatus.Value = ViewModel.Subscriptions.PurchaseProductStatus.Verifying;
         Model.Subscriptions.InAppReceipt receipt = new Model.Subscriptions.InAppReceipt(this.@this.deviceInAppPurchasePlatform, signedData, signature, productId, transactionId);

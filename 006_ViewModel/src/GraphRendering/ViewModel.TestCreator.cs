@@ -100,7 +100,7 @@ namespace GraphRendering
             public override FSharpAsync<FSharpResult<Unit, string>> Invoke(Model.ApiMessage.Response response)
             {
                 // No harm in refreshing the classes early; it runs in the background
-                FSharpAsync.Start(FSharpAsync.Ignore(vm.sc.UpdateClasses.Invoke(null)), null);
+                FSharpAsync.Start(FSharpAsync.Ignore(vm.serverComm.UpdateClasses.Invoke(null)), null);
 
                 FSharpResult<Unit, string> result;
                 switch (response.Tag)
@@ -145,7 +145,7 @@ namespace GraphRendering
                 }
 
                 FSharpAsync<Model.ApiMessage.Response> post =
-                    vm.sc.sr.PostToServer.Invoke(Model.ApiMessage.Message.NewAssignQuestionSet(classId, vm.guid.Value, settings));
+                    vm.serverComm.sr.PostToServer.Invoke(Model.ApiMessage.Message.NewAssignQuestionSet(classId, vm.guid.Value, settings));
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind<Model.ApiMessage.Response, FSharpResult<Unit, string>>(
                     post, new AssignmentResponseHandler(vm));
             }
@@ -286,7 +286,7 @@ namespace GraphRendering
                 // inside the record tell an overwrite from a copy.
                 Model.ApiMessage.Message message =
                     Model.ApiMessage.Message.NewCreateInstitutionTest(vm.getTestRecord(newGuid, newTitle, newCreatedBy), vm.instId);
-                FSharpAsync<Model.ApiMessage.Response> post = vm.sc.sr.PostToServer.Invoke(message);
+                FSharpAsync<Model.ApiMessage.Response> post = vm.serverComm.sr.PostToServer.Invoke(message);
 
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind<Model.ApiMessage.Response, FSharpResult<string, string>>(
                     post,

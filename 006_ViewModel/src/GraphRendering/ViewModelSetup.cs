@@ -41,6 +41,7 @@ namespace GraphRendering
         internal sealed partial class UserActivityReportHandler : FSharpFunc<Model.ApiMessage.Response, FSharpAsync<Unit>>
         {
             public MemberActivityReportVM @this;
+            internal UserActivityReportHandler(MemberActivityReportVM this_) { this.@this = this_; }
 
             public override FSharpAsync<Unit> Invoke(Model.ApiMessage.Response _arg1)
             {
@@ -66,6 +67,7 @@ namespace GraphRendering
         {
             public MemberActivityReportVM @this;
             public Instant Since;
+            internal UserActivityReportRequest(MemberActivityReportVM this_, Instant Since_) { this.@this = this_; this.Since = Since_; }
 
             public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
@@ -83,6 +85,7 @@ namespace GraphRendering
         {
             public MemberAssignmentActiveVM @this;
             public ImmutableArray<Questions.TestAssignment> TestAssignments;
+            internal AssignmentTestResultHandler(MemberAssignmentActiveVM this_, ImmutableArray<Questions.TestAssignment> TestAssignments_) { this.@this = this_; this.TestAssignments = TestAssignments_; }
 
             public override FSharpAsync<Unit> Invoke(FSharpValueOption<Questions.Test> _arg2)
             {
@@ -105,6 +108,7 @@ namespace GraphRendering
         {
             public MemberAssignmentActiveVM @this;
             public ServerComm.ServerComm Server;
+            internal TestAssignmentResponseHandler(MemberAssignmentActiveVM this_, ServerComm.ServerComm Server_) { this.@this = this_; this.Server = Server_; }
 
             public override FSharpAsync<Unit> Invoke(Model.ApiMessage.Response _arg1)
             {
@@ -146,6 +150,7 @@ namespace GraphRendering
         internal sealed partial class QuestionSetContentHandler : FSharpFunc<EduTypes.ContentResult<EduTypes.Content>, FSharpAsync<Unit>>
         {
             public MemberQuestionSetActiveVM @this;
+            internal QuestionSetContentHandler(MemberQuestionSetActiveVM this_) { this.@this = this_; }
 
             public override FSharpAsync<Unit> Invoke(EduTypes.ContentResult<EduTypes.Content> _arg1)
             {

@@ -4,7 +4,7 @@ using Microsoft.FSharp.Collections;
 
 namespace Model
 {
-    public static class GraphUtils
+    public static partial class GraphUtils
     {
         public static double getClosest(FSharpList<double> multiples, double b, double optimal)
         {

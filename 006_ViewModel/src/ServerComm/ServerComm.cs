@@ -23,46 +23,17 @@ namespace ServerComm {
             return FuncConvert.FromFunc((Model.ApiMessage.Message m) => postToServer(accessTokenOverride, m));
         }
 
-        public FSharpAsync<FSharpResult<Microsoft.FSharp.Core.Unit, string>> Communicate(FSharpList<Communication> cl) => DefaultAsyncBuilder.Delay(FuncConvert.FromFunc(() => {
+        /// <summary>
+        /// Posts the messages of the communications as one batch. Responses are matched to
+        /// communications by position, so the server must return them in the order sent; the
+        /// actions run only when no response is an error.
+        /// </summary>
+        public FSharpAsync<FSharpResult<Microsoft.FSharp.Core.Unit, string>> Communicate(FSharpList<Communication> cl) =>
+            DefaultAsyncBuilder.Delay(new GraphRendering.AccessWorkflows.PostManyClosure(this, cl));
 
-            async Task<FSharpResult<Microsoft.FSharp.Core.Unit, string>> postAndRespond() {
-                // A None override means the default access token is used. Responses are matched to
-                // communications by position, so the server must return them in the order sent.
-                var fsr = await FSharpAsync.StartAsTask(postManyToServer.Invoke(null).Invoke(new Communicator().Invoke(cl)), null, null);
-                if (fsr.IsError)
-                    return FSharpResult<Microsoft.FSharp.Core.Unit, string>.NewError(fsr.ErrorValue);
-
-                var responses = fsr.ResultValue;
-                bool touchedApp = false;
-
-                for (int i = 0; i < responses.Length; i++) {
-                    Handlers.Respond(cl[i], responses[i]); //Handlers responsible for logging
-                    // Every response is handled, even after touchedApp becomes true. The flag
-                    // stays true once any communication touches the app.
-                    touchedApp = Communicator.touchesApp(cl[i]) ? true : touchedApp;
-                }
-
-                // Error here means nothing touched app state, even if every response succeeded.
-                // Callers cannot treat Error as a transmission failure alone.
-                if (touchedApp)
-                    return FSharpResult<Microsoft.FSharp.Core.Unit, string>.NewOk(null);
-                else
-                    return FSharpResult<Microsoft.FSharp.Core.Unit, string>.NewError(
-                        "No communications transmitted that would touch change application state");
-            }
-
-            return FSharpAsync.AwaitTask(postAndRespond());
-        }));
-
-        internal FSharpAsync<Model.ApiMessage.Response> postToServer(FSharpOption<string> accessTokenOverride, Model.ApiMessage.Message m) => DefaultAsyncBuilder.Delay(FuncConvert.FromFunc(() =>
-            m.Match(
-                onOperation: op => new Responder().logAndRespondToOperationMsg(op, op.Item).Then(response => FSharpAsync.AwaitTask(Task.FromResult(response))),
-                onNetwork: netOperation =>
-                    accessTokenOverride.MapDefaultFunc(
-                        defaultMapping: () => NetworkPosterAndResponder.postNetworkOperation(netOperation),
-                        mapping: at => NetworkPosterAndResponder.postNetworkOperationWithAccessTokenOverride(netOperation, at)
-                    ))
-            ));
+        /// <summary>A None override means the default access token is used.</summary>
+        internal FSharpAsync<Model.ApiMessage.Response> postToServer(FSharpOption<string> accessTokenOverride, Model.ApiMessage.Message m) =>
+            DefaultAsyncBuilder.Delay(new GraphRendering.AccessWorkflows.PostSingleClosure { @this = this, accessTokenOverride = accessTokenOverride, Message = m });
     }
 
     [Serializable]

@@ -13,7 +13,7 @@ using System.Linq;
 
 namespace ServerComm {
     /// <summary>
-    /// Every property reads through to the matching member of GraphRendering.ac.ServerCommData on
+    /// Every property reads through to the matching member of ab.ac.ServerCommData on
     /// each get. This class holds no state of its own, so callers always see the same live signal
     /// or mutable that the rest of the app updates.
     /// </summary>
@@ -23,7 +23,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.CurrentUser;
+                return ab.ac.ServerCommData.CurrentUser;
             }
         }
 
@@ -31,7 +31,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.IsInstitutionStatusActive;
+                return ab.ac.ServerCommData.IsInstitutionStatusActive;
             }
         }
 
@@ -39,7 +39,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.StatusPredicate;
+                return ab.ac.ServerCommData.StatusPredicate;
             }
         }
 
@@ -47,7 +47,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.InstitutionStatus;
+                return ab.ac.ServerCommData.InstitutionStatus;
             }
         }
 
@@ -55,7 +55,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.HasInstitutionStatus;
+                return ab.ac.ServerCommData.HasInstitutionStatus;
             }
         }
 
@@ -63,7 +63,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.StatusCheck;
+                return ab.ac.ServerCommData.StatusCheck;
             }
         }
 
@@ -71,7 +71,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.MutableInstitutionStatus;
+                return ab.ac.ServerCommData.MutableInstitutionStatus;
             }
         }
 
@@ -79,7 +79,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.InstitutionClassesSignal;
+                return ab.ac.ServerCommData.InstitutionClassesSignal;
             }
         }
 
@@ -90,7 +90,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.InstitutionClassesSet;
+                return ab.ac.ServerCommData.InstitutionClassesSet;
             }
         }
 
@@ -98,7 +98,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.ClassesResultToSet;
+                return ab.ac.ServerCommData.ClassesResultToSet;
             }
         }
 
@@ -106,7 +106,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.MutableInstitutionClasses;
+                return ab.ac.ServerCommData.MutableInstitutionClasses;
             }
         }
 
@@ -117,7 +117,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.CombinedInstitutionClasses;
+                return ab.ac.ServerCommData.CombinedInstitutionClasses;
             }
         }
 
@@ -129,7 +129,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.ClassesMerge;
+                return ab.ac.ServerCommData.ClassesMerge;
             }
         }
 
@@ -137,7 +137,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.MutableUserClasses;
+                return ab.ac.ServerCommData.MutableUserClasses;
             }
         }
 
@@ -145,7 +145,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.InstClassesSimple;
+                return ab.ac.ServerCommData.InstClassesSimple;
             }
         }
 
@@ -153,7 +153,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.InstitutionStatusSignal;
+                return ab.ac.ServerCommData.InstitutionStatusSignal;
             }
         }
 
@@ -161,7 +161,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.InstitutionsSignal;
+                return ab.ac.ServerCommData.InstitutionsSignal;
             }
         }
 
@@ -169,7 +169,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.InvitationsSignal;
+                return ab.ac.ServerCommData.InvitationsSignal;
             }
         }
 
@@ -177,7 +177,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.AssignmentsSignal;
+                return ab.ac.ServerCommData.AssignmentsSignal;
             }
         }
 
@@ -185,7 +185,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.SplitAssignmentsSignal;
+                return ab.ac.ServerCommData.SplitAssignmentsSignal;
             }
         }
 
@@ -198,7 +198,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.SplitAssignments;
+                return ab.ac.ServerCommData.SplitAssignments;
             }
         }
 
@@ -206,7 +206,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.MutableAssignments;
+                return ab.ac.ServerCommData.MutableAssignments;
             }
         }
 
@@ -214,7 +214,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.OwnedAccesses;
+                return ab.ac.ServerCommData.OwnedAccesses;
             }
         }
 
@@ -222,7 +222,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.PurchasableSubscriptionsSignal;
+                return ab.ac.ServerCommData.PurchasableSubscriptionsSignal;
             }
         }
 
@@ -233,7 +233,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.CoursesFromAccess;
+                return ab.ac.ServerCommData.CoursesFromAccess;
             }
         }
 
@@ -245,7 +245,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.CanAccessCourses;
+                return ab.ac.ServerCommData.CanAccessCourses;
             }
         }
 
@@ -257,7 +257,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.CourseAccessCheck;
+                return ab.ac.ServerCommData.CourseAccessCheck;
             }
         }
 
@@ -265,7 +265,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.MutablePurchasableSubscriptions;
+                return ab.ac.ServerCommData.MutablePurchasableSubscriptions;
             }
         }
 
@@ -273,7 +273,7 @@ namespace ServerComm {
         {
             get
             {
-                return GraphRendering.ac.ServerCommData.CoursesAccessible;
+                return ab.ac.ServerCommData.CoursesAccessible;
             }
         }
 

@@ -37,6 +37,7 @@ namespace ViewModel
         internal sealed partial class SearchResultsHandler : FSharpFunc<FSharpValueOption<ImmutableArray<SearchResult>>, FSharpAsync<Unit>>
         {
             public FolderState @this;
+            internal SearchResultsHandler(FolderState this_) { this.@this = this_; }
 
             public override FSharpAsync<Unit> Invoke(FSharpValueOption<ImmutableArray<SearchResult>> goalDomainMaybe)
             {
@@ -75,6 +76,7 @@ namespace ViewModel
         internal sealed partial class ClearSearchTextStep : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             public FolderState @this;
+            internal ClearSearchTextStep(FolderState this_) { this.@this = this_; }
 
             public override FSharpAsync<Unit> Invoke(Unit unit)
             {
@@ -115,6 +117,7 @@ namespace ViewModel
         internal sealed partial class LoadFolderContents : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             public FolderState @this;
+            internal LoadFolderContents(FolderState this_) { this.@this = this_; }
 
             public override FSharpAsync<Unit> Invoke(Unit unit)
             {

@@ -15,10 +15,9 @@ using FSUtils;
 using CSharpMath.SkiaSharp;
 
 using ServerComm;
-using Model.ApiMessage;
+using static Model.ApiMessage;
 using Model.UsersAndInstitutions;
 using Questions;
-using Questions.Evaluation;
 using Questions.Attempts;
 
 using Gjallarhorn;
@@ -78,10 +77,10 @@ namespace ViewModel {
     public abstract class ResultsViewType {
       internal ResultsViewType() {
       }
-      public static ResultsViewType NewTestAssignment(Questions.TestAssignment _ta, Test _t) {
+      public static ResultsViewType NewTestAssignment(Questions.TestAssignment _ta, Questions.Test _t) {
         return new TestAssignment(_ta, _t);
       }
-      public static ResultsViewType NewQuestionSet(int _userId, Test _t) {
+      public static ResultsViewType NewQuestionSet(int _userId, Questions.Test _t) {
         return new QuestionSet(_userId, _t);
       }
       public string Title {
@@ -101,8 +100,8 @@ namespace ViewModel {
       [System.Serializable]
       public class QuestionSet : ResultsViewType {
         internal readonly int _userId;
-        internal readonly Test test3;
-        internal QuestionSet(int _userId, Test _t) {
+        internal readonly Questions.Test test3;
+        internal QuestionSet(int _userId, Questions.Test _t) {
           this._userId = _userId; this.test3 = _t;
         }
       }
@@ -110,8 +109,8 @@ namespace ViewModel {
       public class TestAssignment : ResultsViewType {
         internal readonly Questions.TestAssignment assignment;
         public Questions.TestAssignment Assignment => assignment;
-        internal readonly Test test4;
-        internal TestAssignment(Questions.TestAssignment _ta, Test _t) {
+        internal readonly Questions.Test test4;
+        internal TestAssignment(Questions.TestAssignment _ta, Questions.Test _t) {
           this.assignment = _ta; this.test4 = _t;
         }
       }
@@ -124,7 +123,7 @@ namespace ViewModel {
     internal abstract class ResultsDataType {
       internal ResultsDataType() {
       }
-      internal Test Test {
+      internal Questions.Test Test {
         get {
           switch (this) {
             case QuestionSet qs:
@@ -172,11 +171,11 @@ namespace ViewModel {
       }
       [System.Serializable]
       internal class QuestionSet : ResultsDataType {
-        internal readonly Test test2;
+        internal readonly Questions.Test test2;
         internal readonly User user;
         internal readonly ImmutableArray<QorSampledRQLAttempt> _atts;
         internal QuestionSet(
-          Test _t, User _u, ImmutableArray<QorSampledRQLAttempt> _atts
+          Questions.Test _t, User _u, ImmutableArray<QorSampledRQLAttempt> _atts
         ) {
           this.test2 = _t; this.user = _u; this._atts = _atts;
         }
@@ -187,7 +186,7 @@ namespace ViewModel {
         return new TestAssignment(item);
       }
       internal static ResultsDataType NewQuestionSet(
-        Test _t, User _u, ImmutableArray<QorSampledRQLAttempt> _atts
+        Questions.Test _t, User _u, ImmutableArray<QorSampledRQLAttempt> _atts
       ) {
         return new QuestionSet(_t, _u, _atts);
       }
@@ -197,10 +196,10 @@ namespace ViewModel {
     internal class TestAssignmentData {
       internal ImmutableArray<Tuple<User,
         ImmutableArray<QorSampledRQLAttempt>>> usersAndAtts;
-      internal Test test;
+      internal Questions.Test test;
       internal TestAssignment Assignment;
       internal TestAssignmentData(
-        TestAssignment ta, Test test,
+        TestAssignment ta, Questions.Test test,
         ImmutableArray<Tuple<User, ImmutableArray<QorSampledRQLAttempt>>> usersAndAtts
       ) {
         this.Assignment = ta; this.test = test; this.usersAndAtts = usersAndAtts;
@@ -212,7 +211,7 @@ namespace ViewModel {
         TestItemAttempts, StaticResultsItemVM>>>> UserAttemptsAndVMs
         => userAttemptsAndVMs;
 
-      public Test Test => test;
+      public Questions.Test Test => test;
 
       public FileSaveData CsvFileSaveData() {
         string filename;
@@ -253,7 +252,7 @@ namespace ViewModel {
       internal readonly ResultsDataType rdt;
       internal readonly ImmutableArray<Tuple<User, ImmutableArray<Tuple<
         TestItemAttempts, StaticResultsItemVM>>>> userAttemptsAndVMs;
-      internal readonly Test test;
+      internal readonly Questions.Test test;
     }
 
     /// <summary>
@@ -393,7 +392,7 @@ namespace ViewModel {
       /// The data is stored before the status is set, so anything reacting to an Ok status finds
       /// the results already present. An error leaves any earlier results in place.
       /// </summary>
-      private FSharpAsync<Unit> QuestionSetResponseHandler(Response response, Test test) {
+      private FSharpAsync<Unit> QuestionSetResponseHandler(Response response, Questions.Test test) {
         var status = getAssignmentStatus;
         FSharpResult<Unit, string> result;
         switch (response) {
@@ -417,7 +416,7 @@ namespace ViewModel {
       }
 
       private FSharpAsync<Unit> AssignmentResponseHandler(
-        Response response, Questions.TestAssignment assignment, Test test
+        Response response, Questions.TestAssignment assignment, Questions.Test test
       ) {
         var status = getAssignmentStatus;
         FSharpResult<Unit, string> result;

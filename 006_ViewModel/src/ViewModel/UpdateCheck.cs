@@ -19,14 +19,14 @@ namespace ViewModel {
           Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FSharpFunc<Unit, FSharpAsync<NonAuthResult>>.FromConverter(_unitVar1 => {
             // The content and, below, the request and response are disposed by Using once the
             // reply is handled.
-            var byteArray = ServerCommInstantiation.getByteArrayContent.Invoke(Serialization.Server.σNonAuthenticatedMessage(m));
+            var byteArray = ab.ad.ServerCommInstantiation.SerializeToContent.Invoke(Serialization.Server.σNonAuthenticatedMessage(m));
             return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder
               .Using(byteArray, FSharpFunc<ByteArrayContent, FSharpAsync<NonAuthResult>>.FromConverter(_arg1 => {
-                var request = new HttpRequestMessage(HttpMethod.Post, $"{ServerCommInstantiation.API_PATH}/nonauth") { Content = (HttpContent)_arg1 };
+                var request = new HttpRequestMessage(HttpMethod.Post, $"{ab.ad.ServerCommInstantiation.BaseUrl}/nonauth") { Content = (HttpContent)_arg1 };
                 return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder
                   .Using(request, FSharpFunc<HttpRequestMessage, FSharpAsync<NonAuthResult>>.FromConverter(_arg2 =>
                     Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder
-                      .Bind(FSharpAsync.AwaitTask<HttpResponseMessage>(ServerCommInstantiation.client.SendAsync(_arg2)), FSharpFunc<HttpResponseMessage, FSharpAsync<NonAuthResult>>.FromConverter(_arg3 =>
+                      .Bind(FSharpAsync.AwaitTask<HttpResponseMessage>(ab.ad.ServerCommInstantiation.Client.SendAsync(_arg2)), FSharpFunc<HttpResponseMessage, FSharpAsync<NonAuthResult>>.FromConverter(_arg3 =>
                         Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder
                           .Using(_arg3, FSharpFunc<HttpResponseMessage, FSharpAsync<NonAuthResult>>.FromConverter(_arg4 => {
                             // Any status other than 200, including other 2xx codes, is reported as

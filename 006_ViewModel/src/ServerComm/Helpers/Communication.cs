@@ -1,9 +1,9 @@
 using System;
-using Model.ApiMessage;
+using static Model.ApiMessage;
 
 namespace ServerComm.Helpers {
     [Serializable]
-    public class Communication {
+    public partial class Communication {
         /// <summary>
         /// The action receives the server Response to this message and returns nothing.
         /// </summary>

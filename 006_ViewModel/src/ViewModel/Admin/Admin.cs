@@ -3,12 +3,9 @@ using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Control;
 using Gjallarhorn;
 using ServerComm;
-using Model.DTO;
-using Gjallarhorn.Binding;
 using Model.UsersAndInstitutions;
 using Microsoft.FSharp.Collections;
 using System.Threading.Tasks;
-using Background;
 using Unit = Microsoft.FSharp.Core.Unit;
 
 namespace ViewModel.Admin

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using Gjallarhorn;
 using Model;
 using Model.UsersAndInstitutions;
-using Model.ApiMessage;
+using static Model.ApiMessage;
 using ServerComm;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Control;
@@ -25,7 +25,7 @@ namespace ViewModel.Admin
     {
       // Only an Invitations response updates the list; any other response leaves the shown
       // invitations unchanged and is only logged.
-      var response = await FSharpAsync.StartAsTask(sc.sr.PostToServer.Invoke(Message.NewGetInstitutionInvitations(institution.Id)), null, null);
+      var response = await FSharpAsync.StartAsTask(serverComm.sr.PostToServer.Invoke(Message.NewGetInstitutionInvitations(institution.Id)), null, null);
       if (response.IsInvitations)
       {
         var invites = ((Response.Invitations)response).Item;
@@ -45,7 +45,7 @@ namespace ViewModel.Admin
 
     private async static Task<FSharpResult<string, string>> cancelInviteAsync(AdminVM t, string email)
     {
-      var response = await FSharpAsync.StartAsTask(t.sc.sr.PostToServer.Invoke(Message.NewCancelInvitation(email, t.institution.Id)), null, null);
+      var response = await FSharpAsync.StartAsTask(t.serverComm.sr.PostToServer.Invoke(Message.NewCancelInvitation(email, t.institution.Id)), null, null);
       if (response.IsOk)
       {
         RemoveInvitationsForEmail(t, email);

@@ -7,7 +7,7 @@ using Microsoft.FSharp.Control;
 using static Microsoft.FSharp.Core.FSharpOption<string>;
 using Model;
 using Model.UsersAndInstitutions;
-using Model.ApiMessage;
+using static Model.ApiMessage;
 using ServerComm;
 
 namespace ViewModel.Admin

@@ -7,7 +7,7 @@ using Model.UsersAndInstitutions;
 using GraphRendering;
 
 namespace ViewModel.Admin {
-    public class InviteCodesVM {
+    public partial class InviteCodesVM {
 
         internal ServerComm.ServerComm ServerClient;
         internal Institution inst;

@@ -5,7 +5,7 @@ using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Control;
 using Model;
 using Model.UsersAndInstitutions;
-using Model.ApiMessage;
+using static Model.ApiMessage;
 using ServerComm;
 
 namespace ViewModel.Admin
@@ -32,7 +32,7 @@ namespace ViewModel.Admin
         // The e-mail is lowercased with the current culture before sending, so invitations are
         // stored in lower case.
         var newInvitation = new Invitation(firstName, lastName, email.ToLower(), new InstitutionalStatus(t.inst, role), FSUtils.Instant.Now, invType);
-        var res = await FSharpAsync.StartAsTask(t.sc.sr.PostToServer.Invoke(Message.NewInviteUserToInstitution(newInvitation)), null, null);
+        var res = await FSharpAsync.StartAsTask(t.serverComm.sr.PostToServer.Invoke(Message.NewInviteUserToInstitution(newInvitation)), null, null);
         if (res.IsOk)
         {
           // The refresh is started without awaiting, so the success message shows at once and a

@@ -12,7 +12,7 @@ namespace ViewModel.Admin {
     /// View model for reading invitation lists from files and sending them; results are reported
     /// only through the signals at the bottom.
     /// </summary>
-    public class UploadUsersVM {
+    public partial class UploadUsersVM {
 
         internal FSharpFunc<Unit, FSharpAsync<Unit>>
             updateInvitations;

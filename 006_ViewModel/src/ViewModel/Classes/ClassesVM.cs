@@ -1,4 +1,3 @@
-using Background;
 using Gjallarhorn;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
@@ -6,8 +5,6 @@ using Model;
 using Model.UsersAndInstitutions;
 using ServerComm;
 using System;
-using Gjallarhorn.Binding;
-using Model.DTO;
 using ViewModel.Members;
 
 namespace ViewModel.Classes

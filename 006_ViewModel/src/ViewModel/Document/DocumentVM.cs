@@ -6,7 +6,6 @@ using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Reflection;
 using Gjallarhorn;
 using Document;
-using Gjallarhorn.Bindable;
 using Questions;
 using EduTypes;
 using FSUtils;

@@ -35,25 +35,25 @@ namespace ViewModel.FastGraphs
         }
 
         [CompilationMapping(SourceConstructFlags.UnionCase, 0)]
-        public static CalculatedShape NewEllipse(GraphTypes.V2D _point, double _a, double _b, double _θ)
+        public static CalculatedShape NewEllipse(GraphTypes.Vector2D _point, double _a, double _b, double _θ)
         {
             return new CalculatedShape.Ellipse(_point, _a, _b, _θ);
         }
 
         [CompilationMapping(SourceConstructFlags.UnionCase, 1)]
-        public static CalculatedShape NewPolygon(GraphTypes.V2D[] _points)
+        public static CalculatedShape NewPolygon(GraphTypes.Vector2D[] _points)
         {
             return new CalculatedShape.Polygon(_points);
         }
 
         [CompilationMapping(SourceConstructFlags.UnionCase, 2)]
-        public static CalculatedShape NewHalfPlane(GraphTypes.V2D _p1, GraphTypes.V2D _p2)
+        public static CalculatedShape NewHalfPlane(GraphTypes.Vector2D _p1, GraphTypes.Vector2D _p2)
         {
             return new CalculatedShape.HalfPlane(_p1, _p2);
         }
 
         [CompilationMapping(SourceConstructFlags.UnionCase, 3)]
-        public static CalculatedShape NewPoint(GraphTypes.V2D _p, double _size)
+        public static CalculatedShape NewPoint(GraphTypes.Vector2D _p, double _size)
         {
             return new CalculatedShape.Point(_p, _size);
         }
@@ -168,7 +168,7 @@ namespace ViewModel.FastGraphs
         /// <summary>
         /// Checks if the shape contains the given point - note that these calculations are ONLY VALID IN IDEAL SPACE.
         /// </summary>
-        public bool Contains(GraphTypes.V2D p)
+        public bool Contains(GraphTypes.Vector2D p)
         {
             switch (this.Tag)
             {
@@ -186,7 +186,7 @@ namespace ViewModel.FastGraphs
                         // maps to (1, 0). Its length is 1, so boundary points count as inside.
                         var c = p - point;
                         var d = c.Rotate(-θ);
-                        var e = new GraphTypes.V2D(d.X / a, d.Y / b);
+                        var e = new GraphTypes.Vector2D(d.X / a, d.Y / b);
                         return e.Length <= 1;
                     }
 
@@ -197,7 +197,7 @@ namespace ViewModel.FastGraphs
                         // A null vertex array throws ArgumentNullException. The copy below leaves
                         // _points unchanged.
                         var arrayTemp = pts ?? throw new ArgumentNullException("array");
-                        var array = new GraphTypes.V2D[arrayTemp.Length];
+                        var array = new GraphTypes.Vector2D[arrayTemp.Length];
                         for (var i = 0; i < array.Length; i++)
                         {
                             ref var arrayRef = ref array[i];
@@ -241,7 +241,7 @@ namespace ViewModel.FastGraphs
                         var p1 = halfPlane._p1;
                         // A result of zero, as for points on the line through p1 and p2, counts as
                         // inside.
-                        return GraphTypes.V2D.cross3(p - p1, p2 - p1) <= 0;
+                        return GraphTypes.Vector2D.cross3(p - p1, p2 - p1) <= 0;
                     }
 
                 case 3:
@@ -283,7 +283,7 @@ namespace ViewModel.FastGraphs
         public class Ellipse : CalculatedShape
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            internal readonly GraphTypes.V2D _point;
+            internal readonly GraphTypes.Vector2D _point;
 
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             internal readonly double _a;
@@ -295,7 +295,7 @@ namespace ViewModel.FastGraphs
             internal readonly double _θ;
 
             [DebuggerNonUserCode]
-            internal Ellipse(GraphTypes.V2D _point, double _a, double _b, double _θ)
+            internal Ellipse(GraphTypes.Vector2D _point, double _a, double _b, double _θ)
                 : base(0)
             {
                 this._point = _point;
@@ -311,10 +311,10 @@ namespace ViewModel.FastGraphs
         public class Polygon : CalculatedShape
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            internal readonly GraphTypes.V2D[] _points;
+            internal readonly GraphTypes.Vector2D[] _points;
 
             [DebuggerNonUserCode]
-            internal Polygon(GraphTypes.V2D[] _points)
+            internal Polygon(GraphTypes.Vector2D[] _points)
                 : base(1)
             {
                 this._points = _points;
@@ -327,13 +327,13 @@ namespace ViewModel.FastGraphs
         public class HalfPlane : CalculatedShape
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            internal readonly GraphTypes.V2D _p1;
+            internal readonly GraphTypes.Vector2D _p1;
 
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            internal readonly GraphTypes.V2D _p2;
+            internal readonly GraphTypes.Vector2D _p2;
 
             [DebuggerNonUserCode]
-            internal HalfPlane(GraphTypes.V2D _p1, GraphTypes.V2D _p2)
+            internal HalfPlane(GraphTypes.Vector2D _p1, GraphTypes.Vector2D _p2)
                 : base(2)
             {
                 this._p1 = _p1;
@@ -347,13 +347,13 @@ namespace ViewModel.FastGraphs
         public class Point : CalculatedShape
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            internal readonly GraphTypes.V2D _p;
+            internal readonly GraphTypes.Vector2D _p;
 
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             internal readonly double _size;
 
             [DebuggerNonUserCode]
-            internal Point(GraphTypes.V2D _p, double _size)
+            internal Point(GraphTypes.Vector2D _p, double _size)
                 : base(3)
             {
                 this._p = _p;

@@ -170,7 +170,6 @@ namespace ViewModel.FastGraphs
         /// </summary>
         [global::System.Serializable]
         [global::System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
-        [global::System.Diagnostics.DebuggerTypeProxy(typeof(DirectionDebugView))]
         [global::System.Runtime.CompilerServices.SpecialName]
         public class Direction : FGLabelRelPosition {
             [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
@@ -182,7 +181,6 @@ namespace ViewModel.FastGraphs
         }
         [global::System.Serializable]
         [global::System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
-        [global::System.Diagnostics.DebuggerTypeProxy(typeof(FixedDebugView))]
         [global::System.Runtime.CompilerServices.SpecialName]
         public class Fixed : FGLabelRelPosition {
             [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
@@ -202,14 +200,14 @@ namespace ViewModel.FastGraphs
         [global::System.Diagnostics.DebuggerNonUserCode]
         internal FGLabelPosition() { }
         [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 0)]
-        public static FGLabelPosition NewFixed(global::GraphTypes.V2D item) {
+        public static FGLabelPosition NewFixed(global::GraphTypes.Vector2D item) {
             return new FGLabelPosition.Fixed(item);
         }
         [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 1)]
         public static FGLabelPosition NewRelative(
           global::ViewModel.FastGraphs.MachinePoint item1,
           global::ViewModel.FastGraphs.FGLabelRelPosition item2,
-          global::GraphTypes.V2D _offset) {
+          global::GraphTypes.Vector2D _offset) {
             return new FGLabelPosition.Relative(item1, item2, _offset);
         }
         [global::System.Diagnostics.DebuggerNonUserCode]
@@ -220,7 +218,7 @@ namespace ViewModel.FastGraphs
             if (this != null) {
                 var num = 0;
                 FGLabelPosition.Fixed fixed_;
-                global::GraphTypes.V2D item;
+                global::GraphTypes.Vector2D item;
                 if (this is FGLabelPosition.Fixed) {
                     fixed_ = (FGLabelPosition.Fixed) this;
                     num = 0;
@@ -255,7 +253,7 @@ namespace ViewModel.FastGraphs
                     var num2 = fgLabelPosition is FGLabelPosition.Relative ? 1 : 0;
                     if (num == num2) {
                         FGLabelPosition.Fixed fixed_, fixed2;
-                        global::GraphTypes.V2D item, item2;
+                        global::GraphTypes.Vector2D item, item2;
                         if (this is FGLabelPosition.Fixed)
                         {
                             fixed_ = this as FGLabelPosition.Fixed;
@@ -325,7 +323,7 @@ namespace ViewModel.FastGraphs
                     var num2 = obj is FGLabelPosition.Relative ? 1 : 0;
                     if (num == num2) {
                         FGLabelPosition.Fixed fixed_, fixed2;
-                        global::GraphTypes.V2D item;
+                        global::GraphTypes.Vector2D item;
                         if (this is FGLabelPosition.Fixed)
                         {
                             fixed_ = this as FGLabelPosition.Fixed;
@@ -361,13 +359,12 @@ namespace ViewModel.FastGraphs
         /// </summary>
         [global::System.Serializable]
         [global::System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
-        [global::System.Diagnostics.DebuggerTypeProxy(typeof(FixedDebugView))]
         [global::System.Runtime.CompilerServices.SpecialName]
         public class Fixed : FGLabelPosition {
             [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            internal readonly global::GraphTypes.V2D item;
+            internal readonly global::GraphTypes.Vector2D item;
             [global::System.Diagnostics.DebuggerNonUserCode]
-            internal Fixed(global::GraphTypes.V2D item) {
+            internal Fixed(global::GraphTypes.Vector2D item) {
                 this.item = item;
             }
         }
@@ -377,7 +374,6 @@ namespace ViewModel.FastGraphs
         /// </summary>
         [global::System.Serializable]
         [global::System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
-        [global::System.Diagnostics.DebuggerTypeProxy(typeof(RelativeDebugView))]
         [global::System.Runtime.CompilerServices.SpecialName]
         public class Relative : FGLabelPosition {
             [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
@@ -385,12 +381,12 @@ namespace ViewModel.FastGraphs
             [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             internal readonly global::ViewModel.FastGraphs.FGLabelRelPosition item2;
             [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            internal readonly global::GraphTypes.V2D _offset;
+            internal readonly global::GraphTypes.Vector2D _offset;
             [global::System.Diagnostics.DebuggerNonUserCode]
             internal Relative(
               global::ViewModel.FastGraphs.MachinePoint item1,
               global::ViewModel.FastGraphs.FGLabelRelPosition item2,
-              global::GraphTypes.V2D _offset) {
+              global::GraphTypes.Vector2D _offset) {
                 this.item1 = item1;
                 this.item2 = item2;
                 this._offset = _offset;

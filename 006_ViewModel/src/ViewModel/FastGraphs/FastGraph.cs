@@ -15,7 +15,7 @@ namespace ViewModel.FastGraphs {
   [Serializable]
   [RequireQualifiedAccess]
   [CompilationMapping(SourceConstructFlags.SumType)]
-  public abstract class FastGraph {
+  public abstract partial class FastGraph {
     /// <summary>
     /// Set once by the constructor and never changed. It selects the branch in Params.
     /// </summary>

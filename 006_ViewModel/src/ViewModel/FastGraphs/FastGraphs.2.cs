@@ -472,7 +472,7 @@ namespace ViewModel.FastGraphs
     /// by addOffset along the shown axis. Example with addOffset 5: tag 1 gives End with (-5, 0),
     /// and tag 5 gives AtAngle(-π/2) with (0, 5).
     /// </summary>
-    public static Tuple<FGLabelFixedRelPosition, GraphTypes.V2D> FromLPosWithAddOffset(
+    public static Tuple<FGLabelFixedRelPosition, GraphTypes.Vector2D> FromLPosWithAddOffset(
       GraphTypes.LPos lPos,
       double addOffSet)
     {
@@ -480,28 +480,28 @@ namespace ViewModel.FastGraphs
       {
         // Tags 0 and 1 map to Start and End. Their offsets point in opposite x directions.
         case 0:
-          return new Tuple<FGLabelFixedRelPosition, GraphTypes.V2D>(FGLabelFixedRelPosition.Start, new GraphTypes.V2D(addOffSet, 0.0));
+          return new Tuple<FGLabelFixedRelPosition, GraphTypes.Vector2D>(FGLabelFixedRelPosition.Start, new GraphTypes.Vector2D(addOffSet, 0.0));
         case 1:
-          return new Tuple<FGLabelFixedRelPosition, GraphTypes.V2D>(FGLabelFixedRelPosition.End, new GraphTypes.V2D(-addOffSet, 0.0));
+          return new Tuple<FGLabelFixedRelPosition, GraphTypes.Vector2D>(FGLabelFixedRelPosition.End, new GraphTypes.Vector2D(-addOffSet, 0.0));
         // Tags 2 and 3 map to the angles π and 0. The x offset takes the sign that matches each
         // side.
         case 2:
-          return new Tuple<FGLabelFixedRelPosition, GraphTypes.V2D>(FGLabelFixedRelPosition.NewAtAngle(Math.PI), new GraphTypes.V2D(-addOffSet, 0.0));
+          return new Tuple<FGLabelFixedRelPosition, GraphTypes.Vector2D>(FGLabelFixedRelPosition.NewAtAngle(Math.PI), new GraphTypes.Vector2D(-addOffSet, 0.0));
         case 3:
-          return new Tuple<FGLabelFixedRelPosition, GraphTypes.V2D>(FGLabelFixedRelPosition.NewAtAngle(0.0), new GraphTypes.V2D(addOffSet, 0.0));
+          return new Tuple<FGLabelFixedRelPosition, GraphTypes.Vector2D>(FGLabelFixedRelPosition.NewAtAngle(0.0), new GraphTypes.Vector2D(addOffSet, 0.0));
         // Tag 4 and any tag not listed below both fall back to AtAngle(π/2) with the offset in
         // negative y.
         case 4:
         default:
-          return new Tuple<FGLabelFixedRelPosition, GraphTypes.V2D>(FGLabelFixedRelPosition.NewAtAngle(Math.PI / 2), new GraphTypes.V2D(0.0, -addOffSet));
+          return new Tuple<FGLabelFixedRelPosition, GraphTypes.Vector2D>(FGLabelFixedRelPosition.NewAtAngle(Math.PI / 2), new GraphTypes.Vector2D(0.0, -addOffSet));
         case 5:
-          return new Tuple<FGLabelFixedRelPosition, GraphTypes.V2D>(FGLabelFixedRelPosition.NewAtAngle(-Math.PI / 2), new GraphTypes.V2D(0.0, addOffSet));
+          return new Tuple<FGLabelFixedRelPosition, GraphTypes.Vector2D>(FGLabelFixedRelPosition.NewAtAngle(-Math.PI / 2), new GraphTypes.Vector2D(0.0, addOffSet));
         case 6:
           // An explicit angle keeps θ unchanged and always gets a zero offset, so addOffset is
           // ignored for this tag.
           GraphTypes.LPos.AtAngle atAngle = (GraphTypes.LPos.AtAngle) lPos;
           double θ = atAngle.θ;
-          return new Tuple<FGLabelFixedRelPosition, GraphTypes.V2D>(FGLabelFixedRelPosition.NewAtAngle(θ), new GraphTypes.V2D(0.0, 0.0));
+          return new Tuple<FGLabelFixedRelPosition, GraphTypes.Vector2D>(FGLabelFixedRelPosition.NewAtAngle(θ), new GraphTypes.Vector2D(0.0, 0.0));
       }
     }
 

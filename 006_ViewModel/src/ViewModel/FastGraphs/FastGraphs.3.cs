@@ -365,7 +365,7 @@ namespace ViewModel.FastGraphs {
                     {
                         GraphTypes.Shape.Circle circle = ((GraphTypes.Shape.Circle)s);
                         Formulas.Formula radius = circle.radius;
-                        GraphTypes.P center = circle.center;
+                        GraphTypes.Point center = circle.center;
                         // A circle becomes an ellipse with rotation fixed at zero. Its two
                         // semi-axes are separate calcs built from the same radius formula, and
                         // SetVar updates both, so they receive the same updates.
@@ -378,7 +378,7 @@ namespace ViewModel.FastGraphs {
                 case 2:
                     {
                         GraphTypes.Shape.Polygon polygon = ((GraphTypes.Shape.Polygon)s);
-                        FSharpList<GraphTypes.P> points = polygon.points;
+                        FSharpList<GraphTypes.Point> points = polygon.points;
                         FastShape tmp = FastShape.NewPolygon(SeqModule.ToArray<MachinePoint>(new GraphRendering.FastGraphHelpers.MachinePointSeq(points, null, 0, null)));
                         return tmp;
                     }
@@ -386,7 +386,7 @@ namespace ViewModel.FastGraphs {
                 case 3:
                     {
                         GraphTypes.Shape.PolygonFa polygonFa = ((GraphTypes.Shape.PolygonFa)s);
-                        GraphTypes.P pointi = polygonFa.pointi;
+                        GraphTypes.Point pointi = polygonFa.pointi;
                         Formulas.Formula n = polygonFa.n;
                         char i = polygonFa.i;
                         // Only the point receives the index variable i; the count formula gets
@@ -398,8 +398,8 @@ namespace ViewModel.FastGraphs {
                 case 4:
                     {
                         GraphTypes.Shape.HalfPlane halfPlane = ((GraphTypes.Shape.HalfPlane)s);
-                        GraphTypes.P p2 = halfPlane.p2;
-                        GraphTypes.P p1 = halfPlane.p1;
+                        GraphTypes.Point p2 = halfPlane.p2;
+                        GraphTypes.Point p1 = halfPlane.p1;
                         FastShape tmp = FastShape.NewHalfPlane(new MachinePoint(p1, null), new MachinePoint(p2, null));
                         return tmp;
                     }
@@ -408,7 +408,7 @@ namespace ViewModel.FastGraphs {
                     {
                         GraphTypes.Shape.Point point = ((GraphTypes.Shape.Point)s);
                         double size = point.size;
-                        GraphTypes.P location = point.Item1;
+                        GraphTypes.Point location = point.Item1;
                         FastShape tmp = FastShape.NewPoint(new MachinePoint(location, null), size);
                         return tmp;
                     }
@@ -418,7 +418,7 @@ namespace ViewModel.FastGraphs {
                     {
                         GraphTypes.Shape.Ellipse ellipse = ((GraphTypes.Shape.Ellipse)s);
                         Formulas.Formula rotation = ellipse.rotation;
-                        GraphTypes.P point = ellipse.point;
+                        GraphTypes.Point point = ellipse.point;
                         Formulas.Formula b = ellipse.b;
                         Formulas.Formula a = ellipse.a;
                         FastShape tmp = FastShape.NewEllipse(new MachinePoint(point, null), new MachineCalc.MachineCalc(a, null, null), new MachineCalc.MachineCalc(b, null, null), new MachineCalc.MachineCalc(rotation, null, null));
@@ -444,12 +444,12 @@ namespace ViewModel.FastGraphs {
                             throw new ArgumentNullException("array");
                         }
 
-                        GraphTypes.V2D[] array = new GraphTypes.V2D[points.Length];
+                        GraphTypes.Vector2D[] array = new GraphTypes.Vector2D[points.Length];
                         for (int index = 0; index <= (array.Length - 1); index++) {
                             array[index] = GraphRendering.FastGraphHelpers.ToV2D(points[index]);
                         }
 
-                        GraphTypes.V2D[] calculatedPoints = array;
+                        GraphTypes.Vector2D[] calculatedPoints = array;
                         return CalculatedShape.NewPolygon(calculatedPoints);
                     }
                 
@@ -473,14 +473,14 @@ namespace ViewModel.FastGraphs {
                             throw new ArgumentException(msg1, "count");
                         }
 
-                        GraphTypes.V2D[] array = new GraphTypes.V2D[n];
+                        GraphTypes.Vector2D[] array = new GraphTypes.Vector2D[n];
                         for (int index = 0; index <= (array.Length - 1); index++) {
                             // The zero-based vertex index is what CalculateWith receives for this
                             // vertex.
                             array[index] = _pointi.CalculateWith(index);
                         }
 
-                        GraphTypes.V2D[] points = array;
+                        GraphTypes.Vector2D[] points = array;
                         return CalculatedShape.NewPolygon(points);
                     }
                 
@@ -489,8 +489,8 @@ namespace ViewModel.FastGraphs {
                         FastShape.HalfPlane halfPlane = ((FastShape.HalfPlane)this);
                         MachinePoint _p2 = halfPlane.End;
                         MachinePoint _p1 = halfPlane.Start;
-                        GraphTypes.V2D p1 = new GraphTypes.V2D(_p1.XCalc.Calculate(), _p1.YCalc.Calculate());
-                        GraphTypes.V2D p2 = new GraphTypes.V2D(_p2.XCalc.Calculate(), _p2.YCalc.Calculate());
+                        GraphTypes.Vector2D p1 = new GraphTypes.Vector2D(_p1.XCalc.Calculate(), _p1.YCalc.Calculate());
+                        GraphTypes.Vector2D p2 = new GraphTypes.Vector2D(_p2.XCalc.Calculate(), _p2.YCalc.Calculate());
                         CalculatedShape tmp = CalculatedShape.NewHalfPlane(p1, p2);
                         return tmp;
                     }
@@ -500,7 +500,7 @@ namespace ViewModel.FastGraphs {
                         FastShape.Point point = ((FastShape.Point)this);
                         double _size = point._size;
                         MachinePoint _p = point.Location;
-                        GraphTypes.V2D location = new GraphTypes.V2D(_p.XCalc.Calculate(), _p.YCalc.Calculate());
+                        GraphTypes.Vector2D location = new GraphTypes.Vector2D(_p.XCalc.Calculate(), _p.YCalc.Calculate());
                         CalculatedShape tmp = CalculatedShape.NewPoint(location, _size);
                         return tmp;
                     }
@@ -513,7 +513,7 @@ namespace ViewModel.FastGraphs {
                         MachinePoint _point = ellipse._point;
                         MachineCalc.MachineCalc _b = ellipse.SemiAxisB;
                         MachineCalc.MachineCalc _a = ellipse.SemiAxisA;
-                        GraphTypes.V2D center = new GraphTypes.V2D(_point.XCalc.Calculate(), _point.YCalc.Calculate());
+                        GraphTypes.Vector2D center = new GraphTypes.Vector2D(_point.XCalc.Calculate(), _point.YCalc.Calculate());
                         double a = _a.Calculate();
                         double b = _b.Calculate();
                         double θ = _θ.Calculate();
@@ -567,7 +567,7 @@ namespace ViewModel.FastGraphs {
     /// </summary>
     [CompilationMapping(SourceConstructFlags.ObjectType)]
     [Serializable]
-    public class SubsWithLocal : MutableVarHolder.IGetSubs {
+    public partial class SubsWithLocal : MutableVarHolder.IGetSubs {
         internal char localVar;
         
         internal MutableVarHolder.IGetSubs globals;
@@ -597,7 +597,7 @@ namespace ViewModel.FastGraphs {
     /// </summary>
     [CompilationMapping(SourceConstructFlags.ObjectType)]
     [Serializable]
-    public class UpdatingCondition {
+    public partial class UpdatingCondition {
         internal Formulas.Statement s;
         
         internal MutableVarHolder.IGetSubs igs;

@@ -3,7 +3,6 @@ using System.Collections;
 using CSharpMath.Editor;
 using CSharpMath;
 using CSharpMath.Rendering;
-using CSharpMath.Rendering.Text;
 using SkiaSharp;
 using GraphRendering;
 
@@ -17,7 +16,7 @@ namespace ViewModel.FastGraphs {
     /// The default value has every option unset. Combining with it leaves the other operand's
     /// fields as they are.
     /// </summary>
-    internal static readonly GraphStyleOverride empty = default;
+    internal static GraphStyleOverride empty = default;
     internal Fs.FSharpOption<System.Drawing.Color> col;
     internal Fs.FSharpOption<GraphTypes.LineWeight> lineWeight;
     internal Fs.FSharpOption<GraphTypes.LineStyle> lineStyle;
@@ -103,7 +102,7 @@ namespace ViewModel.FastGraphs {
       var skc =
         gpwt.col is Fs.FSharpOption<System.Drawing.Color> c && c.Value is var col ? new SKColor(col.R, col.G, col.B, col.A) : SKColors.Black;
       // An unset style counts as Solid, which also fixes the dash factor below at 1.
-      var ls = Fs.Operators.DefaultArg(gpwt.lineStyle, GraphTypes.LineStyle.Solid);
+      var ls = Fs.Operators.DefaultArg(gpwt.lineStyle, GraphTypes.LineStyle.Normal);
       var f1 = ls switch {
         GraphTypes.LineStyle.Dashed => 1.6f,
         _ => 1f
@@ -114,7 +113,7 @@ namespace ViewModel.FastGraphs {
       var f2 = Fs.Operators.DefaultArg(gpwt.lineWeight, GraphTypes.LineWeight.Normal) switch
       {
         GraphTypes.LineWeight.Normal => 2.5f,
-        GraphTypes.LineWeight.Bold => 4f,
+        GraphTypes.LineWeight.Thick => 4f,
         GraphTypes.LineWeight.Thin => 1.5f,
         _ => throw new Fs.MatchFailureException("D:\\a\\1\\s\\ViewModels\\FastGraphs.fs", 136, 18)
       } * f1;
@@ -147,13 +146,13 @@ namespace ViewModel.FastGraphs {
   }
 
   [Serializable]
-  public abstract class AxisSpacingCombinedValue : IEquatable<AxisSpacingCombinedValue>, IStructuralEquatable, IComparable<AxisSpacingCombinedValue>, IComparable, IStructuralComparable {
+  public abstract partial class AxisSpacingCombinedValue : IEquatable<AxisSpacingCombinedValue>, IStructuralEquatable, IComparable<AxisSpacingCombinedValue>, IComparable, IStructuralComparable {
     [Serializable]
     internal class _Adaptive : AxisSpacingCombinedValue { }
     [Serializable]
     internal class _Hidden : AxisSpacingCombinedValue { }
     [Serializable]
-    public class Fixed : AxisSpacingCombinedValue {
+    public partial class Fixed : AxisSpacingCombinedValue {
       internal readonly double item;
       internal Fixed(double item) => this.item = item;
     }

@@ -6,6 +6,10 @@ using FSUtils;
 using Formulas;
 using GraphRendering;
 using GraphTypes;
+using FT = EduTypes.FormulaTerm;
+using G = GraphTypes.Graph2;
+using P = GraphTypes.Point;
+using V2D = GraphTypes.Vector2D;
 using Mathematics.Results;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
@@ -17,7 +21,7 @@ namespace ViewModel.FastGraphs
 {
     using GraphEntry = System.Tuple<FastGraph, GraphStyleOverride>;
 
-    public class MachineGraph
+    public partial class MachineGraph
     {
         internal BoundingBox graphBounds;
         internal static double externalXTextHeightConstant;
@@ -70,25 +74,25 @@ namespace ViewModel.FastGraphs
                 // range from l and r when present, otherwise from the graph's XMin and XMax.
                 case G.ѪBetween between:
                 {
-                    var upper = between.f;
-                    var lower = between.g;
+                    var upper = between.FirstFormula;
+                    var lower = between.SecondFormula;
                     var builder = ImmutableArray.CreateBuilder<GraphEntry>();
                     builder.Add(Tuple.Create(
                         FastGraph.NewBetween(
                             new MachinePoint(new P(Formula.NewVar(graphBounds.XVar), upper), FSharpOption<char>.Some(graphBounds.XVar)),
-                            new MachinePoint(new P(Formula.NewVar(graphBounds.XVar), Formula.NewF2(Bivariate.Subtract, upper, lower)), FSharpOption<char>.Some(graphBounds.XVar)),
-                            new MCalc(Operators.DefaultArg(between.l, graphBounds.XMin), FSharpOption<char>.None, FSharpOption<char>.None),
-                            new MCalc(Operators.DefaultArg(between.r, graphBounds.XMax), FSharpOption<char>.None, FSharpOption<char>.None)),
+                            new MachinePoint(new P(Formula.NewVar(graphBounds.XVar), upper - lower), FSharpOption<char>.Some(graphBounds.XVar)),
+                            new MCalc(Operators.DefaultArg(between.LeftLimit, graphBounds.XMin), FSharpOption<char>.None, FSharpOption<char>.None),
+                            new MCalc(Operators.DefaultArg(between.RightLimit, graphBounds.XMax), FSharpOption<char>.None, FSharpOption<char>.None)),
                         GraphStyleOverride.Empty));
                     if (between.gBelowFCol != null)
                     {
                         var belowColour = between.gBelowFCol.Value;
                         builder.Add(Tuple.Create(
                             FastGraph.NewBetween(
-                                new MachinePoint(new P(Formula.NewVar(graphBounds.XVar), Formula.NewF2(Bivariate.Add, upper, lower)), FSharpOption<char>.Some(graphBounds.XVar)),
+                                new MachinePoint(new P(Formula.NewVar(graphBounds.XVar), upper + lower), FSharpOption<char>.Some(graphBounds.XVar)),
                                 new MachinePoint(new P(Formula.NewVar(graphBounds.XVar), upper), FSharpOption<char>.Some(graphBounds.XVar)),
-                                new MCalc(Operators.DefaultArg(between.l, graphBounds.XMin), FSharpOption<char>.None, FSharpOption<char>.None),
-                                new MCalc(Operators.DefaultArg(between.r, graphBounds.XMax), FSharpOption<char>.None, FSharpOption<char>.None)),
+                                new MCalc(Operators.DefaultArg(between.LeftLimit, graphBounds.XMin), FSharpOption<char>.None, FSharpOption<char>.None),
+                                new MCalc(Operators.DefaultArg(between.RightLimit, graphBounds.XMax), FSharpOption<char>.None, FSharpOption<char>.None)),
                             GraphStyleOverride.FromGStyle(new GStyle(FSharpOption<Color>.Some(belowColour), FSharpOption<LineStyle>.None, FSharpOption<LineWeight>.None))));
                     }
                     return builder.ToImmutable();
@@ -186,7 +190,7 @@ namespace ViewModel.FastGraphs
                         FastGraph.NewClickToToggleShape(toggleVar, toggleShape.init ? 1.0 : 0.0, FastShape.FromShape(shape), false),
                         GraphStyleOverride.Empty);
                     // The toggle stores 1.0 or 0.0, so testing against 1/2 reads it as a boolean.
-                    var whenOn = Statement.NewRel(Relation.GreaterThan, Formula.NewVar(toggleVar), NumericLiteralZ.FromOne() / 2);
+                    var whenOn = Statement.NewRel(Relation.Greater, Formula.NewVar(toggleVar), NumericLiteralZ.FromOne() / 2);
                     var filledEntry = Tuple.Create(
                         FastGraph.NewConditional(new UpdatingCondition(whenOn, igs), FastGraph.NewShape(FastShape.FromShape(shape), true)),
                         GraphStyleOverride.Empty);
@@ -210,7 +214,7 @@ namespace ViewModel.FastGraphs
                     var toggleEntry = Tuple.Create(
                         FastGraph.NewClickToToggleShape(toggleVar, openClosed.initClosed ? 1.0 : 0.0, FastShape.FromShape(shape), true),
                         GraphStyleOverride.Empty);
-                    var whenClosed = Statement.NewRel(Relation.GreaterThan, Formula.NewVar(toggleVar), NumericLiteralZ.FromOne() / 2);
+                    var whenClosed = Statement.NewRel(Relation.Greater, Formula.NewVar(toggleVar), NumericLiteralZ.FromOne() / 2);
                     var filledEntry = Tuple.Create(
                         FastGraph.NewConditional(new UpdatingCondition(whenClosed, igs), FastGraph.NewShape(FastShape.FromShape(shape), true)),
                         GraphStyleOverride.Empty);
@@ -288,13 +292,13 @@ namespace ViewModel.FastGraphs
                 case G.ѪAngle angle:
                 {
                     var r = angle.radius;
-                    var o = angle.O;
+                    var o = angle.Vertex;
                     var vo = Formula.NewVar(obscureChar);
-                    var op = angle.P - o;
-                    var oq = angle.Q - o;
+                    var op = angle.FirstPoint - o;
+                    var oq = angle.SecondPoint - o;
                     var unit = op.UnitV;
                     var cos = unit.X;
-                    var negSin = Formula.NewF1(Univariate.Negate, unit.Y);
+                    var negSin = Formula.NewF1(Univariate.Neg, unit.Y);
                     // Rotating OQ by minus OP's angle (cos θ, −sin θ) leaves a vector whose own
                     // angle is the signed angle from OP to OQ, in (−π, π]. Example: OP = (0,1) and
                     // OQ = (−1,0) give cos 0, sin 1 and rotated (0,1), so the arc runs π/2 from
@@ -332,21 +336,21 @@ namespace ViewModel.FastGraphs
                 // (0,0.5).
                 case G.RightAngle rightAngle:
                 {
-                    var o = rightAngle.O;
+                    var o = rightAngle.Origin;
                     var length = rightAngle.length;
-                    var pm = rightAngle.P - o;
+                    var pm = rightAngle.Target - o;
                     var unit = pm.UnitV;
                     var ml = length * unit;
                     var cv1 = o + ml;
-                    var pv1 = new P(Formula.NewF1(Univariate.Negate, unit.Y), unit.X);
+                    var pv1 = new P(Formula.NewF1(Univariate.Neg, unit.Y), unit.X);
                     var pv2 = length * pv1;
                     var cv2 = cv1 + pv2;
-                    var pv3 = new P(Formula.NewF1(Univariate.Negate, unit.Y), unit.X);
+                    var pv3 = new P(Formula.NewF1(Univariate.Neg, unit.Y), unit.X);
                     var pv4 = length * pv3;
                     var cv3 = o + pv4;
                     return ImmutableArray.Create(
-                        Tuple.Create(FastGraph.NewLine(new MachinePoint(cv1, FSharpOption<char>.None), new MachinePoint(cv2, FSharpOption<char>.None), LineEnd.None, LineEnd.None, FSharpOption<LineDecoration>.None, FSharpOption<UpdatingFT>.None), GraphStyleOverride.Empty),
-                        Tuple.Create(FastGraph.NewLine(new MachinePoint(cv2, FSharpOption<char>.None), new MachinePoint(cv3, FSharpOption<char>.None), LineEnd.None, LineEnd.None, FSharpOption<LineDecoration>.None, FSharpOption<UpdatingFT>.None), GraphStyleOverride.Empty));
+                        Tuple.Create(FastGraph.NewLine(new MachinePoint(cv1, FSharpOption<char>.None), new MachinePoint(cv2, FSharpOption<char>.None), LineEnd.Normal, LineEnd.Normal, FSharpOption<LineDecoration>.None, FSharpOption<UpdatingFT>.None), GraphStyleOverride.Empty),
+                        Tuple.Create(FastGraph.NewLine(new MachinePoint(cv2, FSharpOption<char>.None), new MachinePoint(cv3, FSharpOption<char>.None), LineEnd.Normal, LineEnd.Normal, FSharpOption<LineDecoration>.None, FSharpOption<UpdatingFT>.None), GraphStyleOverride.Empty));
                 }
                 // The inner graphs are built once, against a local binding of the loop variable
                 // that starts at 0.0. The same holder xx is passed to the per-entry wrapper, so
@@ -394,10 +398,10 @@ namespace ViewModel.FastGraphs
                 case G.ArcOrSector arcOrSector:
                 {
                     var fg = FastGraph.NewArcOrSector(
-                        new MachinePoint(arcOrSector.o, FSharpOption<char>.None),
+                        new MachinePoint(arcOrSector.Center, FSharpOption<char>.None),
                         new MCalc(arcOrSector.θ0, FSharpOption<char>.None, FSharpOption<char>.None),
                         new MCalc(arcOrSector.θ1, FSharpOption<char>.None, FSharpOption<char>.None),
-                        new MCalc(arcOrSector.r, FSharpOption<char>.None, FSharpOption<char>.None),
+                        new MCalc(arcOrSector.Radius, FSharpOption<char>.None, FSharpOption<char>.None),
                         arcOrSector.fill);
                     var gp = GraphStyleOverride.Empty;
                     return ImmutableArray.Create(Tuple.Create(fg, gp));
@@ -418,7 +422,7 @@ namespace ViewModel.FastGraphs
                 // The parts are concatenated in list order, which keeps the source drawing order.
                 case G.Seq seqGraph:
                 {
-                    var parts = ListModule.Map(new FastGraphHelpers.GetFastGraphsFromG(this, igs), seqGraph.Item);
+                    var parts = ListModule.Map(new FastGraphHelpers.GetFastGraphsFromG { @this = this, GetSubs = igs }, seqGraph.Item);
                     return ImmArray.concat(parts);
                 }
                 case G.Transform transform:
@@ -459,10 +463,10 @@ namespace ViewModel.FastGraphs
                 default:
                 {
                     var plot = (G.ѪPlot)g;
-                    var f = plot.f;
+                    var f = plot.Formula;
                     var p = new MachinePoint(new P(Formula.NewVar(graphBounds.XVar), f), FSharpOption<char>.Some(graphBounds.XVar));
-                    var l = new MCalc(Operators.DefaultArg(plot.l, graphBounds.XMin), FSharpOption<char>.None, FSharpOption<char>.None);
-                    var r = new MCalc(Operators.DefaultArg(plot.r, graphBounds.XMax), FSharpOption<char>.None, FSharpOption<char>.None);
+                    var l = new MCalc(Operators.DefaultArg(plot.LeftLimit, graphBounds.XMin), FSharpOption<char>.None, FSharpOption<char>.None);
+                    var r = new MCalc(Operators.DefaultArg(plot.RightLimit, graphBounds.XMax), FSharpOption<char>.None, FSharpOption<char>.None);
                     var fg = FastGraph.NewParametric(p, l, r, f.IsDefContinuous, f.IsDefSmooth, false, true, graphBounds.XVar);
                     var gp = GraphStyleOverride.Empty;
                     return ImmutableArray.Create(Tuple.Create(fg, gp));

@@ -1,13 +1,14 @@
 using System;
 using Mathematics;
 using Mathematics.Results;
-using Mathematics.SymbolicAlgebra.Representation;
 using Formula = Formulas.Formula;
 using Formulas;
 using GraphRendering;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using GraphTypes;
+using V2D = GraphTypes.Vector2D;
+using P = GraphTypes.Point;
 
 namespace ViewModel.FastGraphs {
     /// <summary>
@@ -15,7 +16,7 @@ namespace ViewModel.FastGraphs {
     /// variables.
     /// </summary>
     [Serializable]
-    public class MachinePoint {
+    public partial class MachinePoint {
         internal MachineCalc.MachineCalc YCalc;
         internal MachineCalc.MachineCalc XCalc;
         public V2D CalculateWith(double f) => new V2D(XCalc.CalculateWith(f), YCalc.CalculateWith(f));
@@ -46,17 +47,17 @@ namespace ViewModel.FastGraphs {
         public static MatrixTransform FromTransformation(Transformation t) {
             if (t is Transformation.Rotate r) {
                 var θ = r.θ;
-                var p = r.p;
+                var p = r.Center;
                 // Moves p to the origin, rotates, then moves back. The rightmost factor acts on a
                 // point first, so swapping the order changes the result.
                 return multiply(translate(p), multiply(rotate(θ), translate(-p)));
             } else if (t is Transformation.Translate tr) {
                 return translate(tr.Item);
             } else if (t is Transformation.Matrix m) {
-                var d = m.a11;
-                var b = m.a10;
-                var c = m.a01;
-                var a = m.a00;
+                var d = m.Entry11;
+                var b = m.Entry10;
+                var c = m.Entry01;
+                var a = m.Entry00;
                 // Copies the 2x2 entries into the same positions, with zero translation.
                 return new MatrixTransform(a,c,NumericLiteralZ.FromZero(),b,d,NumericLiteralZ.FromZero());
             } else {
@@ -86,11 +87,11 @@ namespace ViewModel.FastGraphs {
         
         internal static MatrixTransform rotate(Formula θ) {
             return new MatrixTransform(
-                    Formula.NewF1(Univariate.cosserl, θ),
-                    Formula.NewF1(Univariate.neg, Formula.NewF1(Univariate.sinserl, θ)),
+                    Formula.NewF1(Univariate.Cos, θ),
+                    Formula.NewF1(Univariate.Neg, Formula.NewF1(Univariate.Sin, θ)),
                     NumericLiteralZ.FromZero(),
-                    Formula.NewF1(Univariate.sinserl, θ),
-                    Formula.NewF1(Univariate.cosserl, θ),
+                    Formula.NewF1(Univariate.Sin, θ),
+                    Formula.NewF1(Univariate.Cos, θ),
                     NumericLiteralZ.FromZero()
                 );
         }

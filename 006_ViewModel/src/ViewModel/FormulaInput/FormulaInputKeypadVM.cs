@@ -6,8 +6,8 @@ using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using System.Drawing;
 using ViewModel;
-using Util;
 using Formulas;
+using KeyButtonModel = ViewModel.FormulaInput.KD;
 
 namespace ViewModel.FormulaInput
 {
@@ -16,7 +16,7 @@ namespace ViewModel.FormulaInput
     /// leaves that slot empty.
     /// </summary>
     [Serializable]
-    public class FormulaInputKeypadVM
+    public partial class FormulaInputKeypadVM
     {
         internal static FSharpList<FSharpList<MathKeyboardInput>> univariateInputs;
         internal static FSharpList<FSharpList<MathKeyboardInput>> bivariateInputs;

@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using CSharpMath.Editor;
-using static ViewModel.FormulaInput.KeyButtonModel;
+using static ViewModel.FormulaInput.KD;
 using static Microsoft.FSharp.Core.Operators;
 namespace ViewModel.FormulaInput
 {
@@ -208,7 +208,7 @@ namespace ViewModel.FormulaInput
         internal static readonly KDFontSize _unique_Small = new KDFontSize(1);
 
         /// <summary>
-        /// Standard, tag 2, is the fallback KeyButtonModel.Size uses when no size is set.
+        /// Standard, tag 2, is the fallback KD.Size uses when no size is set.
         /// </summary>
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal static readonly KDFontSize _unique_Standard = new KDFontSize(2);
@@ -287,7 +287,7 @@ namespace ViewModel.FormulaInput
     /// </summary>
     [Serializable]
     [CompilationMapping(SourceConstructFlags.RecordType)]
-    public class KeyButtonModel
+    public partial class KD
     {
         /// <summary>
         /// size is optional. When it is unset, Size uses Standard, so the button measures 26.

@@ -1,5 +1,7 @@
 using GraphRendering;
 using GraphTypes;
+using V2D = GraphTypes.Vector2D;
+using Formula = Formulas.Formula;
 using Formulas;
 using Mathematics.SymbolicAlgebra.Substitution;
 using Microsoft.FSharp.Collections;
@@ -14,7 +16,7 @@ using static FSUtils.ImmArray;
 namespace ViewModel.Graph
 {
     [Serializable]
-    public class GraphVM : IDisposable
+    public partial class GraphVM : IDisposable
     {
         internal MutableVarHolder.MutableVarHolder mutables;
         internal MachineGraph graphDef;
@@ -129,8 +131,8 @@ namespace ViewModel.Graph
                             bool possiblyIn;
                             if (cd is CalculatedShape.Point cdp)
                             {
-                                var dx = GraphDrawing.ScaleXToDrawable(this, xfW, axisRectHeights, cdp.p.X) - xfX;
-                                var dy = GraphDrawing.ScaleYToDrawable(this, xfH, axisRectWidths, cdp.p.Y) - xfY;
+                                var dx = GraphDrawing.ScaleXToDrawable(this, xfW, axisRectHeights, cdp._p.X) - xfX;
+                                var dy = GraphDrawing.ScaleYToDrawable(this, xfH, axisRectWidths, cdp._p.Y) - xfY;
                                 // A point has no area, so it is hit within the same 20-pixel
                                 // radius as dragging, measured in drawable pixels.
                                 possiblyIn = dx * dx + dy * dy < 400;
@@ -158,7 +160,7 @@ namespace ViewModel.Graph
                         if (y >= bounds.YAxisSettings.min && y <= bounds.YAxisSettings.max)
                         {
                             var maybeB = beingDragged;
-                            ValueOption.Iterate(FuncConvert.FromAction<int>(bD => graphDef.graphics[bD].Item3.point.Iterate(gAp => gAp.ChangeMouse(x, y))), maybeB);
+                            ValueOption.Iterate(new GraphDrawing.DragPointUpdater(this, x, y), maybeB);
 
                             break;
                         }
@@ -179,10 +181,9 @@ namespace ViewModel.Graph
         }
 
         /// <summary>
-        /// Forces the lazy lists of each graphic. It is true if any graphic has a point, a shape or
-        /// a statement.
+        /// True if any graphic has a draggable point, a toggle shape or a toggle statement.
         /// </summary>
-        public bool HasDraggablePointsOrClickToToggles => graphDef.graphics.Any(x => x.Item2.points.Value.Length > 0 || x.Item2.shapes.Value.Length > 0 || x.Item2.statements.Value.Length > 0);
+        public bool HasDraggablePointsOrClickToToggles => graphDef.graphics.Any(new GraphDrawing.HasInteractiveElement(this).Invoke);
 
         public IEvent<FSharpHandler<Unit>, Unit> InvalidateSurface => invalidatePublished;
 
@@ -202,6 +203,7 @@ namespace ViewModel.Graph
             {
                 disposeRPCollection(t);
             }
+            foreach (var s in subscriptions) s.Dispose();
         }
 
         internal static void disposeRPCollection(RetainedPaintableCollection rp)
@@ -382,9 +384,9 @@ namespace ViewModel.Graph
         internal void getDraggablesAndToggles(int gStep)
         {
             // Each array keeps only the graphics that yield a value, in graph order.
-            draggablePoints = chooseV(FuncConvert.FromFunc((Tuple<FastGraph, NativeGProperties, GAppear> tpl) => getDraggablePoint.Invoke(tpl.Item1)), graphDef.graphics);
-            toggleShapes = chooseV(FuncConvert.FromFunc((Tuple<FastGraph, NativeGProperties, GAppear> tpl) => getToggleShape.Invoke(tpl.Item1)), graphDef.graphics);
-            toggleStatements = chooseV(FuncConvert.FromFunc((Tuple<FastGraph, NativeGProperties, GAppear> tpl) => getToggleStatement.Invoke(tpl.Item1)), graphDef.graphics);
+            draggablePoints = chooseV(new GraphDrawing.DraggablePointSelectorAtStep { @this = this, gStep = gStep }, graphDef.graphics);
+            toggleShapes = chooseV(new GraphDrawing.ToggleShapeSelectorAtStep { @this = this, gStep = gStep }, graphDef.graphics);
+            toggleStatements = chooseV(new GraphDrawing.ToggleStatementSelectorAtStep { @this = this, gStep = gStep }, graphDef.graphics);
         }
 
         /// <summary>
@@ -392,14 +394,14 @@ namespace ViewModel.Graph
         /// </summary>
         internal FSharpMap<char, int[]> getGraphMap()
         {
-            // Forces each graphic's link and takes its set of link letters.
-            var linkSomehow = map(FuncConvert.FromFunc((Tuple<FastGraph, NativeGProperties, GAppear> tup) => tup.Item3.link.Value.graphLinks), graphics);
+            // Takes the set of variables each graphic uses.
+            var linkSomehow = map(GraphDrawing.ParamsUnionSelector.Instance, graphics);
 
-            var unioned = SetModule.UnionMany(linkSomehow);
+            var unioned = SetModule.UnionMany<char>(linkSomehow);
 
             // Each letter maps to the ascending indices of the graphics that carry it. The sets
             // {a}, {a,b} and {} give a→[0,1] and b→[1].
-            return MapModule.OfSeq(unioned.Select(chr => new Tuple<char, int[]>(chr, Enumerable.Range(0, linkSomehow.Length).Where(j => linkSomehow[j].Contains(chr)).ToArray())));
+            return MapModule.OfSeq(new GraphDrawing.VarsInGraphsEnumerator(this, linkSomehow, unioned, null, 0, null));
         }
 
         /// <summary>

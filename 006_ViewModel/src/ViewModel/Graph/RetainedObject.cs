@@ -4,7 +4,6 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using SkiaSharp;
 using FSUtils;
-using Model.Geometry;
 
 namespace ViewModel.Graph
 {
@@ -151,7 +150,7 @@ namespace ViewModel.Graph
     }
 
     [Serializable]
-    internal class RetainedPaintableCollection
+    internal partial class RetainedPaintableCollection
     {
         internal RetainedPaintable[] retainedPaintables;
         internal FSharpValueOption<ConcurrentCD> concurrentCd;
@@ -163,13 +162,13 @@ namespace ViewModel.Graph
         {
             if (concurrentCd.IsSome)
             {
-                Model.Primitives.Dispose(concurrentCd.Value);
+                concurrentCd.Value.Dispose();
             }
         }
     }
 
     [Serializable]
-    internal struct DrawingState : IEquatable<DrawingState>
+    internal partial struct DrawingState : IEquatable<DrawingState>
     {
         internal SKPoint CurrentPoint;
         internal bool Inside;
@@ -219,8 +218,8 @@ namespace ViewModel.Graph
     {
         internal ValueTuple<int, int, bool> head;
         internal ValueTuple<int, int, bool> tail;
-        internal FSharpList<GraphTypes.V2D> forward;
-        internal FSharpList<GraphTypes.V2D> backward;
+        internal FSharpList<GraphTypes.Vector2D> forward;
+        internal FSharpList<GraphTypes.Vector2D> backward;
 
         internal void AddContourToHead(Contour c)
         {

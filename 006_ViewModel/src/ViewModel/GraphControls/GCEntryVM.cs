@@ -7,7 +7,7 @@ using GraphTypes;
 namespace ViewModel.GraphControls
 {
     [Serializable]
-    public class GCEntryVM
+    public partial class GCEntryVM
     {
         internal FSharpFunc<ImmutableArray<ValueTuple<char, double>>, FSharpOption<bool>> trySetVars;
         internal EntryData entryInfo;

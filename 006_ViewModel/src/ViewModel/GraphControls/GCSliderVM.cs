@@ -6,7 +6,7 @@ using System.Collections.Immutable;
 namespace ViewModel.GraphControls
 {
     [Serializable]
-    public class GCSliderVM
+    public partial class GCSliderVM
     {
         internal GraphTypes.SliderData sliderData;
         internal MutableVarHolder.MutableVarHolder mvh;

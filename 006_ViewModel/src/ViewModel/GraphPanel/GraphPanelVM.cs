@@ -18,7 +18,7 @@ namespace ViewModel.GraphPanel
     /// Since the transitions can have some width, the actual appear can also be some point in the transition.
     /// </summary>
     [Serializable]
-    public class GraphPanelVM
+    public partial class GraphPanelVM
         : IDisposable
     {
         /// <summary>
@@ -26,7 +26,7 @@ namespace ViewModel.GraphPanel
         /// </summary>
         public bool Authorized { get { return authorized; } }
 
-        public FSharpList<EduTypes.FT> FTs { get { return fTs; } }
+        public FSharpList<EduTypes.FormulaTerm> FTs { get { return fTs; } }
 
         public bool SmallPreview { get { return smallPreview; } }
 
@@ -160,8 +160,8 @@ namespace ViewModel.GraphPanel
         internal IMutatable<int> currentGStep;
 
         internal bool authorized;
-        internal FSharpList<Tuple<EduTypes.FT, FSharpOption<Transition>>> gStepList;
-        internal FSharpList<EduTypes.FT> fTs;
+        internal FSharpList<Tuple<EduTypes.FormulaTerm, FSharpOption<Transition>>> gStepList;
+        internal FSharpList<EduTypes.FormulaTerm> fTs;
 
         internal MutableVarHolder.MutableVarHolder mutables;
 

@@ -47,15 +47,15 @@ namespace ViewModel.GraphPanel
         {
             internal readonly GraphTypes.Image item1;
             internal readonly double _targetWidth;
-            internal readonly Microsoft.FSharp.Core.FSharpOption<EduTypes.FT> _caption;
+            internal readonly Microsoft.FSharp.Core.FSharpOption<EduTypes.FormulaTerm> _caption;
             new public GraphTypes.Image Item1 { get { return item1; } }//[Generated]
             new public double targetWidth { get { return _targetWidth; } }//[Generated]
-            internal ImageFigure(GraphTypes.Image item1, double _targetWidth, Microsoft.FSharp.Core.FSharpOption<EduTypes.FT> _caption) { this.item1 = item1; this._targetWidth = _targetWidth; this._caption = _caption; }//[Generated]
+            internal ImageFigure(GraphTypes.Image item1, double _targetWidth, Microsoft.FSharp.Core.FSharpOption<EduTypes.FormulaTerm> _caption) { this.item1 = item1; this._targetWidth = _targetWidth; this._caption = _caption; }//[Generated]
         }
 
         public static MachineFigure NewG(MachineGraph item) { return new GraphFigure(item); }//[Generated]
         public static MachineFigure NewT(Table.Table item) { return new TableFigure(item); }//[Generated]
-        public static MachineFigure NewI(GraphTypes.Image item1, double _targetWidth, Microsoft.FSharp.Core.FSharpOption<EduTypes.FT> _caption) { return new ImageFigure(item1, _targetWidth, _caption); }//[Generated]
+        public static MachineFigure NewI(GraphTypes.Image item1, double _targetWidth, Microsoft.FSharp.Core.FSharpOption<EduTypes.FormulaTerm> _caption) { return new ImageFigure(item1, _targetWidth, _caption); }//[Generated]
         /// <summary>
         /// "%+A" is F# structured formatting, so the text shows the case name and every field,
         /// including internal ones.
@@ -134,11 +134,11 @@ namespace ViewModel.GraphPanel
         public static MachineFigure FromFigure(GraphTypes.Figure f, ViewModel.MutableVarHolder.MutableVarHolder mvh)
         {
             // Only graphs need the variable holder; tables and images pass through unchanged.
-            if (f is GraphTypes.Figure.T ft)
+            if (f is GraphTypes.Figure.TableFigure ft)
             {
                 return MachineFigure.NewT(ft.Item);
             }
-            else if (f is GraphTypes.Figure.I fi)
+            else if (f is GraphTypes.Figure.ImageFigure fi)
             {
                 // An image with no target width gets 500.0, so an ImageFigure always holds a
                 // concrete width.
@@ -147,7 +147,7 @@ namespace ViewModel.GraphPanel
             }
             else
             {
-                var g = (GraphTypes.Figure.G)f;
+                var g = (GraphTypes.Figure.GraphFigure)f;
                 var graph = g.Item;
                 // Each call builds a new MachineGraph from mvh, so the figure is tied to that
                 // holder.
@@ -158,7 +158,7 @@ namespace ViewModel.GraphPanel
         /// <summary>
         /// The caption, if any, of a machine figure
         /// </summary>
-        public Microsoft.FSharp.Core.FSharpOption<EduTypes.FT> Caption
+        public Microsoft.FSharp.Core.FSharpOption<EduTypes.FormulaTerm> Caption
         {
             get
             {

@@ -5,7 +5,6 @@ using LocalDb;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using System;
-using Util;
 using ViewModel.Search;
 using static FSUtils.Signal2;
 

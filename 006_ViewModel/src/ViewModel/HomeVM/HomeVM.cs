@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 using EduTypes;
 using Gjallarhorn;
-using Gjallarhorn.Bindable;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using LocalDb;

@@ -2,10 +2,8 @@ using Gjallarhorn;
 using GraphRendering;
 using LocalDb;
 using System;
-using Util;
 using ServerComm;
 using static FSUtils.Signal2;
-using static ViewModel.SignalMathConversion;
 using Microsoft.FSharp.Collections;
 
 namespace ViewModel.MainWindow

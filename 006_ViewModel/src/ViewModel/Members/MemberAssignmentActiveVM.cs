@@ -15,10 +15,10 @@ namespace ViewModel.Members
         /// Starts as None, meaning no assignment is active; holding one optional pair keeps the
         /// limit of one at a time.
         /// </summary>
-        internal IMutatable<FSharpOption<Tuple<TestAssignment, Test>>> testAssignmentAndTest =
-            Mutable.Create(FSharpOption<Tuple<TestAssignment, Test>>.None);
+        internal IMutatable<FSharpOption<Tuple<TestAssignment, Questions.Test>>> testAssignmentAndTest =
+            Mutable.Create(FSharpOption<Tuple<TestAssignment, Questions.Test>>.None);
 
-        public ISignal<FSharpOption<Tuple<TestAssignment, Test>>> TestAssignmentAndTest
+        public ISignal<FSharpOption<Tuple<TestAssignment, Questions.Test>>> TestAssignmentAndTest
         {
             get
             {

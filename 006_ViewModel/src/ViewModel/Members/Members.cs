@@ -1,10 +1,8 @@
 using Gjallarhorn;
-using Gjallarhorn.Binding;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Model;
-using Model.DTO;
 using Model.UsersAndInstitutions;
 using ServerComm;
 using System;

@@ -1,9 +1,7 @@
 using EduTypes;
 using FSUtils;
-using FSharpUtils;
 using Mathematics;
 using Mathematics.SymbolicAlgebra.Evaluation;
-using Mathematics.SymbolicAlgebra.Representation;
 using Mathematics.SymbolicAlgebra.Substitution;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;

@@ -3,12 +3,9 @@ using Microsoft.FSharp.Collections;
 using System;
 using System.Collections.Immutable;
 using System.Linq;
-using ModelAdapters;
 using TeX;
 using static TeX.Parse;
 using static FSUtils.Misc;
-using static FSUtils.Globals;
-using static FSUtils.Debug;
 using Gj = Gjallarhorn;
 using Questions;
 using AnsResult = Microsoft.FSharp.Core.FSharpResult<Questions.QPAns, Questions.QPAnsError>;
@@ -234,6 +231,7 @@ namespace ViewModel.Question
     public partial class SimplifyingInputVM
     {
         internal FSharpFunc<string, FSharpResult<QPAns, FParseFail>> parse;
+        internal SimplifyingInputVM(FSharpFunc<string, FSharpResult<QPAns, FParseFail>> parse_) { this.parse = parse_; }
         /// <summary>
         /// Null or empty input reports Empty without calling the parser. Parser failure details are
         /// collapsed into CouldNotParse.

@@ -7,6 +7,8 @@ using Mathematics.SymbolicAlgebra.Substitution;
 using Questions;
 using Formulas;
 using TeX;
+using Equation = Formulas.Equation;
+using Formula = Formulas.Formula;
 
 namespace ViewModel.Question{
     public static class IntervalsAndInequalitiesVM{

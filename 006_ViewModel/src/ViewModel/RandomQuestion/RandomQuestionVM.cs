@@ -19,7 +19,7 @@ namespace ViewModel.RandomQuestion
         internal FSharpOption<ViewModel.Question.AssignmentSettingsVM> settingsOption;
         internal FSharpFunc<Unit, Unit> actionOnSubmission;
         internal FSUtils.SimpleCD disposable;
-        internal IMutatable<Attempts.RQLAttempts> rqlAttempts;
+        internal IMutatable<Questions.Attempts.RQLAttempts> rqlAttempts;
         internal ISignal<RQLEvaluation> rqlEvalS;
         internal ISignal<bool> isSatisfied;
         internal FSharpEvent<Unit> showOutOfSampledError;
@@ -41,22 +41,22 @@ namespace ViewModel.RandomQuestion
             this.settingsOption = settingsOption;
             this.actionOnSubmission = actionOnSubmission;
             disposable = new FSUtils.SimpleCD();
-            rqlAttempts = new Mutable<Attempts.RQLAttempts>(Attempts.RQLAttempts.NewNoAttempts(0u, 0));
+            rqlAttempts = new Gjallarhorn.Internal.Mutable<Questions.Attempts.RQLAttempts>(Questions.Attempts.RQLAttempts.NewNoAttempts(0u, 0));
             // Only an OverUse state carries an evaluation. Every other attempts state maps to
             // NotEvaluated.
-            rqlEvalS = disposable.Track(Signal.Map(FuncConvert.FromFunc<Attempts.RQLAttempts, RQLEvaluation>(attempts =>
-                attempts is Attempts.RQLAttempts.OverUse overUse ? overUse.correctUpToNow.Item1 : RQLEvaluation.NotEvaluated), rqlAttempts));
+            rqlEvalS = disposable.Track(Signal.Map(FuncConvert.FromFunc<Questions.Attempts.RQLAttempts, RQLEvaluation>(attempts =>
+                attempts is Questions.Attempts.RQLAttempts.OverUse overUse ? overUse.correctUpToNow.Item1 : RQLEvaluation.NotEvaluated), rqlAttempts));
             // Satisfied exactly when the attempts state is OverUse. newQ uses this to decide
             // whether a stored sampling may be reused.
-            isSatisfied = disposable.Track(Signal.Map(FuncConvert.FromFunc<Attempts.RQLAttempts, bool>(attempts => attempts.IsOverUse), rqlAttempts));
+            isSatisfied = disposable.Track(Signal.Map(FuncConvert.FromFunc<Questions.Attempts.RQLAttempts, bool>(attempts => attempts.IsOverUse), rqlAttempts));
             showOutOfSampledError = new FSharpEvent<Unit>();
 
             // This sets up the questions that are currently available at start. In the current setup, it should be something that's stored for later evaluation.
             questionVMs = new List<SampledRQLVM>();
             qvmAdded = new FSharpEvent<SampledRQLVM>();
             // Any state other than OverUse reports ExtraAttempts.
-            todoStatus = Signal.Map(FuncConvert.FromFunc<Attempts.RQLAttempts, RQLTodoStatus>(attempts =>
-                attempts is Attempts.RQLAttempts.OverUse overUse ? overUse.todoStatus : RQLTodoStatus.ExtraAttempts), rqlAttempts);
+            todoStatus = Signal.Map(FuncConvert.FromFunc<Questions.Attempts.RQLAttempts, RQLTodoStatus>(attempts =>
+                attempts is Questions.Attempts.RQLAttempts.OverUse overUse ? overUse.todoStatus : RQLTodoStatus.ExtraAttempts), rqlAttempts);
         }
 
         void IDisposable.Dispose() { disposable.Dispose(); }

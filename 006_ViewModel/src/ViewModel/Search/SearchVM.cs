@@ -1,12 +1,10 @@
 using EduTypes;
 using FSUtils;
-using FSharpUtils;
 using GraphRendering;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Control;
 using System.Collections.Immutable;
 using Gjallarhorn;
-using Gjallarhorn.Validation;
 using System;
 using ViewModel.SearchResultItem;
 

@@ -40,7 +40,6 @@ namespace ViewModel.SearchResultItem
         [Serializable]
         [SpecialName]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
-        [DebuggerTypeProxy(typeof(DisplayedFromDebugView))]
         public class Folder : DisplayedFrom
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)] internal readonly Guid _currentFGuid;

@@ -83,7 +83,7 @@ namespace GraphRendering
 			{
 				// Each settings view model is added to the owner's cd collection as well as
 				// returned, so it shares the owner's lifetime.
-				var asm__ = new ViewModel.Question.AssignmentSettingsVM(ta, this.@this.sc);
+				var asm__ = new ViewModel.Question.AssignmentSettingsVM(ta, this.@this.serverComm);
 				this.@this.cd.Add(asm__);
 				return asm__;
 			}
@@ -143,7 +143,7 @@ namespace GraphRendering
 						var assignment = this.assignmentOpt.Value;
 						LocalDbTypesQueries.Activities.AddTimedActivity(new Model.Activity.TimedActivity(Model.Activity.Activity.NewAttempt(Model.Activity.AttemptContext.NewAssignment(assignment.Id)), FSUtils.Instant.Now));
 					}
-					return vm.sc.StartSync.Invoke(null);
+					return vm.serverComm.StartSync.Invoke(null);
 				}
 			}
 		}
@@ -301,6 +301,7 @@ namespace GraphRendering
 			[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
 			public ViewModel.Test.TestVM @this;
 			public int inc;
+			internal OffsetIndex(ViewModel.Test.TestVM this_, int inc_) { this.@this = this_; this.inc = inc_; }
 			/// <summary>
 			/// Moves an index by inc and keeps it only inside the item array. With 5 items, 3+1
 			/// gives 4, while 4+1 and 0-1 give none.

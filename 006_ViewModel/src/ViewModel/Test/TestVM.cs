@@ -46,7 +46,7 @@ namespace ViewModel.Test
                 : true;
 
             ///Current item number of the displayed item list. If none is passed, it is displaying the summary sheet
-            cItemNo = disposable.Track(new Mutable<FSharpOption<int>>(isAuthorized ? FSharpOption<int>.Some(0) : FSharpOption<int>.None));
+            cItemNo = disposable.Track(new Gjallarhorn.Internal.Mutable<FSharpOption<int>>(isAuthorized ? FSharpOption<int>.Some(0) : FSharpOption<int>.None));
 
             // None, the summary page, maps to None. Some i reads itemList[i].
             cItem = disposable.Track(Signal.Map(FuncConvert.FromFunc<FSharpOption<int>, FSharpOption<Questions.TestItem>>(index =>
@@ -55,12 +55,12 @@ namespace ViewModel.Test
             // The score is read once from the starting item. It does not follow later changes of
             // cItem. A caller who is not authorized starts on the summary page, so the score is
             // NONE.
-            testScore = disposable.Track(new Mutable<Questions.Score>(
+            testScore = disposable.Track(new Gjallarhorn.Internal.Mutable<Questions.Score>(
                 cItem.Value != null ? cItem.Value.Value.testScore : Questions.Score.NONE));
 
             // Every item starts unfinished. For example 3 items give [true, true, true], and
             // FirstUnfinished is then Some 0.
-            unFinished = disposable.Track(new Mutable<ImmutableArray<bool>>(ImmutableArray.CreateRange(Enumerable.Repeat(true, nItems))));
+            unFinished = disposable.Track(new Gjallarhorn.Internal.Mutable<ImmutableArray<bool>>(ImmutableArray.CreateRange(Enumerable.Repeat(true, nItems))));
 
             submitEvent = new FSharpEvent<Unit>();
 

@@ -10,7 +10,7 @@ namespace ViewModel.TestCreator
 	/// carries a new guid and title.
 	/// </summary>
 	[Serializable]
-	internal abstract class SaveOperation : IEquatable<SaveOperation>, IStructuralEquatable, IComparable<SaveOperation>, IComparable, IStructuralComparable
+	internal abstract partial class SaveOperation : IEquatable<SaveOperation>, IStructuralEquatable, IComparable<SaveOperation>, IComparable, IStructuralComparable
 	{
 		internal static readonly SaveOperation _unique_SaveOrCreate = new _SaveOrCreate();
 
@@ -140,7 +140,7 @@ namespace ViewModel.TestCreator
 		}
 
 		[Serializable]
-		internal class SaveAs : SaveOperation
+		internal partial class SaveAs : SaveOperation
 		{
 			internal readonly Guid _newGuid;
 			internal readonly string _newTitle;

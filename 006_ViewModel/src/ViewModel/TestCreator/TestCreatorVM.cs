@@ -94,10 +94,7 @@ namespace ViewModel.TestCreator {
     /// the state at run time, not at the moment Save was called.
     /// </summary>
     internal FSharpAsync<FSharpResult<string,string>> save(SaveOperation saveOp) {
-      return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<FSharpResult<string,string>> (FuncConvert.FromFunc<Unit, FSharpAsync<FSharpResult<string,string>>> (_ => {
-        var tr = getTestRecord (guid.Value, title.Value, createdByUser.Value);
-        return serverComm.TestStorageManager.Save (tr, saveOp);
-      }));
+      return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<FSharpResult<string,string>> (new GraphRendering.TestCreatorContinuations.SaveTestAsync { vm = this, saveOp = saveOp });
     }
     public FSharpAsync<FSharpResult<string,string>> Save () => this.save(SaveOperation.SaveOrCreate);
     /// <summary>
@@ -112,7 +109,7 @@ namespace ViewModel.TestCreator {
     /// </summary>
     public FSharpAsync<FSharpResult<Unit,string>> AssignQuestionSet (AssignmentSettings settings, int classId) {
       return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<FSharpResult<Unit,string>> (
-        new AuthFlow.TestCreatorContinuations.AssignAfterSaveAsync (this, settings, classId)
+        new GraphRendering.TestCreatorContinuations.AssignAfterSaveAsync (this, settings, classId)
       );
     }
   }

@@ -12,7 +12,7 @@ namespace ViewModel.Typesetting
     /// fields.
     /// </summary>
     [Serializable]
-    public class FlowElement : IEquatable<FlowElement>, IStructuralEquatable
+    public partial class FlowElement : IEquatable<FlowElement>, IStructuralEquatable
     {
         internal readonly int _tag;
 

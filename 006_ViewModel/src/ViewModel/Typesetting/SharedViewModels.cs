@@ -12,7 +12,7 @@ namespace ViewModel.Typesetting {
     [Serializable]
     public enum Style { Normal, Bold, Italic, Symbol }
     [Serializable]
-    public class SKTypefaces {
+    public partial class SKTypefaces {
         /// <summary>
         /// There is one typeface per Style value except Symbol, which uses the symbol face.
         /// </summary>
@@ -27,10 +27,10 @@ namespace ViewModel.Graph {
     /// A matrix of ValueNone means the retained object is painted without an extra transform.
     /// </summary>
     [Serializable]
-    internal class RetainedPaintable { internal RetainedObject RetainedSource; internal FSharpValueOption<SkiaSharp.SKMatrix> matrix; }
+    internal partial class RetainedPaintable { internal RetainedObject RetainedSource; internal FSharpValueOption<SkiaSharp.SKMatrix> matrix; }
     /// <summary>Used to block recursive actions when repeated setting values</summary>
     [Serializable]
-    internal class Blocker {
+    internal partial class Blocker {
         /// <summary>The action which has been blocked from recurring while another one is in progress.</summary>
         internal FSharpFunc<Unit, Unit> action;
         /// <summary>Whether the action is presently blocked from executing.</summary>
@@ -106,12 +106,12 @@ namespace ViewModel.Subscriptions {
 
 namespace ViewModel.FastGraphs {
     [Serializable]
-    public class UpdatingFT {
+    public partial class UpdatingFT {
         internal MutableVarHolder.IGetSubs SubsProvider;
-        internal EduTypes.FT FormulaData;
+        internal EduTypes.FormulaTerm FormulaData;
     }
     [Serializable]
-    public class MutableData {
+    public partial class MutableData {
         /// <summary>
         /// init keeps the starting data so value can be compared against it or reset to it.
         /// </summary>
@@ -119,7 +119,7 @@ namespace ViewModel.FastGraphs {
         internal Formulas.UnivariateDataF value;
     }
     [Serializable]
-    public class CalcBB {
+    public partial class CalcBB {
         internal MutableVarHolder.IGetSubs SubsProvider;
         internal GraphTypes.BoundingBox Bounds;
         /// <summary>
@@ -130,7 +130,7 @@ namespace ViewModel.FastGraphs {
         internal AxisSettingsValue XAxisSettings, YAxisSettings;
     }
     [Serializable]
-    public class MutableFloat {
+    public partial class MutableFloat {
         internal FSharpOption<char> var;
         /// <summary>
         /// adjusts lists the variable characters this value is tied to; var is None when the value

@@ -10,10 +10,6 @@ using Microsoft.FSharp.Control;
 using FSUtils;
 using static FSUtils.Measure;
 using System.Collections;
-using HTMLConverter.Typesetting;
-using static HTMLConverter.LaTeXTypesetting;
-using static HTMLConverter.Typesetting.TypesetSubSuper;
-using static HTMLConverter.Typesetting.TypesetHeaderFooterFootnote;
 using Microsoft.FSharp.Core.CompilerServices;
 using Type = System.Type;
 using System.Drawing;
@@ -253,7 +249,7 @@ positionedFootnotes.Add(new Tuple<RectangleF, string>(new RectangleF(removeFloat
 else {  }
 // Once disposal has been requested, painting stops, but the loop still records footnotes and
 // advances x.
-if (Disposer.DisposedRequested) continue;
+if (Disposer.IsDisposed) continue;
 TypesettingFunctions.paint(pwm.PaintableItem, canvas, new SKPoint(removeFloat32Unit(startx), removeFloat32Unit(gety)), scale);
 // x moves by the scaled width, so the next item starts where this one ended.
 startx = startx + pwm.Measure.width * scale;

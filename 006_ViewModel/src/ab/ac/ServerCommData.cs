@@ -5,7 +5,7 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using EduTypes;
 using Gjallarhorn;
-using Model.Subscriptions;
+using static Model.Subscriptions;
 using Model.UsersAndInstitutions;
 using ServerComm;
 using ServerComm.Helpers;
@@ -52,15 +52,13 @@ namespace ab.ac
         static ServerCommData()
         {
             CurrentUser = ServerCommDataStore.currUser;
-            // A missing status (None, which is null on the C# side) counts as not a student; the
-            // null check must come before .Value, which would throw on None.
-            StatusPredicate = FuncConvert.FromFunc<FSharpOption<InstitutionalStatus>, bool>(status => status != null && status.Value.Equals(InstitutionalStatus.InstitutionStudent));
+            // A missing status (None, which is null on the C# side) counts as not an admin.
+            StatusPredicate = ServerComm.ServerCommData.AdminStatusFilter.AdminStatusFilterInstance;
             InstitutionStatus = ServerCommDataStore.currInstStatus;
-            // True only while the current institutional status is exactly InstitutionStudent.
+            // True only while the current institutional role is an admin role.
             IsInstitutionStatusActive = SignalModule.map(StatusPredicate, InstitutionStatus);
-            // Same shape as StatusPredicate but matches only InstitutionAdministrator, so a user
-            // is never both student and administrator at once.
-            StatusCheck = FuncConvert.FromFunc<FSharpOption<InstitutionalStatus>, bool>(status => status != null && status.Value.Equals(InstitutionalStatus.InstitutionAdministrator));
+            // Same shape as StatusPredicate but matches the staff roles.
+            StatusCheck = ServerComm.ServerCommData.StaffStatusFilter.StaffStatusFilterInstance;
             // The same cell as InstitutionStatus, so both role signals follow a single source and
             // switch together.
             MutableInstitutionStatus = ServerCommDataStore.currInstStatus;
@@ -71,10 +69,9 @@ namespace ab.ac
             ClassesResultToSet = FuncConvert.FromFunc<FSharpResult<FSharpSet<Class>, string>, FSharpSet<Class>>(Conversions.InstOrEmpty);
             MutableInstitutionClasses = ServerCommDataStore.institutionClasses;
             InstitutionClassesSet = SignalModule.map(ClassesResultToSet, MutableInstitutionClasses);
-            // The user's own classes (an error becomes a set via InstOrEmpty) are unioned with the
-            // institution's classes. Because the result is a set, a class that appears in both
-            // shows up once.
-            ClassesMerge = FuncConvert.FromFunc<FSharpResult<FSharpSet<Class>, string>, FSharpSet<Class>, FSharpSet<Class>>((userClasses, instClasses) => SetModule.Union(Conversions.InstOrEmpty(userClasses), instClasses));
+            // The user's own classes intersected with the institution's classes; a failed fetch of
+            // the user's classes gives the empty set.
+            ClassesMerge = ServerComm.ServerCommData.IntersectClassSets.IntersectClassSetsInstance;
             MutableUserClasses = ServerCommDataStore.currUserClasses;
             InstClassesSimple = ServerComm.ServerCommData.InstClassesSimple;
             // Recomputes when either the user's classes or the institution's classes change.
@@ -83,9 +80,8 @@ namespace ab.ac
             InstitutionsSignal = ServerCommDataStore.currInstitutions.AsSignal;
             InvitationsSignal = ServerCommDataStore.currInvitations.AsSignal;
             AssignmentsSignal = ServerCommDataStore.currAssignments.AsSignal;
-            // Splits assignments on IsIncoming: Item1 holds the incoming ones and Item2 the rest.
-            // Each item lands in exactly one half, and an empty array gives two empty halves.
-            SplitAssignments = FuncConvert.FromFunc<ImmutableArray<Questions.TestAssignment>, Tuple<ImmutableArray<Questions.TestAssignment>, ImmutableArray<Questions.TestAssignment>>>(assignments => assignments.Partition<Questions.TestAssignment>(assignment => assignment.IsIncoming));
+            // Splits assignments into active and past ones by their start times.
+            SplitAssignments = ServerComm.ServerCommData.AssignmentPartitioner.AssignmentPartitionerInstance;
             MutableAssignments = ServerCommDataStore.currAssignments;
             SplitAssignmentsSignal = SignalModule.map(SplitAssignments, MutableAssignments);
             OwnedAccesses = ServerCommDataStore.ownedAccesses;

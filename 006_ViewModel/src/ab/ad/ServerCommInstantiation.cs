@@ -3,27 +3,25 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 
 using PeterO.Cbor;
-using Persistence.Tablet;
-using Persistence;
 
 namespace ab.ad
 {
     /// <summary>
-    /// The base address is fixed once, when the class is first used, from the database selected in
-    /// Persistence.Connections; a database outside the three listed throws MatchFailureException
-    /// during type initialization, so every later use of this class fails too.
+    /// The base address is a setting: the environment variable SERVER_BASE_URL read when the class
+    /// is first used, or whatever the start sets BaseUrl to before the first request; without either
+    /// it is taken from the database selected in Connections.
     /// </summary>
-    internal static class ServerCommInstantiation
+    public static class ServerCommInstantiation
     {
         /// <summary>URI of the server</summary>
-        internal static readonly string BaseUrl =
-            Persistence.Connections.currentDb == Persistence.Connections.Databases.Dev
+        public static string BaseUrl = System.Environment.GetEnvironmentVariable("SERVER_BASE_URL") ??
+            (Connections.currentDb == Connections.Databases.Dev
             ? "https://dataserver-dev.example/api" :
-                Persistence.Connections.currentDb == Persistence.Connections.Databases.MainCentralProd
+                Connections.currentDb == Connections.Databases.Prod1
                 ? "https://dataserver-prod1.example/api" :
-                Persistence.Connections.currentDb == Persistence.Connections.Databases.MainUSProd
+                Connections.currentDb == Connections.Databases.Prod2
                 ? "https://dataserver-prod2.example/api"
-                : throw new MatchFailureException("D:\\a\\1\\s\\ViewModels\\ServerCommInstantiation.fs", 15, 14);
+                : throw new MatchFailureException("D:\\a\\1\\s\\ViewModels\\ServerCommInstantiation.fs", 15, 14));
 
         /// <summary>Media type of the binary payloads</summary>
         internal static readonly MediaTypeHeaderValue OctetStreamMediaType =
