@@ -13,6 +13,7 @@ using V2D = GraphTypes.Vector2D;
 
 namespace GraphRendering
 {
+    using ValueOption = Microsoft.FSharp.Core.ValueOption;
     internal static partial class GraphDrawing
     {
         internal sealed partial class VarsInGraphsEnumerator

@@ -20,6 +20,7 @@ using M = System.Math;
 
 namespace GraphRendering
 {
+    using ValueOption = Microsoft.FSharp.Core.ValueOption;
     internal static partial class GraphDrawing
     {
 		internal static RetainedPaintable[] DrawPointMarker(GraphVM t, SKRect rect, ConcurrentCD cd, FSharpFunc<SKPaintStyle, SKPaint> getPaint, FSharpFunc<V2D, SKPoint> toSKP, V2D centre, double radius, bool filled) {

@@ -14,6 +14,7 @@ using ViewModel.Graph;
 
 namespace GraphRendering
 {
+    using ValueOption = Microsoft.FSharp.Core.ValueOption;
     internal static partial class GraphDrawing
     {
         /// <summary>

@@ -51,6 +51,8 @@ namespace ViewModel.Graph
             getToggleStatement = new GraphDrawing.ToggleStatementSelectorWithVM { @this = this, getToggleStatement = GraphDrawing.ToggleStatementSelector.Instance };
             graphMap = getGraphMap();
             setStep(0);
+            // The calculations start from the holder's current values.
+            GraphDrawing.RefreshWithSubstitutions(this, Tuple.Create(mutables.getNonFloatSubs(), mutables.CharFloatArray));
             subscriptions = new[]
             {
                 ObservableModule.Subscribe(new GraphDrawing.ApplyValuesAction { @this = this }, mutables.variablesChanged.Publish),

@@ -9,6 +9,7 @@ using FSUtils;
 
 namespace ViewModel.GraphPanel
 {
+    using ValueOption = Microsoft.FSharp.Core.ValueOption;
     /// <summary>
     /// Viewmodel for a graph panel.  The reason one wants a VM around a GraphPanel is that GraphPanel is immutable.
     /// Whereas a viewmodel is mutable and has a current state.

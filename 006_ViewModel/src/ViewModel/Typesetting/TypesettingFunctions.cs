@@ -508,9 +508,8 @@ namespace ViewModel.Typesetting
         }
 
         /// <summary>Paints the paragraph across the given width of the canvas.</summary>
-        public void Paint(SKCanvas canvas, float skWidth)
+        public void Render(SKCanvas canvas, float skWidth)
         {
-            canvas.Clear();
             FixedRenderer.Render(canvas, skWidth / scale, scale);
         }
 
