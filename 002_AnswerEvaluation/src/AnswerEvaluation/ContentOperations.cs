@@ -43,46 +43,46 @@ namespace AnswerEvaluation
 			int num = 0;
 			switch (content.Tag)
 			{
-			// Every tag outside 1 to 5 is treated as TestItem2; a new case added to Content would
+			// Every tag outside 1 to 5 is treated as T; a new case added to Content would
 			// fail this cast.
 			default:
 			{
-				EduTypes.Content.TestItem2 t = (EduTypes.Content.TestItem2)content;
+				EduTypes.Content.T t = (EduTypes.Content.T)content;
 				num = 0;
 				num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, t.Item) + ((num << 6) + (num >> 2)));
 				return num;
 			}
 			case 1:
 			{
-				EduTypes.Content.DocumentItem d = (EduTypes.Content.DocumentItem)content;
+				EduTypes.Content.D d = (EduTypes.Content.D)content;
 				num = 1;
 				num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, d.Item) + ((num << 6) + (num >> 2)));
 				return num;
 			}
 			case 2:
 			{
-				EduTypes.Content.PanelItem g = (EduTypes.Content.PanelItem)content;
+				EduTypes.Content.G g = (EduTypes.Content.G)content;
 				num = 2;
 				num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, g.Item) + ((num << 6) + (num >> 2)));
 				return num;
 			}
 			case 3:
 			{
-				EduTypes.Content.QuestionItem q = (EduTypes.Content.QuestionItem)content;
+				EduTypes.Content.Q q = (EduTypes.Content.Q)content;
 				num = 3;
 				num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, q.Item) + ((num << 6) + (num >> 2)));
 				return num;
 			}
 			case 4:
 			{
-				EduTypes.Content.RandomQuestionListItem rQL = (EduTypes.Content.RandomQuestionListItem)content;
+				EduTypes.Content.RQL rQL = (EduTypes.Content.RQL)content;
 				num = 4;
 				num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, rQL.Item) + ((num << 6) + (num >> 2)));
 				return num;
 			}
 			case 5:
 			{
-				EduTypes.Content.FolderItem f = (EduTypes.Content.FolderItem)content;
+				EduTypes.Content.F f = (EduTypes.Content.F)content;
 				num = 5;
 				num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, f.Item) + ((num << 6) + (num >> 2)));
 				return num;
@@ -106,38 +106,38 @@ namespace AnswerEvaluation
 				// casts match.
 				default:
 				{
-					EduTypes.Content.TestItem2 t = (EduTypes.Content.TestItem2)left;
-					EduTypes.Content.TestItem2 t2 = (EduTypes.Content.TestItem2)right;
+					EduTypes.Content.T t = (EduTypes.Content.T)left;
+					EduTypes.Content.T t2 = (EduTypes.Content.T)right;
 					return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, t.Item, t2.Item);
 				}
 				case 1:
 				{
-					EduTypes.Content.DocumentItem d = (EduTypes.Content.DocumentItem)left;
-					EduTypes.Content.DocumentItem d2 = (EduTypes.Content.DocumentItem)right;
+					EduTypes.Content.D d = (EduTypes.Content.D)left;
+					EduTypes.Content.D d2 = (EduTypes.Content.D)right;
 					return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, d.Item, d2.Item);
 				}
 				case 2:
 				{
-					EduTypes.Content.PanelItem g = (EduTypes.Content.PanelItem)left;
-					EduTypes.Content.PanelItem g2 = (EduTypes.Content.PanelItem)right;
+					EduTypes.Content.G g = (EduTypes.Content.G)left;
+					EduTypes.Content.G g2 = (EduTypes.Content.G)right;
 					return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, g.Item, g2.Item);
 				}
 				case 3:
 				{
-					EduTypes.Content.QuestionItem q = (EduTypes.Content.QuestionItem)left;
-					EduTypes.Content.QuestionItem q2 = (EduTypes.Content.QuestionItem)right;
+					EduTypes.Content.Q q = (EduTypes.Content.Q)left;
+					EduTypes.Content.Q q2 = (EduTypes.Content.Q)right;
 					return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, q.Item, q2.Item);
 				}
 				case 4:
 				{
-					EduTypes.Content.RandomQuestionListItem rQL = (EduTypes.Content.RandomQuestionListItem)left;
-					EduTypes.Content.RandomQuestionListItem rQL2 = (EduTypes.Content.RandomQuestionListItem)right;
+					EduTypes.Content.RQL rQL = (EduTypes.Content.RQL)left;
+					EduTypes.Content.RQL rQL2 = (EduTypes.Content.RQL)right;
 					return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, rQL.Item, rQL2.Item);
 				}
 				case 5:
 				{
-					EduTypes.Content.FolderItem f = (EduTypes.Content.FolderItem)left;
-					EduTypes.Content.FolderItem f2 = (EduTypes.Content.FolderItem)right;
+					EduTypes.Content.F f = (EduTypes.Content.F)left;
+					EduTypes.Content.F f2 = (EduTypes.Content.F)right;
 					return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, f.Item, f2.Item);
 				}
 				}

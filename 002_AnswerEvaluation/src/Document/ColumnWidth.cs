@@ -91,9 +91,9 @@ namespace Document
 
         public override string ToString()
         {
-            // The text comes from F# structured formatting ("%+A"), so it follows FSharp.Core's
-            // printing of union cases.
-            return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<ColumnWidth, string>, Unit, string, string, ColumnWidth>("%+A")).Invoke(this);
+            // The text comes from FSUtils.ToStr.anyToString, which prints union cases the way
+            // F#'s "%A" does.
+            return FSUtils.ToStr.anyToString(this);
         }
 
         public int CompareTo(ColumnWidth obj)

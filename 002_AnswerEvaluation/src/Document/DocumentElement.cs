@@ -608,11 +608,10 @@ namespace Document
             => new Reveal(item);
 
         /// <summary>
-        /// F#'s "%+A" structured format prints nested cases in full, including nonpublic members.
+        /// FSUtils.ToStr.anyToString prints nested cases in full, including nonpublic members.
         /// </summary>
         public override string ToString()
-            => ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<DocumentElement, string>>(
-                new PrintfFormat<FSharpFunc<DocumentElement, string>, Unit, string, string, DocumentElement>("%+A")).Invoke(this);
+            => FSUtils.ToStr.anyToString(this);
 
         /// <summary>
         /// Structural hash for every case. Elements that are equal must give the same number, so

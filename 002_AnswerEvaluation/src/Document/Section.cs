@@ -7,7 +7,7 @@ using System.Collections.Immutable;
 namespace Document
 {
     [Serializable]
-    public class Section
+    public partial class Section
     {
         internal new string title;
         internal FSharpOption<InitSubsectionDisplay> SubsectionDisplay;

@@ -15,15 +15,15 @@ namespace EduTypes
     [Serializable]
     [RequireQualifiedAccess]
     [CompilationMapping(SourceConstructFlags.SumType)]
-    public abstract class Content : IEquatable<Content>, IStructuralEquatable
+    public abstract partial class Content : IEquatable<Content>, IStructuralEquatable
     {
         // cases
         [Serializable]
-        public class TestItem2 : Content
+        public class T : Content
         {
             internal readonly Test item;
 
-            internal TestItem2(Test item) : base(0)
+            internal T(Test item) : base(0)
             {
                 this.item = item;
             }
@@ -34,11 +34,11 @@ namespace EduTypes
 
 
         [Serializable]
-        public class DocumentItem : Content
+        public class D : Content
         {
             internal readonly Document.Document item;
 
-            internal DocumentItem(Document.Document item) : base(1)
+            internal D(Document.Document item) : base(1)
             {
                 this.item = item;
             }
@@ -49,11 +49,11 @@ namespace EduTypes
 
 
         [Serializable]
-        public class PanelItem : Content
+        public class G : Content
         {
             internal readonly GraphTypes.GPanel item;
 
-            internal PanelItem(GraphTypes.GPanel item) : base(2)
+            internal G(GraphTypes.GPanel item) : base(2)
             {
                 this.item = item;
             }
@@ -64,11 +64,11 @@ namespace EduTypes
 
 
         [Serializable]
-        public class QuestionItem : Content
+        public class Q : Content
         {
             internal readonly Question item;
 
-            internal QuestionItem(Question item) : base(3)
+            internal Q(Question item) : base(3)
             {
                 this.item = item;
             }
@@ -79,11 +79,11 @@ namespace EduTypes
 
 
         [Serializable]
-        public class RandomQuestionListItem : Content
+        public class RQL : Content
         {
             internal readonly RandomQuestionList item;
 
-            internal RandomQuestionListItem(RandomQuestionList item) : base(4)
+            internal RQL(RandomQuestionList item) : base(4)
             {
                 this.item = item;
             }
@@ -94,11 +94,11 @@ namespace EduTypes
 
 
         [Serializable]
-        public class FolderItem : Content
+        public class F : Content
         {
             internal readonly Folder item;
 
-            internal FolderItem(Folder item) : base(5)
+            internal F(Folder item) : base(5)
             {
                 this.item = item;
             }
@@ -114,37 +114,37 @@ namespace EduTypes
         {
             // The case constructors are internal, so outside the assembly these factories are the
             // only way to build a case.
-            return new Content.TestItem2(item);
+            return new Content.T(item);
         }
 
         [CompilationMapping(SourceConstructFlags.UnionCase, 1)]
         public static Content NewD(Document.Document item)
         {
-            return new Content.DocumentItem(item);
+            return new Content.D(item);
         }
 
         [CompilationMapping(SourceConstructFlags.UnionCase, 2)]
         public static Content NewG(GraphTypes.GPanel item)
         {
-            return new Content.PanelItem(item);
+            return new Content.G(item);
         }
 
         [CompilationMapping(SourceConstructFlags.UnionCase, 3)]
         public static Content NewQ(Question item)
         {
-            return new Content.QuestionItem(item);
+            return new Content.Q(item);
         }
 
         [CompilationMapping(SourceConstructFlags.UnionCase, 4)]
-        public static Content NewRandomQuestionList(RandomQuestionList item)
+        public static Content NewRQL(RandomQuestionList item)
         {
-            return new Content.RandomQuestionListItem(item);
+            return new Content.RQL(item);
         }
 
         [CompilationMapping(SourceConstructFlags.UnionCase, 5)]
         public static Content NewF(Folder item)
         {
-            return new Content.FolderItem(item);
+            return new Content.F(item);
         }
 
 
@@ -211,47 +211,47 @@ namespace EduTypes
         public override string ToString()
         {
             // Tag 5 falls to the default branch. Any tag outside 0 to 4 is treated as a folder,
-            // and the cast throws if the instance is not a FolderItem.
+            // and the cast throws if the instance is not an F.
             switch (Tag)
             {
                 case 0:
                     {
-                        TestItem2 testCase = (TestItem2)this;
+                        T testCase = (T)this;
                         Test test = testCase.item;
                         return $"Test {test.guid} {test.title}";
                     }
 
                 case 1:
                     {
-                        DocumentItem documentCase = (DocumentItem)this;
+                        D documentCase = (D)this;
                         Document.Document document = documentCase.item;
                         return $"Doc {document.code} {document.section.title}";
                     }
 
                 case 2:
                     {
-                        PanelItem panelCase = (PanelItem)this;
+                        G panelCase = (G)this;
                         GraphTypes.GPanel gpanel = panelCase.item;
                         return $"GP {gpanel.code} {gpanel.title}";
                     }
 
                 case 3:
                     {
-                        QuestionItem questionCase = (QuestionItem)this;
+                        Q questionCase = (Q)this;
                         Question question = questionCase.item;
                         return $"Q {question.code} {question.qData.title}";
                     }
 
                 case 4:
                     {
-                        RandomQuestionListItem listCase = (RandomQuestionListItem)this;
+                        RQL listCase = (RQL)this;
                         RandomQuestionList rql = listCase.item;
                         return $"RQL {rql.code} {rql.title}";
                     }
 
                 default:
                     {
-                        FolderItem folderCase = (FolderItem)this;
+                        F folderCase = (F)this;
                         Folder folder = folderCase.item;
                         return $"Folder {folder.Guid} {folder.Name}";
                     }
@@ -269,7 +269,7 @@ namespace EduTypes
             {
                 case 0:
                     {
-                        TestItem2 testCase = (TestItem2)this;
+                        T testCase = (T)this;
                         Questions.Test test = testCase.item;
                         // The test record carries the average difficulty as computed at the moment
                         // of the call.
@@ -278,35 +278,35 @@ namespace EduTypes
 
                 case 1:
                     {
-                        DocumentItem documentCase = (DocumentItem)this;
+                        D documentCase = (D)this;
                         Document.Document document = documentCase.item;
                         return SearchResult.NewDocument(new DocumentRecord(document.code, document.section.title));
                     }
 
                 case 2:
                     {
-                        PanelItem panelCase = (PanelItem)this;
+                        G panelCase = (G)this;
                         GraphTypes.GPanel gpanel = panelCase.item;
                         return SearchResult.NewGPanel(new GPanelRecord(gpanel.code, gpanel.title));
                     }
 
                 case 3:
                     {
-                        QuestionItem questionCase = (QuestionItem)this;
+                        Q questionCase = (Q)this;
                         Questions.Question question = questionCase.item;
                         return SearchResult.NewQuestion(question.ToQuestionRecord);
                     }
 
                 case 4:
                     {
-                        RandomQuestionListItem listCase = (RandomQuestionListItem)this;
+                        RQL listCase = (RQL)this;
                         Questions.RandomQuestionList rql = listCase.item;
                         return SearchResult.NewRandomQuestionList(QorSampledRQL.RQLToRQLRecord(rql));
                     }
 
                 default:
                     {
-                        FolderItem folderCase = (FolderItem)this;
+                        F folderCase = (F)this;
                         Folder folder = folderCase.item;
                         return SearchResult.NewFolder(folder.ToFolderRecord);
                     }
@@ -334,9 +334,9 @@ namespace EduTypes
                         {
                             case 0:
                                 {
-                                    TestItem2 testCase = (TestItem2)this;
+                                    T testCase = (T)this;
                                     var i0 = testCase.item;
-                                    TestItem2 otherCase = (TestItem2)obj;
+                                    T otherCase = (T)obj;
                                     var j0 = otherCase.item;
                                     // Items are compared with F# structural equality in
                                     // equivalence-relation mode.
@@ -345,45 +345,45 @@ namespace EduTypes
 
                             case 1:
                                 {
-                                    DocumentItem documentCase = (DocumentItem)this;
+                                    D documentCase = (D)this;
                                     var i1 = documentCase.item;
-                                    DocumentItem otherCase = (DocumentItem)obj;
+                                    D otherCase = (D)obj;
                                     var j1 = otherCase.item;
                                     return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(i1, j1);
                                 }
 
                             case 2:
                                 {
-                                    PanelItem panelCase = (PanelItem)this;
+                                    G panelCase = (G)this;
                                     var i2 = panelCase.item;
-                                    PanelItem otherCase = (PanelItem)obj;
+                                    G otherCase = (G)obj;
                                     var j2 = otherCase.item;
                                     return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(i2, j2);
                                 }
 
                             case 3:
                                 {
-                                    QuestionItem questionCase = (QuestionItem)this;
+                                    Q questionCase = (Q)this;
                                     var i3 = questionCase.item;
-                                    QuestionItem otherCase = (QuestionItem)obj;
+                                    Q otherCase = (Q)obj;
                                     var j3 = otherCase.item;
                                     return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(i3, j3);
                                 }
 
                             case 4:
                                 {
-                                    RandomQuestionListItem listCase = (RandomQuestionListItem)this;
+                                    RQL listCase = (RQL)this;
                                     var i4 = listCase.item;
-                                    RandomQuestionListItem otherCase = (RandomQuestionListItem)obj;
+                                    RQL otherCase = (RQL)obj;
                                     var j4 = otherCase.item;
                                     return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(i4, j4);
                                 }
 
                             default:
                                 {
-                                    FolderItem folderCase = (FolderItem)this;
+                                    F folderCase = (F)this;
                                     var i5 = folderCase.item;
-                                    FolderItem otherCase = (FolderItem)obj;
+                                    F otherCase = (F)obj;
                                     var j5 = otherCase.item;
                                     return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(i5, j5);
                                 }

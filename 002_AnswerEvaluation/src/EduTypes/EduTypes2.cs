@@ -17,7 +17,7 @@ namespace EduTypes
     [RequireQualifiedAccess]
     [DebuggerDisplay("{__DebugDisplay(),nq}")]
     [CompilationMapping(SourceConstructFlags.SumType)]
-    public abstract class SearchResult : IEquatable<SearchResult>, IStructuralEquatable
+    public abstract partial class SearchResult : IEquatable<SearchResult>, IStructuralEquatable
     {
         /// <summary>
         /// Each nested case passes its own fixed tag here. That number must equal the UnionCase

@@ -44,8 +44,9 @@ public static class FloatInput {
     var c0 = maxSf - 1 -
              (int)Math.Floor(Math.Log10(Math.Abs(s)));
     // The value check runs before the precision check. Both numbers are rounded to dp places and
-    // must differ by less than one unit in that place.
-    return Math.Abs(FloatUtils.roundToDp(dp, f) - FloatUtils.roundToDp(dp, s)) >= Math.Pow(10.0, -((double)dp))
+    // must not differ by a unit in that place (tested against half a unit, since the difference
+    // of the rounded doubles, e.g. 3.15 - 3.14, falls just short of a whole unit).
+    return Math.Abs(FloatUtils.roundToDp(dp, f) - FloatUtils.roundToDp(dp, s)) >= 0.5 * Math.Pow(10.0, -((double)dp))
                ? MarkFloatResult.Incorrect
                : c <= dp && dp <= c0 ? MarkFloatResult.Correct
                                      : MarkFloatResult.TooPrecise;
@@ -64,7 +65,7 @@ public static class FloatInput {
         // This converts sf into decimal places. For l = 0.0456 and sf = 2, floor(log10) is -2, so
         // d = 3.
         var d = sf - 1 - (int)Math.Floor(Math.Log10(Math.Abs(l)));
-        return Math.Abs(FloatUtils.roundToDp(d, f) - FloatUtils.roundToDp(d, l)) >= Math.Pow(10.0, -((double)d))
+        return Math.Abs(FloatUtils.roundToDp(d, f) - FloatUtils.roundToDp(d, l)) >= 0.5 * Math.Pow(10.0, -((double)d))
                    ? MarkFloatResult.Incorrect
                    : minSf <= sf && sf <= maxSf ? MarkFloatResult.Correct
                                                 : MarkFloatResult.TooPrecise;
@@ -74,7 +75,7 @@ public static class FloatInput {
         var maxSf = ((FloatProperties.NonScientific)_matchValue0)._maxSf;
         var l = f0;
         var d = sf - 1 - (int)Math.Floor(Math.Log10(Math.Abs(l)));
-        return Math.Abs(FloatUtils.roundToDp(d, f) - FloatUtils.roundToDp(d, l)) >= Math.Pow(10.0, -((double)d))
+        return Math.Abs(FloatUtils.roundToDp(d, f) - FloatUtils.roundToDp(d, l)) >= 0.5 * Math.Pow(10.0, -((double)d))
                    ? MarkFloatResult.Incorrect
                    : minSf <= sf && sf <= maxSf ? MarkFloatResult.Correct
                                                 : MarkFloatResult.TooPrecise;
@@ -91,7 +92,7 @@ public static class FloatInput {
         var maxSf = ((FloatProperties.Scientific)_matchValue0)._maxSf;
         var l = f0;
         var d = sf - 1 - (int)Math.Floor(Math.Log10(Math.Abs(l)));
-        return Math.Abs(FloatUtils.roundToDp(d, f) - FloatUtils.roundToDp(d, l)) >= Math.Pow(10.0, -((double)d))
+        return Math.Abs(FloatUtils.roundToDp(d, f) - FloatUtils.roundToDp(d, l)) >= 0.5 * Math.Pow(10.0, -((double)d))
                    ? MarkFloatResult.Incorrect
                    : minSf <= sf && sf <= maxSf ? MarkFloatResult.Correct
                                                 : MarkFloatResult.TooPrecise;
@@ -99,7 +100,7 @@ public static class FloatInput {
         var l = ((FloatProperties.NonScientific)_matchValue0)._number;
         // A right value given out of standard form is WrongForm, never Correct.
         var d = sf - 1 - (int)Math.Floor(Math.Log10(Math.Abs(l)));
-        return Math.Abs(FloatUtils.roundToDp(d, f) - FloatUtils.roundToDp(d, l)) >= Math.Pow(10.0, -((double)d))
+        return Math.Abs(FloatUtils.roundToDp(d, f) - FloatUtils.roundToDp(d, l)) >= 0.5 * Math.Pow(10.0, -((double)d))
                    ? MarkFloatResult.Incorrect
                    : MarkFloatResult.WrongForm;
       } else {

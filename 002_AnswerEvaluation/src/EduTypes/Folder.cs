@@ -5,7 +5,7 @@ namespace EduTypes
 {
 
     [Serializable]
-    public class Folder
+    public partial class Folder
     {
 
         internal new string name;

@@ -67,7 +67,7 @@ namespace EduTypes {
       }
     }
     public override string ToString() {
-      return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<FormulaTerm, string>>(new PrintfFormat<FSharpFunc<FormulaTerm, string>, Unit, string, string, FormulaTerm>("%+A")).Invoke(this);
+      return FSUtils.ToStr.anyToString(this);
     }
 
     /// <summary>

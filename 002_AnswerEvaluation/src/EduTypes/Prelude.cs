@@ -46,7 +46,7 @@ namespace EduTypes
         [DebuggerNonUserCode]
         public int Tag => _tag;
 
-        public override string ToString() => ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<FloatPrecision,string>>(new PrintfFormat<FSharpFunc<FloatPrecision,string>,Unit,string,string,FloatPrecision>("%+A")).Invoke(this);
+        public override string ToString() => FSUtils.ToStr.anyToString(this);
 
         /// <summary>
         /// Values of different cases order by tag alone, so every SF sorts before every DP,
@@ -295,7 +295,7 @@ namespace EduTypes
         [DebuggerNonUserCode]
         public int Tag => _tag;
 
-        public override string ToString() => ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<FloatDisplay,string>>(new PrintfFormat<FSharpFunc<FloatDisplay,string>,Unit,string,string,FloatDisplay>("%+A")).Invoke(this);
+        public override string ToString() => FSUtils.ToStr.anyToString(this);
 
         public int CompareTo(FloatDisplay obj)
         {

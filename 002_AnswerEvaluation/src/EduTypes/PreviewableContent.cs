@@ -81,11 +81,11 @@ namespace EduTypes
         public int Tag => _tag;
 
         /// <summary>
-        /// Prints with structured "%+A" formatting, so the text includes the nested item.
+        /// Prints in F# "%A" style through FSUtils.ToStr.anyToString, so the text includes the nested item.
         /// </summary>
         public override string ToString()
         {
-            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<PreviewableContent, string>>(new PrintfFormat<FSharpFunc<PreviewableContent, string>, Unit, string, string, PreviewableContent>("%+A")).Invoke(this);
+            return FSUtils.ToStr.anyToString(this);
         }
 
         /// <summary>
@@ -230,31 +230,31 @@ namespace EduTypes
         /// </summary>
         public static PreviewableContent FromContent(Content c)
         {
-            if (c is Content.TestItem2 tint)
+            if (c is Content.T tint)
             {
                 return NewT(tint.item);
             }
             else
             {
-                if (c is Content.DocumentItem tstring)
+                if (c is Content.D tstring)
                 {
                     return NewD(tstring.item);
                 }
                 else
                 {
-                    if (c is Content.PanelItem tgraph)
+                    if (c is Content.G tgraph)
                     {
                         return NewG(tgraph.item);
                     }
                     else
                     {
-                        if (c is Content.QuestionItem tquestion)
+                        if (c is Content.Q tquestion)
                         {
                             return NewQ(tquestion.item);
                         }
                         else
                         {
-                            if (c is Content.RandomQuestionListItem trw)
+                            if (c is Content.RQL trw)
                             {
                                 return NewRandomQuestionList(trw.item);
                             }
@@ -263,7 +263,7 @@ namespace EduTypes
                                 // Anything not matched above is treated as a folder. A Content of
                                 // another kind throws InvalidCastException here, and a null c
                                 // throws when .item is read.
-                                return NewFR(PreviewableFolderRecord.FromFolder(((Content.FolderItem)c).item));
+                                return NewFR(PreviewableFolderRecord.FromFolder(((Content.F)c).item));
                             }
                         }
                     }

@@ -63,8 +63,8 @@ namespace EduTypes
 
         public override string ToString()
         {
-            // The "%+A" format prints the case name and fields in F# structural style.
-            return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString<global::Microsoft.FSharp.Core.FSharpFunc<ContentResult<Content>, string>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<ContentResult<Content>, string>, global::Microsoft.FSharp.Core.Unit, string, string, ContentResult<Content>>("%+A")).Invoke(this);
+            // FSUtils.ToStr.anyToString prints the case name and fields in F# structural style.
+            return FSUtils.ToStr.anyToString(this);
         }
 
         public int CompareTo(ContentResult<Content> obj)
@@ -210,7 +210,7 @@ namespace EduTypes
 
     [Serializable]
     [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
-    public class CourseRecord : System.IComparable
+    public partial class CourseRecord : System.IComparable
     {
         internal Microsoft.FSharp.Collections.FSharpList<SyllabusRecord> syllabusRecords;
 
@@ -308,7 +308,7 @@ namespace EduTypes
 
         public override string ToString()
         {
-            return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString<global::Microsoft.FSharp.Core.FSharpFunc<SearchRestriction, string>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<SearchRestriction, string>, global::Microsoft.FSharp.Core.Unit, string, string, SearchRestriction>("%+A")).Invoke(this);
+            return FSUtils.ToStr.anyToString(this);
         }
 
         public int GetHashCode(System.Collections.IEqualityComparer comp)
@@ -392,7 +392,7 @@ namespace EduTypes
 
     [Serializable]
     [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
-    public class SearchFor
+    public partial class SearchFor
     {
         internal bool test;
 

@@ -23,7 +23,7 @@ public enum RelativeDifficulty
 }
 
 [Serializable, CompilationMapping (SourceConstructFlags.ObjectType)]
-public class SyllabusRecord
+public partial class SyllabusRecord
 {
     internal string name;
     internal Guid folderGuid;

@@ -5,7 +5,7 @@ using Microsoft.FSharp.Core;
 
 namespace FSUtils {
     [CompilationMapping(SourceConstructFlags.Module)]
-    public static class Misc {
+    public static partial class Misc {
         /// <summary>The one generator behind every random draw of the library.</summary>
         public static readonly Random random = new Random();
 

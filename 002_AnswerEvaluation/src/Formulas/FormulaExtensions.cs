@@ -60,7 +60,7 @@ namespace Formulas
     /// <summary>
     /// 数式処理に使われる特殊な文字
     /// </summary>
-    public static class SpecialVariableChars
+    public static partial class SpecialVariableChars
     {
         /// <summary>
         /// Each of these characters is the variable name a bold unit vector is parsed into.

@@ -55,7 +55,7 @@ namespace Formulas {
         /// <summary> The integer tag associated with each union case</summary>
         public int Tag => this._tag;
         /// <summary> The pretty-print sring for this instance</summary>
-        public override string ToString() => PrintFormatToString(new PrintfFormat<FSharpFunc<RandomFormula, string>, Unit, string, string, RandomFormula>("%+A")).Invoke(this);
+        public override string ToString() => FSUtils.ToStr.anyToString(this);
         /// <summary> Comparison for use in F# collections</summary>
         public int CompareTo(RandomFormula obj) => this == null ?
             (obj == null ? 0 : -1) :

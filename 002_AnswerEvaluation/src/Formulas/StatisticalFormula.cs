@@ -43,7 +43,7 @@ namespace Formulas {
       /// Uses F# structured printing, so nested Mode and Sort cases print as a tree.
       /// </summary>
       public override String ToString() =>
-        Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<UnivariateDataF, String>>(new PrintfFormat<FSharpFunc<UnivariateDataF, String>, Unit, String, String, UnivariateDataF>("%+A")).Invoke(this);
+        FSUtils.ToStr.anyToString(this);
 
       public Int32 CompareTo (UnivariateDataF obj) {
         return FormulaOperations.CompareUnivariateData(this, obj, null);

@@ -61,13 +61,13 @@ namespace Formulas
         public bool IsIsCoprimeTo => _tag == Tags.IsCoprimeTo;
         public bool IsIsNumericFractionOrInteger => _tag == Tags.IsNumericFractionOrInteger;
         public bool IsOfForm => _tag == Tags.OfForm;
-        // Kinds of property that no case of this union stands for; no property is one of them.
-        public bool IsUnspecified => false;
-        public bool IsImpossible => false;
-        public bool IsRepresentableAsNaturalNumber => false;
-        public bool IsRepresentableAsInRangeCco_O_Int => false;
-        public bool IsRepresentableAsPositiveInteger => false;
-        public bool IsNonZero => false;
+        // Other names that the property checks (FormulaProperties.isSatisfiedBy) give the same cases.
+        public bool IsUnspecified => _tag == Tags.True;
+        public bool IsImpossible => _tag == Tags.False;
+        public bool IsRepresentableAsNaturalNumber => _tag == Tags.IsInt;
+        public bool IsRepresentableAsInRangeCco_O_Int => _tag == Tags.IsPrime;
+        public bool IsRepresentableAsPositiveInteger => _tag == Tags.HasSquareFactor;
+        public bool IsNonZero => _tag == Tags.IsNumericFractionOrInteger;
 
         private static FSharpSet<char> Union(FSharpList<FormulaProperty> ps)
         {

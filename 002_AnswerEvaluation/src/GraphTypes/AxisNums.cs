@@ -103,12 +103,11 @@ namespace GraphTypes
         internal AxisNums() { }
 
         /// <summary>
-        /// "%+A" prints the case name and, for Fixed, the formula in structured form.
+        /// FSUtils.ToStr.anyToString prints the case name and, for Fixed, the formula in structured form.
         /// </summary>
         public override string ToString()
         {
-            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<AxisNums, string>>(
-                    new PrintfFormat<FSharpFunc<AxisNums, string>, Unit, string, string, AxisNums>("%+A")).Invoke(this);
+            return FSUtils.ToStr.anyToString(this);
         }
 
 

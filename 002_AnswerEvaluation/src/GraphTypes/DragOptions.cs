@@ -35,8 +35,8 @@ namespace GraphTypes
             return new DragOptions.Function(_xVar, _yVar, item3, _xSnap);
         }
         public override string ToString() {
-            // "%+A" prints the structured case and its fields, including the private ones.
-            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<DragOptions,string>>(new PrintfFormat<FSharpFunc<DragOptions,string>,Unit,string,string,DragOptions>("%+A")).Invoke(this);
+            // FSUtils.ToStr.anyToString prints the structured case and its fields, including the private ones.
+            return FSUtils.ToStr.anyToString(this);
         }
         public int CompareTo(DragOptions obj) {
             if (this  == null) {

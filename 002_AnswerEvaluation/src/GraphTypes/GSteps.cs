@@ -48,9 +48,9 @@ namespace GraphTypes
         }
 
         /// <summary>
-        /// "%+A" is F# structured formatting, so the text follows the case and the list contents.
+        /// FSUtils.ToStr.anyToString prints in F# "%A" style, so the text follows the case and the list contents.
         /// </summary>
-        public override string ToString() { return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<GSteps, string>>(new PrintfFormat<FSharpFunc<GSteps, string>, Unit, string, string, GSteps>("%+A")).Invoke(this); }
+        public override string ToString() { return FSUtils.ToStr.anyToString(this); }
 
         public int GetHashCode(IEqualityComparer comp)
         {

@@ -214,9 +214,9 @@ namespace GraphTypes
 
         public override string ToString()
         {
-            // "%+A" prints the whole tree structurally, nested cases included, together with
+            // FSUtils.ToStr.anyToString prints the whole tree structurally, nested cases included, together with
             // internal and private representation. The string grows with the size of the graph.
-            return Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString<Microsoft.FSharp.Core.FSharpFunc<GraphTypes.Graph2,string>>(new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<GraphTypes.Graph2,string>,Microsoft.FSharp.Core.Unit,string,string,GraphTypes.Graph2>("%+A")).Invoke(this);
+            return FSUtils.ToStr.anyToString(this);
         }
 
         /// <summary>

@@ -157,7 +157,7 @@ namespace GraphTypes
     [Serializable]
     [RequireQualifiedAccess]
     [CompilationMapping(SourceConstructFlags.SumType)]
-    public abstract class Figure : IEquatable<Figure>, IStructuralEquatable
+    public abstract partial class Figure : IEquatable<Figure>, IStructuralEquatable
     {
         [DebuggerNonUserCode]
         internal Figure()
@@ -183,10 +183,10 @@ namespace GraphTypes
         }
 
         /// <summary>
-        /// %+A prints the case and its fields structurally, including non-public ones.
+        /// FSUtils.ToStr.anyToString prints the case and its fields structurally, including non-public ones.
         /// </summary>
         public override string ToString() =>
-            ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<Figure, string>>(new PrintfFormat<FSharpFunc<Figure, string>, Microsoft.FSharp.Core.Unit, string, string, Figure>("%+A")).Invoke(this);
+            FSUtils.ToStr.anyToString(this);
 
         private static int Combine(int acc, int hash) => -1640531527 + (hash + ((acc << 6) + (acc >> 2)));
 

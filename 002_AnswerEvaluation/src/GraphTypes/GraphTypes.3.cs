@@ -18,7 +18,7 @@ public enum AxisType
 /// dp and animate.
 /// </summary>
 [Serializable, CompilationMapping (SourceConstructFlags.ObjectType)]
-public class EntryData
+public partial class EntryData
 {
     internal char variable;
     internal FSharpOption<EduTypes.Units> units;
@@ -29,7 +29,7 @@ public class EntryData
 }
 
 [Serializable, CompilationMapping (SourceConstructFlags.ObjectType)]
-public class GCFormulaInput
+public partial class GCFormulaInput
 {
     internal FSharpList<char> varsAllowed;
     internal char variable;
@@ -39,7 +39,7 @@ public class GCFormulaInput
 }
 
 [Serializable, CompilationMapping (SourceConstructFlags.ObjectType)]
-public class GCSampledData
+public partial class GCSampledData
 {
     internal char variable;
     internal int initN;
@@ -79,7 +79,7 @@ public enum LineWeight
 /// A default instance has min, max, initial and dp at 0 and every option field at None.
 /// </summary>
 [Serializable, CompilationMapping (SourceConstructFlags.ObjectType)]
-public class SliderData
+public partial class SliderData
 {
     internal char variable;
     internal FSharpOption<EduTypes.Units> units;
@@ -94,7 +94,7 @@ public class SliderData
 }
 
 [Serializable, CompilationMapping (SourceConstructFlags.ObjectType)]
-public class Transition
+public partial class Transition
 {
     internal double timeInSeconds;
     internal double goesTo;

@@ -96,7 +96,7 @@ namespace GraphTypes
 
 		public override string ToString()
 		{
-			return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<GAppear, string>>(new PrintfFormat<FSharpFunc<GAppear, string>, Unit, string, string, global::GraphTypes.GAppear>("%+A")).Invoke(this);
+			return FSUtils.ToStr.anyToString(this);
 		}
 
 		[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 1)]
@@ -484,7 +484,7 @@ namespace GraphTypes
 
 		public override string ToString()
 		{
-			return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<GraphControl, string>>(new PrintfFormat<FSharpFunc<GraphControl, string>, Unit, string, string, global::GraphTypes.GraphControl>("%+A")).Invoke(this);
+			return FSUtils.ToStr.anyToString(this);
 		}
 
 		public int GetHashCode(global::System.Collections.IEqualityComparer comp)

@@ -103,12 +103,11 @@ namespace GraphTypes
         internal GridSep() { }
 
         /// <summary>
-        /// "%+A" prints the case name and, for Fixed, the formula in structured form.
+        /// FSUtils.ToStr.anyToString prints the case name and, for Fixed, the formula in structured form.
         /// </summary>
         public override string ToString()
         {
-            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<GridSep, string>>(
-                    new PrintfFormat<FSharpFunc<GridSep, string>, Unit, string, string, GridSep>("%+A")).Invoke(this);
+            return FSUtils.ToStr.anyToString(this);
         }
 
         /// <summary>

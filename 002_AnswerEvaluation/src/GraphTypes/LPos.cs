@@ -100,9 +100,9 @@ namespace GraphTypes {
     }
 
     public override string ToString() {
-      // Uses the F# "%+A" structured format, so the text shows the case name and, for AtAngle, its
+      // Uses F# "%A"-style printing (FSUtils.ToStr.anyToString), so the text shows the case name and, for AtAngle, its
       // angle.
-      return Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString<Microsoft.FSharp.Core.FSharpFunc<GraphTypes.LPos, string>>((Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<GraphTypes.LPos, string>, Microsoft.FSharp.Core.Unit, string, string>)new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<GraphTypes.LPos, string>, Microsoft.FSharp.Core.Unit, string, string, GraphTypes.LPos>("%+A")).Invoke((GraphTypes.LPos)this);
+      return FSUtils.ToStr.anyToString(this);
     }
 
     public int CompareTo(GraphTypes.LPos obj) {

@@ -76,9 +76,9 @@ namespace GraphTypes
 
         public override string ToString()
         {
-            // Printing goes through F#'s structured "%+A" format, so the text follows the union
+            // Printing goes through FSUtils.ToStr.anyToString, so the text follows the union
             // layout of case name and fields rather than a hand-written form.
-            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<Transformation, string>>(new PrintfFormat<FSharpFunc<Transformation, string>, Unit, string, string, Transformation>("%+A")).Invoke(this);
+            return FSUtils.ToStr.anyToString(this);
         }
 
         public int CompareTo(Transformation obj)

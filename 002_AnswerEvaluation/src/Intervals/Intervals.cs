@@ -58,7 +58,7 @@ namespace Intervals
 
     public override string ToString()
     {
-      return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString<global::Microsoft.FSharp.Core.FSharpFunc<global::Intervals.IntervalBound, string>>((global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<global::Intervals.IntervalBound, string>, global::Microsoft.FSharp.Core.Unit, string, string>)new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<global::Intervals.IntervalBound, string>, global::Microsoft.FSharp.Core.Unit, string, string, global::Intervals.IntervalBound>("%+A")).Invoke(this);
+      return FSUtils.ToStr.anyToString(this);
     }
 
     /// <summary>

@@ -13,6 +13,8 @@ namespace Mathematics.SymbolicAlgebra.Simplification
             ProductCount = productCount;
             PowerCount = powerCount;
             NegationCount = negationCount;
+            // Indexed by weight, least first, so atLeast(i) counts the items of weight i or more.
+            complexityArray = new[] { negationCount, powerCount, productCount, sumCount, functionCount };
         }
     }
 }

@@ -104,16 +104,11 @@ public class FPNotSatisfiedReason : IEquatable<FPNotSatisfiedReason>, IStructura
   }
 
   /// <summary>
-  /// "%+A" prints the case name and any fields in structured form, for diagnostics rather than
+  /// FSUtils.ToStr.anyToString prints the case name and any fields in structured form, for diagnostics rather than
   /// learner text. UserMessage gives the learner text.
   /// </summary>
   public override string ToString() {
-    return ExtraTopLevelOperators.
-      PrintFormatToString(
-        (PrintfFormat<FSharpFunc<FPNotSatisfiedReason, string>, Unit, string, string>)
-        (new PrintfFormat<FSharpFunc<FPNotSatisfiedReason, string>, Unit, string, string, FPNotSatisfiedReason>(
-          "%+A"
-        ))).Invoke(this);
+    return FSUtils.ToStr.anyToString(this);
   }
 
   /// <summary>

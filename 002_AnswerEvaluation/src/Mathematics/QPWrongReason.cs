@@ -55,7 +55,7 @@ public class QPWrongReason : IEquatable<QPWrongReason>, IStructuralEquatable, IC
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     public int Tag {get {return _tag;}}
 
-    public override string ToString() => ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<QPWrongReason, string>>(new PrintfFormat<FSharpFunc<QPWrongReason, string>, Unit, string, string, QPWrongReason>("%+A")).Invoke(this);
+    public override string ToString() => FSUtils.ToStr.anyToString(this);
 
     [DebuggerBrowsable(DebuggerBrowsableState.Never)] public static QPWrongReason Empty {get{return _unique_Empty;}}
     [DebuggerBrowsable(DebuggerBrowsableState.Never)] public static QPWrongReason WrongNum {get{return _unique_WrongNum;}}

@@ -216,12 +216,12 @@ namespace Questions
         }
 
         /// <summary>
-        /// Uses F# structured "%+A" formatting of the whole value, nested lists and options
+        /// Uses F# "%A"-style printing (FSUtils.ToStr.anyToString) of the whole value, nested lists and options
         /// included. The text can therefore get long for matrix and set cases.
         /// </summary>
         public override string ToString()
         {
-            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<QPF, string>>(new PrintfFormat<FSharpFunc<QPF, string>, Unit, string, string, QPF>("%+A")).Invoke(this);
+            return FSUtils.ToStr.anyToString(this);
         }
 
         /// <summary>

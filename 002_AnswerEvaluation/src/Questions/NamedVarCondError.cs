@@ -39,9 +39,8 @@ namespace Questions
         public int Tag => _tag;
 
         public override string ToString() {
-            // "%+A" gives F# structured formatting of the case and its fields.
-            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<NamedVarCondError, string>>(
-                new PrintfFormat<FSharpFunc<NamedVarCondError, string>, Unit, string, string, NamedVarCondError>("%+A")).Invoke(this);
+            // FSUtils.ToStr.anyToString gives F# "%A"-style printing of the case and its fields.
+            return FSUtils.ToStr.anyToString(this);
         }
 
         public int CompareTo(NamedVarCondError obj) {

@@ -8,7 +8,7 @@ using Microsoft.FSharp.Core;
 namespace Questions
 {
     [Serializable]
-    public class QPEval : IEquatable<QPEval>, IStructuralEquatable, IComparable<QPEval>, IComparable, IStructuralComparable
+    public partial class QPEval : IEquatable<QPEval>, IStructuralEquatable, IComparable<QPEval>, IComparable, IStructuralComparable
     {
         public static class Tags
         {
@@ -44,10 +44,10 @@ namespace Questions
         public int Tag => _tag;
 
         /// <summary>
-        /// This uses F#'s %+A structured formatting, which prints the case and its fields.
+        /// This uses FSUtils.ToStr.anyToString, which prints the case and its fields.
         /// </summary>
         public override string ToString() =>
-            ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<QPEval, string>, Unit, string, string, QPEval>("%+A")).Invoke(this);
+            FSUtils.ToStr.anyToString(this);
 
         public FSharpValueOption<string> Message
         {

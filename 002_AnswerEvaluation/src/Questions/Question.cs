@@ -201,9 +201,8 @@ namespace Questions {
       return this._tag;
     } }
     public override string ToString() {
-      // Uses F# structured "%+A" formatting, so the output shows the case name and its data.
-      return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<QPAnsError, string>>(new PrintfFormat<FSharpFunc<QPAnsError, string>, Unit, string, string, QPAnsError>("%+A"))
-        .Invoke(this);
+      // Uses F# "%A"-style printing (FSUtils.ToStr.anyToString), so the output shows the case name and its data.
+      return FSUtils.ToStr.anyToString(this);
     }
     [System.Serializable]
     [System.Runtime.CompilerServices.SpecialName]

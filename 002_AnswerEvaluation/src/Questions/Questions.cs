@@ -142,9 +142,9 @@ namespace Questions
         public static CompletionCondition NewAtLeastNRight(int item) => new AtLeastNRight(item);
 
         /// <summary>
-        /// %+A prints the case name together with its item.
+        /// FSUtils.ToStr.anyToString prints the case name together with its item.
         /// </summary>
-        public override string ToString() => PrintFormatToString<FSharpFunc<CompletionCondition, string>>(new PrintfFormat<FSharpFunc<CompletionCondition, string>, Unit, string, string, CompletionCondition>("%+A")).Invoke(this);
+        public override string ToString() => FSUtils.ToStr.anyToString(this);
 
         [System.Serializable]
         public class Streak : CompletionCondition

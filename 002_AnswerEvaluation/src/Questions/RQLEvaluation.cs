@@ -182,7 +182,7 @@ namespace Questions
         /// <summary>
         /// What the learner can still do: meet the condition, then correct answers.
         /// </summary>
-        public IEnumerable<string> ImprovementMessages =>
-            rql == null ? Enumerable.Empty<string>() : new CompletionChecks.ImprovementMessageSequence(this, 0, null);
+        public FSharpList<string> HintsToImprove =>
+            rql == null ? FSharpList<string>.Empty : ListModule.OfSeq(new CompletionChecks.ImprovementMessageSequence(this, 0, null));
     }
 }

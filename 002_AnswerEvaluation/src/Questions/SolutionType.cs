@@ -46,9 +46,9 @@ namespace Questions
 
         public override string ToString()
         {
-            // Prints the case name and its field through the F# structured formatter, as "%+A"
-            // directs.
-            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<SolutionType, string>>(new PrintfFormat<FSharpFunc<SolutionType, string>, Unit, string, string, SolutionType>("%+A")).Invoke(this);
+            // Prints the case name and its field through FSUtils.ToStr.anyToString, in F#
+            // "%A" style.
+            return FSUtils.ToStr.anyToString(this);
         }
         public int CompareTo(SolutionType obj)
         {

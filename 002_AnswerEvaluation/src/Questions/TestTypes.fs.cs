@@ -32,8 +32,7 @@ namespace Questions {
     }
 
     public override String ToString() {
-      return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<TestItem,string>>(
-        new PrintfFormat<FSharpFunc<TestItem,string>,Unit,string,string,TestItem>("%+A")).Invoke(this);
+      return FSUtils.ToStr.anyToString(this);
     }
 
     public int GetHashCode(IEqualityComparer comp) {
@@ -234,14 +233,14 @@ namespace Questions {
   }
 
   [Serializable]
-  public class Test {
+  public partial class Test {
       internal String title;
       internal FSharpList<EduTypes.Tag> tags;
       internal FSharpOption<Int16> instId;
       internal Guid guid;
       internal String description;
       internal FSharpOption<Int32> createdByUser;
-      internal ImmutableArray<TestItem> Items;
+      public ImmutableArray<TestItem> Items;
       /// <summary>
       /// Tests are identified by guid alone. Title, items and tags do not affect equality or the
       /// hash.
@@ -417,7 +416,7 @@ namespace Questions.Attempts {
   [Serializable]
   [RequireQualifiedAccess]
   [DebuggerDisplay("{__DebugDisplay(),nq}")]
-  public abstract class TestItemAttempts : IEquatable<TestItemAttempts>, IStructuralEquatable {
+  public abstract partial class TestItemAttempts : IEquatable<TestItemAttempts>, IStructuralEquatable {
     [DebuggerNonUserCode]
     internal TestItemAttempts() {}
     [CompilationMapping(SourceConstructFlags.UnionCase, 0)]
@@ -431,9 +430,7 @@ namespace Questions.Attempts {
     }
 
     public override String ToString() {
-      return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<TestItemAttempts,string>>(
-        new PrintfFormat<FSharpFunc<TestItemAttempts,string>,Unit,string,string,TestItemAttempts>(
-          "%+A")).Invoke(this);
+      return FSUtils.ToStr.anyToString(this);
     }
 
     public int GetHashCode(IEqualityComparer comp) {

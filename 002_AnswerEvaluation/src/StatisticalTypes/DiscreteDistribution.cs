@@ -57,8 +57,8 @@ namespace StatisticalTypes {
         }
         
         public override string ToString() {
-            // Uses F#'s "%+A" structured printing for the case and its formulas.
-            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<DiscreteDistribution,string>>(new PrintfFormat<FSharpFunc<DiscreteDistribution,string>,Unit,string,string,DiscreteDistribution>("%+A")).Invoke(this);
+            // Uses F# "%A"-style printing (FSUtils.ToStr.anyToString) for the case and its formulas.
+            return FSUtils.ToStr.anyToString(this);
         }
         
         public virtual int CompareTo(DiscreteDistribution obj) {

@@ -26,8 +26,7 @@ namespace StatisticalTypes
         private int Tag => this is Discrete ? 1 : 0;
 
         public override string ToString() =>
-            ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<Distribution, string>>(
-                new PrintfFormat<FSharpFunc<Distribution, string>, Unit, string, string, Distribution>("%+A")).Invoke(this);
+            FSUtils.ToStr.anyToString(this);
 
         public int CompareTo(Distribution obj) => CompareWith(obj, LanguagePrimitives.GenericComparer);
 

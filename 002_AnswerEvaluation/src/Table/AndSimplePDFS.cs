@@ -66,12 +66,11 @@ namespace Table
         }
 
         /// <summary>
-        /// The F# %+A format prints the case name together with its fields.
+        /// FSUtils.ToStr.anyToString prints the case name together with its fields.
         /// </summary>
         public override string ToString()
         {
-            var format = new PrintfFormat<FSharpFunc<MainTableStyling, string>, Unit, string, string, MainTableStyling>("%+A");
-            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<MainTableStyling, string>>(format).Invoke(this);
+            return FSUtils.ToStr.anyToString(this);
         }
 
         /// <summary>
@@ -250,8 +249,7 @@ namespace Table
 
         public override string ToString()
         {
-            var format = new PrintfFormat<FSharpFunc<HeaderSetting, string>, Unit, string, string, HeaderSetting>("%+A");
-            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<HeaderSetting, string>>(format).Invoke(this);
+            return FSUtils.ToStr.anyToString(this);
         }
 
         public int GetHashCode(IEqualityComparer comp)

@@ -48,8 +48,7 @@ namespace Table {
     public static TableTerm NewImage(GraphTypes.Image item1, double _width) { return new TableTerm.Image(item1, _width); }
     public override string ToString()
     {
-      return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<TableTerm, string>>(
-        new PrintfFormat<FSharpFunc<TableTerm, string>, Unit, string, string, TableTerm>("%+A")).Invoke(this);
+      return FSUtils.ToStr.anyToString(this);
     }
 
     /// <summary>

@@ -858,8 +858,9 @@ namespace Mathematics.Results {
             return result_of_expression;
           }
         }
-        if (x.Tag == 2) {
-          return checkedComplex(Complex.Pow(((Result.ComplexResult)x).item, y.AsComplex));
+        // A complex base or exponent, exact (tag 3) or not (tag 2), takes the complex power.
+        if (x.Tag >= 2 || y.Tag >= 2) {
+          return checkedComplex(Complex.Pow(x.AsComplex, y.AsComplex));
         }
         // Past this point the base is real. Unless this is a negative base with a rational
         // exponent, Math.Pow decides, and checkedFL turns its NaN or infinity into ValueNone.

@@ -623,7 +623,7 @@ namespace Mathematics.SymbolicAlgebra
             }
             public override string ToString()
             {
-                return Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString<Microsoft.FSharp.Core.FSharpFunc<SymEqResult, string>>(new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<SymEqResult, string>, Microsoft.FSharp.Core.Unit, string, string, SymEqResult>("%+A")).Invoke(this);
+                return FSUtils.ToStr.anyToString(this);
             }
             public int CompareTo(SymEqResult obj)
             {
