@@ -11,7 +11,7 @@ namespace QuestionViews
     /// Callbacks for the account screen, written as F# function objects so F# view code can call
     /// them directly.
     /// </summary>
-    internal static class AccountCallbacks
+    internal static partial class AccountCallbacks
     {
         /// <summary>
         /// Returns a callback that opens the URL in the system browser each time it is invoked.
@@ -60,7 +60,7 @@ namespace QuestionViews
                 FSharpFunc<Unit, Unit> onClick = new StatusActionThunk(action, instStatus);
                 var button = new Views.BasicViewsAndStyling.SizedButton.RoundedRed();
                 button.Text = actionText;
-                Views.XamarinHelpers.bjw(button, onClick);
+                Views.XamarinHelpers.AddButtonClick(button, onClick);
                 button.VerticalOptions = LayoutOptions.Center;
                 // The row yields exactly two views, label then button, in the order they should be
                 // laid out.
@@ -156,7 +156,7 @@ namespace QuestionViews
             {
                 // The code is read from the entry when the async runs, not when the handler was
                 // created, so edits made before the tap are included.
-                FSharpAsync<FSharpResult<Unit, string>> join = Comm.JoinInstitutionUsingCode(Views.XamarinHelpers.bkc(Entry));
+                FSharpAsync<FSharpResult<Unit, string>> join = Comm.JoinInstitutionUsingCode(Views.XamarinHelpers.GetEntryText(Entry));
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind<FSharpResult<Unit, string>, Unit>(join, new ShowJoinResultHandler(msgL));
             }
         }
@@ -504,7 +504,7 @@ namespace QuestionViews
             }
         }
 
-        internal sealed class InvitationsViewUpdater : FSharpFunc<FSharpList<InstitutionalStatus>, Unit>
+        internal sealed partial class InvitationsViewUpdater : FSharpFunc<FSharpList<InstitutionalStatus>, Unit>
         {
             public Views.Account.LoggedInAccountV Owner;
             public ViewModel.Account.AccountVM Account;
@@ -577,7 +577,7 @@ namespace QuestionViews
                 emailSpan.Text = user.Email;
                 // Name, gray separator and gray email are joined in this order into one formatted
                 // label.
-                nameL.FormattedText = Views.XamarinHelpers.bka(FSharpList<Span>.Cons(nameSpan, FSharpList<Span>.Cons(separatorSpan, FSharpList<Span>.Cons(emailSpan, FSharpList<Span>.Empty))));
+                nameL.FormattedText = Views.XamarinHelpers.CreateFormattedString(FSharpList<Span>.Cons(nameSpan, FSharpList<Span>.Cons(separatorSpan, FSharpList<Span>.Cons(emailSpan, FSharpList<Span>.Empty))));
                 return null;
             }
         }

@@ -734,7 +734,7 @@ namespace QuestionViews {
             }
             public override Microsoft.FSharp.Core.Unit Invoke(Microsoft.FSharp.Core.Unit unit) {
                 // Navigates to the assigned test page by assignment id.
-                ViewModel.Navigation.goToNewPage(Model.Navigation.NavPageRecord.NewAssignedTest(Row.ta.Id));
+                ViewModel.Navigation.goToNewPage(Model.Navigation.NavPageRecord.NewAssignedTest(Row.TestAssignment.Id));
                 return null;
             }
         }
@@ -752,7 +752,7 @@ namespace QuestionViews {
             public override Microsoft.FSharp.Core.Unit Invoke(Microsoft.FSharp.Core.Unit unit) {
                 // Opens the editor as a popup. It gets the list refresh callback so that saving or
                 // deleting reloads the list.
-                Views.XamarinHelpers.PopUp.show(null, new Views.Assignments.AssignmentEditor(updateAssignmentsList, Row.ta, Comm, displayAlert));
+                Views.XamarinHelpers.PopUp.show(null, new Views.Assignments.AssignmentEditor(updateAssignmentsList, Row.TestAssignment, Comm, displayAlert));
                 return null;
             }
         }
@@ -762,7 +762,7 @@ namespace QuestionViews {
                 this.Row = row;
             }
             public override Microsoft.FSharp.Core.Unit Invoke(Microsoft.FSharp.Core.Unit unit) {
-                ViewModel.Navigation.goToNewPage(Model.Navigation.NavPageRecord.NewResults(Row.ta.Id));
+                ViewModel.Navigation.goToNewPage(Model.Navigation.NavPageRecord.NewResults(Row.TestAssignment.Id));
                 return null;
             }
         }
@@ -772,7 +772,7 @@ namespace QuestionViews {
                 this.CustomRow = customRow;
             }
             public override Microsoft.FSharp.Core.Unit Invoke(Microsoft.FSharp.Core.Unit unit) {
-                ViewModel.Navigation.goToNewPage(Model.Navigation.NavPageRecord.NewTest(CustomRow.tr.Guid));
+                ViewModel.Navigation.goToNewPage(Model.Navigation.NavPageRecord.NewTest(CustomRow.TestRecord.Guid));
                 return null;
             }
         }
@@ -784,7 +784,7 @@ namespace QuestionViews {
             public override Microsoft.FSharp.Core.Unit Invoke(Microsoft.FSharp.Core.Unit unit) {
                 // Opens the test creator on an existing question set. OpenNewTestCreatorAction
                 // passes no id and starts a new one.
-                ViewModel.Navigation.goToNewPage(Model.Navigation.NavPageRecord.NewTestCreator(Microsoft.FSharp.Core.FSharpOption<System.Guid>.Some(Row.tr.Guid)));
+                ViewModel.Navigation.goToNewPage(Model.Navigation.NavPageRecord.NewTestCreator(Microsoft.FSharp.Core.FSharpOption<System.Guid>.Some(Row.TestRecord.Guid)));
                 return null;
             }
         }
@@ -834,7 +834,7 @@ namespace QuestionViews {
                         Views.Assignments.AssignmentRow row = new Views.Assignments.AssignmentRow(item.Item2);
                         // Editing is always enabled for the teacher's own assignments. The refresh
                         // callback reloads the list after an edit or delete.
-                        assignmentsListSsg.SetRow(item.Item1, Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.View>.Cons(row.NameV, Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.View>.Cons(row.EditB(new RefreshAssignmentsAction(this.@this), displayAlert, Comm, true), Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.View>.Cons(row.ClassV, Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.View>.Cons(row.MarksB, Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.View>.Cons(new Views.Assignments.InstAssignmentDetailsV(row.ta, Comm), Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.View>.Empty))))));
+                        assignmentsListSsg.SetRow(item.Item1, Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.View>.Cons(row.NameV, Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.View>.Cons(row.EditB(new RefreshAssignmentsAction(this.@this), displayAlert, Comm, true), Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.View>.Cons(row.ClassV, Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.View>.Cons(row.MarksB, Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.View>.Cons(new Views.Assignments.InstAssignmentDetailsV(row.TestAssignment, Comm), Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.View>.Empty))))));
                     }
                     return null;
                 }
@@ -867,7 +867,7 @@ namespace QuestionViews {
                         Views.Assignments.AssignmentRow row = new Views.Assignments.AssignmentRow(item.Item2);
                         // Other teachers' assignments are editable only when the current role is
                         // admin.
-                        otherAssignmentsSsg.SetRow(item.Item1, Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.View>.Cons(row.NameV, Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.View>.Cons(row.EditB(new RefreshAction(this.@this), displayAlert, Comm, Model.UsersAndInstitutions.RoleModule.isAdmin(instStatus.Role)), Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.View>.Cons(row.ClassV, Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.View>.Cons(row.MarksB, Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.View>.Cons(new Views.Assignments.InstAssignmentDetailsV(row.ta, Comm), Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.View>.Empty))))));
+                        otherAssignmentsSsg.SetRow(item.Item1, Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.View>.Cons(row.NameV, Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.View>.Cons(row.EditB(new RefreshAction(this.@this), displayAlert, Comm, Model.UsersAndInstitutions.RoleModule.isAdmin(instStatus.Role)), Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.View>.Cons(row.ClassV, Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.View>.Cons(row.MarksB, Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.View>.Cons(new Views.Assignments.InstAssignmentDetailsV(row.TestAssignment, Comm), Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.View>.Empty))))));
                     }
                     return null;
                 }
@@ -1123,7 +1123,7 @@ namespace QuestionViews {
                     stack.Spacing = 15d * DevicePlatform.Ϟ;
                     // The sequence is materialised into a list once, so the headers and cards are
                     // placed in a single pass.
-                    Views.XamarinHelpers.bjt(stack, Microsoft.FSharp.Collections.SeqModule.ToList<Xamarin.Forms.View>(new CurrentAndPastSequence(active, past, currentViews, pastViews, null, 0, null)));
+                    Views.XamarinHelpers.SetChildren(stack, Microsoft.FSharp.Collections.SeqModule.ToList<Xamarin.Forms.View>(new CurrentAndPastSequence(active, past, currentViews, pastViews, null, 0, null)));
                     layout = stack;
                 }
                 host.Content = layout;

@@ -73,7 +73,7 @@ namespace QuestionViews
                 }
                 // Some(cc.c) holds the tapped card's class. Observers of SelectedClass then show
                 // it in the viewer.
-                vm.SelectedClass.Value = FSharpOption<Class>.Some(cc.c);
+                vm.SelectedClass.Value = FSharpOption<Class>.Some(cc.Class);
                 return null;
             }
         }
@@ -99,13 +99,13 @@ namespace QuestionViews
             {
                 foreach (ClassCard cc in classCards)
                 {
-                    XamarinHelpers.onClick(cc, new SelectClassCard(vm, classCards, cc));
+                    XamarinHelpers.AddTapGesture(cc, new SelectClassCard(vm, classCards, cc));
                     yield return cc;
                 }
                 var addClassCard = new AddClassCard(vm, displayAlert);
                 // The width is scaled by the platform factor so the add card keeps a consistent
                 // size across platforms.
-                addClassCard.WidthRequest = 350.0 * DevicePlatform.onAndroidAndiOS;
+                addClassCard.WidthRequest = 350.0 * DevicePlatform.Ϟ;
                 yield return addClassCard;
             }
 
@@ -206,7 +206,7 @@ namespace QuestionViews
             internal static readonly TupleFactory Instance = new TupleFactory();
         }
 
-        internal sealed class LineOrientationHandler : FSharpFunc<bool, Unit>
+        internal sealed partial class LineOrientationHandler : FSharpFunc<bool, Unit>
         {
             public ClassesV owner;
             public ContentView lineCV;
@@ -223,13 +223,13 @@ namespace QuestionViews
                 {
                     line = new BoxView();
                     line.Color = Color.LightGray;
-                    line.WidthRequest = 2.0 * DevicePlatform.onAndroidAndiOS;
+                    line.WidthRequest = 2.0 * DevicePlatform.Ϟ;
                 }
                 else
                 {
                     line = new BoxView();
                     line.Color = Color.LightGray;
-                    line.HeightRequest = 2.0 * DevicePlatform.onAndroidAndiOS;
+                    line.HeightRequest = 2.0 * DevicePlatform.Ϟ;
                 }
                 lineCV.Content = line;
                 owner.StackContainer.Orientation = isW ? StackOrientation.Horizontal : StackOrientation.Vertical;
@@ -237,7 +237,7 @@ namespace QuestionViews
             }
         }
 
-        internal sealed class ClassViewerUpdater : FSharpFunc<FSharpOption<Class>, Unit>
+        internal sealed partial class ClassViewerUpdater : FSharpFunc<FSharpOption<Class>, Unit>
         {
             public ClassesV owner;
             public ServerComm.ServerComm ServerClient;

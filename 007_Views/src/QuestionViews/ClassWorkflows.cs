@@ -847,14 +847,14 @@ namespace QuestionViews
             {
                 // A name is accepted only if it is a valid word string and longer than two
                 // characters. For example "Ab" is refused and "Abc" is sent.
-                if (Validation.isValidWordString(XamarinHelpers.entryText(newName)) && newName.Text.Length > 2)
+                if (Validation.isValidWordString(XamarinHelpers.GetEntryText(newName)) && newName.Text.Length > 2)
                 {
                     // Save is disabled only on the valid path. A refused name leaves it enabled,
                     // so the user can correct the name and tap again.
                     saveB.IsEnabled = false;
                     // The request goes through the view model rather than straight to the server
                     // client as rename and delete do.
-                    FSharpAsync<FSharpResult<string, string>> creation = vm.CreateClass(XamarinHelpers.entryText(newName));
+                    FSharpAsync<FSharpResult<string, string>> creation = vm.CreateClass(XamarinHelpers.GetEntryText(newName));
                     FSharpFunc<FSharpResult<string, string>, FSharpAsync<Unit>> presenter = new ShowCreateResult(displayAlert, msgL, saveB);
                     return AsyncPrimitives.MakeAsync<Unit>(new BindCreateOutcome(creation, presenter));
                 }

@@ -33,7 +33,7 @@ namespace QuestionViews
             Views.DocumentV.SectionV section = @this;
             bool isList = de.Tag == 25;
             FSharpList<View> rowViews = Microsoft.FSharp.Collections.SeqModule.ToList<View>(new ListItemSequence(listLevel, lt, number, de, section, isList, 0, null));
-            Views.XamarinHelpers.bjm(g, i, rowViews);
+            Views.XamarinHelpers.AddRowViews(g, i, rowViews);
             if (isList)
             {
                 return;
@@ -48,7 +48,7 @@ namespace QuestionViews
             return Microsoft.FSharp.Collections.ListModule.Map<Tuple<Document.DocumentElement, Document.DocumentElement>, Tuple<View, View>>(new ElementPairMapper(section), ll);
         }
         [Serializable]
-        internal sealed class ProofToggleAction : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit>
+        internal sealed partial class ProofToggleAction : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit>
         {
             public Views.DocumentV.ProofDEV @this;
             public override Microsoft.FSharp.Core.Unit Invoke(Microsoft.FSharp.Core.Unit unitVar)
@@ -58,7 +58,7 @@ namespace QuestionViews
             }
         }
         [Serializable]
-        internal sealed class ProofToggleCallback : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit>
+        internal sealed partial class ProofToggleCallback : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit>
         {
             public Views.DocumentV.ProofDEV @this;
             public override Microsoft.FSharp.Core.Unit Invoke(Microsoft.FSharp.Core.Unit unitVar)
@@ -122,7 +122,7 @@ namespace QuestionViews
             }
         }
         [Serializable]
-        internal sealed class RevealToggleAction : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit>
+        internal sealed partial class RevealToggleAction : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit>
         {
             public Views.DocumentV.RevealingView @this;
             public override Microsoft.FSharp.Core.Unit Invoke(Microsoft.FSharp.Core.Unit unitVar)
@@ -132,7 +132,7 @@ namespace QuestionViews
             }
         }
         [Serializable]
-        internal sealed class RevealToggleCallback : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit>
+        internal sealed partial class RevealToggleCallback : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit>
         {
             public Views.DocumentV.RevealingView @this;
             public override Microsoft.FSharp.Core.Unit Invoke(Microsoft.FSharp.Core.Unit unitVar)
@@ -152,7 +152,7 @@ namespace QuestionViews
             public override View Invoke(ViewModel.Document.SectionVM ssvm)
             {
                 Views.DocumentV.SectionV subsection = new Views.DocumentV.SectionV(ssvm, @this.displayAlert, @this.actionOnSubmission);
-                FSUtils.SimpleCD disposables = @this.cd;
+                FSUtils.SimpleCD disposables = @this.disposables;
                 disposables.Add((System.IDisposable)subsection);
                 return subsection.View;
             }
@@ -174,7 +174,7 @@ namespace QuestionViews
                 {
                     case 1:
                         pc = 2;
-                        next = Microsoft.FSharp.Collections.ListModule.Map<ViewModel.Document.SectionVM, View>(new SubsectionViewFactory(@this), @this.svm.SubsectionVMs);
+                        next = Microsoft.FSharp.Collections.ListModule.Map<ViewModel.Document.SectionVM, View>(new SubsectionViewFactory(@this), @this.sectionViewModel.SubsectionVMs);
                         return 2;
                     case 2:
                         pc = 3;
@@ -185,7 +185,7 @@ namespace QuestionViews
                         return 0;
                     default:
                         pc = 1;
-                        current = @this.deV(0, @this.svm.Section.Content);
+                        current = @this.RenderDisplayElement(0, @this.sectionViewModel.Section.Content);
                         return 1;
                 }
             }
@@ -209,7 +209,7 @@ namespace QuestionViews
             }
         }
         [Serializable]
-        internal sealed class BuildSectionStack : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Xamarin.Forms.StackLayout>
+        internal sealed partial class BuildSectionStack : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Xamarin.Forms.StackLayout>
         {
             public Views.DocumentV.SectionV @this;
             /// <summary>
@@ -220,7 +220,7 @@ namespace QuestionViews
             {
                 FSharpList<View> views = Microsoft.FSharp.Collections.SeqModule.ToList<View>(new SectionContentSequence(@this, 0, null));
                 Xamarin.Forms.StackLayout stack = new Xamarin.Forms.StackLayout();
-                Views.XamarinHelpers.bjt(stack, views);
+                Views.XamarinHelpers.SetChildren(stack, views);
                 return stack;
             }
         }
@@ -380,13 +380,13 @@ namespace QuestionViews
             }
         }
         [Serializable]
-        internal sealed class ElementViewMapper : Microsoft.FSharp.Core.FSharpFunc<Document.DocumentElement, View>
+        internal sealed partial class ElementViewMapper : Microsoft.FSharp.Core.FSharpFunc<Document.DocumentElement, View>
         {
             public Views.DocumentV.SectionV @this;
             public int listLevel;
             public override View Invoke(Document.DocumentElement de)
             {
-                return @this.deV(listLevel, de);
+                return @this.RenderDisplayElement(listLevel, de);
             }
         }
         [Serializable]
@@ -437,7 +437,7 @@ namespace QuestionViews
                 {
                     Tuple<Document.ColumnWidth, Document.DocumentElement> row = @enum.Current;
                     Document.DocumentElement element = row.Item2;
-                    View view = @this.deV(0, element);
+                    View view = @this.RenderDisplayElement(0, element);
                     // Start keeps a shorter cell at the top of its row instead of stretching it to
                     // the tallest cell's height.
                     view.VerticalOptions = LayoutOptions.Start;
@@ -602,7 +602,7 @@ namespace QuestionViews
             }
         }
         [Serializable]
-        internal sealed class BuildTwoColumnGrid : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, View>
+        internal sealed partial class BuildTwoColumnGrid : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, View>
         {
             public Views.DocumentV.SectionV @this;
             public FSharpList<Tuple<Document.DocumentElement, Document.DocumentElement>> elementPairs;
@@ -613,12 +613,12 @@ namespace QuestionViews
             public override View Invoke(Microsoft.FSharp.Core.Unit unitVar)
             {
                 Xamarin.Forms.Grid grid = new Xamarin.Forms.Grid();
-                Views.XamarinHelpers.bjp(grid, FSharpList<GridLength>.Cons(GridLength.Star, FSharpList<GridLength>.Cons(GridLength.Auto, FSharpList<GridLength>.Cons(GridLength.Star, FSharpList<GridLength>.Empty))));
+                Views.XamarinHelpers.SetColumnDefinitions(grid, FSharpList<GridLength>.Cons(GridLength.Star, FSharpList<GridLength>.Cons(GridLength.Auto, FSharpList<GridLength>.Cons(GridLength.Star, FSharpList<GridLength>.Empty))));
                 // One row for the header plus one per pair. For example, 3 pairs give 4
                 // auto-height rows, and the ExampleLine below spans all 4.
-                Views.XamarinHelpers.bjl(grid, Microsoft.FSharp.Collections.ArrayModule.Create<Xamarin.Forms.GridLength>(elementPairs.Length + 1, Xamarin.Forms.GridLength.Auto));
+                Views.XamarinHelpers.SetRowDefinitions(grid, Microsoft.FSharp.Collections.ArrayModule.Create<Xamarin.Forms.GridLength>(elementPairs.Length + 1, Xamarin.Forms.GridLength.Auto));
                 grid.RowSpacing = 0d;
-                Views.XamarinHelpers.bjo(grid, new RowGroupSequence(@this, elementPairs, null, 0, null));
+                Views.XamarinHelpers.AddRowsOfViews(grid, new RowGroupSequence(@this, elementPairs, null, 0, null));
                 // Added after the rows so that it spans rows 0 to Length + 1 in the middle column,
                 // beside the cells.
                 grid.Children.Add(new Views.DocumentV.ExampleLine(), 1, 2, 0, elementPairs.Length + 1);
@@ -638,7 +638,7 @@ namespace QuestionViews
             internal static readonly SecondItemSelector Default = new SecondItemSelector();
         }
         [Serializable]
-        internal sealed class BuildPairStack : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, View>
+        internal sealed partial class BuildPairStack : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, View>
         {
             public Views.DocumentV.SectionV @this;
             public FSharpList<Tuple<Document.DocumentElement, Document.DocumentElement>> elementPairs;
@@ -658,7 +658,7 @@ namespace QuestionViews
                     stack.Children.Add(pair.Item1);
                 }
                 Xamarin.Forms.StackLayout secondViews = new Xamarin.Forms.StackLayout();
-                Views.XamarinHelpers.bjt(secondViews, Microsoft.FSharp.Collections.ListModule.Map<Tuple<View, View>, View>(SecondItemSelector.Default, pairs));
+                Views.XamarinHelpers.SetChildren(secondViews, Microsoft.FSharp.Collections.ListModule.Map<Tuple<View, View>, View>(SecondItemSelector.Default, pairs));
                 stack.Children.Add(new Views.DocumentV.ExampleV(secondViews, false));
                 return stack;
             }
@@ -698,7 +698,7 @@ namespace QuestionViews
                 {
                     case 1:
                         {
-                            View itemView = @this.deV(listLevel + 1, element);
+                            View itemView = @this.RenderDisplayElement(listLevel + 1, element);
                             Xamarin.Forms.Thickness margin = itemView.Margin;
                             // Only the top margin grows, by 4 scaled units. The other sides keep
                             // what deV set.
@@ -771,11 +771,11 @@ namespace QuestionViews
             {
                 Document.DocumentElement first = tupledArg.Item1;
                 Document.DocumentElement second = tupledArg.Item2;
-                return new Tuple<Xamarin.Forms.View, Xamarin.Forms.View>(@this.deV(0, first), @this.deV(0, second));
+                return new Tuple<Xamarin.Forms.View, Xamarin.Forms.View>(@this.RenderDisplayElement(0, first), @this.RenderDisplayElement(0, second));
             }
         }
         [Serializable]
-        internal sealed class SubmitInvoker : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit>
+        internal sealed partial class SubmitInvoker : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit>
         {
             public Views.DocumentV.DocumentV @this;
             public override Microsoft.FSharp.Core.Unit Invoke(Microsoft.FSharp.Core.Unit unitVar)

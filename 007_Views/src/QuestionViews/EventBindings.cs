@@ -17,7 +17,7 @@ namespace QuestionViews {
 
   using SysColor = System.Drawing.Color;
 
-  internal static class EventBindings {
+  internal static partial class EventBindings {
 
     /// <summary>
     /// Keeps the canvas proportional to the picture: height = current width / (referenceWidth /
@@ -45,7 +45,7 @@ namespace QuestionViews {
     /// colour with the given one. Only R, G and B are copied, so the tint is always fully opaque
     /// whatever the alpha of the input colour.
     /// </summary>
-    internal sealed class TintPaintFactory : FSharpFunc<SysColor, SKPaint> {
+    internal sealed partial class TintPaintFactory : FSharpFunc<SysColor, SKPaint> {
       public SkiaCanvasHolder holder;
 
       public override SKPaint Invoke(SysColor color) {
@@ -210,7 +210,7 @@ namespace QuestionViews {
     /// Recomputes the height request whenever the canvas is resized, keeping the aspect ratio
     /// matched to the new width.
     /// </summary>
-    internal sealed class SizeChangedRedrawer : FSharpFunc<EventArgs, Unit> {
+    internal sealed partial class SizeChangedRedrawer : FSharpFunc<EventArgs, Unit> {
       public SkiaCanvasHolder holder;
       public float referenceWidth;
       public float referenceHeight;
@@ -424,7 +424,7 @@ namespace QuestionViews {
         if (showCloseButton) {
           var closeButton = new SizedButton.RoundedRed();
           closeButton.Text = "Close";
-          XamarinHelpers.onClick(closeButton, ClosePopUpAction.Instance);
+          XamarinHelpers.AddButtonClick(closeButton, ClosePopUpAction.Instance);
           // Aligns the button to the end of the row instead of stretching it across the full
           // width.
           closeButton.HorizontalOptions = LayoutOptions.End;

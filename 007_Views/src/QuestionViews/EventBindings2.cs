@@ -1,5 +1,5 @@
 namespace QuestionViews {
-    internal static class EventBindings2 {
+    internal static partial class EventBindings2 {
         /// <summary>
         /// Adds a handler to the entry's TextChanged event. It is paired with
         /// TextChangedUnsubscriber, which must be given the same delegate instance for the removal
@@ -151,7 +151,7 @@ namespace QuestionViews {
             public override Microsoft.FSharp.Core.Unit Invoke(System.EventArgs _arg1) {
                 // The entry text is lower-cased before it becomes the query, so the stored search
                 // string never has upper-case letters.
-                ViewModel.SearchString = Views.XamarinHelpers.getText(entry).ToLower();
+                ViewModel.SearchString = Views.XamarinHelpers.GetEntryText(entry).ToLower();
                 return null;
             }
         }
@@ -458,7 +458,7 @@ namespace QuestionViews {
         /// disposables, so it is disposed together with the screen.
         /// </summary>
         [System.Serializable]
-        internal sealed class SearchResultsWithoutPreviewFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Xamarin.Forms.View> {
+        internal sealed partial class SearchResultsWithoutPreviewFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Xamarin.Forms.View> {
             [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
             public Views.ContentSearch.ContentSearchV @this;
             public ViewModel.Search.SearchResultsVM SearchResults;
@@ -476,7 +476,7 @@ namespace QuestionViews {
         /// registers it for disposal together with the screen.
         /// </summary>
         [System.Serializable]
-        internal sealed class SearchResultsWithPreviewFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Xamarin.Forms.View> {
+        internal sealed partial class SearchResultsWithPreviewFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Xamarin.Forms.View> {
             [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
             public Views.ContentSearch.ContentSearchV @this;
             public ServerComm.ServerComm Server;

@@ -6,7 +6,7 @@ using Views.Feedback;
 
 namespace QuestionViews
 {
-    static class FeedbackSubmitter
+    static partial class FeedbackSubmitter
     {
         internal static FSharpAsync<Unit> SubmitFeedback(ServerComm.ServerComm sc, XamarinHelpers.DisplayAlert displayAlert, FSharpFunc<Unit, Unit> close, FeedbackV @this, string text)
         {
@@ -14,7 +14,7 @@ namespace QuestionViews
             // Delay defers the server post until the returned async is run, so building it sends
             // nothing.
             return builder.Delay(FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(_ =>
-                builder.Bind(sc.PostToServer.Invoke(Model.ApiMessage.Message.NewSubmitFeedback(text, @this.ft)),
+                builder.Bind(sc.PostToServer.Invoke(Model.ApiMessage.Message.NewSubmitFeedback(text, @this.feedbackKind)),
                     FSharpFunc<Model.ApiMessage.Response, FSharpAsync<Unit>>.FromConverter(rslt =>
                     {
                         // Only response tag 0 counts as success; an Error response keeps its

@@ -150,7 +150,7 @@ namespace QuestionViews
                 Views.BasicViewsAndStyling.StyledButton.BorderlessIcon button = new Views.BasicViewsAndStyling.StyledButton.BorderlessIcon(icon, Color.Black);
                 // Ties the tap to this action, the server connection and the alert helper captured
                 // for this button.
-                Views.XamarinHelpers.bjw(button, new ClickActionHandler(Server, displayAlert, action));
+                Views.XamarinHelpers.AddButtonClick(button, new ClickActionHandler(Server, displayAlert, action));
                 button.FontSize = 18d * DevicePlatform.Ϟ;
                 button.HorizontalOptions = LayoutOptions.End;
                 button.BackgroundColor = Color.Transparent;

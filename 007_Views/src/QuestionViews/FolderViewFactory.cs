@@ -1,6 +1,6 @@
 namespace QuestionViews
 {
-    internal static class FolderViewFactory
+    internal static partial class FolderViewFactory
     {
         [System.Serializable]
         [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
@@ -240,12 +240,12 @@ namespace QuestionViews
         /// Creates the search results view without previews whenever it is invoked.
         /// </summary>
         [System.Serializable]
-        internal sealed class SearchResultsWithoutPreviewFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Xamarin.Forms.View>
+        internal sealed partial class SearchResultsWithoutPreviewFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Xamarin.Forms.View>
         {
             [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
 
             public Views.FolderV.FolderV @this;
-            public ViewModel.FolderVM.FolderVM FolderViewModel;
+            public ViewModel.FolderVM.FolderState FolderViewModel;
 
             public override Xamarin.Forms.View Invoke(Microsoft.FSharp.Core.Unit unitVar)
             {
@@ -269,13 +269,13 @@ namespace QuestionViews
         /// ServerCommunication.
         /// </summary>
         [System.Serializable]
-        internal sealed class SearchResultsWithPreviewFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Xamarin.Forms.View>
+        internal sealed partial class SearchResultsWithPreviewFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Xamarin.Forms.View>
         {
             [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
 
             public Views.FolderV.FolderV @this;
             public ServerComm.ServerComm ServerCommunication;
-            public ViewModel.FolderVM.FolderVM FolderViewModel;
+            public ViewModel.FolderVM.FolderState FolderViewModel;
 
             public override Xamarin.Forms.View Invoke(Microsoft.FSharp.Core.Unit unitVar)
             {

@@ -36,7 +36,7 @@ namespace QuestionViews
         /// Replaces the keypad's content with the function grid. The closure keeps fnInput
         /// referenced, so the grid can be shown again after ShowNormalInput detaches it.
         /// </summary>
-        internal sealed class ShowFunctionInput : FSharpFunc<Unit, Unit>
+        internal sealed partial class ShowFunctionInput : FSharpFunc<Unit, Unit>
         {
             public FormulaInputKeypad Keypad;
             public Grid fnInput;
@@ -53,7 +53,7 @@ namespace QuestionViews
         /// The counterpart of ShowFunctionInput, restoring the normal key grid into the same
         /// content view.
         /// </summary>
-        internal sealed class ShowNormalInput : FSharpFunc<Unit, Unit>
+        internal sealed partial class ShowNormalInput : FSharpFunc<Unit, Unit>
         {
             public FormulaInputKeypad Keypad;
             public Grid normalInput;
@@ -65,7 +65,7 @@ namespace QuestionViews
             }
         }
 
-        internal sealed class InjectKeypadInjections : FSharpFunc<Unit, Unit>
+        internal sealed partial class InjectKeypadInjections : FSharpFunc<Unit, Unit>
         {
             public FormulaInputKeypad Keypad;
             public KD KeypadData;
@@ -97,7 +97,7 @@ namespace QuestionViews
         /// As an optimized closure, this takes row, column and the optional key in one call rather
         /// than one curried step at a time.
         /// </summary>
-        internal sealed class AddKeyButtonIfPresent : OptimizedClosures.FSharpFunc<int, int, FSharpOption<KD>, Unit>
+        internal sealed partial class AddKeyButtonIfPresent : OptimizedClosures.FSharpFunc<int, int, FSharpOption<KD>, Unit>
         {
             public FormulaInputKeypad Keypad;
             public Grid Grid;
@@ -149,7 +149,7 @@ namespace QuestionViews
             internal static readonly IsSelectedPredicate Instance = new IsSelectedPredicate();
         }
 
-        internal sealed class InjectKeyboardInput : FSharpFunc<FSharpList<MathKeyboardInput>, Unit>
+        internal sealed partial class InjectKeyboardInput : FSharpFunc<FSharpList<MathKeyboardInput>, Unit>
         {
             public ManagedFormulaInputKeypad Keypad;
 
@@ -269,7 +269,7 @@ namespace QuestionViews
             }
         }
 
-        internal sealed class RedrawIfFocused : FSharpFunc<EventArgs, Unit>
+        internal sealed partial class RedrawIfFocused : FSharpFunc<EventArgs, Unit>
         {
             public FormulaInputV View;
 
@@ -280,9 +280,9 @@ namespace QuestionViews
                 // other platform the field always repaints.
                 switch (DevicePlatform.deviceOS)
                 {
-                    case DeviceOS.Android:
-                    case DeviceOS.iOS:
-                        redraw = View.vm.IsFocused;
+                    case PlatformType.OS.Android:
+                    case PlatformType.OS.iOS:
+                        redraw = View.viewModel.IsFocused;
                         break;
                     default:
                         redraw = true;
@@ -364,7 +364,7 @@ namespace QuestionViews
             internal static readonly PaintSurfaceHandlerFactory Instance = new PaintSurfaceHandlerFactory();
         }
 
-        internal sealed class PaintSurfaceForwarder : FSharpFunc<SKPaintSurfaceEventArgs, Unit>
+        internal sealed partial class PaintSurfaceForwarder : FSharpFunc<SKPaintSurfaceEventArgs, Unit>
         {
             public FormulaInputV View;
 
@@ -372,7 +372,7 @@ namespace QuestionViews
             {
                 // The view model draws straight onto the canvas of the surface currently being
                 // painted. The surface belongs to this paint event only.
-                View.vm.PaintSurface(e.Surface.Canvas);
+                View.viewModel.PaintSurface(e.Surface.Canvas);
                 return null;
             }
         }
@@ -457,7 +457,7 @@ namespace QuestionViews
                 {
                     // The caret moves before the selection check, so tapping a field that is
                     // already selected still repositions its caret.
-                    MathKeyboard keyboard = View.vm.Keyboard;
+                    MathKeyboard keyboard = View.viewModel.Keyboard;
                     // Touch coordinates are passed through unchanged, converted from the SkiaSharp
                     // point to System.Drawing.PointF.
                     keyboard.MoveCaretToPoint(new PointF(args.Location.X, args.Location.Y));
@@ -487,7 +487,7 @@ namespace QuestionViews
             {
                 // The requested width comes from the view model for the given w; the view itself
                 // does no sizing.
-                View.WidthRequest = View.vm.GetWidth(w);
+                View.WidthRequest = View.viewModel.GetWidth(w);
                 return null;
             }
         }

@@ -5,7 +5,7 @@ using Microsoft.FSharp.Core;
 using Xamarin.Forms;
 
 namespace QuestionViews{
-internal static class FunctionHelpers {
+internal static partial class FunctionHelpers {
   internal static bool Contains<a>(a e, FSharpList<a> xs1) {
     // The empty F# list is the terminator and has a null tail, so the loop stops there without
     // reading its head. An empty list returns false.
@@ -46,13 +46,13 @@ internal static class FunctionHelpers {
     }
   }
 
-  internal sealed class CellBuilder : OptimizedClosures.FSharpFunc<int, int, Table.TT, Views.TableV.Cell> {
+  internal sealed partial class CellBuilder : OptimizedClosures.FSharpFunc<int, int, Table.TableTerm, Views.TableV.Cell> {
     public Views.TableV.TableV @this;
     public ViewModel.MutableVarHolder.MutableVarHolder mutables;
-    public override Views.TableV.Cell Invoke(int r, int c, Table.TT tt) {
+    public override Views.TableV.Cell Invoke(int r, int c, Table.TableTerm tt) {
       Table.TableCellStyle cellStyle = @this.getStyle(r, c);
       switch (tt) {
-      case Table.TT.Input inp: {
+      case Table.TableTerm.Input inp: {
           char name = inp.Item1;
           var entryData = new GraphTypes.EntryData(
             name,
@@ -71,7 +71,7 @@ internal static class FunctionHelpers {
           @this.Subscriptions.Add(entry);
           return Views.TableV.Cell.NewInput(entry);
         }
-      case Table.TT.Image imgTup: {
+      case Table.TableTerm.Image imgTup: {
           double width = imgTup.width;
           GraphTypes.Image img = imgTup.Item1;
           var imgV = new Views.BasicViewsAndStyling.ImageV(img, width * 1.0);
@@ -82,8 +82,8 @@ internal static class FunctionHelpers {
       default: {
           // Any case other than Input or Image must be FromFT. Another case would throw
           // InvalidCastException here.
-          Table.TT.FromFT fr = (Table.TT.FromFT)tt;
-          EduTypes.FT ft = fr.Item;
+          Table.TableTerm.FromFT fr = (Table.TableTerm.FromFT)tt;
+          EduTypes.FormulaTerm ft = fr.Item;
           var tex = new Views.TexView.UpdatingTexView(ft, mutables.AllSubstitutions, 3.0, false, cellStyle.TextColor, false);
           @this.Subscriptions.Add(tex);
           return Views.TableV.Cell.NewTeX(tex);
@@ -101,12 +101,12 @@ internal static class FunctionHelpers {
     internal static readonly CellToView Instance = new CellToView();
   }
 
-  internal sealed class HeaderRowBackground : FSharpFunc<Table.TableCellStyle, Unit> {
+  internal sealed partial class HeaderRowBackground : FSharpFunc<Table.TableCellStyle, Unit> {
     public Views.TableV.TableV @this;
     public override Unit Invoke(Table.TableCellStyle ths) {
       var children = @this.Layout.Children;
       var colBg = new BoxView();
-      colBg.Color = Views.XamarinHelpers.ExtendXFColor.ToXamFormsColor(ths.BackgroundColor);
+      colBg.Color = Views.XamarinHelpers.ExtendXFColor.ToXamarinColor(ths.BackgroundColor);
       // Spans every column (left 0, right NCols) but only row 0, since Grid's right and bottom
       // bounds are exclusive. Grid draws later children on top, so this has to be added before the
       // cells to stay behind them.
@@ -115,13 +115,13 @@ internal static class FunctionHelpers {
     }
   }
 
-  internal sealed class BodyRowBackground : FSharpFunc<Table.TableCellStyle, Unit> {
+  internal sealed partial class BodyRowBackground : FSharpFunc<Table.TableCellStyle, Unit> {
     public Views.TableV.TableV @this;
     public int firstNonHeaderRow;
     public override Unit Invoke(Table.TableCellStyle lhs) {
       var children = @this.Layout.Children;
       var colBg = new BoxView();
-      colBg.Color = Views.XamarinHelpers.ExtendXFColor.ToXamFormsColor(lhs.BackgroundColor);
+      colBg.Color = Views.XamarinHelpers.ExtendXFColor.ToXamarinColor(lhs.BackgroundColor);
       // Covers only column 0, from firstNonHeaderRow up to but not including NRows, so the header
       // row keeps its own colour.
       children.Add(colBg, 0, 1, firstNonHeaderRow, @this.table.NRows);
@@ -185,7 +185,7 @@ internal static class FunctionHelpers {
     internal static readonly ToEventHandler Instance = new ToEventHandler();
   }
 
-  internal sealed class ScaleToFitHandler : FSharpFunc<EventArgs, Unit> {
+  internal sealed partial class ScaleToFitHandler : FSharpFunc<EventArgs, Unit> {
     public Views.TableV.TableV @this;
     public override Unit Invoke(EventArgs _arg1) {
       // Shrinks the table to fit the layout but never enlarges it, because the ratio is capped at

@@ -53,7 +53,7 @@ namespace QuestionViews
             Xamarin.Forms.Thickness margins;
             // When the figures are stacked vertically, each gets only top and bottom margins. Side
             // by side, the outer edges get no margin so the row stays flush with the panel.
-            if (@this.vm.GraphPanel.VerticallyOriented)
+            if (@this.PanelModel.GraphPanel.VerticallyOriented)
                 margins = new Xamarin.Forms.Thickness(0.0, margin);
             else
             {
@@ -75,7 +75,7 @@ namespace QuestionViews
         }
 
         [Serializable]
-        internal sealed class FigureWidthSelector : FSharpFunc<ViewModel.GraphPanel.MachineFigure, double>
+        internal sealed partial class FigureWidthSelector : FSharpFunc<ViewModel.GraphPanel.MachineFigure, double>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Views.GraphPanel.GraphPanelV @this;
@@ -90,7 +90,7 @@ namespace QuestionViews
         }
 
         [Serializable]
-        internal sealed class FigureViewFactory : FSharpFunc<ViewModel.GraphPanel.MachineFigure, Views.GraphPanel.FigureV>
+        internal sealed partial class FigureViewFactory : FSharpFunc<ViewModel.GraphPanel.MachineFigure, Views.GraphPanel.FigureV>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Views.GraphPanel.GraphPanelV @this;
@@ -102,26 +102,26 @@ namespace QuestionViews
             public override Views.GraphPanel.FigureV Invoke(ViewModel.GraphPanel.MachineFigure mf)
             {
                 Views.GraphPanel.FigureV figure;
-                if (mf is ViewModel.GraphPanel.MachineFigure.TableCase tableCase)
+                if (mf is ViewModel.GraphPanel.MachineFigure.TableFigure tableCase)
                 {
-                    Views.TableV.TableV tableV = new Views.TableV.TableV(tableCase.Item, this.@this.vm.Mutables, false);
-                    this.@this.cd.Add(tableV);
+                    Views.TableV.TableV tableV = new Views.TableV.TableV(tableCase.Item, this.@this.PanelModel.Mutables, false);
+                    this.@this.Disposables.Add(tableV);
                     figure = Views.GraphPanel.FigureV.NewT(tableV);
                 }
-                else if (mf is ViewModel.GraphPanel.MachineFigure.ImageCase imageCase)
+                else if (mf is ViewModel.GraphPanel.MachineFigure.ImageFigure imageCase)
                 {
                     double targetWidth = imageCase.targetWidth;
                     Views.BasicViewsAndStyling.ImageV imageV = new Views.BasicViewsAndStyling.ImageV(imageCase.Item1, targetWidth);
-                    this.@this.cd.Add(imageV);
+                    this.@this.Disposables.Add(imageV);
                     figure = Views.GraphPanel.FigureV.NewI(imageV);
                 }
                 else
                 {
                     // This cast assumes a figure that is neither a table nor an image is a graph.
                     // A new MachineFigure case would throw InvalidCastException here.
-                    ViewModel.GraphPanel.MachineFigure.GraphCase graphCase = (ViewModel.GraphPanel.MachineFigure.GraphCase)mf;
-                    Views.Graph.GraphView graphView = Views.Graph.GraphView.Create(graphCase.Item, this.@this.vm.Mutables, this.@this.vm.Authorized, this.@this.vm.Interactable);
-                    this.@this.cd.Add(graphView);
+                    ViewModel.GraphPanel.MachineFigure.GraphFigure graphCase = (ViewModel.GraphPanel.MachineFigure.GraphFigure)mf;
+                    Views.Graph.GraphView graphView = Views.Graph.GraphView.Create(graphCase.Item, this.@this.PanelModel.Mutables, this.@this.PanelModel.Authorized, this.@this.PanelModel.Interactable);
+                    this.@this.Disposables.Add(graphView);
                     figure = Views.GraphPanel.FigureV.NewG(graphView);
                 }
 
@@ -133,23 +133,23 @@ namespace QuestionViews
         }
 
         [Serializable]
-        internal sealed partial class CaptionViewFactory : FSharpFunc<EduTypes.FT, Views.TexView.UpdatingTexView>
+        internal sealed partial class CaptionViewFactory : FSharpFunc<EduTypes.FormulaTerm, Views.TexView.UpdatingTexView>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Views.GraphPanel.GraphPanelV @this;
 
-            public override Views.TexView.UpdatingTexView Invoke(EduTypes.FT ft)
+            public override Views.TexView.UpdatingTexView Invoke(EduTypes.FormulaTerm ft)
             {
                 // Captions use no margin and black text whatever the authorization state, unlike
                 // step text.
-                Views.TexView.UpdatingTexView texView = new Views.TexView.UpdatingTexView(ft, this.@this.vm.Mutables.AllSubstitutions, 0.0, true, System.Drawing.Color.Black, true);
-                this.@this.cd.Add(texView);
+                Views.TexView.UpdatingTexView texView = new Views.TexView.UpdatingTexView(ft, this.@this.PanelModel.Mutables.AllSubstitutions, 0.0, true, System.Drawing.Color.Black, true);
+                this.@this.Disposables.Add(texView);
                 return texView;
             }
         }
 
         [Serializable]
-        internal sealed class CaptionOptionSelector : FSharpFunc<ViewModel.GraphPanel.MachineFigure, FSharpOption<Views.TexView.UpdatingTexView>>
+        internal sealed partial class CaptionOptionSelector : FSharpFunc<ViewModel.GraphPanel.MachineFigure, FSharpOption<Views.TexView.UpdatingTexView>>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Views.GraphPanel.GraphPanelV @this;
@@ -159,7 +159,7 @@ namespace QuestionViews
             /// </summary>
             public override FSharpOption<Views.TexView.UpdatingTexView> Invoke(ViewModel.GraphPanel.MachineFigure mf)
             {
-                return OptionModule.Map<EduTypes.FT, Views.TexView.UpdatingTexView>(new CaptionViewFactory(this.@this), mf.Caption);
+                return OptionModule.Map<EduTypes.FormulaTerm, Views.TexView.UpdatingTexView>(new CaptionViewFactory(this.@this), mf.Caption);
             }
         }
 
@@ -173,30 +173,30 @@ namespace QuestionViews
             public override Unit Invoke(Unit unitVar0)
             {
                 // Tapping a step's text selects that step in the view model.
-                this.@this.vm.ClickOnStep(i);
+                this.@this.PanelModel.ClickOnStep(i);
                 return null;
             }
         }
 
         [Serializable]
-        internal sealed class NumberedTexViewFactory : OptimizedClosures.FSharpFunc<int, EduTypes.FT, Views.TexView.UpdatingTexView>
+        internal sealed partial class NumberedTexViewFactory : OptimizedClosures.FSharpFunc<int, EduTypes.FormulaTerm, Views.TexView.UpdatingTexView>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Views.GraphPanel.GraphPanelV @this;
 
-            public override Views.TexView.UpdatingTexView Invoke(int i, EduTypes.FT ft)
+            public override Views.TexView.UpdatingTexView Invoke(int i, EduTypes.FormulaTerm ft)
             {
-                Gjallarhorn.ISignal<Mathematics.SymbolicAlgebra.Substitution.Substitutions> substitutions = this.@this.vm.Mutables.AllSubstitutions;
+                Gjallarhorn.ISignal<Mathematics.SymbolicAlgebra.Substitution.Substitutions> substitutions = this.@this.PanelModel.Mutables.AllSubstitutions;
                 System.Drawing.Color color;
                 // Step text is greyed when the user is not authorized.
-                if (this.@this.vm.Authorized) color = System.Drawing.Color.Black;
+                if (this.@this.PanelModel.Authorized) color = System.Drawing.Color.Black;
                 else color = System.Drawing.Color.Gray;
 
                 Views.TexView.UpdatingTexView texView = new Views.TexView.UpdatingTexView(ft, substitutions, 10.0, true, color, false);
-                this.@this.cd.Add(texView);
+                this.@this.Disposables.Add(texView);
                 // The tap handler is attached to the inner drawing view, because that is the
                 // element placed in the layout.
-                Views.XamarinHelpers.AddTapHandler(texView.tv.skv, new StepClickHandler(this.@this, i));
+                Views.XamarinHelpers.AddTapGesture(texView.tv.skv, new StepClickHandler(this.@this, i));
                 return texView;
             }
         }
@@ -210,13 +210,13 @@ namespace QuestionViews
 
             public override Unit Invoke(Unit unitVar0)
             {
-                this.@this.vm.ClickOnStep(i);
+                this.@this.PanelModel.ClickOnStep(i);
                 return null;
             }
         }
 
         [Serializable]
-        internal sealed class StepNumberLabelFactory : OptimizedClosures.FSharpFunc<int, Views.TexView.UpdatingTexView, Xamarin.Forms.Label>
+        internal sealed partial class StepNumberLabelFactory : OptimizedClosures.FSharpFunc<int, Views.TexView.UpdatingTexView, Xamarin.Forms.Label>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Views.GraphPanel.GraphPanelV @this;
@@ -242,7 +242,7 @@ namespace QuestionViews
                                                          3.0 * DevicePlatform.Ϟ)
                 };
                 // Tapping the number selects the step, the same as tapping its text.
-                Views.XamarinHelpers.AddTapHandler(label, new StepClickCallback(this.@this, i));
+                Views.XamarinHelpers.AddTapGesture(label, new StepClickCallback(this.@this, i));
                 return label;
             }
         }
@@ -347,15 +347,15 @@ namespace QuestionViews
                     {
                         // The graph controls are enumerated only on the first call, so every fresh
                         // enumerator builds new views and adds them to cd again.
-                        @enum = ((IEnumerable<GraphTypes.GraphControl>)this.@this.vm.GraphPanel.Controls).GetEnumerator();
+                        @enum = ((IEnumerable<GraphTypes.GraphControl>)this.@this.PanelModel.GraphPanel.Controls).GetEnumerator();
                         pc = 1;
                     }
                     if (@enum.MoveNext())
                     {
                         GraphTypes.GraphControl control = @enum.Current;
                         pc = 2;
-                        Views.GraphControlsV.IGCView view = Views.GraphControlsV.GraphControlV.@get(control, this.@this.vm.Mutables, this.@this.vm.Authorized, this.@this.vm.ForceStartPaused);
-                        this.@this.cd.Add(view);
+                        Views.GraphControlsV.IGCView view = Views.GraphControlsV.GraphControlV.@get(control, this.@this.PanelModel.Mutables, this.@this.PanelModel.Authorized, this.@this.PanelModel.ForceStartPaused);
+                        this.@this.Disposables.Add(view);
                         current = view;
                         return 1;
                     }
@@ -601,7 +601,7 @@ namespace QuestionViews
 
         /// <summary>Rescales the figures and their frames when the scale factor changes.</summary>
         [Serializable]
-        internal sealed class ScaleChangedHandler : FSharpFunc<EventArgs, Unit>
+        internal sealed partial class ScaleChangedHandler : FSharpFunc<EventArgs, Unit>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Views.GraphPanel.GraphPanelV @this;
@@ -631,7 +631,7 @@ namespace QuestionViews
                     }
                     // The figure count comes from the view model, so framedFigures must hold
                     // exactly one frame per figure, in the same order.
-                    int nFigures = this.@this.vm.GraphPanel.Figures.Length;
+                    int nFigures = this.@this.PanelModel.GraphPanel.Figures.Length;
                     int index = 0;
                     FSharpList<Xamarin.Forms.ContentView> c = this.framedFigures;
                     for (; ; )

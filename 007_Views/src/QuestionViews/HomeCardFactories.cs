@@ -8,7 +8,7 @@ using View = Xamarin.Forms.View;
 
 namespace QuestionViews
 {
-    internal static class HomeCardFactories
+    internal static partial class HomeCardFactories
     {
         internal sealed class MainFolderNavigation : FSharpFunc<Unit, Unit>
         {
@@ -353,7 +353,7 @@ namespace QuestionViews
                         // With two or more recent items, the Get Started intro is skipped. With
                         // fewer, the intro views are yielded first, and any recent items follow
                         // them.
-                        if (Owner.srs.Length >= 2)
+                        if (Owner.searchResults.Length >= 2)
                         {
                             return RecentOrEnd(ref next);
                         }
@@ -397,7 +397,7 @@ namespace QuestionViews
             /// </summary>
             private int RecentOrEnd(ref IEnumerable<View> next)
             {
-                if (!Owner.srs.IsEmpty)
+                if (!Owner.searchResults.IsEmpty)
                 {
                     StateCode = 3;
                     next = Owner.recentlyViewedV();
@@ -468,7 +468,7 @@ namespace QuestionViews
             public override View Invoke(EduTypes.SearchResult sr)
             {
                 Views.BasicViewsAndStyling.SearchResultCard card = new Views.BasicViewsAndStyling.SearchResultCard(sr);
-                FSUtils.SimpleCD disposables = Owner.cd;
+                FSUtils.SimpleCD disposables = Owner.disposables;
                 disposables.Add(card);
                 return card;
             }
@@ -537,7 +537,7 @@ namespace QuestionViews
             private View AddCard(EduTypes.SearchResult searchResult)
             {
                 Views.BasicViewsAndStyling.SearchResultCard searchResultCard = new Views.BasicViewsAndStyling.SearchResultCard(searchResult);
-                FSUtils.SimpleCD disposables = Owner.cd;
+                FSUtils.SimpleCD disposables = Owner.disposables;
                 disposables.Add(searchResultCard);
                 return searchResultCard;
             }

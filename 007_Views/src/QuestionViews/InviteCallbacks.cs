@@ -13,17 +13,18 @@ namespace QuestionViews
     using Views;
     using Views.Admin;
     using Views.BasicViewsAndStyling;
-    using Views.BasicViewsAndStyling.Entries;
-    using Views.BasicViewsAndStyling.Labels;
-    using Views.BasicViewsAndStyling.Pickers;
-    using Views.BasicViewsAndStyling.RoundButton;
-    using Views.BasicViewsAndStyling.SizedButton;
-    using Views.BasicViewsAndStyling.StripedGrid;
+    using static Views.BasicViewsAndStyling.Entries;
+    using static Views.BasicViewsAndStyling.Labels;
+    using static Views.BasicViewsAndStyling.Pickers;
+    using static Views.BasicViewsAndStyling.RoundButton;
+    using static Views.BasicViewsAndStyling.SizedButton;
+    using static Views.BasicViewsAndStyling.StripedGrid;
     using static Views.XamarinHelpers;
+    using Standard = Views.BasicViewsAndStyling.Pickers.Standard;
     using ViewModel;
     using ViewModel.Admin;
 
-    internal static class InviteCallbacks
+    internal static partial class InviteCallbacks
     {
         [global::System.Serializable]
         internal sealed class ReturnUnitContinuation : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
@@ -215,9 +216,9 @@ namespace QuestionViews
             {
                 // The entry texts and the invitation type are read when the action runs, not when
                 // it is built, so they reflect what the user has typed at that moment.
-                var a = XamarinHelpers.bkc(firstNameEntry);
-                var b = XamarinHelpers.bkc(lastNameEntry);
-                var c = XamarinHelpers.bkc(emailEntry);
+                var a = XamarinHelpers.GetEntryText(firstNameEntry);
+                var b = XamarinHelpers.GetEntryText(lastNameEntry);
+                var c = XamarinHelpers.GetEntryText(emailEntry);
                 Role d;
 
                 // Picker positions map to roles as 0 Admin, 1 Student, 2 Tutor. Any other index,
@@ -590,7 +591,7 @@ namespace QuestionViews
         }
 
         [global::System.Serializable]
-        internal sealed class ClassPickerBinder : FSharpFunc<Class[], Unit>
+        internal sealed partial class ClassPickerBinder : FSharpFunc<Class[], Unit>
         {
             [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public ClassNamesPicker @this;
@@ -603,8 +604,8 @@ namespace QuestionViews
             public override Unit Invoke(Class[] cs)
             {
                 var a = SeqModule.ToArray<string>(new ClassNameSequence(cs, 0, null));
-                this.@this.p.ItemsSource = a;
-                this.@this.p.SelectedIndex = 0;
+                this.@this.picker.ItemsSource = a;
+                this.@this.picker.SelectedIndex = 0;
                 return null;
             }
         }
@@ -977,7 +978,7 @@ namespace QuestionViews
                         return 1;
                     case 13:
                         this.pc = 14;
-                        this.current = classP.p;
+                        this.current = classP.picker;
                         return 1;
                     case 14:
                         this.pc = 15;
@@ -1383,7 +1384,7 @@ namespace QuestionViews
             {
                 // The domain is sent only while the switch is on. When it is off, None is passed
                 // and the entry text, including "(any allowed)", is ignored.
-                var a = this.domainS.IsToggled ? FSharpOption<string>.Some(XamarinHelpers.bkc(this.domainE)) : null;
+                var a = this.domainS.IsToggled ? FSharpOption<string>.Some(XamarinHelpers.GetEntryText(this.domainE)) : null;
                 return this.vm.GetCode(this.classP.SelectedClassOpt, a);
             }
         }
@@ -1476,7 +1477,7 @@ namespace QuestionViews
                         i = j2;
                         // Each remove button is bound to the code of its own row, so pressing it
                         // deletes only that code.
-                        XamarinHelpers.bjy(i, new DeleteInviteCodeAction(this.vm, f));
+                        XamarinHelpers.AddButtonAsyncClick(i, new DeleteInviteCodeAction(this.vm, f));
                         inviteCodesSsg.SetRow(e, FSharpList<View>.Cons(g.CodeL, FSharpList<View>.Cons(g.ClassL, FSharpList<View>.Cons(g.EmailL, FSharpList<View>.Cons(i, FSharpList<View>.Empty)))));
                     }
 
@@ -1538,7 +1539,7 @@ namespace QuestionViews
         }
 
         [global::System.Serializable]
-        internal sealed class InviteUserDialogOpener : FSharpFunc<Unit, Unit>
+        internal sealed partial class InviteUserDialogOpener : FSharpFunc<Unit, Unit>
         {
             [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public AdminV @this;

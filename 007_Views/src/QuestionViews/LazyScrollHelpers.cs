@@ -1,6 +1,5 @@
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
-using Utils;
 using Views;
 
 namespace QuestionViews{
@@ -27,7 +26,7 @@ namespace QuestionViews{
 
                 var loadLeft=view.items.Length - view.nLoaded;
                 if (loadLeft==0) view.spaceTaker.IsVisible=false;
-                else view.spaceTaker.HeightRequest = 100d * DevicePlatform.scale * loadLeft;
+                else view.spaceTaker.HeightRequest = 100d * DevicePlatform.Ϟ * loadLeft;
             }));
     }
 }

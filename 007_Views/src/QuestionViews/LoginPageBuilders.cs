@@ -8,21 +8,21 @@ using Views;
 using Xamarin.Forms;
 
 namespace QuestionViews {
-  internal static class LoginPageBuilders {
+  internal static partial class LoginPageBuilders {
     internal static StackLayout CreateCenteredStack(FSharpList<View> l) {
         StackLayout a = new StackLayout();
         a.Orientation = StackOrientation.Vertical;
         // All sizes scale with the device, e.g. at a scale of 2 the padding is 30 above and below
         // and the spacing is 60.
-        a.Padding = new Thickness(0.0, 15.0 * DevicePlatform.scale);
-        a.Spacing = 30.0 * DevicePlatform.scale;
+        a.Padding = new Thickness(0.0, 15.0 * DevicePlatform.Ϟ);
+        a.Spacing = 30.0 * DevicePlatform.Ϟ;
         a.HorizontalOptions = LayoutOptions.Center;
-        XamarinHelpers.addViews(a, l);
+        XamarinHelpers.AddChildren(a, l);
         return a;
     }
 
     [Serializable]
-    internal sealed class LoginClickHandler : FSharpFunc<Unit, Unit> {
+    internal sealed partial class LoginClickHandler : FSharpFunc<Unit, Unit> {
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
         public Views.Login.LoginCard @this;
 
@@ -35,7 +35,7 @@ namespace QuestionViews {
         /// login while the first is still running.
         /// </summary>
         public override Unit Invoke(Unit unitVar0) {
-            ((VisualElement) @this.g).IsEnabled = false;
+            ((VisualElement) @this.contentGrid).IsEnabled = false;
             // The login is started and not awaited, so Invoke returns right away; its outcome
             // reaches the UI only through the error and enabled-state handlers.
             FSharpAsync.Start(

@@ -5,10 +5,10 @@ using Xamarin.Forms;
 
 namespace QuestionViews
 {
-    internal static class OnboardingHelpers
+    internal static partial class OnboardingHelpers
     {
         [Serializable]
-        internal sealed class PageViewFactory : FSharpFunc<Tuple<Tuple<string, string>, string, string>, View>
+        internal sealed partial class PageViewFactory : FSharpFunc<Tuple<Tuple<string, string>, string, string>, View>
         {
             public Views.Onboarding.OnboardingV onboarding;
 

@@ -10,7 +10,7 @@ using ViewModel.Typesetting;
 
 namespace QuestionViews
 {
-    internal static class PageEventBindings
+    internal static partial class PageEventBindings
     {
         internal sealed class InvalidateCanvasAction : FSharpFunc<Unit, Unit>
         {
@@ -29,7 +29,7 @@ namespace QuestionViews
             }
         }
 
-        internal sealed class HeightRequestSetter : FSharpFunc<float, Unit>
+        internal sealed partial class HeightRequestSetter : FSharpFunc<float, Unit>
         {
             public Views.TexView.TexView @this;
             public float dpi;
@@ -42,7 +42,7 @@ namespace QuestionViews
             }
         }
 
-        internal sealed class ParagraphPaintHandler : FSharpFunc<SKPaintSurfaceEventArgs, Unit>
+        internal sealed partial class ParagraphPaintHandler : FSharpFunc<SKPaintSurfaceEventArgs, Unit>
         {
             public Views.TexView.TexView @this;
 
@@ -57,7 +57,7 @@ namespace QuestionViews
             }
         }
 
-        internal sealed class ShrinkToFitHandler : FSharpFunc<EventArgs, Unit>
+        internal sealed partial class ShrinkToFitHandler : FSharpFunc<EventArgs, Unit>
         {
             public Views.TexView.TexView @this;
             public float dpi;
@@ -71,7 +71,7 @@ namespace QuestionViews
             }
         }
 
-        internal sealed class FootnotePopupTouchHandler : FSharpFunc<SKTouchEventArgs, Unit>
+        internal sealed partial class FootnotePopupTouchHandler : FSharpFunc<SKTouchEventArgs, Unit>
         {
             public Views.TexView.TexView @this;
 
@@ -106,10 +106,10 @@ namespace QuestionViews
             }
         }
 
-        internal sealed class ParagraphSubstitutionHandler : FSharpFunc<Mathematics.SymbolicAlgebra.Substitution.Substitutions, Unit>
+        internal sealed partial class ParagraphSubstitutionHandler : FSharpFunc<Mathematics.SymbolicAlgebra.Substitution.Substitutions, Unit>
         {
             public Views.TexView.UpdatingTexView @this;
-            public EduTypes.FT Template;
+            public EduTypes.FormulaTerm Template;
             public System.Drawing.Color color;
 
             public override Unit Invoke(Mathematics.SymbolicAlgebra.Substitution.Substitutions subs)

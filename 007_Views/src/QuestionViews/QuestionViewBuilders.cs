@@ -16,6 +16,8 @@ using ViewModel.Question;
 using Views.BasicViewsAndStyling;
 using Views.FormulaInput;
 using Views.QPViews;
+using QP = Questions.Question2;
+using UIqp = Views.QPViews.QuestionPart;
 using KeypadEntry = System.Tuple<Views.FormulaInput.ManagedFormulaInputKeypad, Views.FormulaInput.FormulaInputV, Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpOption<int>, Microsoft.FSharp.Core.Unit>, Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, string>>;
 
 namespace QuestionViews
@@ -25,7 +27,7 @@ namespace QuestionViews
         internal static void BindBorderedTapSelect(MultipleChoiceListV @this, int i, BorderedTexView x)
         {
             MultipleChoiceListV t = @this;
-            Views.XamarinHelpers.bjv(x, new SelectIndexAction(i, t));
+            Views.XamarinHelpers.AddTapGesture(x, new SelectIndexAction(i, t));
         }
 
         internal static void BindRadioClickSelect(MultipleChoiceListV @this, int i, RadioButtonV x)
@@ -56,9 +58,9 @@ namespace QuestionViews
                 HorizontalOptions = LayoutOptions.Center,
                 VerticalOptions = LayoutOptions.Center
             };
-            t.cd.Add(cbv);
+            t.Disposables.Add(cbv);
             CommonExtensions.AddToObservable<EventArgs>(cbv.Clicked, new ToggleOnEvent(i, t));
-            t.cd.Add(Views.XamarinHelpers.bindUi<bool>(new CheckBoxSelectedSetter(cbv), t.b[i]));
+            t.Disposables.Add(Views.XamarinHelpers.bindUi<bool>(new CheckBoxSelectedSetter(cbv), t.Selections[i]));
             return cbv;
         }
 
@@ -72,7 +74,7 @@ namespace QuestionViews
             EquationOrOtherTexInputQPV t = @this;
             if (eq)
             {
-                return FSharpList<Tuple<GridLength, View>>.Cons(new Tuple<GridLength, View>(new GridLength(40.0 * DevicePlatform.Ϟ), equalsL.Value), FSharpList<Tuple<GridLength, View>>.Cons(new Tuple<GridLength, View>(GridLength.Auto, t.rFiv.Value), FSharpList<Tuple<GridLength, View>>.Empty));
+                return FSharpList<Tuple<GridLength, View>>.Cons(new Tuple<GridLength, View>(new GridLength(40.0 * DevicePlatform.Ϟ), equalsL.Value), FSharpList<Tuple<GridLength, View>>.Cons(new Tuple<GridLength, View>(GridLength.Auto, t.SecondaryInput.Value), FSharpList<Tuple<GridLength, View>>.Empty));
             }
             return (!(units is null)) ? FSharpList<Tuple<GridLength, View>>.Cons(new Tuple<GridLength, View>(GridLength.Auto, new UnitsV(units.Value)), FSharpList<Tuple<GridLength, View>>.Empty) : FSharpList<Tuple<GridLength, View>>.Empty;
         }
@@ -84,7 +86,7 @@ namespace QuestionViews
         {
             EquationOrOtherTexInputQPV t = @this;
             View x = view;
-            t.g.Children.Add(x, i + 1, 0);
+            t.SupplementGrid.Children.Add(x, i + 1, 0);
         }
 
         internal static FSharpFunc<Unit, FSharpResult<QPAns, TError>> MakeChoiceAnswerGetter<TError>(int nItems, int[] p, MultiSelectList msl)
@@ -237,7 +239,7 @@ namespace QuestionViews
             /// </summary>
             public override Unit Invoke(FSharpOption<int> newInd)
             {
-                Input.IsVisible = FSharpOption<int>.Equals(newInd, FSharpOption<int>.Some(Index));
+                Input.IsVisible = object.Equals(newInd, FSharpOption<int>.Some(Index));
                 return null;
             }
         }
@@ -283,11 +285,11 @@ namespace QuestionViews
                         tex = "";
                     }
                     ManagedFormulaInputKeypad fik = ManagedFormulaInputKeypad.Create(globalContext);
-                    @this.cd.Add(fik);
+                    @this.Disposables.Add(fik);
                     // Equals is disallowed here: a choice's formula is a single expression, unlike
                     // the equation inputs.
                     FormulaInputV fiv = FormulaInputV.CreateDisallowingEquals(70.0 * DevicePlatform.Ϟ, tex, fik, null, null);
-                    @this.cd.Add(fiv);
+                    @this.Disposables.Add(fiv);
                     FSharpFunc<FSharpOption<int>, Unit> visSetter = new SelectIndexWhenEqual(i, fiv);
                     return FSharpOption<KeypadEntry>.Some(new KeypadEntry(fik, fiv, visSetter, new FormulaLaTeXGetter(fiv)));
                 }
@@ -307,7 +309,7 @@ namespace QuestionViews
                     HorizontalOptions = LayoutOptions.Center,
                     VerticalOptions = LayoutOptions.Center
                 };
-                this.@this.cd.Add(cbv);
+                this.@this.Disposables.Add(cbv);
                 return cbv;
             }
         }
@@ -344,7 +346,7 @@ namespace QuestionViews
                         State = 2;
                         var generatedResult = new BorderedTexView(text)
                         { BackgroundColor = Xamarin.Forms.Color.LightGray };
-                        @this.cd.Add(generatedResult);
+                        @this.Disposables.Add(generatedResult);
                         this.current = generatedResult;
                         return 1;
                     }
@@ -587,9 +589,9 @@ namespace QuestionViews
             public override View Invoke(int i, string x)
             {
                 BorderedTexView view = new BorderedTexView(x);
-                Views.XamarinHelpers.bjv(view, new ToggleIndexAction(this.@this, i));
-                this.@this.cd.Add(view);
-                this.@this.cd.Add(Views.XamarinHelpers.bindUi<bool>(new BorderedTexColorSetter(view), this.@this.b[i]));
+                Views.XamarinHelpers.AddTapGesture(view, new ToggleIndexAction(this.@this, i));
+                this.@this.Disposables.Add(view);
+                this.@this.Disposables.Add(Views.XamarinHelpers.bindUi<bool>(new BorderedTexColorSetter(view), this.@this.Selections[i]));
                 return view;
             }
         }
@@ -639,7 +641,7 @@ namespace QuestionViews
             /// </summary>
             public override Unit Invoke(int i, bool sel)
             {
-                Owner.b[i].Value = sel;
+                Owner.Selections[i].Value = sel;
                 return null;
             }
         }
@@ -660,7 +662,7 @@ namespace QuestionViews
                 Xamarin.Forms.Color background;
                 if (sel)
                 {
-                    background = Views.XamarinHelpers.ExtendXFColor.bkr(System.Drawing.Color.Gray);
+                    background = Views.XamarinHelpers.ExtendXFColor.ToXamarinColor(System.Drawing.Color.Gray);
                 }
                 else
                 {
@@ -793,7 +795,7 @@ namespace QuestionViews
                 {
                     case MathKeyboardInput.Equals:
                         {
-                            FormulaInputV.SetSelected.Invoke(FSharpValueOption<FormulaInputV>.NewValueSome(this.@this.rFiv));
+                            FormulaInputV.SetSelected.Invoke(FSharpValueOption<FormulaInputV>.NewValueSome(this.@this.RightInput));
                             return true;
                         }
 
@@ -824,9 +826,9 @@ namespace QuestionViews
 
                     case MathKeyboardInput.Backspace:
                         {
-                            if (string.IsNullOrEmpty(@this.rFiv.GetLaTeX()))
+                            if (string.IsNullOrEmpty(@this.RightInput.GetLaTeX()))
                             {
-                                FormulaInputV.SetSelected.Invoke(FSharpValueOption<FormulaInputV>.NewValueSome(this.@this.lFiv));
+                                FormulaInputV.SetSelected.Invoke(FSharpValueOption<FormulaInputV>.NewValueSome(this.@this.LeftInput));
                                 return true;
                             }
 
@@ -881,7 +883,7 @@ namespace QuestionViews
                 }
 
                 State = 2;
-                next = FSharpList<Tuple<GridLength, View>>.Cons(new Tuple<GridLength, View>(GridLength.Auto, this.@this.lFiv), FSharpList<Tuple<GridLength, View>>.Cons(new Tuple<GridLength, View>(new GridLength(40.0 * DevicePlatform.Ϟ), equalsL), FSharpList<Tuple<GridLength, View>>.Cons(new Tuple<GridLength, View>(GridLength.Auto, this.@this.rFiv), FSharpList<Tuple<GridLength, View>>.Empty)));
+                next = FSharpList<Tuple<GridLength, View>>.Cons(new Tuple<GridLength, View>(GridLength.Auto, this.@this.LeftInput), FSharpList<Tuple<GridLength, View>>.Cons(new Tuple<GridLength, View>(new GridLength(40.0 * DevicePlatform.Ϟ), equalsL), FSharpList<Tuple<GridLength, View>>.Cons(new Tuple<GridLength, View>(GridLength.Auto, this.@this.RightInput), FSharpList<Tuple<GridLength, View>>.Empty)));
                 return 2;
             }
 
@@ -1076,10 +1078,10 @@ namespace QuestionViews
             public override FormulaInputV Invoke(Unit unitVar)
             {
                 // Taller minimum than the plain inputs (140 vs 70 device units); both scale by Ϟ.
-                FormulaInputV t = FormulaInputV.Create(DevicePlatform.Ϟ * 70.0, "", this.@this.fik, FSharpOption<double>.Some(DevicePlatform.Ϟ * 140.0), null);
-                this.@this.cd.Add(t);
+                FormulaInputV t = FormulaInputV.Create(DevicePlatform.Ϟ * 70.0, "", this.@this.Keypad, FSharpOption<double>.Some(DevicePlatform.Ϟ * 140.0), null);
+                this.@this.Disposables.Add(t);
                 FSharpFunc<MathKeyboardInput, bool> f = new EquationOrOtherKeyHandler(this.@this, t);
-                t.vm.KeypressProcessor = FSharpOption<FSharpFunc<MathKeyboardInput, bool>>.Some(f);
+                t.viewModel.KeypressProcessor = FSharpOption<FSharpFunc<MathKeyboardInput, bool>>.Some(f);
                 CommonExtensions.AddToObservable<bool>(
                     RuntimeHelpers.CreateEvent<FSharpHandler<bool>, bool>(new SubscribeSelectionChanged(t), new UnsubscribeSelectionChanged(t), HandlerBridgeFactory.Instance),
                     new FocusLostClearEquationMode(this.@this, t));
@@ -1103,7 +1105,7 @@ namespace QuestionViews
                 {
                     case MathKeyboardInput.Equals:
                         t.eqMode.Value = true;
-                        FormulaInputV.SetSelected.Invoke(FSharpValueOption<FormulaInputV>.NewValueSome(this.@this.rFiv.Value));
+                        FormulaInputV.SetSelected.Invoke(FSharpValueOption<FormulaInputV>.NewValueSome(this.@this.SecondaryInput.Value));
                         return true;
 
                     default:
@@ -1164,11 +1166,11 @@ namespace QuestionViews
             public override Unit Invoke(bool eq)
             {
                 EquationOrOtherTexInputQPV t = @this;
-                t.g.Children.Add(t.lOrMainFiv, 0, 0);
+                t.SupplementGrid.Children.Add(t.lOrMainFiv, 0, 0);
                 FSharpList<Tuple<GridLength, View>> cells = QuestionViewBuilders.BuildEquationRowCells(units, t, equalsL, eq);
                 // Children are copied to an array first because the loop removes from the live
                 // collection.
-                View[] existing = ArrayModule.OfSeq<View>(t.g.Children);
+                View[] existing = ArrayModule.OfSeq<View>(t.SupplementGrid.Children);
                 int index = 0;
                 while (index < existing.Length)
                 {
@@ -1176,7 +1178,7 @@ namespace QuestionViews
                     View matchValue = t.lOrMainFiv;
                     if (!LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<View>(v, matchValue))
                     {
-                        t.g.Children.Remove(v);
+                        t.SupplementGrid.Children.Remove(v);
                     }
 
                     index = index + 1;
@@ -1194,7 +1196,7 @@ namespace QuestionViews
                     unprocessed = unprocessed.TailOrNull;
                 }
 
-                Grid grid = t.g;
+                Grid grid = t.SupplementGrid;
                 GridLength firstColumn;
                 if (eq)
                 {
@@ -1207,7 +1209,7 @@ namespace QuestionViews
 
                 // Column widths: the first column, then one per cell. Example: equation mode gives
                 // [Auto, 40Ϟ, Auto]; otherwise, with units, [Star, Auto].
-                Views.XamarinHelpers.bjp(grid, FSharpList<GridLength>.Cons(firstColumn, ListModule.Map<Tuple<GridLength, View>, GridLength>(GetGridLength.Instance, cells)));
+                Views.XamarinHelpers.SetColumnDefinitions(grid, FSharpList<GridLength>.Cons(firstColumn, ListModule.Map<Tuple<GridLength, View>, GridLength>(GetGridLength.Instance, cells)));
                 return null;
             }
         }
@@ -1321,7 +1323,7 @@ namespace QuestionViews
 
             public override string Invoke(Entries.MediumLarge e)
             {
-                return Views.XamarinHelpers.bkc(e);
+                return Views.XamarinHelpers.GetEntryText(e);
             }
 
             internal static readonly EntryTextGetter Instance = new EntryTextGetter();
@@ -1493,7 +1495,7 @@ namespace QuestionViews
             /// </summary>
             public override FSharpResult<QPAns, QPAnsError> Invoke(Unit unitVar0)
             {
-                return FSharpResult<QPAns, QPAnsError>.NewOk(QPAns.NewStr(Views.XamarinHelpers.bkc(Entry)));
+                return FSharpResult<QPAns, QPAnsError>.NewOk(QPAns.NewStr(Views.XamarinHelpers.GetEntryText(Entry)));
             }
         }
 
@@ -2138,7 +2140,7 @@ namespace QuestionViews
                     {
                         var fiv = Enumerator.Current;
                         State = 2;
-                        this.current = SimplifyingInputVM.ParseToFloatOrFormula(fiv.fiv.GetLaTeX(), globalContext);
+                        this.current = SimplifyingInputVM.ParseToFloatOrFormula(fiv.Input.GetLaTeX(), globalContext);
                         return 1;
                     }
                 }
@@ -2284,7 +2286,7 @@ namespace QuestionViews
                     {
                         var fiv = Enumerator.Current;
                         State = 2;
-                        this.current = FSUtils.Parse.toComplex(fiv.fiv.GetLaTeX());
+                        this.current = FSUtils.Parse.toComplex(fiv.Input.GetLaTeX());
                         return 1;
                     }
                 }
@@ -3023,7 +3025,7 @@ namespace QuestionViews
             /// </summary>
             public override FSharpResult<QPAns, QPAnsError> Invoke(Unit unitVar)
             {
-                return RatioFormulaEditorVM.getAns(Editor.fivF.GetLaTeX(), Editor.fivG.GetLaTeX());
+                return RatioFormulaEditorVM.getAns(Editor.FirstInput.GetLaTeX(), Editor.SecondInput.GetLaTeX());
             }
         }
 
@@ -3102,7 +3104,7 @@ namespace QuestionViews
             /// </summary>
             public override FSharpResult<QPAns, TError> Invoke(Unit unitVar0)
             {
-                return FSharpResult<QPAns, TError>.NewOk(QPAns.NewMap(Panel.vm.Mutables.CharFloatArray));
+                return FSharpResult<QPAns, TError>.NewOk(QPAns.NewMap(Panel.PanelModel.Mutables.CharFloatArray));
             }
         }
 

@@ -17,10 +17,10 @@ namespace QuestionViews {
   using ViewModel.RandomQuestion;
   using Views.BasicViewsAndStyling;
   using Views.TexViews;
-  using Views.XamarinHelpers;
-  internal static class RandomQuestionClosures {
+  using static Views.XamarinHelpers;
+  internal static partial class RandomQuestionClosures {
         [Serializable]
-        internal sealed class ConditionLabelUpdater : FSharpFunc<RQLEvaluation,Unit> {
+        internal sealed partial class ConditionLabelUpdater : FSharpFunc<RQLEvaluation,Unit> {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Views.RandomQuestion.RQLConditionL @this;
             public CompletionCondition Completion;
@@ -37,7 +37,7 @@ namespace QuestionViews {
         }
 
         [Serializable]
-        internal sealed class StatusIconMapper : FSharpFunc<QuestionStatus,Tuple<GridLength,View>> {
+        internal sealed partial class StatusIconMapper : FSharpFunc<QuestionStatus,Tuple<GridLength,View>> {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Views.RandomQuestion.RQLProgressV @this;
             public GridLength iconGridL;
@@ -54,7 +54,7 @@ namespace QuestionViews {
         }
 
         [Serializable]
-        internal sealed class ProgressRowUpdater : FSharpFunc<RQLEvaluation,Unit> {
+        internal sealed partial class ProgressRowUpdater : FSharpFunc<RQLEvaluation,Unit> {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Views.RandomQuestion.RQLProgressV @this;
             public GridLength iconGridL;
@@ -70,7 +70,7 @@ namespace QuestionViews {
         }
 
         [Serializable]
-        internal sealed class ToggleHandler : FSharpFunc<Unit,Unit> {
+        internal sealed partial class ToggleHandler : FSharpFunc<Unit,Unit> {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Views.RandomQuestion.SingleRQLQV @this;
             public override Unit Invoke(Unit a) {
@@ -80,7 +80,7 @@ namespace QuestionViews {
         }
 
         [Serializable]
-        internal sealed class ProgressBoxUpdater : FSharpFunc<QorSampledRQLEvaluation,Unit> {
+        internal sealed partial class ProgressBoxUpdater : FSharpFunc<QorSampledRQLEvaluation,Unit> {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Views.RandomQuestion.SingleRQLQV @this;
             public ContentView progBoxCV;
@@ -99,7 +99,7 @@ namespace QuestionViews {
         }
 
         [Serializable]
-        internal sealed class ToggleInvoker : FSharpFunc<Unit,Unit> {
+        internal sealed partial class ToggleInvoker : FSharpFunc<Unit,Unit> {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Views.RandomQuestion.SingleRQLQV @this;
             public override Unit Invoke(Unit a) {
@@ -190,26 +190,26 @@ namespace QuestionViews {
         }
 
         [Serializable]
-        internal sealed class TodoContentUpdater : FSharpFunc<RQLTodoStatus,Unit> {
+        internal sealed partial class TodoContentUpdater : FSharpFunc<RQLTodoStatus,Unit> {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Views.RandomQuestion.RQLTodoV @this;
             public override Unit Invoke(RQLTodoStatus rt) {
                 // getView runs on every status change, so the whole contained view is replaced
                 // rather than updated in place.
-                this.@this.cv.Content = this.@this.getView(rt);
+                this.@this.contentView.Content = this.@this.getView(rt);
                 return null;
             }
         }
 
         [Serializable]
-        internal sealed class SingleQuestionViewFactory : FSharpFunc<SampledRQLVM,View> {
+        internal sealed partial class SingleQuestionViewFactory : FSharpFunc<SampledRQLVM,View> {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Views.RandomQuestion.RandomQuestionListV @this;
             public DisplayAlert displayAlert;
             public override View Invoke(SampledRQLVM qvm) {
                 Views.RandomQuestion.SingleRQLQV a;
                 Views.RandomQuestion.SingleRQLQV b = (Views.RandomQuestion.SingleRQLQV)new Views.RandomQuestion.SingleRQLQV(qvm, displayAlert);
-                SimpleCD c = this.@this.cd;
+                SimpleCD c = this.@this.disposables;
                 c.Add((IDisposable)(Views.RandomQuestion.SingleRQLQV)b);
                 a = b;
                 return (View)a;
@@ -217,19 +217,19 @@ namespace QuestionViews {
         }
 
         [Serializable]
-        internal sealed class SingleQuestionAdder : FSharpFunc<SampledRQLVM,Unit> {
+        internal sealed partial class SingleQuestionAdder : FSharpFunc<SampledRQLVM,Unit> {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Views.RandomQuestion.RandomQuestionListV @this;
             public DisplayAlert displayAlert;
             public override Unit Invoke(SampledRQLVM srqlvm) {
                 Views.RandomQuestion.SingleRQLQV a;
                 Views.RandomQuestion.SingleRQLQV b = (Views.RandomQuestion.SingleRQLQV)new Views.RandomQuestion.SingleRQLQV(srqlvm, displayAlert);
-                SimpleCD c = this.@this.cd;
+                SimpleCD c = this.@this.disposables;
                 c.Add((IDisposable)(Views.RandomQuestion.SingleRQLQV)b);
                 a = b;
                 // Unlike SingleQuestionViewFactory, this appends the new question view to the end
                 // of the list that is already shown, leaving the existing entries as they are.
-                this.@this.sl.Children.Add((View)(Views.RandomQuestion.SingleRQLQV)a);
+                this.@this.stackLayout.Children.Add((View)(Views.RandomQuestion.SingleRQLQV)a);
                 return null;
             }
         }
@@ -263,7 +263,7 @@ namespace QuestionViews {
         }
 
         [Serializable]
-        internal sealed class AttemptViewFactory : OptimizedClosures.FSharpFunc<int,QorSampledRQLAttempts,View> {
+        internal sealed partial class AttemptViewFactory : OptimizedClosures.FSharpFunc<int,QorSampledRQLAttempts,View> {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Views.RandomQuestion.RandomQuestionAttemptsV @this;
             public FSharpOption<int> qNumInQuestionSet;

@@ -441,11 +441,11 @@ namespace QuestionViews {
                     // A started cell shows the score percentage, which opens the attempt popup
                     // when tapped, followed by the evaluation text.
                     Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit> showAttempt = new ShowAttemptPopupAction(colN, tias);
-                    var gt = Views.XamarinHelpers.bjz(itemVm.Score.PercentageStr, showAttempt, Microsoft.FSharp.Core.FSharpOption<Xamarin.Forms.Color>.Some(Xamarin.Forms.Color.Black), null);
+                    var gt = Views.XamarinHelpers.CreateTappableSpan(itemVm.Score.PercentageStr, showAttempt, Microsoft.FSharp.Core.FSharpOption<Xamarin.Forms.Color>.Some(Xamarin.Forms.Color.Black), null);
                     var span = new Xamarin.Forms.Span();
                     span.Text = " " + itemVm.EvalText;
-                    Xamarin.Forms.FormattedString fString = Views.XamarinHelpers.bka(Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.Span>.Cons(gt, Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.Span>.Cons(span, Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.Span>.Empty)));
-                    Xamarin.Forms.Color cellColor = Views.XamarinHelpers.ExtendXFColor.bkr(itemVm.Color);
+                    Xamarin.Forms.FormattedString fString = Views.XamarinHelpers.CreateFormattedString(Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.Span>.Cons(gt, Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.Span>.Cons(span, Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.Span>.Empty)));
+                    Xamarin.Forms.Color cellColor = Views.XamarinHelpers.ExtendXFColor.ToXamarinColor(itemVm.Color);
                     // The coloured BoxView is added to the same cell before the label. Grid
                     // children added later are drawn on top, so the text stays visible above the
                     // colour.

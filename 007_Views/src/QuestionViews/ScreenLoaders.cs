@@ -4,15 +4,15 @@ using Xamarin.Forms;
 using Questions;
 using FSUtils;
 using Model.Navigation;
-using ViewModel.Results;
+using static ViewModel.Results;
 using ViewModel.Members;
 using Views.AssignmentResults;
-using Views.BasicViewsAndStyling.Labels;
+using static Views.BasicViewsAndStyling.Labels;
 using Views.Members;
 
 namespace QuestionViews {
-    internal static class ScreenLoaders {
-        internal sealed class TestAssignmentLoader : FSharpFunc<FSharpOption<Tuple<TestAssignment, Test>>, Unit> {
+    internal static partial class ScreenLoaders {
+        internal sealed partial class TestAssignmentLoader : FSharpFunc<FSharpOption<Tuple<TestAssignment, Test>>, Unit> {
             public AssignmentActiveV view;
             public ServerComm.ServerComm serverComm;
             public FSharpOption<ViewModel.FileLoaderSaver.FileLoaderSaver> fileSaverOpt;
@@ -71,12 +71,12 @@ namespace QuestionViews {
         /// Opens the activity report page for the given user and the row's report when invoked with
         /// unit.
         /// </summary>
-        internal sealed class ActivityReportNavigator : FSharpFunc<Unit, Unit> {
+        internal sealed partial class ActivityReportNavigator : FSharpFunc<Unit, Unit> {
             public TimedActivityReportRow row;
             public int userId;
 
             public override Unit Invoke(Unit unitVar) {
-                ViewModel.Navigation.goToNewPage(NavPageRecord.NewMemberActivityReport(userId, row.tar));
+                ViewModel.Navigation.goToNewPage(NavPageRecord.NewMemberActivityReport(userId, row.timedActivityReport));
                 return null;
             }
         }

@@ -166,7 +166,7 @@ namespace QuestionViews
           case 3:
             StepIndex = 4;
             var v6 = new Views.SearchPreview.QuestionPreview(Questions.QorSampledRQL.FromQuestion(CurrentQuestion), authorized);
-            @this.cd.Add(v6);
+            @this.disposables.Add(v6);
             current = v6;
             return 1;
           case 4:
@@ -191,7 +191,7 @@ namespace QuestionViews
             var qo = qOption.Value;
             StepIndex = 6;
             var v4 = new Views.SearchPreview.QuestionPreview(qo, authorized);
-            @this.cd.Add(v4);
+            @this.disposables.Add(v4);
             current = v4;
             return 1;
           // States 6 and 7 (sample shown or failed) both clear the random-list fields and go on to
@@ -220,7 +220,7 @@ namespace QuestionViews
           CurrentItem = b.Item2;
           // Any item that is not RQL is cast to Q below; a further TestItem case would throw
           // InvalidCastException there.
-          if (CurrentItem is Questions.TestItem.RQL _rql)
+          if (CurrentItem is Questions.TestItem.RandomListItem _rql)
           {
             CurrentRandomList = _rql.Item;
             StepIndex = 5;
@@ -230,7 +230,7 @@ namespace QuestionViews
             current = v;
             return 1;
           }
-          CurrentQuestion = ((Questions.TestItem.Q)CurrentItem).Item;
+          CurrentQuestion = ((Questions.TestItem.QuestionItem)CurrentItem).Item;
           StepIndex = 3;
           current = @this.numberLabel(ItemIndex);
           return 1;
@@ -313,8 +313,8 @@ namespace QuestionViews
             StepIndex = 4;
             var v = new Views.GraphPanel.GraphPanelV(CurrentPanel, authorized, false, true, true,
                                           null, null);
-            @this.cd.Add(v);
-            current = v.sl;
+            @this.disposables.Add(v);
+            current = v.ContentLayout;
             return 1;
           case 4:
             CurrentPanel = null;
@@ -609,7 +609,7 @@ namespace QuestionViews
     }
 
     [Serializable]
-    internal sealed class SearchResultPreviewUpdater : FSharpFunc<FSharpOption<EduTypes.ContentResult<EduTypes.PreviewableContent>>, Microsoft.FSharp.Core.Unit>
+    internal sealed partial class SearchResultPreviewUpdater : FSharpFunc<FSharpOption<EduTypes.ContentResult<EduTypes.PreviewableContent>>, Microsoft.FSharp.Core.Unit>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public Views.SearchPreview.SearchResultView @this;
@@ -637,14 +637,14 @@ namespace QuestionViews
             var authorized = _fc.authorized;
             // Each preview that owns resources is added to the view's cd before it is placed in
             // sl, so switching results disposes the old one.
-            if (c is EduTypes.PreviewableContent.Q _q)
+            if (c is EduTypes.PreviewableContent.QuestionContent _q)
             {
               var q = _q.Item;
               var qp = new Views.SearchPreview.QuestionPreview(Questions.QorSampledRQL.FromQuestion(q), authorized);
               @this.cd.Add(qp);
               v = qp;
             }
-            else if (c is EduTypes.PreviewableContent.RQL _rql)
+            else if (c is EduTypes.PreviewableContent.RandomQuestionListContent _rql)
             {
               var rql = _rql.Item;
               var qOption = Questions.QorSampledRQL.TryGenerateSampledRQL(rql, ImmutableArray<Questions.Replacements>.Empty);
@@ -664,27 +664,27 @@ namespace QuestionViews
                 v = qp;
               }
             }
-            else if (c is EduTypes.PreviewableContent.G _g)
+            else if (c is EduTypes.PreviewableContent.GraphContent _g)
             {
               var gp = _g.Item;
               var gpView = new Views.GraphPanel.GraphPanelV(gp, authorized, false, false, true,
                                          null, null);
               var previewGP = gpView;
-              var v2 = previewGP.sl;
+              var v2 = previewGP.ContentLayout;
               // Only the single-figure preview gets this padding; panels listed inside a document
               // use the layout directly.
               v2.Padding = new Thickness(8 * DevicePlatform.Ϟ);
               @this.cd.Add(previewGP);
-              v = previewGP.sl;
+              v = previewGP.ContentLayout;
             }
-            else if (c is EduTypes.PreviewableContent.T _t)
+            else if (c is EduTypes.PreviewableContent.TestContent _t)
             {
               var t = _t.Item;
               var tp = new Views.SearchPreview.TestPreview(t, authorized);
               @this.cd.Add(tp);
               v = tp;
             }
-            else if (c is EduTypes.PreviewableContent.D _d)
+            else if (c is EduTypes.PreviewableContent.DocumentContent _d)
             {
               var d = _d.Item;
               var dp = new Views.SearchPreview.DocumentPreview(d, authorized, sc);
@@ -695,7 +695,7 @@ namespace QuestionViews
             {
               // Every remaining case is treated as FR; a new PreviewableContent case would throw
               // InvalidCastException here.
-              var d = ((EduTypes.PreviewableContent.FR)c).Item;
+              var d = ((EduTypes.PreviewableContent.FolderRecordContent)c).Item;
               var fp = new Views.SearchPreview.FolderPreview(d);
               @this.cd.Add(fp);
               v = fp;
@@ -708,13 +708,13 @@ namespace QuestionViews
         }
         // The single chosen view replaces whatever sl held before, so the loading label is swapped
         // out once content arrives.
-        Views.XamarinHelpers.bjt(sl, FSharpList<View>.Cons(v, FSharpList<View>.Empty));
+        Views.XamarinHelpers.SetChildren(sl, FSharpList<View>.Cons(v, FSharpList<View>.Empty));
         return null;
       }
     }
 
     [Serializable]
-    internal sealed class SearchResultPreviewRefresher : FSharpFunc<FSharpOption<EduTypes.SearchResult>, Microsoft.FSharp.Core.Unit>
+    internal sealed partial class SearchResultPreviewRefresher : FSharpFunc<FSharpOption<EduTypes.SearchResult>, Microsoft.FSharp.Core.Unit>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public Views.SearchPreview.SearchResultPreview @this;
@@ -755,7 +755,7 @@ namespace QuestionViews
           // serialDisp.
           pat2 = FSharpList<View>.Cons((View)(previewL), FSharpList<View>.Empty);
         }
-        Views.XamarinHelpers.bjt(pat, pat2);
+        Views.XamarinHelpers.SetChildren(pat, pat2);
         return null;
       }
     }

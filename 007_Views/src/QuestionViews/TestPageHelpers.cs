@@ -3,13 +3,10 @@ using Microsoft.FSharp.Core;
 using Views;
 using ViewModel;
 using static Views.XamarinHelpers;
-using static ViewModel.ZWMisc;
-using FSUtils = global::Utils.ZWUtils;
-using EduTypes = global::Education.EducationTypes;
 
 namespace QuestionViews
 {
-    internal static class TestPageHelpers
+    internal static partial class TestPageHelpers
     {
         /// <summary>
         /// Centred label in the platform symbol font, so status and mark symbols render the same on
@@ -47,7 +44,7 @@ namespace QuestionViews
         /// Navigates the summary page to a fixed item number when invoked.
         /// </summary>
         [Serializable]
-        internal sealed class NavClickClosure : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit>
+        internal sealed partial class NavClickClosure : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit>
         {
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
             public Views.Test.SummaryPage @this;
@@ -81,7 +78,7 @@ namespace QuestionViews
         }
 
         [Serializable]
-        internal sealed class NavClickIndexClosure : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit>
+        internal sealed partial class NavClickIndexClosure : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit>
         {
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
             public Views.Test.SummaryPage @this;
@@ -98,7 +95,7 @@ namespace QuestionViews
         /// Adds one summary table row per test item, and its link navigates to that item's index.
         /// </summary>
         [Serializable]
-        internal sealed class SummaryRowBuilder : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, Questions.TestItem, Microsoft.FSharp.Core.Unit>
+        internal sealed partial class SummaryRowBuilder : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, Questions.TestItem, Microsoft.FSharp.Core.Unit>
         {
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
             public Views.Test.SummaryPage @this;
@@ -119,7 +116,7 @@ namespace QuestionViews
                 Views.BasicViewsAndStyling.Labels.MediumLarge statusLabel = CreateSymbolLabel(summary.Item1);
                 Views.BasicViewsAndStyling.Labels.MediumLarge marksLabel = CreateSymbolLabel(summary.Item2);
                 Views.BasicViewsAndStyling.Labels.MediumLarge percentageLabel = CreateSymbolLabel(summary.Item3);
-                Views.XamarinHelpers.bjm(tableInfo, i + 1,
+                Views.XamarinHelpers.AddRowViews(tableInfo, i + 1,
                     Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.View>.Cons(link,
                     Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.View>.Cons(statusLabel,
                     Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.View>.Cons(marksLabel,
@@ -302,7 +299,7 @@ namespace QuestionViews
         /// pressed OK.
         /// </summary>
         [Serializable]
-        internal sealed class ConfirmStartHandler : Microsoft.FSharp.Core.FSharpFunc<bool, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>
+        internal sealed partial class ConfirmStartHandler : Microsoft.FSharp.Core.FSharpFunc<bool, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>
         {
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
             public Views.Test.SummaryPage @this;
@@ -355,7 +352,7 @@ namespace QuestionViews
         /// is the question index to open once confirmed.
         /// </summary>
         [Serializable]
-        internal sealed class ExamStartPrompt : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>
+        internal sealed partial class ExamStartPrompt : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>
         {
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
             public Views.Test.SummaryPage @this;
@@ -459,7 +456,7 @@ namespace QuestionViews
                         pastDue.Text = "Assignment past due. ";
                         // Tapping this span opens the test page for this record's Guid through
                         // OpenTestPageAction.
-                        Xamarin.Forms.Span editLink = Views.XamarinHelpers.bjz("View editable questions.", openTest, null, null);
+                        Xamarin.Forms.Span editLink = Views.XamarinHelpers.CreateTappableSpan("View editable questions.", openTest, null, null);
                         editLink.ForegroundColor = Xamarin.Forms.Color.LightYellow;
                         spans = Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.Span>.Cons(pastDue, Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.Span>.Cons(editLink, Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.Span>.Empty));
                     }
@@ -469,7 +466,7 @@ namespace QuestionViews
                         pastDue.Text = "Assignment past due. ";
                         spans = Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.Span>.Cons(pastDue, Microsoft.FSharp.Collections.FSharpList<Xamarin.Forms.Span>.Empty);
                     }
-                    l.FormattedText = Views.XamarinHelpers.bka(spans);
+                    l.FormattedText = Views.XamarinHelpers.CreateFormattedString(spans);
                     return null;
                 }
                 else
@@ -484,7 +481,7 @@ namespace QuestionViews
         /// Forwards to the button's own asyncClick so it can be used as an async callback.
         /// </summary>
         [Serializable]
-        internal sealed class PrevNextAsyncClickFunc : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>
+        internal sealed partial class PrevNextAsyncClickFunc : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>
         {
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
             public Views.Test.PrevNextButton @this;
@@ -555,7 +552,7 @@ namespace QuestionViews
         }
 
         [Serializable]
-        internal sealed class ClickWithDelay : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>
+        internal sealed partial class ClickWithDelay : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>
         {
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
             public Views.Test.PrevNextButton @this;
@@ -833,7 +830,7 @@ namespace QuestionViews
         }
 
         [Serializable]
-        internal sealed class TestItemUpdater : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpOption<Questions.TestItem>, Microsoft.FSharp.Core.Unit>
+        internal sealed partial class TestItemUpdater : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpOption<Questions.TestItem>, Microsoft.FSharp.Core.Unit>
         {
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
             public Views.Test.TestControlV @this;

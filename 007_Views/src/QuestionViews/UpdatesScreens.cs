@@ -4,9 +4,9 @@ using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Core.CompilerServices;
 using Microsoft.FSharp.Collections;
 using Xamarin.Forms;
-using Views.BasicViewsAndStyling.Labels;
+using static Views.BasicViewsAndStyling.Labels;
 using Views.TitleAndVersion;
-using Views.XamarinHelpers;
+using static Views.XamarinHelpers;
 
 namespace QuestionViews {
     internal static partial class UpdatesScreens {

@@ -10,7 +10,7 @@ using Xamarin.Forms;
 
 namespace QuestionViews
 {
-  internal static class ViewFactory
+  internal static partial class ViewFactory
   {
     private const int HashSeed = -1640531527;
 
@@ -355,7 +355,7 @@ namespace QuestionViews
       }
     }
 
-    internal sealed class NavPageHandler : FSharpFunc<NavPage, Unit>
+    internal sealed partial class NavPageHandler : FSharpFunc<NavPage, Unit>
     {
       public MainWindowV mainWindow;
       public ServerComm.ServerComm sc;
@@ -440,9 +440,9 @@ namespace QuestionViews
             Views.GraphPanel.GraphPanelV localGPV = new Views.GraphPanel.GraphPanelV(gp, graphPanelPage.authorized, false, false, true, null, null);
             // The padding is 8 multiplied by DevicePlatform.Ϟ. The stack layout, not GraphPanelV
             // itself, is what gets placed in the panel.
-            localGPV.sl.Padding = new Thickness(8.0 * DevicePlatform.Ϟ);
+            localGPV.ContentLayout.Padding = new Thickness(8.0 * DevicePlatform.Ϟ);
             cd.Add(localGPV);
-            return WrapInNavPanel(np, localGPV.sl, gp.Title, true);
+            return WrapInNavPanel(np, localGPV.ContentLayout, gp.Title, true);
           }
 
           case NavPage.Search searchPage:

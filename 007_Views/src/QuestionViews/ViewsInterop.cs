@@ -10,7 +10,7 @@ using T = Microsoft.FSharp.Collections.ListModule;
 using System.Collections.Immutable;
 using PlatformView = Xamarin.Forms.View;
 using ViewModel;
-using IPlatformElementConfiguration = Xamarin.Forms.PlatformConfiguration.IPlatformElementConfiguration<Xamarin.Forms.PlatformConfiguration.iOS, Xamarin.Forms.VisualElement>;
+using IPlatformElementConfiguration = Xamarin.Forms.IPlatformElementConfiguration<Xamarin.Forms.PlatformConfiguration.iOS, Xamarin.Forms.VisualElement>;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Model; using Microsoft.FSharp.Control;
@@ -52,7 +52,7 @@ return null;
               }
 }
 [global::System.Serializable]
-internal sealed class SearchResultItemViewFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<bool,Microsoft.FSharp.Core.Unit>,Xamarin.Forms.View> {
+internal sealed partial class SearchResultItemViewFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<bool,Microsoft.FSharp.Core.Unit>,Xamarin.Forms.View> {
  [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
 public Views.SearchResults.SearchResultItemView itemView;
 /// <summary>
@@ -65,7 +65,7 @@ public override Xamarin.Forms.View Invoke(Microsoft.FSharp.Core.FSharpFunc<bool,
 Views.BasicViewsAndStyling.RoundButton.Add newButton = new Views.BasicViewsAndStyling.RoundButton.Add();
 // The handler passes the staged-change callback to the view model, which decides the new staged
 // state.
-Views.XamarinHelpers.bjw(newButton, new SearchResultItemBindings.StageSelectionHandler(this.itemView, onStagedChanged));
+Views.XamarinHelpers.AddButtonClick(newButton, new SearchResultItemBindings.StageSelectionHandler(this.itemView, onStagedChanged));
 ((Xamarin.Forms.View) newButton).VerticalOptions = Xamarin.Forms.LayoutOptions.Start;
 button = newButton;
 FSUtils.SimpleCD disposables = this.itemView.Disposables;
@@ -119,7 +119,7 @@ return null;
               }
 }
 [global::System.Serializable]
-internal sealed class TappedHandler : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit,Microsoft.FSharp.Core.Unit> {
+internal sealed partial class TappedHandler : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit,Microsoft.FSharp.Core.Unit> {
  [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
 public Views.SearchResults.SearchResultItemView itemView;
 public override Microsoft.FSharp.Core.Unit Invoke(Microsoft.FSharp.Core.Unit unitVar)
@@ -129,7 +129,7 @@ return null;
               }
 }
 [global::System.Serializable]
-internal sealed class TappedCommand : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit,Microsoft.FSharp.Core.Unit> {
+internal sealed partial class TappedCommand : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit,Microsoft.FSharp.Core.Unit> {
  [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
 public Views.SearchResults.SearchResultItemView itemView;
 public override Microsoft.FSharp.Core.Unit Invoke(Microsoft.FSharp.Core.Unit unitVar)
@@ -139,7 +139,7 @@ return null;
               }
 }
 [global::System.Serializable]
-internal sealed class TappedAction : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit,Microsoft.FSharp.Core.Unit> {
+internal sealed partial class TappedAction : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit,Microsoft.FSharp.Core.Unit> {
  [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
 public Views.SearchResults.SearchResultItemView itemView;
 public override Microsoft.FSharp.Core.Unit Invoke(Microsoft.FSharp.Core.Unit unitVar)
@@ -188,7 +188,7 @@ return null;
               }
 }
 [global::System.Serializable]
-internal sealed class CardBorderColorUpdater : Microsoft.FSharp.Core.FSharpFunc<bool,Microsoft.FSharp.Core.Unit> {
+internal sealed partial class CardBorderColorUpdater : Microsoft.FSharp.Core.FSharpFunc<bool,Microsoft.FSharp.Core.Unit> {
  public Xamarin.Forms.Color cardColor;
  [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
 public Views.SearchResults.SearchResultItemView itemView;
@@ -241,7 +241,7 @@ public override Microsoft.FSharp.Core.FSharpFunc<bool,Microsoft.FSharp.Core.Unit
               }
 }
 [global::System.Serializable]
-internal sealed class DeferredItemAction : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit,Microsoft.FSharp.Core.Unit> {
+internal sealed partial class DeferredItemAction : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit,Microsoft.FSharp.Core.Unit> {
  [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
 public Views.SearchResults.SearchResultsPage page;
  public int index;
@@ -297,7 +297,7 @@ return null;
               }
 }
 [global::System.Serializable]
-internal sealed class SearchResultsPageUpdater : Microsoft.FSharp.Core.FSharpFunc<System.Collections.Immutable.ImmutableArray<EduTypes.SearchResult>,Microsoft.FSharp.Core.Unit> {
+internal sealed partial class SearchResultsPageUpdater : Microsoft.FSharp.Core.FSharpFunc<System.Collections.Immutable.ImmutableArray<EduTypes.SearchResult>,Microsoft.FSharp.Core.Unit> {
  [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
 public Views.SearchResults.SearchResultsView resultsView;
  public Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpOption<EduTypes.SearchResult>,Microsoft.FSharp.Core.Unit> select;
@@ -346,7 +346,7 @@ return callback.Invoke(Microsoft.FSharp.Collections.SeqModule.ToList<EduTypes.Se
               }
 }
 }
-internal static class WideOrNarrowModule
+internal static partial class WideOrNarrowModule
  {
  [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
  internal static int DefaultLayoutMode;
@@ -427,7 +427,7 @@ public override System.EventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<obje
  internal static readonly WideOrNarrowModule.EventHandlerFactory Instance = new WideOrNarrowModule.EventHandlerFactory();
 }
 [global::System.Serializable]
-internal sealed class WidthWatcher : Microsoft.FSharp.Core.FSharpFunc<System.EventArgs,Microsoft.FSharp.Core.Unit> {
+internal sealed partial class WidthWatcher : Microsoft.FSharp.Core.FSharpFunc<System.EventArgs,Microsoft.FSharp.Core.Unit> {
  [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
 public Views.WideOrNarrowHelper helper;
  public Xamarin.Forms.View baseView;
@@ -448,7 +448,7 @@ return null;
               }
 }
 [global::System.Serializable]
-internal sealed class WideNarrowContentSwitcher : Microsoft.FSharp.Core.FSharpFunc<bool,Microsoft.FSharp.Core.Unit> {
+internal sealed partial class WideNarrowContentSwitcher : Microsoft.FSharp.Core.FSharpFunc<bool,Microsoft.FSharp.Core.Unit> {
  [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
 public Views.WideOrNarrow wideOrNarrow;
  /// <summary>

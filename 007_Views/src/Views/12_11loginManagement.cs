@@ -10,7 +10,7 @@ using Gjallarhorn;
 namespace Views {
   namespace Admin {
     [Serializable]
-    internal class InvitationTypeButtons {
+    internal partial class InvitationTypeButtons {
       /// <summary>
       /// Under single sign-on the school-login button replaces the create-login button. The
       /// any-login button always comes second.
@@ -30,12 +30,12 @@ namespace Views {
       /// falls back to AnyCreateAccountOrLogin.
       /// </summary>
       internal Model.UsersAndInstitutions.InvitationType GetInvitationType () =>
-          createLoginRB.IsChecked ? Model.UsersAndInstitutions.InvitationType.CreateAccount :
-          schoolLoginRB.IsChecked ? Model.UsersAndInstitutions.InvitationType.SchoolEmailLogin : Model.UsersAndInstitutions.InvitationType.AnyCreateAccountOrLogin;
+          createLoginRB.IsChecked ? Model.UsersAndInstitutions.InvitationType.CreateADUser :
+          schoolLoginRB.IsChecked ? Model.UsersAndInstitutions.InvitationType.SuggestUseSchoolAccount : Model.UsersAndInstitutions.InvitationType.SuggestAnyAccount;
     }
 
     [Serializable]
-    public class ClassNamesPicker : IDisposable {
+    public partial class ClassNamesPicker : IDisposable {
       internal ISignal<Model.UsersAndInstitutions.Class[]> classes;
       internal BasicViewsAndStyling.Pickers.Standard picker;
       internal IDisposable binding;
@@ -50,7 +50,7 @@ namespace Views {
     }
 
     [Serializable]
-    internal class InviteCodeRow {
+    internal partial class InviteCodeRow {
       internal Model.UsersAndInstitutions.InviteCodeDisplayData icdd;
       /// <summary>
       /// A present domain is passed through AtPrefixer, and a missing one shows "-".

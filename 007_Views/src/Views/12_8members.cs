@@ -9,7 +9,7 @@ using Microsoft.FSharp.Collections;
 
 using Gjallarhorn;
 
-using Views.BasicViewsAndStyling.Labels;
+using static Views.BasicViewsAndStyling.Labels;
 
 namespace Views {
   namespace Members {

@@ -7,7 +7,7 @@ using Microsoft.FSharp.Core;
 namespace Views {
   namespace Classes { 
     [Serializable]
-    internal class ClassCard : BasicViewsAndStyling.Card.Standard {
+    internal partial class ClassCard : BasicViewsAndStyling.Card.Standard {
       internal Model.UsersAndInstitutions.Class Class;
       internal bool selected;
 

@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Xamarin.Forms;
-using Utils;
 using QuestionViews;
 
 
@@ -71,15 +70,15 @@ namespace Views{
             var comp = addChunksToBeLoaded();
             // On cancellation the queue is closed and disposed, so addChunk must check
             // DisposedRequested before adding.
-            Async.RunProtectedWithHandler(
+            FSharpAsync.Start(FSharpAsync.TryCancelled(
             comp,
 
             FuncConvert.FromAction<OperationCanceledException>(exc=>{
                 viewsToBeAdded.CompleteAdding();
                 viewsToBeAdded.Dispose();
                 
-            }),
-            cd.Token);
+            })),
+            FSharpOption<System.Threading.CancellationToken>.Some(cd.Token));
         }
 
         public void addChunk(){

@@ -7,7 +7,7 @@ using Xamarin.Forms;
 namespace Views {
   namespace Login {
     [Serializable]
-    internal class LoginCard : BasicViewsAndStyling.Card.Standard, IDisposable { 
+    internal partial class LoginCard : BasicViewsAndStyling.Card.Standard, IDisposable { 
       internal Color textCol;
       internal Color bgCol;
       internal Grid contentGrid;// to enable/disable text elements

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Views.BasicViewsAndStyling;
-using Models.Zendavo;
-using CustomCell = Utils.CustomCell;
 using EduTypes;
 using Views.FormulaInput;
 using Formulas;
@@ -34,7 +32,7 @@ namespace Views
             internal partial class MatrixEntryCell : IMatrixCell 
             {
                 internal Views.BasicViewsAndStyling.Entries.MediumLarge entry;
-                string IMatrixCell.GetValue() => XamarinHelpers.toText(entry);
+                string IMatrixCell.GetValue() => XamarinHelpers.GetEntryText(entry);
                 View IMatrixCell.View => entry;
             }
             /// <summary>
@@ -199,18 +197,18 @@ namespace Views
                     var grid = new Grid();
                     // There is one Auto-height row per matrix row, and the brackets span all of
                     // them.
-                    XamarinHelpers.setRows(grid, ArrayModule.Create(rows, GridLength.Auto));
+                    XamarinHelpers.SetRowDefinitions(grid, ArrayModule.Create(rows, GridLength.Auto));
                     // The grid has cols + 2 columns: a bracket column, then one Auto column per
                     // matrix column, then a second bracket column. CellGridPlacer and the right
                     // bracket position both depend on this layout.
-                    XamarinHelpers.setColumns(grid, Operators.op_Append(FSharpList<GridLength>.Cons(bracketWidth, FSUtils.List.create(cols, GridLength.Auto)), FSharpList<GridLength>.Cons(bracketWidth, FSharpList<GridLength>.Empty)));
+                    XamarinHelpers.SetColumnDefinitions(grid, Operators.op_Append(FSharpList<GridLength>.Cons(bracketWidth, FSUtils.List.create(cols, GridLength.Auto)), FSharpList<GridLength>.Cons(bracketWidth, FSharpList<GridLength>.Empty)));
                     Array2DModule.IterateIndexed<IMatrixCell>(new CellGridPlacer(grid), cells);
-                    var leftBracket = new SkiaCanvasHolder(Svg.Bracket.L, null);
+                    var leftBracket = new SkiaCanvasHolder(Svg.Bracket.OpenBracket, null);
                     // Each bracket canvas is registered in CellDisposables so that disposing the
                     // view also releases it.
                     CellDisposables.Add(leftBracket);
                     View leftView = leftBracket.CanvasView;
-                    var rightBracket = new SkiaCanvasHolder(Svg.Bracket.R, null);
+                    var rightBracket = new SkiaCanvasHolder(Svg.Bracket.CloseBracket, null);
                     CellDisposables.Add(rightBracket);
                     View rightView = rightBracket.CanvasView;
                     grid.Children.Add(leftView, 0, 0);

@@ -40,7 +40,7 @@ namespace Views
             Text = "Valid until / Next renewal: " + (endDate == null ? "Never renews" : endDate.Value.DT.ToLocalTime().ToString())
           };
           var inAppStack = new StackLayout();
-          XamarinHelpers.bjt(inAppStack, ListModule.OfArray(new View[] { inAppL, validUntilL }));
+          XamarinHelpers.AddChildren(inAppStack, ListModule.OfArray(new View[] { inAppL, validUntilL }));
           contents = ListModule.OfArray(new View[] { header, new ContentView { Content = inAppStack } });
         }
       }
@@ -63,9 +63,9 @@ namespace Views
         BackgroundColor = Color.White,
         HorizontalOptions = LayoutOptions.Center,
         VerticalOptions = LayoutOptions.Center,
-        WidthRequest = 500.0 * DevicePlatform.scaleF
+        WidthRequest = 500.0 * DevicePlatform.Ϟ
       };
-      XamarinHelpers.bjt(panel, contents);
+      XamarinHelpers.AddChildren(panel, contents);
       return panel;
     }
 
@@ -92,7 +92,7 @@ namespace Views
       var stripeStack = new StackLayout();
       // The labels are stacked inside one ContentView, so the panel gets a single body child after
       // the header.
-      XamarinHelpers.bjt(stripeStack, ListModule.OfArray(new View[] { stripeL, validUntilL, accessCodeL, statusL }));
+      XamarinHelpers.AddChildren(stripeStack, ListModule.OfArray(new View[] { stripeL, validUntilL, accessCodeL, statusL }));
       return ListModule.OfArray(new View[] { headerText, new ContentView { Content = stripeStack } });
     }
 
@@ -110,7 +110,7 @@ namespace Views
           var detailsB = new BasicViewsAndStyling.SizedButton.RoundedRed
           {
             Text = "Details",
-            Margin = new Thickness(5.0 * DevicePlatform.scaleF)
+            Margin = new Thickness(5.0 * DevicePlatform.Ϟ)
           };
           XamarinHelpers.AddButtonClick(detailsB, FuncConvert.FromAction(() => ShowDetailsPopup()));
           return detailsB;
@@ -170,7 +170,7 @@ namespace Views
           var purchaseB = new BasicViewsAndStyling.SizedButton.RoundedRed
           {
             Text = "Buy",
-            Margin = new Thickness(5.0 * DevicePlatform.scaleF),
+            Margin = new Thickness(5.0 * DevicePlatform.Ϟ),
             IsEnabled = ps.Enabled
           };
           Model.Subscriptions.PurchasableSubscription purchasable = ps.PS;

@@ -7,7 +7,7 @@ namespace Views
   namespace TexViews
   {
     [Serializable]
-    internal class TexInColouredBoxFrame : Frame, IDisposable
+    internal partial class TexInColouredBoxFrame : Frame, IDisposable
     {
       internal TexView.TexView TexControl;
 
@@ -22,7 +22,7 @@ namespace Views
     }
 
     [Serializable]
-    internal class ColouredIconedBoxView : AbsoluteLayout, IDisposable
+    internal partial class ColouredIconedBoxView : AbsoluteLayout, IDisposable
     {
 
       internal SimpleCD Disposables;
@@ -36,7 +36,7 @@ namespace Views
     }
 
     [Serializable]
-    internal class TexIconedBoxView : IDisposable
+    internal partial class TexIconedBoxView : IDisposable
     {
       internal SimpleCD Disposables;
       internal ColouredIconedBoxView ColouredIcon;

@@ -1,7 +1,5 @@
 using System;
 using Gjallarhorn;
-using Gjallarhorn.Bindable;
-using Gjallarhorn.Reactive;
 using static Microsoft.FSharp.Core.ExtraTopLevelOperators;
 using Microsoft.FSharp.Core;
 using Xamarin.Essentials;
@@ -9,7 +7,7 @@ using static Xamarin.Essentials.DeviceInfo;
 
 namespace Views {
   [Serializable]
-  public class WideOrNarrowHelper : IDisposable {
+  public partial class WideOrNarrowHelper : IDisposable {
     internal static Boolean defaultIsWideValue;
     internal IMutatable<Boolean> isWide;
     internal IDisposable disp;

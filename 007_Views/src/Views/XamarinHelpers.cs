@@ -6,18 +6,17 @@ using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Control;
 using XF = Xamarin.Forms;
 using Gjallarhorn;
-using RendEvents;
 using FSUtils;
 using EduTypes;
 
 
 namespace Views
 {
-    public static class XamarinHelpers
+    public static partial class XamarinHelpers
     {
-        public static SynchronizationContext uiCtx => global::QuestionViews.z.XamarinHelpers.SyncContext;
+        public static SynchronizationContext uiCtx => global::o.z.XamarinHelpers.SyncContext;
 
-        public static FSharpAsync<Unit> switchToUiCtx => global::QuestionViews.z.XamarinHelpers.SwitchToUiContext;
+        public static FSharpAsync<Unit> switchToUiCtx => global::o.z.XamarinHelpers.SwitchToUiContext;
 
         /// <summary>
         /// Signal updates may arrive on any thread. The wrapper posts f to the main thread in that
@@ -342,6 +341,7 @@ namespace Views
             internal XFDisposableTimer(FSharpFunc<Unit, Unit> f)
             {
                 exists = true;
+                XF.Device.StartTimer(TimeSpan.FromMilliseconds(1000.0 / 60.0), () => { if (exists) f.Invoke(null); return exists; });
             }
 
             void IDisposable.Dispose()
@@ -445,7 +445,7 @@ namespace Views
         }
 
         [RequireQualifiedAccess]
-        public static class PopUp
+        public static partial class PopUp
         {
             /// <summary>
             /// Disposal is tied to the popup's Disappearing event. The handler is never removed, so
@@ -465,7 +465,7 @@ namespace Views
         [RequireQualifiedAccess]
         public static class DisposableTimer
         {
-            public static global::FSUtils.DisposableTimer XamarinFormsTimer => global::QuestionViews.z.XamarinHelpers.UiTimer;
+            public static global::FSUtils.DisposableTimer XamarinFormsTimer => global::o.z.XamarinHelpers.UiTimer;
 
             internal sealed class DisposableTimerFactory : FSharpFunc<FSharpFunc<Unit, Unit>, IDisposable>
             {

@@ -1,52 +1,28 @@
-using BasicViewsAndStyling;
+using Views.BasicViewsAndStyling;
 using CSharpMath.Rendering.FrontEnd;
 using CSharpMath.SkiaSharp;
-using CSharpMath.Xamarin;
 using Gjallarhorn;
-using Gjallarhorn.Bindable;
-using Gjallarhorn.Skia;
 using Grid = Xamarin.Forms.Grid;
-using Gjallarhorn.Streams;
-using Gjallarhorn.Validation;
-using Gjallarhorn.XamarinForms;
 using Microsoft.FSharp.Collections;
-using Microsoft.FSharp.Control.Reactive.Builders;
-using Microsoft.FSharp.Core.LanguagePrimitives.ErasedTypesHelpers;
-using Microsoft.FSharp.Control.Reactive;
-using Plugin.Toast;
+using FSharp.Control.Reactive;
 using Rg.Plugins.Popup.Extensions;
 using SkiaSharp;
 using SkiaSharp.Views.Forms;
-using Svg.Skia;
 using System;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using ViewModel;
-using static BasicViewsAndStyling.AccountScreenViews;
-using static BasicViewsAndStyling.Pickers.Standard;
-using static ViewModel.AccountViewModel;
+using static Views.BasicViewsAndStyling.Pickers.Standard;
 using static ViewModel.Login.LoginVM;
 using static ViewModel.Login.LoginVM.Recognized;
 using Xamarin.Forms;
-using SwipeCardView.Processors;
-using XamarinHelpers;
-using DryIoc;
-using static BasicViewsAndStyling.Element;
-using static BasicViewsAndStyling.TextVisualElements;
-using UIConstants;
+using static Views.XamarinHelpers;
 using Microsoft.FSharp.Core;
-using Controls;
 using Rg.Plugins.Popup.Pages;
 using System.Reactive.Concurrency;
-using static BasicViewsAndStyling.PaddedPopupPage;
+using static Views.BasicViewsAndStyling.PaddedPopupPage;
 using Model.UsersAndInstitutions;
-using Fonts;
-using static ViewModel.InstitutionAndClass;
-using ModernHttpClient;
 using System.Net.Http;
-using AppStorage.AppSettings;
-using ViewModel.Admin.Institutions;
-using AppStorage;
 using Rg.Plugins.Popup.Services;
 
 namespace Views.Account
@@ -56,7 +32,7 @@ namespace Views.Account
     /// </summary>
     [Serializable]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
-    class InvitationsV : StackLayout, IDisposable
+    partial class InvitationsV : StackLayout, IDisposable
     {
         internal FSUtils.SimpleCD Subscriptions;
 
@@ -70,7 +46,7 @@ namespace Views.Account
     /// </summary>
     [Serializable]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
-    public class LoggedInAccountV : StackLayout, IDisposable
+    public partial class LoggedInAccountV : StackLayout, IDisposable
     {
         internal FSUtils.SimpleCD Subscriptions;
 
@@ -85,7 +61,7 @@ namespace Views.Account
     /// </summary>
     [Serializable]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
-    public class AccountV : IDisposable
+    public partial class AccountV : IDisposable
     {
         internal FSUtils.SimpleCD Subscriptions;
         /// <summary>

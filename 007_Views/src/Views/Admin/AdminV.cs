@@ -1,10 +1,7 @@
-using BasicViewsAndStyling;
+using Views.BasicViewsAndStyling;
 using Microsoft.FSharp.Collections;
-using Microsoft.FSharp.Control.Reactive;
+using FSharp.Control.Reactive;
 using Microsoft.FSharp.Core;
-using Microsoft.FSharp.Core.LanguagePrimitives.ErasedTypesHelpers;
-using Model.Admin.Institutions;
-using Plugin.Toast;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using System;
@@ -15,11 +12,9 @@ using System.Reactive.Threading.Tasks;
 using ViewModel;
 using ViewModel.Members;
 using Xamarin.Forms;
-using XamarinHelpers;
+using static Views.XamarinHelpers;
 using static ViewModel.Login.LoginVM;
 using static ViewModel.Login.LoginVM.Recognized;
-using static ViewModel.Members.MembersAdminVM.UserParser;
-using static ViewModel.Members.MembersAdminVM.UserParser.FailureMsg;
 using Views.BasicViewsAndStyling;
 using Views.Members;
 using static Views.Members.UserDetailsPopup;
@@ -30,7 +25,7 @@ namespace Views.Admin{
     /// </summary>
     [Serializable]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
-    public class AdminV : StackLayout, IDisposable
+    public partial class AdminV : StackLayout, IDisposable
     {
         /// <summary>
         /// Must not be null when the screen is disposed, since Dispose calls it directly.

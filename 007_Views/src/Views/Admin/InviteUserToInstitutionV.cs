@@ -1,24 +1,15 @@
 using System;
 using System.Reactive.Linq;
-using FSharp.Core;
 using Microsoft.FSharp.Core;
-using Microsoft.FSharp.Control.Reactive;
+using FSharp.Control.Reactive;
 using Gjallarhorn;
-using Gjallarhorn.Bindable;
-using Gjallarhorn.Validation;
-using Gjallarhorn.XamarinForms;
 using Xamarin.Forms;
-using FSharp.Control.Reactive.Observable;
-using Microsoft.FSharp.Control.Reactive;
+using static FSharp.Control.Reactive.ObservableModule;
+using FSharp.Control.Reactive;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using System.Reactive.Disposables;
-using Microsoft.FSharp.Core.LanguagePrimitives.ErasedTypesHelpers;
 using Gjallarhorn;
-using Gjallarhorn.Bindable;
-using Gjallarhorn.Validation;
-using Gjallarhorn.XamarinForms;
-using Gjallarhorn.Streams;
 using ViewModel;
 using static ViewModel.Login.LoginVM;
 using static ViewModel.Login.LoginVM.Recognized;
@@ -35,7 +26,7 @@ namespace Views.Admin
     /// </summary>
     [Serializable]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
-    class InviteUserToInstitutionV : Views.BasicViewsAndStyling.PaddedPopupPage, IDisposable
+    partial class InviteUserToInstitutionV : Views.BasicViewsAndStyling.PaddedPopupPage, IDisposable
     {
         /// <summary>
         /// Dispose calls this without a null check, so it has to be set before the popup is

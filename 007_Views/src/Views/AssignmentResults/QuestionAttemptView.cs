@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using Xamarin.Forms;
 using static Xamarin.Essentials.Permissions;
-using SharedContent;
 using EduTypes;
 using Questions;
 

@@ -1,6 +1,5 @@
 using System;
 using Xamarin.Forms;
-using SharedContent;
 using EduTypes;
 using ViewModel;
 using Microsoft.FSharp.Core;
@@ -8,8 +7,8 @@ using Microsoft.FSharp.Collections;
 using QuestionViews;
 using static EduTypes.FolderRecord;
 using static EduTypes.TestRecord;
-using static Views.BasicViewsAndStyling;
-using static SharedContent.DevicePlatform;
+using Views.BasicViewsAndStyling;
+using static DevicePlatform;
 using static Xamarin.Essentials.Permissions;
 using static ViewModel.Question.DueVM;
 using static ServerComm.ServerCommData;
@@ -21,7 +20,7 @@ using ServerComm;
 namespace Views.Assignments
 {
   [Serializable]
-  internal class AssignmentRow
+  internal partial class AssignmentRow
   {
     internal TestAssignment TestAssignment;
 

@@ -1,6 +1,5 @@
 using System;
 using Xamarin.Forms;
-using SharedContent;
 using EduTypes;
 using FSUtils;
 using ViewModel;
@@ -9,8 +8,8 @@ using Microsoft.FSharp.Collections;
 using QuestionViews;
 using static EduTypes.FolderRecord;
 using static EduTypes.TestRecord;
-using static Views.BasicViewsAndStyling;
-using static SharedContent.DevicePlatform;
+using Views.BasicViewsAndStyling;
+using static DevicePlatform;
 using static Xamarin.Essentials.Permissions;
 using ServerComm;
 using Questions;
@@ -18,7 +17,7 @@ using Questions;
 namespace Views.Assignments
 {
   [Serializable]
-  internal class DateAndTimePickerStack : StackLayout
+  internal partial class DateAndTimePickerStack : StackLayout
   {
 
     internal DatePicker datePicker;
@@ -45,7 +44,7 @@ namespace Views.Assignments
 
 
   [Serializable]
-  public class AssignmentSettingsV : StackLayout
+  public partial class AssignmentSettingsV : StackLayout
   {
     internal Views.BasicViewsAndStyling.Pickers.Standard typePicker;
     internal Views.BasicViewsAndStyling.LabelledSwitch assignmentStartDateLS;

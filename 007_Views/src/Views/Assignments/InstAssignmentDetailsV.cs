@@ -1,13 +1,12 @@
 using System;
 using Xamarin.Forms;
-using SharedContent;
 using EduTypes;
 using ViewModel;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using static EduTypes.FolderRecord;
-using static Views.BasicViewsAndStyling;
-using static SharedContent.DevicePlatform;
+using Views.BasicViewsAndStyling;
+using static DevicePlatform;
 using static Xamarin.Essentials.Permissions;
 using static ViewModel.Question.DueVM;
 using FSUtils;
@@ -15,7 +14,7 @@ using FSUtils;
 namespace Views.Assignments
 {
   [Serializable]
-  internal class InstAssignmentDetailsV : BasicViewsAndStyling.Labels.Standard
+  internal partial class InstAssignmentDetailsV : BasicViewsAndStyling.Labels.Standard
   {
     /// <summary>
     /// A due time still in the future is shown in red, with the remaining time appended. A due time

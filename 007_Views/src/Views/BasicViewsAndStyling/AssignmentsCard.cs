@@ -1,15 +1,12 @@
 using System;
 using Microsoft.FSharp.Core;
 using Xamarin.Forms;
-using static Card.Builder;
-using static Card.Builder.CardM;
 using Microsoft.FSharp.Control;
 using ViewModel.Question;
-using Styles;
 
 namespace Views.BasicViewsAndStyling {
   [Serializable]
-  public class AssignmentsCard : Card.Standard, IDisposable {
+  public partial class AssignmentsCard : Card.Standard, IDisposable {
     internal FSUtils.SimpleCD cd;
     void IDisposable.Dispose() { cd.Dispose(); }
     /// <summary>

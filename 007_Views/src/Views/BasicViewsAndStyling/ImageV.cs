@@ -5,7 +5,7 @@ using Xamarin.Forms;
 namespace Views.BasicViewsAndStyling
 {
   [Serializable]
-  public class ImageV : ContentView, IDisposable
+  public partial class ImageV : ContentView, IDisposable
   {
     internal double maxWidth;
     internal SimpleCD disposables;

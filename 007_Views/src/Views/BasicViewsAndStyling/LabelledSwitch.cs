@@ -19,7 +19,7 @@ namespace Views.BasicViewsAndStyling
    /// <summary>Labelled Switch.</summary>
    [global::System.Serializable]
    [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
-   public class LabelledSwitch : global::Xamarin.Forms.StackLayout
+   public partial class LabelledSwitch : global::Xamarin.Forms.StackLayout
    {
      /// <summary>
      /// The inner switch that IsOnSignal reports on.

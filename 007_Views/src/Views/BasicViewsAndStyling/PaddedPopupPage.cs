@@ -7,7 +7,7 @@ using Xamarin.Forms;
 namespace Views.BasicViewsAndStyling
 {
   [Serializable]
-  public class PaddedPopupPage : PopupPage
+  public partial class PaddedPopupPage : PopupPage
   {
     /// <summary>
     /// Static, so one value is shared by every popup page.

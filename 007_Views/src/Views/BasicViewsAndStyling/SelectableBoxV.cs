@@ -9,7 +9,7 @@ using Color = System.Drawing.Color;
 namespace Views.BasicViewsAndStyling
 {
   [Serializable]
-  public class SelectableBoxV : ContentView, IDisposable
+  public partial class SelectableBoxV : ContentView, IDisposable
   {
     internal Color unselColor;
     internal bool isEnabled;

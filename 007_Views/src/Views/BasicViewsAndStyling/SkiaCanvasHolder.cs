@@ -4,7 +4,7 @@ using System;
 
 namespace Views.BasicViewsAndStyling
 {
-    public class SkiaCanvasHolder : IDisposable
+    public partial class SkiaCanvasHolder : IDisposable
     {
         internal SimpleCD CancelDisposable;
         internal SKCanvasView CanvasView;

@@ -6,7 +6,7 @@ using Microsoft.FSharp.Core;
 namespace Views.BasicViewsAndStyling
 {
     [Serializable]
-    public class SearchResultCard : Card.Standard, IDisposable
+    public partial class SearchResultCard : Card.Standard, IDisposable
     {
         internal SimpleCD Disposables;
         void IDisposable.Dispose()
@@ -18,7 +18,7 @@ namespace Views.BasicViewsAndStyling
     }
 
     [Serializable]
-    public class LinkCard : IDisposable
+    public partial class LinkCard : IDisposable
     {
         internal SimpleCD Disposables;
 
@@ -38,7 +38,7 @@ namespace Views.BasicViewsAndStyling
 namespace Views
 {
     [Serializable]
-    public class WideOrNarrow : IDisposable
+    public partial class WideOrNarrow : IDisposable
     {
         internal ContentView ContentHost;
         internal SimpleCD Disposables;

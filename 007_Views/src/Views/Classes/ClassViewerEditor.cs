@@ -1,31 +1,21 @@
 using System;
 using System.Reactive.Linq;
-using FSharp.Core;
 using Microsoft.FSharp.Core;
-using Microsoft.FSharp.Control.Reactive;
+using FSharp.Control.Reactive;
 using Gjallarhorn;
-using Gjallarhorn.Bindable;
-using Gjallarhorn.Validation;
-using Gjallarhorn.XamarinForms;
 using Xamarin.Forms;
-using FSharp.Control.Reactive.Observable;
-using Microsoft.FSharp.Control.Reactive;
+using static FSharp.Control.Reactive.ObservableModule;
+using FSharp.Control.Reactive;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using System.Reactive.Disposables;
-using Microsoft.FSharp.Core.LanguagePrimitives.ErasedTypesHelpers;
 using Gjallarhorn;
-using Gjallarhorn.Bindable;
-using Gjallarhorn.Validation;
-using Gjallarhorn.XamarinForms;
-using Gjallarhorn.Streams;
 using ViewModel;
 using static ViewModel.Login.LoginVM;
 using static ViewModel.Login.LoginVM.Recognized;
 using Xamarin.Forms;
 using LocalDbTypesQueries;
 using System.Reactive.Concurrency;
-using CSharpMath.Xamarin;
 using CSharpMath.SkiaSharp;
 using SkiaSharp;
 
@@ -37,7 +27,7 @@ namespace Views.Classes
     /// </summary>
     [Serializable]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
-    class ClassViewerEditor : StackLayout, IDisposable
+    partial class ClassViewerEditor : StackLayout, IDisposable
     {
         /// <summary>
         /// Holds every subscription this view makes. It must be assigned before Dispose runs, or

@@ -1,34 +1,19 @@
 using System;
 using System.Reactive.Linq;
-using FSharp.Core;
 using Microsoft.FSharp.Core;
-using Microsoft.FSharp.Control.Reactive;
+using FSharp.Control.Reactive;
 using Gjallarhorn;
-using Gjallarhorn.Bindable;
-using Gjallarhorn.Validation;
-using Gjallarhorn.XamarinForms;
 using Xamarin.Forms;
-using FSharp.Control.Reactive.Observable;
-using Microsoft.FSharp.Control.Reactive;
+using static FSharp.Control.Reactive.ObservableModule;
+using FSharp.Control.Reactive;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using System.Reactive.Disposables;
-using Microsoft.FSharp.Core.LanguagePrimitives.ErasedTypesHelpers;
-using log4net;
-using log4net.Config;
-using log4net.Layout;
-using log4net.Appender;
 using Gjallarhorn;
-using Gjallarhorn.Bindable;
-using Gjallarhorn.Validation;
-using Gjallarhorn.XamarinForms;
-using Gjallarhorn.Streams;
-using Gjallarhorn.Skia;
 using ViewModel;
 using static ViewModel.Login.LoginVM;
 using static ViewModel.Login.LoginVM.Recognized;
 using Xamarin.Forms;
-using Gjallarhorn.Skia;
 using ViewModel;
 using static ViewModel.Classes.ClassesVM;
 using static ViewModel.Assignments.ClassVM;
@@ -41,7 +26,7 @@ namespace Views.Classes
     /// </summary>
     [Serializable]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
-    class ClassesListV : StackLayout, IDisposable
+    partial class ClassesListV : StackLayout, IDisposable
     {
         /// <summary>
         /// Must be assigned before disposal, because Dispose dereferences it without a null check.
@@ -59,7 +44,7 @@ namespace Views.Classes
     /// </summary>
     [Serializable]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
-    public class ClassesV : IDisposable
+    public partial class ClassesV : IDisposable
     {
         internal FSUtils.SimpleCD Subscriptions;
         /// <summary>

@@ -11,7 +11,7 @@ using static Views.XamarinHelpers;
 namespace Views.ContentSearch
 {
     [Serializable]
-    public class CourseAndSyllabusFilterG : Grid, IDisposable
+    public partial class CourseAndSyllabusFilterG : Grid, IDisposable
     {
         internal FSUtils.SimpleCD disposables;
         void IDisposable.Dispose()

@@ -2,7 +2,7 @@ using System;
 
 namespace Views.ContentSearch {
   /// The search bar and associated pop-up preview.
-  public class SearchResultsWithPreview : XamarinHelpers.SingleRowGrid, IDisposable {
+  public partial class SearchResultsWithPreview : XamarinHelpers.SingleRowGrid, IDisposable {
     internal FSUtils.SimpleCD cd;
 
     /// <summary>

@@ -5,7 +5,7 @@ using Gjallarhorn;
 namespace Views.DocumentV
 {
     [Serializable]
-    class TitledAndFramed : ContentView,IDisposable
+    partial class TitledAndFramed : ContentView,IDisposable
     {
         internal FSUtils.SimpleCD Disposables;
         void IDisposable.Dispose()
@@ -14,7 +14,7 @@ namespace Views.DocumentV
         }
     }
     [Serializable]
-    class ProofDEV:Frame
+    partial class ProofDEV:Frame
     {
         internal IMutatable<bool> revealed;
         internal void toggle()
@@ -25,7 +25,7 @@ namespace Views.DocumentV
         }
     }
     [Serializable]
-    class RevealingView:Grid
+    partial class RevealingView:Grid
     {
         internal IMutatable<bool> revealed;
         internal void toggle()

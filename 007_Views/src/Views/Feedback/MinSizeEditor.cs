@@ -2,11 +2,10 @@ using System;
 using Microsoft.FSharp.Core;
 using Xamarin.Forms;
 using static Microsoft.FSharp.Core.ExtraTopLevelOperators;
-using static Utils.Patterns;
 
 namespace Views.Feedback {
   [Serializable]
-  internal class MinSizeEditor : Editor {
+  internal partial class MinSizeEditor : Editor {
     internal FSharpOption<Double> minWidth;
     internal FSharpOption<Double> minHeight;
     /// <summary>

@@ -1,20 +1,19 @@
 using System;
 using Xamarin.Forms;
-using SharedContent;
 using EduTypes;
 using ViewModel;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using QuestionViews;
 using static EduTypes.FolderRecord;
-using static Views.BasicViewsAndStyling;
-using static SharedContent.DevicePlatform;
+using Views.BasicViewsAndStyling;
+using static DevicePlatform;
 using static Xamarin.Essentials.Permissions;
 
 namespace Views.FolderV
 {
   [Serializable]
-  internal class PathV : FlexLayout
+  internal partial class PathV : FlexLayout
   {
     internal Views.BasicViewsAndStyling.Labels.LinkLabel folderInPathV(FolderRecord f, FSharpList<FolderRecord> path)
     {

@@ -21,7 +21,7 @@ namespace Views.GraphControlsV {
       };
       ObservableModule.Add(FuncConvert.FromAction<double>(cv => e.Text = cv.ToString(System.Globalization.CultureInfo.InvariantCulture)), vm.CV);
       // Text turns red while the model marks the typed value invalid.
-      ObservableModule.Add(FuncConvert.FromAction<bool>(v => e.TextColor = v ? Color.Black : Color.Red), vm.Valid);
+      ObservableModule.Add(FuncConvert.FromAction<bool>(v => e.TextColor = v ? Color.Black : Color.Red), vm.IsValid);
     }
     #endregion Number
     #endregion Edit Boxes

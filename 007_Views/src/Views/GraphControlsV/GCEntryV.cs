@@ -8,10 +8,10 @@ using VUtils = Views.BasicViewsAndStyling;
 
 namespace Views.GraphControlsV
 {
-    public class GCEntryV : IGCView, IDisposable
+    public partial class GCEntryV : IGCView, IDisposable
     {
-        internal GraphTypes.EntryData entryData;
-        internal VUtils.Entries.MediumLarge entryView;
+        internal GraphTypes.EntryData ed;
+        internal VUtils.Entries.MediumLarge e;
         internal View view;
 
         /// <summary>
@@ -19,11 +19,11 @@ namespace Views.GraphControlsV
         /// </summary>
         void IDisposable.Dispose() { }
 
-        GraphTypes.GAppear IGCView.Appear => entryData.Appear;
+        GraphTypes.GAppear IGCView.Appear => ed.Appear;
         /// <summary>
         /// Only the entry field is toggled.
         /// </summary>
-        bool IGCView.IsEnabled { set => entryView.IsEnabled = value; }
+        bool IGCView.IsEnabled { set => e.IsEnabled = value; }
         View IGCView.View => view;
     }
 }

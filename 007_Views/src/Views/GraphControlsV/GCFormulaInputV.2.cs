@@ -19,8 +19,8 @@ namespace Views.GraphControlsV {
     }
 
     private void initFCUpdate() {
-      IMutatable<String> currentEntryTex = new Mutatable<String>("");
-      this.implementedTex = new Mutatable<String>("");
+      IMutatable<String> currentEntryTex = new Gjallarhorn.Internal.Mutable<String>("");
+      this.implementedTex = new Gjallarhorn.Internal.Mutable<String>("");
 
       CommonExtensions.AddToObservable<String>(fc.texChanged, FuncConvert.FromAction<String>(arg00 => currentEntryTex.Value = arg00));
 

@@ -6,17 +6,15 @@ using Xamarin.Forms;
 using Xamarin.Essentials;
 using Xamarin.Forms.Xaml;
 using Views;
-using Views.Behaviors;
 using Views.BasicViewsAndStyling;
 using Views.FormulaInput;
-using XamarinHelpers;
+using static Views.XamarinHelpers;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Collections;
 using ViewModel;
 using Gjallarhorn;
 using Formulas;
-using Graphing;
 using TeX;
 
 namespace Views.GraphControlsV
@@ -24,7 +22,7 @@ namespace Views.GraphControlsV
   /// <summary>
   /// This allows for the input of a formula.
   /// </summary>
-  public class GCFormulaInputV : IGCView, IDisposable
+  public partial class GCFormulaInputV : IGCView, IDisposable
   {
     internal ViewModel.MutableVarHolder.MutableVarHolder mutableVarHolder;
     internal GCFormulaInput formulaInput;
@@ -32,16 +30,13 @@ namespace Views.GraphControlsV
     internal FSharpSet<char> varsAllowed;
     internal IMutatable<string> implementedTex;
     internal MsgLabel messageLabel;
-    internal FormulaInputV formulaInputView;
 
-    internal SizedButton.Red setB;
-    internal SizedButton.White cancelB;
     internal StackLayout rootLayout;
 
     void IDisposable.Dispose() { disposables.Dispose(); }
 
     GAppear IGCView.Appear => formulaInput.Appear;
-    bool IGCView.IsEnabled { set { setB.IsEnabled = value; formulaInputView.IsEnabled = value; cancelB.IsEnabled = value; } }
+    bool IGCView.IsEnabled { set { setB.IsEnabled = value; fc.IsEnabled = value; cancelB.IsEnabled = value; } }
     View IGCView.View => rootLayout;
 
     /// <summary>
@@ -51,7 +46,7 @@ namespace Views.GraphControlsV
     /// </summary>
     internal void getF()
     {
-      string fTex = formulaInputView.GetLaTeX();
+      string fTex = fc.GetLaTeX();
       FSharpResult<Formulas.Formula, TeX.Parse.FParseFail> res = TeX.Parse.parseFormula(TeX.ParsingContext.Default, fTex);
       if (res.IsError)
       {

@@ -4,9 +4,9 @@ using ViewModel.GraphControls;
 using Xamarin.Forms;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Control;
-using Views.BasicViewsAndStyling.Entries;
+using static Views.BasicViewsAndStyling.Entries;
 using Views.FormulaInput;
-using Views.XamarinHelpers;
+using static Views.XamarinHelpers;
 
 namespace Views.GraphControlsV {
   public partial class GCSliderV : ContentView {
@@ -53,7 +53,7 @@ namespace Views.GraphControlsV {
       // Focusing this box clears the selected formula input.
       entry.Focused += (_, __) => FormulaInputV.SetSelected.Invoke(FSharpValueOption<FormulaInputV>.ValueNone);
       ObservableModule.Add(FuncConvert.FromAction<double>(v =>
-        entry.Text = Math.Round(v, sd.Dp).ToString(System.Globalization.CultureInfo.InvariantCulture)), vm.CurrentValue);
+        entry.Text = Math.Round(v, vm.SliderData.Dp).ToString(System.Globalization.CultureInfo.InvariantCulture)), vm.CurrentValue);
       entry.Focused += (_, __) => {
         vm.IsEntryEditing.Value = true;
       };
@@ -101,7 +101,7 @@ namespace Views.GraphControlsV {
         // leaves two timers feeding the slider.
         OptionModule.Iterate<IDisposable>(FuncConvert.FromAction<IDisposable>(dt => dt.Dispose()), currentTimer);
         currentTimer = updating
-          ? FSharpOption<IDisposable>.Some(DisposableTimer.XF.StartTimer.Invoke(FuncConvert.FromAction(() => vm.ProcessOnRefresh(s.Value))))
+          ? FSharpOption<IDisposable>.Some(DisposableTimer.XamarinFormsTimer.StartTimer.Invoke(FuncConvert.FromAction(() => vm.ProcessOnRefresh(s.Value))))
           : null;
       }), vm.IsSetToPlay);
 

@@ -14,19 +14,13 @@ namespace Views.GraphControlsV
     /// <summary>
     /// A slider control of a graph.
     /// </summary>
-    public class GCSliderV : IGCView, IDisposable
+    public partial class GCSliderV : IGCView, IDisposable
     {
         internal ViewModel.GraphControls.GCSliderVM sliderVm;
         internal HelperUtils.SingleRowGrid rowGrid;
-        internal FSUtils.SimpleCD disposables;
+        internal FSUtils.SimpleCD disposables = new FSUtils.SimpleCD();
         internal GraphTypes.SliderData sliderData;
         internal Slider slider;
-        /// <summary>
-        /// null is the F# None, meaning no timer is running.
-        /// </summary>
-        internal FSharpOption<IDisposable> currentTimer = null;
-        internal FSharpOption<Button> playPauseB;
-        internal FSharpOption<VUtils.Entries.MediumLarge> entry;
 
         void IDisposable.Dispose() {
             // Stops any running timer before releasing the other subscriptions, so it cannot fire
@@ -35,22 +29,22 @@ namespace Views.GraphControlsV
             disposables.Dispose();
         }
 
-        GraphTypes.GAppear IGCView.Appear => sliderData.Appear;
+        GraphTypes.GAppear IGCView.Appear => vm.SliderData.Appear;
 
         bool IGCView.IsEnabled
         {
             set
             {
-                slider.IsEnabled = value;
+                s.IsEnabled = value;
                 // The optional play button and entry are updated only when present.
                 OptionModule.Iterate(FormsUtils.ToFSharpFunc<Button>(b => b.IsEnabled = value), playPauseB);
                 OptionModule.Iterate(FormsUtils.ToFSharpFunc<VUtils.Entries.MediumLarge>(entry => entry.IsEnabled = value), entry);
                 // Disabling also stops playback. Enabling again does not restart it.
-                if (!value && sliderVm.IsSetToPlay.Value)
-                    sliderVm.IsSetToPlay.Value = false;
+                if (!value && vm.IsSetToPlay.Value)
+                    vm.IsSetToPlay.Value = false;
             }
         }
 
-        View IGCView.View => rowGrid;
+        View IGCView.View => this;
     }
 }

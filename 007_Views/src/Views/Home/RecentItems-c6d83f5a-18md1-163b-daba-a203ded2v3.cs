@@ -14,7 +14,7 @@ namespace Views.Home
     #endregion
 
     [Serializable, CompilationMapping(SourceConstructFlags.ObjectType)]
-    internal class RecentItemsV:
+    internal partial class RecentItemsV:
       StackLayout,
       IDisposable
     {
@@ -58,7 +58,7 @@ namespace Views.Home
     }
 
     [System.Serializable, CompilationMapping(SourceConstructFlags.ObjectType)]
-    public class HomeView:
+    public partial class HomeView:
       StackLayout,
       IDisposable
     {

@@ -3,7 +3,7 @@ using Xamarin.Forms;
 
 namespace Views.IconV {
   [Serializable]
-  public class IconV : IDisposable {
+  public partial class IconV : IDisposable {
     internal Double size;
     internal FSUtils.SimpleCD cd;
     internal View view;

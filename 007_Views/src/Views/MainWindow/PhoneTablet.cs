@@ -47,7 +47,7 @@ namespace Views.MainWindow {
       }
     }
     [Serializable]
-    internal class TabBar : IDisposable {
+    internal partial class TabBar : IDisposable {
       internal Grid grid; internal SimpleCD subscriptions;
       void IDisposable.Dispose () { subscriptions.Dispose (); }
     }
@@ -90,7 +90,7 @@ namespace Views.MainWindow {
         // star column per item. For example, 4 items at scaling 2 give a 100-unit back column and
         // four equal tabs. An empty list leaves only the back column.
         XamarinHelpers.SetColumnDefinitions (this.@this.grid,
-          FSharpList<GridLength>.Cons (new GridLength (50d * DevicePlatform.scaling), FSUtils.List.create<GridLength> (mis.Length, GridLength.Star)));
+          FSharpList<GridLength>.Cons (new GridLength (50d * DevicePlatform.Ϟ), FSUtils.List.create<GridLength> (mis.Length, GridLength.Star)));
         backB.IsEnabled = backEnabled;
         // The back button goes in column 0 and the tabs follow in list order, matching the column
         // list above.
@@ -108,7 +108,7 @@ namespace Views.MainWindow {
       internal static readonly PairBuilder Instance = new PairBuilder ();
     }
     [Serializable]
-    public class TabbedPage : IDisposable {
+    public partial class TabbedPage : IDisposable {
       internal ContentPage page; internal SimpleCD subscriptions;
       public ContentPage View { get { return this.page; } }
       void IDisposable.Dispose () { subscriptions.Dispose (); }

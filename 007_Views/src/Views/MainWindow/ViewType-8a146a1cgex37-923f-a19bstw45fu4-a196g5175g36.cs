@@ -238,7 +238,7 @@ namespace Views.MainWindow
         return that != null && this.Equals(that);
       }
       
-      [Serializable, SpecialName, DebuggerTypeProxy(typeof(ViewType.FixedPanelDebugView)), DebuggerDisplay("{__DebugDisplay(),nq}")]
+      [Serializable, SpecialName, DebuggerDisplay("{__DebugDisplay(),nq}")]
       public class FixedPanel: ViewType
       {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -259,7 +259,7 @@ namespace Views.MainWindow
         }
       }
       
-      [Serializable, SpecialName, DebuggerTypeProxy(typeof(ViewType.ScrollingPanelDebugView)), DebuggerDisplay("{__DebugDisplay(),nq}")]
+      [Serializable, SpecialName, DebuggerDisplay("{__DebugDisplay(),nq}")]
       public class ScrollingPanel: ViewType
       {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -280,7 +280,7 @@ namespace Views.MainWindow
         }
       }
       
-      [Serializable, SpecialName, DebuggerTypeProxy(typeof(ViewType.ActionPanelDebugView)), DebuggerDisplay("{__DebugDisplay(),nq}")]
+      [Serializable, SpecialName, DebuggerDisplay("{__DebugDisplay(),nq}")]
       public class ActionPanel: ViewType
       {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -301,7 +301,7 @@ namespace Views.MainWindow
         }
       }
       
-      [Serializable, SpecialName, DebuggerTypeProxy(typeof(ViewType.NotFoundDebugView)), DebuggerDisplay("{__DebugDisplay(),nq}")]
+      [Serializable, SpecialName, DebuggerDisplay("{__DebugDisplay(),nq}")]
       public class NotFound: ViewType
       {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -322,7 +322,7 @@ namespace Views.MainWindow
         }
       }
       
-      [Serializable, SpecialName, DebuggerTypeProxy(typeof(ViewType.PermissionDeniedDebugView)), DebuggerDisplay("{__DebugDisplay(),nq}")]
+      [Serializable, SpecialName, DebuggerDisplay("{__DebugDisplay(),nq}")]
       public class PermissionDenied: ViewType
       {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -341,7 +341,7 @@ namespace Views.MainWindow
     }
 
     [Serializable, CompilationMapping(SourceConstructFlags.ObjectType)]
-    public class RefreshingView:
+    public partial class RefreshingView:
       IMainView
     {
       
@@ -386,7 +386,7 @@ namespace Views.MainWindow
     }
 
     [Serializable, CompilationMapping(SourceConstructFlags.ObjectType)]
-    public class NonRefreshingView:
+    public partial class NonRefreshingView:
       IMainView
     {
       
@@ -416,7 +416,7 @@ namespace Views.MainWindow
     }
 
     [Serializable, CompilationMapping(SourceConstructFlags.ObjectType)]
-    internal class MainWindowV:
+    internal partial class MainWindowV:
       IDisposable
     {
       

@@ -9,19 +9,18 @@ using Controls.List;
 using Views.BasicViewsAndStyling;
 using Model.UsersAndInstitutions;
 using Microsoft.FSharp.Collections;
-using Views.BasicViewsAndStyling.SizedButton;
+using static Views.BasicViewsAndStyling.SizedButton;
 using static Views.XamarinHelpers;
-using Views.BasicViewsAndStyling.Entries;
+using static Views.BasicViewsAndStyling.Entries;
 using Model;
 using ViewModel.Members;
 using Microsoft.FSharp.Control;
 using System.Linq;
-using FSUtils = Models.FSharpUtils.Useful;
 
 namespace Views.Members
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class ClassMembersV : ContentView
+    public partial class ClassMembersV
     {
         /// <summary>
         /// Owns the subscription and every card created. Old cards from earlier refreshes stay here
@@ -34,8 +33,7 @@ namespace Views.Members
             InitializeComponent();
 
             //**Add subscriptions here for gjallarhorn**//
-            Subscriptions.Add(vm.SelectedMembersUsersAndInstitutionalStatus
-                .And(vm.OtherMembersUsersAndInstitutionalStatus)
+            Subscriptions.Add(vm.FilteredUsers
                 .SubscribeOnUI(tupledArg => {
                     var members = tupledArg.Item1;
                     var otherMembers = tupledArg.Item2;

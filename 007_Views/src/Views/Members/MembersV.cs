@@ -10,31 +10,30 @@ using Controls.List;
 using Views.BasicViewsAndStyling;
 using Model.UsersAndInstitutions;
 using Microsoft.FSharp.Collections;
-using Views.BasicViewsAndStyling.SizedButton;
+using static Views.BasicViewsAndStyling.SizedButton;
 using static Views.XamarinHelpers;
-using Views.BasicViewsAndStyling.Entries;
+using static Views.BasicViewsAndStyling.Entries;
 using Model;
 using ViewModel.Members;
 using Microsoft.FSharp.Control;
-using Views.BasicViewsAndStyling.Pickers;
-using FSUtils = Models.FSharpUtils.Useful;
+using static Views.BasicViewsAndStyling.Pickers;
 
 namespace Views.Members
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class MembersV : ContentView
+    public partial class MembersV
     {
         /// <summary>
         /// Holds the selection, search string and class filter that this view reads and writes.
         /// </summary>
-        readonly ViewModel.Members.MembersVM vm;
+        readonly ViewModel.Members.MembersAdminVM vm;
         readonly DisplayAlert displayAlert;
         /// <summary>
         /// Gets every subscription and every rendered card, so they can all be disposed together.
         /// </summary>
         readonly FSUtils.SimpleCD Subscriptions = new FSUtils.SimpleCD();
 
-        public MembersV(ViewModel.Members.MembersVM vm, DisplayAlert displayAlert)
+        public MembersV(ViewModel.Members.MembersAdminVM vm, DisplayAlert displayAlert)
         {
             InitializeComponent();
             this.vm = vm;
@@ -46,7 +45,7 @@ namespace Views.Members
             selectAllB.onClick(() => vm.ToggleAll());
 
             //**Add subscriptions here for gjallarhorn**//
-            Subscriptions.Add(vm.AllUsers.SubscribeOnUI(cs => {
+            Subscriptions.Add(vm.AllClasses.SubscribeOnUI(cs => {
                 setupPicker(cs);
             }));
 
@@ -58,7 +57,7 @@ namespace Views.Members
             // Rebuilds every card whenever the filtered member list changes. Cards are added to
             // Subscriptions and are never removed, so old cards stay held until the view is
             // disposed.
-            Subscriptions.Add(vm.SelectedUsersAndInstitutionalStatus.SubscribeOnUI(members => {
+            Subscriptions.Add(vm.FilteredUsersByClass.SubscribeOnUI(members => {
                 // Select is lazy. Cards are created only when setChildrenFromSeq enumerates the
                 // sequence.
                 var listMembers = members.Select(user => {
@@ -75,7 +74,7 @@ namespace Views.Members
                     });
                     var cardType = Views.Members.MemberCardType.NewWithSelection(
                         vm.SelectedMembers,
-                        b => vm.SelectDeselectMember(user.Item1, b)
+                        FuncConvert.FromAction<bool>(b => vm.SelectDeselectMember(user.Item1, b))
                     );
                     var card = new Members.MembersCard(user.Item1, user.Item2.Role, infoB, cardType);
 

@@ -4,17 +4,12 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using static Views.XamarinHelpers;
 using Microsoft.FSharp.Collections;
-using Models.FSharpHelpers;
-using FSUtils = Models.FSharpUtils.Useful;
-using Gjallarhorn.Bindable;
-using Controls;
 using Microsoft.FSharp.Core;
 using Views.BasicViewsAndStyling;
 using Model.UsersAndInstitutions;
 using Model;
 using ViewModel.Members;
-using Views.BasicViewsAndStyling.Pickers;
-using Controls.Picker;
+using static Views.BasicViewsAndStyling.Pickers;
 using System.Linq;
 using Xamarin.Forms.Xaml;
 using Microsoft.FSharp.Control;
@@ -22,9 +17,9 @@ using Microsoft.FSharp.Control;
 namespace Views.Members
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]
-	public partial class UserDetailsPopup : Rg.Plugins.Popup.Pages.PopupPage
+	public partial class UserDetailsPopup
 	{
-        readonly MembersVM vm;
+        readonly MembersAdminVM vm;
         readonly DisplayAlert displayAlert;
         /// <summary>
         /// Index of the role the member held when the popup opened. The picker is reset to it on
@@ -32,7 +27,7 @@ namespace Views.Members
         /// </summary>
         readonly int rolePos;
 
-        public UserDetailsPopup (MembersVM vm, User user, Model.UsersAndInstitutions.Role currentRole, DisplayAlert displayAlert)
+        public UserDetailsPopup (MembersAdminVM vm, User user, Model.UsersAndInstitutions.Role currentRole, DisplayAlert displayAlert)
 		{
 			InitializeComponent ();
             this.vm = vm;

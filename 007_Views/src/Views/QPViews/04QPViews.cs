@@ -76,12 +76,12 @@ namespace Views.QPViews
                 var removeLabel = new Views.BasicViewsAndStyling.AddRemoveLabel();
                 removeLabel.Text = "\uF146";
                 var rowStack = new StackLayout();
-                XamarinHelpers.bjt(rowStack, FSharpList<View>.Cons(row, FSharpList<View>.Cons(removeLabel, FSharpList<View>.Empty)));
+                XamarinHelpers.AddChildren(rowStack, FSharpList<View>.Cons(row, FSharpList<View>.Cons(removeLabel, FSharpList<View>.Empty)));
                 rowStack.Orientation = StackOrientation.Horizontal;
                 // The remove action gets this set, the row and its wrapper, so it can take the row
                 // out of both the screen and inputViews.
                 FSharpFunc<Unit, Unit> removeAction = new QuestionViews.QuestionViewBuilders.RemoveInputAction<TRow, TTex>(this, row, rowStack);
-                XamarinHelpers.bjv(removeLabel, removeAction);
+                XamarinHelpers.AddTapGesture(removeLabel, removeAction);
                 activeInputS.Children.Add(rowStack);
             }
             // inputViews keeps rows in insertion order and holds only the rows themselves, never

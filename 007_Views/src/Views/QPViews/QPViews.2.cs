@@ -1,7 +1,7 @@
 using System;
 using Xamarin.Forms;
-using static ViewModel.Typesetting;
-using static FSUtils;
+using ViewModel.Typesetting;
+using FSUtils;
 using Microsoft.FSharp.Core;
 
 namespace Views.QPViews

@@ -7,30 +7,17 @@ using Xamarin.Forms.Internals;
 using FSUtils;
 
 using Gjallarhorn;
-using Gjallarhorn.Bindable;
-using Gjallarhorn.Helpers;
-using Gjallarhorn.XamarinForms;
-using Gjallarhorn.XamarinForms.BoundViews;
 
-using static Gjallarhorn.XamarinForms.Bind;
-using static Gjallarhorn.BoundStruct;
-using static Gjallarhorn.Validation;
 
 using System.Drawing;
 using SkiaSharp;
 
-using TeXBB;
-using TeXBB.XamDrawing;
 using static FSUtils.Helpers;
-using static Gjallarhorn.Bindable.View;
 using Views.BasicViewsAndStyling;
 
-using str = Strings.Question.RQuestionL;
 using BaseViews = Views.BasicViewsAndStyling;
-using TeXBB.Layout;
-using Views.BasicViewsAndStyling.Entries;
+using static Views.BasicViewsAndStyling.Entries;
 using EduTypes;
-using Views.BasicViewsAndStyling.Buttons;
 using Questions;
 using Views.QPViews;
 using static Microsoft.FSharp.Core.FSharpResult<int, string>;
@@ -41,7 +28,7 @@ namespace Views.QPViews {
 		internal FSharpList<BaseViews.Entries.MediumLarge> entries;
 		public FSharpResult<FSharpList<FloatProperties>, QPAnsError> GetAns() {
 			// Entry texts are passed in list order. getAns turns them into values or a QPAnsError.
-			return ViewModel.Question.CoordsVM.getAns(ListModule.Map(FSharpFunc<BaseViews.Entries.MediumLarge, string>.FromConverter(i => i.entry.Text), entries));
+			return ViewModel.Question.CoordsVM.getAns(ListModule.Map(FSharpFunc<BaseViews.Entries.MediumLarge, string>.FromConverter(i => i.Text), entries));
 		}
 		void IDisposable.Dispose() { }
 	}
@@ -89,7 +76,7 @@ namespace Views.Question {
 				// Each editable refresh builds a new part and adds it to disposables. Earlier
 				// parts stay there until this view is disposed.
 				QuestionPart part = new QuestionPart(viewModel.PrevAnsWithEvals.Value, null, question, context, null);
-				part.Margin = new Thickness(0, 6 * DevicePlatform.u, 0, 0);
+				part.Margin = new Thickness(0, 6 * DevicePlatform.Ϟ, 0, 0);
 				disposables.Add(part);
 				uiqpOpt = FSharpOption<QuestionPart>.Some(part);
 			} else {
@@ -131,7 +118,7 @@ namespace Views.RandomQuestion {
 						Text = "You have completed the condition, but click here to try another variant:"
 					};
 					View getQButton = new BaseViews.RoundButton.Add().With(v => XamarinHelpers.AddButtonClick(v, getNewQ));
-					return new StackLayout() { Orientation = StackOrientation.Horizontal }.With(sl => XamarinHelpers.setter(sl, ListModule.OfArray(new View[] { completedLabel, getQButton })));
+					return new StackLayout() { Orientation = StackOrientation.Horizontal }.With(sl => XamarinHelpers.SetChildren(sl, ListModule.OfArray(new View[] { completedLabel, getQButton })));
 				} else {
 					return null;
 				}
@@ -159,7 +146,7 @@ namespace Views.RandomQuestion {
 		public View View {
 			get {
 				StackLayout result = new StackLayout () { Spacing = 0 };
-				XamarinHelpers.setter(result, ListModule.OfArray(new View [] {progressView, stackLayout, todoV.contentView, errorV}));
+				XamarinHelpers.SetChildren(result, ListModule.OfArray(new View [] {progressView, stackLayout, todoV.contentView, errorV}));
 				return result;
 			}
 		}

@@ -1,8 +1,8 @@
 using System;
-using static FSUtils;
+using FSUtils;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using static ViewModel.Typesetting;
+using ViewModel.Typesetting;
 using Xamarin.Forms;
 
 namespace Views.Question

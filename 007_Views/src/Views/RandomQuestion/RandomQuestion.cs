@@ -1,6 +1,6 @@
 using System;
 using Xamarin.Forms;
-using static FSUtils;
+using FSUtils;
 
 namespace Views.RandomQuestion{
     [Serializable]

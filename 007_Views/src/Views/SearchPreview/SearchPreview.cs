@@ -7,7 +7,7 @@ namespace Views.SearchPreview {
   /// Views here are released through their explicit IDisposable; Dispose must be reached through
   /// the interface, such as a using block or a cast, and never runs on its own.
   /// </summary>
-  public class BulletView : StackLayout, IDisposable {
+  public partial class BulletView : StackLayout, IDisposable {
     internal FSUtils.SimpleCD cd;
 
     void IDisposable.Dispose() {
@@ -15,7 +15,7 @@ namespace Views.SearchPreview {
     }
   }
 
-  public class QuestionPreview : StackLayout, IDisposable {
+  public partial class QuestionPreview : StackLayout, IDisposable {
     internal FSUtils.SimpleCD cd;
 
     void IDisposable.Dispose() {
@@ -23,7 +23,7 @@ namespace Views.SearchPreview {
     }
   }
 
-  internal class DocumentContentsV : StackLayout, IDisposable {
+  internal partial class DocumentContentsV : StackLayout, IDisposable {
     internal FSUtils.SimpleCD cd;
 
     void IDisposable.Dispose() {
@@ -32,7 +32,7 @@ namespace Views.SearchPreview {
   }
 
   /// Preview for a specific document blk guid.
-  internal class DocumentPreview : StackLayout, IDisposable {
+  internal partial class DocumentPreview : StackLayout, IDisposable {
     internal FSUtils.SimpleCD cd;
 
     void IDisposable.Dispose() {
@@ -40,7 +40,7 @@ namespace Views.SearchPreview {
     }
   }
 
-  public class FolderPreview : StackLayout, IDisposable {
+  public partial class FolderPreview : StackLayout, IDisposable {
     /// <summary>
     /// Unlike the other views, this one holds a ConcurrentCD rather than a SimpleCD.
     /// </summary>
@@ -55,7 +55,7 @@ namespace Views.SearchPreview {
   /// Holds its scroll view in sv instead of being a layout, so the caller places sv and disposes
   /// this wrapper.
   /// </summary>
-  public class SearchResultView : IDisposable {
+  public partial class SearchResultView : IDisposable {
     internal ScrollView sv;
     internal FSUtils.SimpleCD cd;
 
@@ -64,7 +64,7 @@ namespace Views.SearchPreview {
     }
   }
 
-  public class SearchResultPreview : IDisposable {
+  public partial class SearchResultPreview : IDisposable {
     internal StackLayout sl;
     internal FSUtils.SimpleCD cd;
 

@@ -5,7 +5,7 @@ using static Views.BasicViewsAndStyling.Labels;
 namespace Views.SearchPreview
 {
     [Serializable]
-    internal class TestItemsPreview : StackLayout, IDisposable
+    internal partial class TestItemsPreview : StackLayout, IDisposable
     {
         internal FSUtils.SimpleCD disposables;
         void IDisposable.Dispose()

@@ -2,16 +2,10 @@ using System;
 using System.Collections.Immutable;
 using Microsoft.FSharp.Core;
 using Xamarin.Forms;
-using static Styles.ColorScheme;
-using static Card.Builder;
-using static Card.Builder.CardM;
-using static ViewInterfaces.ViewModelInterface;
 using Microsoft.FSharp.Collections;
 using Gjallarhorn;
-using static Gjallarhorn.Bindable.Observable;
 using static Microsoft.FSharp.Core.ExtraTopLevelOperators;
 using FSUtils;
-using FSUtils.Validation;
 using System.Collections.Concurrent;
 using Microsoft.FSharp.Control;
 using EduTypes;
@@ -32,7 +26,7 @@ namespace Views.SearchResults {
     /// Each read builds a new scroll view and adds it to cd, so every one built is disposed, and
     /// its loading cancelled, along with the page.
     /// </summary>
-    public ScrollView View {get{var sv = new LazyScrollView<Tuple<Int32,SearchResultItemVM>>(vm.IndexedSearchResultVMs,new QuestionViews.SearchResultItemBindings.SearchResultGeneratorInvoker(this)); var p = cd; p.Add(sv); return sv.scrollV;} }
+    public ScrollView View {get{var sv = new LazyScrollView<Tuple<Int32,SearchResultItemVM>>(System.Linq.Enumerable.ToArray(vm.IndexedSearchResultVMs),new QuestionViews.SearchResultItemBindings.SearchResultGeneratorInvoker(this)); var p = cd; p.Add(sv.cd); return sv.scrollV;} }
     /// <summary>
     /// The item view goes into cd and is disposed with the page. The staging callback exists only
     /// when setIsStaged is Some and is bound to this item's result.

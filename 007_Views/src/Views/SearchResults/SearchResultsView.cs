@@ -9,7 +9,7 @@ using FSUtils;
 namespace Views.SearchResults
 {
     [Serializable]
-    internal class SearchResultItemView : IDisposable
+    internal partial class SearchResultItemView : IDisposable
     {
         internal ViewModel.SearchResultItem.SearchResultItemVM ItemViewModel;
 
@@ -40,7 +40,7 @@ namespace Views.SearchResults
     }
 
     [Serializable]
-    public class SearchResultsView : StackLayout, IDisposable
+    public partial class SearchResultsView : StackLayout, IDisposable
     {
         internal ViewModel.Search.SearchResultsVM ResultsViewModel;
 

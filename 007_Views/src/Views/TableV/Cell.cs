@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Immutable;
 using System.Collections.Generic;
-using TeXEditor;
 using FSUtils;
 using Xamarin;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ViewModel;
-using XamarinHelpers;
+using static Views.XamarinHelpers;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Collections;
@@ -18,8 +17,6 @@ using Views.TexView;
 using Views.FormulaInput;
 using Views.GraphControlsV;
 using Gjallarhorn;
-using Gjallarhorn.Bindable;
-using ContainersAndMutability;
 
 namespace Views.TableV
 {

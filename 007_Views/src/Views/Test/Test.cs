@@ -1,5 +1,5 @@
 using System;
-using static FSUtils;
+using FSUtils;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Control;
 using Xamarin.Forms;

@@ -13,7 +13,7 @@ using ViewModel.Typesetting;
 
 namespace Views.TexView {
   [Serializable]
-  public class TexView : IDisposable {
+  public partial class TexView : IDisposable {
     internal SimpleCD cd;
     internal SKCanvasView skv;
     internal ParagraphRendererVM vm;
@@ -44,7 +44,7 @@ namespace Views.TexView {
     }
   }
   [Serializable]
-  public class UpdatingTexView : IDisposable {
+  public partial class UpdatingTexView : IDisposable {
     internal Double uniformMargin;
     internal SimpleCD cd;
     internal TexView tv;

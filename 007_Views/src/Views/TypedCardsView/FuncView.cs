@@ -5,7 +5,7 @@ namespace Views.TypedCardsView
    
    [global::System.Serializable]
    [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
-   internal class FuncView<T> : global::Xamarin.Forms.ContentView
+   internal partial class FuncView<T> : global::Xamarin.Forms.ContentView
    {
      /// <summary>
      /// Builds the view shown for a value of type T.

@@ -22,7 +22,7 @@ namespace o.z
       SwitchToUiContext = switchToUi;
       global::FSUtils.DisposableTimer timer;
       // A single timer created when this class is first used and shared for its whole lifetime.
-      timer = (new global::FSUtils.DisposableTimer(global::Views.XamarinHelpers.DisposableTimer.axu.bkq));
+      timer = (new global::FSUtils.DisposableTimer(global::Views.XamarinHelpers.DisposableTimer.DisposableTimerFactory.FactoryInstance));
       UiTimer = timer;
     }
   }
