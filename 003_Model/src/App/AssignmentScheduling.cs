@@ -70,8 +70,8 @@ namespace App {
             /// urgency.
             /// </summary>
             public override Tuple<TestAssignment, Tuple<int, double>> Invoke(AssignmentWithStartTime taws) {
-                var assignment = taws.ta;
-                var settings = taws.ta.assignmentSettings;
+                var assignment = taws.Assignment;
+                var settings = taws.Assignment.assignmentSettings;
                 Tuple<int, double> remaining;
                 // An exam ends at whichever comes first: its window end, or the student's start
                 // plus the exam length.

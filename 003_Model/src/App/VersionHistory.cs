@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 using Microsoft.FSharp.Collections;
-using AppVersions;
+using static AppVersions;
 
 namespace App
 {

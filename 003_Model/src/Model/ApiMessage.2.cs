@@ -8,7 +8,7 @@ using Model.Activity;
 using Questions;
 using Microsoft.FSharp.Core;
 using Model.UsersAndInstitutions;
-using Subscriptions;
+using static Model.Subscriptions;
 
 namespace Model
 {

@@ -8,7 +8,7 @@ using Model.Activity;
 using Model.UsersAndInstitutions;
 using EduTypes;
 using Questions;
-using Subscriptions;
+using static Model.Subscriptions;
 
 namespace Model
 {

@@ -6,7 +6,7 @@ using System.Collections.Immutable;
 using Model.Activity;
 using Microsoft.FSharp.Core;
 using Model.UsersAndInstitutions;
-using Subscriptions;
+using static Model.Subscriptions;
 
 
 namespace Model {

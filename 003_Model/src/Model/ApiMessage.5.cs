@@ -144,16 +144,16 @@ public static partial class ApiMessage {
     [global::System.Diagnostics.DebuggerDisplayAttribute("{__DebugDisplay(),nq}")]
     public class OwnedAccesses : ApiMessage.Response {
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-      internal readonly global::Subscriptions.OwnedAccess[] item;
+      internal readonly global::Model.Subscriptions.OwnedAccess[] item;
       
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-      internal OwnedAccesses(global::Subscriptions.OwnedAccess[] item) : base(15) {
+      internal OwnedAccesses(global::Model.Subscriptions.OwnedAccess[] item) : base(15) {
         this.item = item;
       }
       
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
       [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 15, 0)]
-      public global::Subscriptions.OwnedAccess[] Item { [global::System.Diagnostics.DebuggerNonUserCodeAttribute] get {
+      public global::Model.Subscriptions.OwnedAccess[] Item { [global::System.Diagnostics.DebuggerNonUserCodeAttribute] get {
           return this.item;
       } }
     }
@@ -166,16 +166,16 @@ public static partial class ApiMessage {
     [global::System.Diagnostics.DebuggerDisplayAttribute("{__DebugDisplay(),nq}")]
     public class PurchasableSubscriptions : ApiMessage.Response {
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-      internal readonly global::Subscriptions.PurchasableSubscription[] item;
+      internal readonly global::Model.Subscriptions.PurchasableSubscription[] item;
       
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-      internal PurchasableSubscriptions(global::Subscriptions.PurchasableSubscription[] item) : base(16) {
+      internal PurchasableSubscriptions(global::Model.Subscriptions.PurchasableSubscription[] item) : base(16) {
         this.item = item;
       }
       
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
       [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 16, 0)]
-      public global::Subscriptions.PurchasableSubscription[] Item { [global::System.Diagnostics.DebuggerNonUserCodeAttribute] get {
+      public global::Model.Subscriptions.PurchasableSubscription[] Item { [global::System.Diagnostics.DebuggerNonUserCodeAttribute] get {
           return this.item;
       } }
     }

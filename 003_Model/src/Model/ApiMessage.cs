@@ -7,7 +7,7 @@ using System.Collections.Immutable;
 using FSUtils;
 using Model.UsersAndInstitutions;
 using Questions;
-using Subscriptions;
+using static Model.Subscriptions;
 
 namespace Model
 {

@@ -181,7 +181,7 @@ namespace Model
         [Serializable]
         [RequireQualifiedAccess]
         [CompilationMapping(SourceConstructFlags.SumType)]
-        public sealed class NonAuthenticatedMessage : IEquatable<NonAuthenticatedMessage>, IStructuralEquatable, IComparable<NonAuthenticatedMessage>, IComparable, IStructuralComparable
+        public sealed partial class NonAuthenticatedMessage : IEquatable<NonAuthenticatedMessage>, IStructuralEquatable, IComparable<NonAuthenticatedMessage>, IComparable, IStructuralComparable
         {
             internal readonly Version _appVersion;
 

@@ -700,7 +700,7 @@ namespace Model
     }
 
     [Serializable]
-    public class PurchasableSubscriptionCommonInfo
+    public partial class PurchasableSubscriptionCommonInfo
     {
       internal SubscriptionPeriod subPeriod;
       internal decimal localizedPrice;
@@ -990,7 +990,7 @@ namespace Model
     }
 
     [Serializable]
-    public class InAppReceipt
+    public partial class InAppReceipt
     {
       internal string transactionId;
       internal string signedData;
@@ -1000,7 +1000,7 @@ namespace Model
     }
 
     [Serializable]
-    public class SavedInAppBillingPendingPurchase
+    public partial class SavedInAppBillingPendingPurchase
     {
       internal string purchaseToken;
       internal string productId;

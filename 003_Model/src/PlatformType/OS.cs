@@ -14,6 +14,9 @@ namespace PlatformType
         Droid = 2,
         Mac = 3,
         WPFPreview = 4,
+        CrossPlatform = 5,
+        Unknown = 6,
+        iOS = IOS, Android = Droid, macOS = Mac, WPF = WPFPreview, packedWindows = UWP,
 
     }
 

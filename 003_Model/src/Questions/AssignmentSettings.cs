@@ -150,7 +150,7 @@ namespace Questions
             {
                 AssignmentDueSettings due = assignment._due.Value;
                 return FSharpFunc<QorSampledRQLAttempt, bool>.FromConverter(
-                    a => LanguagePrimitives.GenericGreaterThan(due.due, a.settings.submitTime));
+                    a => LanguagePrimitives.GenericGreaterThan(due.due, a.Timestamp));
             }
             return FSharpFunc<QorSampledRQLAttempt, bool>.FromConverter(_ => true);
         }

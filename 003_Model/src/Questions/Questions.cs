@@ -9,7 +9,7 @@ namespace Questions
 {
     [Serializable]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
-    public class AssignmentDueSettings
+    public partial class AssignmentDueSettings
     {
         internal Instant due;
 
@@ -27,7 +27,7 @@ namespace Questions
 
     [Serializable]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
-    public class ExamSettings
+    public partial class ExamSettings
     {
         internal Instant startTime;
 
@@ -38,7 +38,7 @@ namespace Questions
 
     [Serializable]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
-    public class TestAssignment
+    public partial class TestAssignment
     {
         internal Instant timeAssigned;
 

@@ -79,7 +79,7 @@ namespace Serialization
                         CBORObject.FromObject((int)QPAnsEnum.Order),
                         Core.σFromArray(OrderItemEncoder.Instance, order.Item)
                     });
-                case QPAns.FloatMatrixAnswer matFl:
+                case QPAns.MatFl matFl:
                     return CBORObject.FromObject(new[]
                     {
                         CBORObject.FromObject((int)QPAnsEnum.MatFl),
@@ -109,7 +109,7 @@ namespace Serialization
                         CBORObject.FromObject((int)QPAnsEnum.Map),
                         Core.σFromRow<(char, double)>(CharDoubleEncoder.Instance, map.Item)
                     });
-                case QPAns.FormulaAnswer fa:
+                case QPAns.Fa fa:
                     return CBORObject.FromObject(new[]
                     {
                         CBORObject.FromObject((int)QPAnsEnum.Fa),
@@ -148,7 +148,7 @@ namespace Serialization
                         CBORObject.FromObject((int)QPAnsEnum.Int),
                         CBORObject.FromObject(i.Item)
                     });
-                case QPAns.FloatAnswer fl:
+                case QPAns.Fl fl:
                     return CBORObject.FromObject(new[]
                     {
                         CBORObject.FromObject((int)QPAnsEnum.Fl),

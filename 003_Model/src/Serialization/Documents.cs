@@ -11,7 +11,7 @@ using PeterO.Cbor;
 
 using EduTypes;
 using Questions;
-using EduTypesRecords;
+using static Serialization.EduTypesRecords;
 
 namespace Serialization {
     public static partial class Documents {
@@ -33,55 +33,55 @@ namespace Serialization {
 
     // DE -----------------------------------------------------------------------------------------
 
-    internal static CBORObject σDE(bool storeQuestionsByCode, Document.DE d) => 
+    internal static CBORObject σDE(bool storeQuestionsByCode, Document.DocumentElement d) => 
         d switch {
             _ when d.IsEmpty => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject(0) }),
-            Document.DE.VerticalSpacing dve => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (1), CBORObject.FromObject(dve.Item) }),
-            Document.DE.TeX dtex => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (2), CBORObject.FromObject(dtex.tex) }),
-            Document.DE.FT dft => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (27), Mathematics.σFT(dft.Item) }),
-            Document.DE.Quote q => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (23), CBORObject.FromObject(q.quote), Core.σOpt(Fn((string s) => CBORObject.FromObject(s)), q.reference) }),
-            Document.DE.Insight q => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (24), CBORObject.FromObject(q.tex) }),
-            Document.DE.ѪDefinition ed => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject(3), CBORObject.FromObject(ed.tex),
+            Document.DocumentElement.VerticalSpacing dve => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (1), CBORObject.FromObject(dve.Item) }),
+            Document.DocumentElement.TeX dtex => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (2), CBORObject.FromObject(dtex.tex) }),
+            Document.DocumentElement.FT dft => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (27), Mathematics.σFT(dft.Item) }),
+            Document.DocumentElement.Quote q => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (23), CBORObject.FromObject(q.quote), Core.σOpt(Fn((string s) => CBORObject.FromObject(s)), q.reference) }),
+            Document.DocumentElement.Insight q => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (24), CBORObject.FromObject(q.tex) }),
+            Document.DocumentElement.ѪDefinition ed => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject(3), CBORObject.FromObject(ed.tex),
                                                                                     Core.σOpt(Fn((string s) => CBORObject.FromObject(s)), ed.title) }),
-            Document.DE.ѪResult ed => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (5), CBORObject.FromObject(ed.tex),
+            Document.DocumentElement.ѪResult ed => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (5), CBORObject.FromObject(ed.tex),
                                                                                     Core.σOpt(Fn((string s) => CBORObject.FromObject(s)), ed.title) }),
-            Document.DE.ѪMethod ed => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (29), σDE(storeQuestionsByCode, ed.de),
+            Document.DocumentElement.ѪMethod ed => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (29), σDE(storeQuestionsByCode, ed.de),
                                                                                     Core.σOpt(Fn((string s) => CBORObject.FromObject(s)), ed.title) }),
-            Document.DE.Warning w => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (25), CBORObject.FromObject(w.tex) }),
-            Document.DE.Tip w => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (26), CBORObject.FromObject(w.tex) }),
-            Document.DE.Table dt => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (8), Tables.σTable(dt.Item) }),
-            Document.DE.Graph dg => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (9), Graphs.σGraph(dg.Item) }),
-            Document.DE.Question dq => storeQuestionsByCode
+            Document.DocumentElement.Warning w => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (25), CBORObject.FromObject(w.tex) }),
+            Document.DocumentElement.Tip w => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (26), CBORObject.FromObject(w.tex) }),
+            Document.DocumentElement.Table dt => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (8), Tables.σTable(dt.Item) }),
+            Document.DocumentElement.Graph dg => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (9), Graphs.σGraph(dg.Item) }),
+            Document.DocumentElement.Question dq => storeQuestionsByCode
                                         ? CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (10), CBORObject.FromObject(dq.Item1.Code),
                                                                                         CBORObject.FromObject(dq.completeToContinue) })
                                         : CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (20), Questions.σQuestion(dq.Item1), 
                                                                                         CBORObject.FromObject(dq.completeToContinue) }),
-            Document.DE.RQL dq => storeQuestionsByCode
+            Document.DocumentElement.RQL dq => storeQuestionsByCode
                                         ? CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject(11), CBORObject.FromObject(dq.Item1.Code),
                                                                                         CBORObject.FromObject(dq.completeToContinue) })
                                         : CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject(21), RandomQuestions.σRQL(dq.Item1), 
                                                                                         CBORObject.FromObject(dq.completeToContinue) }),
-            Document.DE.QuestionByCodeInternal dq => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject(10), CBORObject.FromObject(dq.code),
+            Document.DocumentElement.QuestionByCodeInternal dq => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject(10), CBORObject.FromObject(dq.code),
                                                                                                 CBORObject.FromObject(dq.completeToContinue) }),
-            Document.DE.RQLByCodeInternal dq => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject(11), CBORObject.FromObject(dq.code),
+            Document.DocumentElement.RQLByCodeInternal dq => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject(11), CBORObject.FromObject(dq.code),
                                                                                          CBORObject.FromObject(dq.completeToContinue) }),
-            Document.DE.GPanel gp => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (12), GPanels.σGPanel(gp.Item) }),
-            Document.DE.Image gi => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (13), Images.σImage(gi.Item1),
+            Document.DocumentElement.GPanel gp => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (12), GPanels.σGPanel(gp.Item) }),
+            Document.DocumentElement.Image gi => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject (13), Images.σImage(gi.Item1),
                                                                                 Core.σOpt(Fn((double f) => CBORObject.FromObject(f)), gi.maxWidth) }),
-            Document.DE.ѪExample v => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject(14), σDE(storeQuestionsByCode, v.Item1), CBORObject.FromObject(v.plural) }),
-            Document.DE.Seq s => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject(15), Core.σFromList(Fn((Document.DE a) => σDE(storeQuestionsByCode, a)), s.Item) }),
-            Document.DE.ѪProofDE p => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject(7), σDE(storeQuestionsByCode, p.Item1), CBORObject.FromObject(p.initShown) }),
-            Document.DE.SizedColumns s => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject(16), CBORObject.FromObject((from x in s.Item
+            Document.DocumentElement.ѪExample v => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject(14), σDE(storeQuestionsByCode, v.Item1), CBORObject.FromObject(v.plural) }),
+            Document.DocumentElement.Seq s => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject(15), Core.σFromList(Fn((Document.DocumentElement a) => σDE(storeQuestionsByCode, a)), s.Item) }),
+            Document.DocumentElement.ѪProofDE p => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject(7), σDE(storeQuestionsByCode, p.Item1), CBORObject.FromObject(p.initShown) }),
+            Document.DocumentElement.SizedColumns s => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject(16), CBORObject.FromObject((from x in s.Item
                                                                                                                      select CBORObject.FromObject(new CBORObject[] { σCW(x.Item1), σDE(storeQuestionsByCode, x.Item2) })).ToArray()) }),
-            Document.DE.List l => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject(17), CBORObject.FromObject((int)l.Item1), Core.σFromList(Fn((Document.DE a) => σDE(storeQuestionsByCode, a)), l.Item2) }),
-            Document.DE.TheoryExample l => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject(18), CBORObject.FromObject((from x in l.Item
+            Document.DocumentElement.List l => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject(17), CBORObject.FromObject((int)l.Item1), Core.σFromList(Fn((Document.DocumentElement a) => σDE(storeQuestionsByCode, a)), l.Item2) }),
+            Document.DocumentElement.TheoryExample l => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject(18), CBORObject.FromObject((from x in l.Item
                                                                                                                      select CBORObject.FromObject(new CBORObject[] { σDE(storeQuestionsByCode, x.Item1), σDE(storeQuestionsByCode, x.Item2) })).ToArray()) }),
-            Document.DE.ColoredTexBox ds => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject(4),
+            Document.DocumentElement.ColoredTexBox ds => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject(4),
                                                                                      CBORObject.FromObject(ds.tex),
                                                                                      CBORObject.FromObject(ds.texColour.ToArgb()),
                                                                                      CBORObject.FromObject(ds.backgroundColor.ToArgb()) }),
-            Document.DE.Reveal v => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject(19), σDE(storeQuestionsByCode, v.Item) }),
-            Document.DE.ContentLink v => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject(30), EduTypesRecords.Links.σLink(v.Item) })
+            Document.DocumentElement.Reveal v => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject(19), σDE(storeQuestionsByCode, v.Item) }),
+            Document.DocumentElement.ContentLink v => CBORObject.FromObject(new CBORObject[] { CBORObject.FromObject(30), EduTypesRecords.Links.σLink(v.Item) })
         };
 
     /// <summary>
@@ -92,39 +92,39 @@ namespace Serialization {
     /// ...ByCodeInternal element. They always decode to QuestionByCodeInternal or
     /// RQLByCodeInternal, never to Question or RQL. Any other tag throws MatchFailureException.
     /// </summary>
-    internal static Document.DE δDE(CBORObject a) => 
+    internal static Document.DocumentElement δDE(CBORObject a) => 
         a[0].AsInt32() switch {
-            0 => Document.DE.Empty,
-            1 => Document.DE.NewVerticalSpacing(a[1].AsDouble()),
-            2 => Document.DE.NewTeX(a[1].AsString()),
-            3 => Document.DE.NewѪDefinition(a[1].AsString(), Core.δOpt(Fn((CBORObject x) => x.AsString()), a[2])),
-            4 => Document.DE.NewColoredTexBox(a[1].AsString(), Color.FromArgb(a[2].AsInt32()), Color.FromArgb(a[3].AsInt32())),
-            5 => Document.DE.NewѪResult(a[1].AsString(), Core.δOpt(Fn((CBORObject x) => x.AsString()), a[2])),
-            6 => Document.DE.NewѪProofDE(Document.DE.NewTeX(a[1].AsString()), false),
-            7 => Document.DE.NewѪProofDE(δDE(a[1]), Microsoft.FSharp.Core.Operators.DefaultArg(Microsoft.FSharp.Core.OptionModule.Map(Fn((CBORObject cb) => cb.AsBoolean()), Core.auw(a, 2)), false)),
-            8 => Document.DE.NewTable(Tables.δTable(a[1])),
-            9 => Document.DE.NewGraph(Graphs.δGraph(a[1])),
-            10 => Document.DE.NewQuestionByCodeInternal(a[1].AsInt32(), a[2].AsBoolean()),
-            11 => Document.DE.NewRQLByCodeInternal(a[1].AsInt32(), a[2].AsBoolean()),
-            12 => Document.DE.NewGPanel(GPanels.δGPanel(a[1])),
-            13 => Document.DE.NewImage(Images.δImage(a[1]), Core.δOpt(Fn((CBORObject cb) => cb.AsDouble()), a[2])),
-            14 => Document.DE.NewѪExample(δDE(a[1]), Core.auw(a, 2)?.Value.AsBoolean() ?? false),
-            15 => Document.DE.NewSeq(Core.δToList(Fn((CBORObject x) => δDE(x)), a[1])),
-            16 => Document.DE.NewSizedColumns(Core.δToList(Fn((CBORObject ar) => new Tuple<Document.ColumnWidth, Document.DE>(δCW(ar[0]), δDE(ar[1]))), a[1])),
-            17 => Document.DE.NewList((Document.ListType)a[1].AsInt32(), Core.δToList(Fn((CBORObject ar) => δDE(ar)), a[2])),
-            18 => Document.DE.NewTheoryExample(Core.δToList(Fn((CBORObject ar) => new Tuple<Document.DE, Document.DE>(δDE(ar[0]), δDE(ar[1]))), a[1])),
-            19 => Document.DE.NewReveal(δDE(a[1])),
-            20 => Document.DE.NewQuestion(Questions.δQuestion(a[1]), a[2].AsBoolean()),
-            21 => Document.DE.NewRQL(RandomQuestions.δRQL(a[1]), a[2].AsBoolean()),
-            22 => Document.DE.NewContentLink(Link.NewSearchResult(EduTypesRecords.SearchResult.δSearchResult(a[1]))),
-            23 => Document.DE.NewQuote(a[1].AsString(), Core.δOpt(Fn((CBORObject cb) => cb.AsString()), a[2])),
-            24 => Document.DE.NewInsight(a[1].AsString()),
-            25 => Document.DE.NewWarning(a[1].AsString()),
-            26 => Document.DE.NewTip(a[1].AsString()),
-            27 => Document.DE.NewFT(Mathematics.δFT(a[1])),
-            28 => Document.DE.NewѪMethod(Document.DE.NewTeX(a[1].AsString()), Core.δOpt(Fn((CBORObject cb) => cb.AsString()), a[2])),
-            29 => Document.DE.NewѪMethod(δDE(a[1]), Core.δOpt(Fn((CBORObject cb) => cb.AsString()), a[2])),
-            30 => Document.DE.NewContentLink(EduTypesRecords.Links.δLink(a[1])),
+            0 => Document.DocumentElement.Empty,
+            1 => Document.DocumentElement.NewVerticalSpacing(a[1].AsDouble()),
+            2 => Document.DocumentElement.NewTeX(a[1].AsString()),
+            3 => Document.DocumentElement.NewѪDefinition(a[1].AsString(), Core.δOpt(Fn((CBORObject x) => x.AsString()), a[2])),
+            4 => Document.DocumentElement.NewColoredTexBox(a[1].AsString(), Color.FromArgb(a[2].AsInt32()), Color.FromArgb(a[3].AsInt32())),
+            5 => Document.DocumentElement.NewѪResult(a[1].AsString(), Core.δOpt(Fn((CBORObject x) => x.AsString()), a[2])),
+            6 => Document.DocumentElement.NewѪProofDE(Document.DocumentElement.NewTeX(a[1].AsString()), false),
+            7 => Document.DocumentElement.NewѪProofDE(δDE(a[1]), Microsoft.FSharp.Core.Operators.DefaultArg(Microsoft.FSharp.Core.OptionModule.Map(Fn((CBORObject cb) => cb.AsBoolean()), Core.auw(a, 2)), false)),
+            8 => Document.DocumentElement.NewTable(Tables.δTable(a[1])),
+            9 => Document.DocumentElement.NewGraph(Graphs.δGraph(a[1])),
+            10 => Document.DocumentElement.NewQuestionByCodeInternal(a[1].AsInt32(), a[2].AsBoolean()),
+            11 => Document.DocumentElement.NewRQLByCodeInternal(a[1].AsInt32(), a[2].AsBoolean()),
+            12 => Document.DocumentElement.NewGPanel(GPanels.δGPanel(a[1])),
+            13 => Document.DocumentElement.NewImage(Images.δImage(a[1]), Core.δOpt(Fn((CBORObject cb) => cb.AsDouble()), a[2])),
+            14 => Document.DocumentElement.NewѪExample(δDE(a[1]), Core.auw(a, 2)?.Value.AsBoolean() ?? false),
+            15 => Document.DocumentElement.NewSeq(Core.δToList(Fn((CBORObject x) => δDE(x)), a[1])),
+            16 => Document.DocumentElement.NewSizedColumns(Core.δToList(Fn((CBORObject ar) => new Tuple<Document.ColumnWidth, Document.DocumentElement>(δCW(ar[0]), δDE(ar[1]))), a[1])),
+            17 => Document.DocumentElement.NewList((Document.ListType)a[1].AsInt32(), Core.δToList(Fn((CBORObject ar) => δDE(ar)), a[2])),
+            18 => Document.DocumentElement.NewTheoryExample(Core.δToList(Fn((CBORObject ar) => new Tuple<Document.DocumentElement, Document.DocumentElement>(δDE(ar[0]), δDE(ar[1]))), a[1])),
+            19 => Document.DocumentElement.NewReveal(δDE(a[1])),
+            20 => Document.DocumentElement.NewQuestion(Questions.δQuestion(a[1]), a[2].AsBoolean()),
+            21 => Document.DocumentElement.NewRQL(RandomQuestions.δRQL(a[1]), a[2].AsBoolean()),
+            22 => Document.DocumentElement.NewContentLink(Link.NewSearchResult(EduTypesRecords.SearchResult.δSearchResult(a[1]))),
+            23 => Document.DocumentElement.NewQuote(a[1].AsString(), Core.δOpt(Fn((CBORObject cb) => cb.AsString()), a[2])),
+            24 => Document.DocumentElement.NewInsight(a[1].AsString()),
+            25 => Document.DocumentElement.NewWarning(a[1].AsString()),
+            26 => Document.DocumentElement.NewTip(a[1].AsString()),
+            27 => Document.DocumentElement.NewFT(Mathematics.δFT(a[1])),
+            28 => Document.DocumentElement.NewѪMethod(Document.DocumentElement.NewTeX(a[1].AsString()), Core.δOpt(Fn((CBORObject cb) => cb.AsString()), a[2])),
+            29 => Document.DocumentElement.NewѪMethod(δDE(a[1]), Core.δOpt(Fn((CBORObject cb) => cb.AsString()), a[2])),
+            30 => Document.DocumentElement.NewContentLink(EduTypesRecords.Links.δLink(a[1])),
             _ => throw new MatchFailureException("D:\\a\\1\\s\\Models\\Serialization\\SerializationDocument.fs", 135, 14)
         };
 

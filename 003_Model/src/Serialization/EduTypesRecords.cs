@@ -230,7 +230,7 @@ namespace Serialization {
     /// <summary>
     /// Serialization of Links
     /// </summary>
-    public static class Links {
+    public static partial class Links {
       /// <summary>
       /// Convert data (CBOR) to Link
       /// </summary>
@@ -385,7 +385,7 @@ namespace Serialization {
       /// <summary>
       /// Content tags
       /// </summary>
-      public enum ContentEnum { D = 1, G = 2, Q = 3, RQL = 4, T = 0, F = 5 };
+      public enum ContentEnum { D = 1, G = 2, Q = 3, RQL = 4, T = 0, F = 5, Test = T, Document = D, GraphPanel = G, Question = Q, Folder = F };
 
       /// <summary>
       /// Convert EduTypes.ContentByCode to CBORObject

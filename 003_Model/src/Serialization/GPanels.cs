@@ -6,6 +6,7 @@ using System.Linq;
 
 using EduTypes;
 using GraphTypes;
+using FormulaText = EduTypes.FormulaTerm;
 
 
 namespace Serialization
@@ -70,7 +71,7 @@ namespace Serialization
             throw new MatchFailureException("D:\\a\\1\\s\\Models\\Serialization\\SerializationGraphics.fs", 613, 14);
         }
 
-        internal static CBORObject σGC(GraphTypes.GC gc)
+        internal static CBORObject σGC(GraphTypes.GraphControl gc)
         {
 
             // The leading integer of each array selects the control kind and must match the case
@@ -79,7 +80,7 @@ namespace Serialization
             {
                 case 0:
                 default:
-                    var s = (GraphTypes.GC.ѪSlider)gc;
+                    var s = (GraphTypes.GraphControl.ѪSlider)gc;
                     var sl = s.Item;
                     return CBORObject.FromObject(new[]{
 
@@ -96,7 +97,7 @@ namespace Serialization
                         Core.σOpt(Fn<Units, CBORObject>(Serialization.Mathematics.σUnits), sl.Units)
                     });
                 case 1:
-                    var e = (GraphTypes.GC.ѪEntry)gc;
+                    var e = (GraphTypes.GraphControl.ѪEntry)gc;
                     var en = e.Item;
                     return CBORObject.FromObject(new[]{
                         CBORObject.FromObject(1),
@@ -112,7 +113,7 @@ namespace Serialization
                     });
 
                 case 2:
-                    var sd = (GraphTypes.GC.ѪSampledData)gc;
+                    var sd = (GraphTypes.GraphControl.ѪSampledData)gc;
                     var sdv = sd.Item;
 
 
@@ -125,7 +126,7 @@ namespace Serialization
 
                     });
                 case 3:
-                    var fg = (GraphTypes.GC.ѪFormula)gc;
+                    var fg = (GraphTypes.GraphControl.ѪFormula)gc;
                     var fgv = fg.Item;
                     return CBORObject.FromObject(new[]{
                         CBORObject.FromObject(3),
@@ -142,7 +143,7 @@ namespace Serialization
 
         }
 
-        internal static GraphTypes.GC δGC(CBORObject a)
+        internal static GraphTypes.GraphControl δGC(CBORObject a)
         {
 
             var g = a[0];
@@ -166,7 +167,7 @@ namespace Serialization
                     var un = OptionModule.Bind(Fn((CBORObject cb) => Core.δOpt(Fn<CBORObject, Units>(Mathematics.δUnits), cb)), Core.auw(a, 10));
 
 
-                    return GraphTypes.GC.NewѪSlider(new SliderData(variable: vr, min: m, max: mx, initial: iv, showVar: svar, animate: a1, step: stp, dp: dp, appear: au, units: un));
+                    return GraphTypes.GraphControl.NewѪSlider(new SliderData(variable: vr, min: m, max: mx, initial: iv, showVar: svar, animate: a1, step: stp, dp: dp, appear: au, units: un));
                 case 1:
 
                     g = a[1];  vr = (char)g.AsInt32();
@@ -178,14 +179,14 @@ namespace Serialization
                     // index 6.
                     un = OptionModule.Bind(Fn((CBORObject cb) => Core.δOpt(Fn<CBORObject, Units>(Mathematics.δUnits), cb)), Core.auw(a, 6));
 
-                    return GraphTypes.GC.NewѪEntry(new EntryData(variable: vr, initial: iv, showVar: svar, integersOnly: integerOnly, appear: au, units: un));
+                    return GraphTypes.GraphControl.NewѪEntry(new EntryData(variable: vr, initial: iv, showVar: svar, integersOnly: integerOnly, appear: au, units: un));
                 case 2:
                     g = a[1];  vr = (char)g.AsInt32();
                 var n = a[2].AsInt32();
                     var d = Serialization.Mathematics.δDistribution(a[3]);
                     au = Serialization.Graphs.δGAppear(a[4]);
 
-                    return GraphTypes.GC.NewѪSampledData(new GraphTypes.GCSampledData(variable: vr, initN: n, dist: d, appear: au));
+                    return GraphTypes.GraphControl.NewѪSampledData(new GraphTypes.GCSampledData(variable: vr, initN: n, dist: d, appear: au));
 
                 case 3:
                     g = a[1];
@@ -196,7 +197,7 @@ namespace Serialization
                     var va = Core.δToList(Fn((CBORObject cb) => (char)cb.AsInt32()), a[4]);
                     au = Serialization.Graphs.δGAppear(a[5]);
 
-                    return GraphTypes.GC.NewѪFormula(new GraphTypes.GCFormulaInput(variable: vr, initF: f, showVar: svar, varsAllowed: va, appear: au));
+                    return GraphTypes.GraphControl.NewѪFormula(new GraphTypes.GCFormulaInput(variable: vr, initF: f, showVar: svar, varsAllowed: va, appear: au));
 
             }
             // Thrown for any control tag other than 0 to 3.
@@ -240,7 +241,7 @@ namespace Serialization
                     CBORObject.FromObject(gp.Title),
                     σGSteps(gp.GSteps),
                     Core.σFromList(Fn<Figure, CBORObject>(σFigure), gp.Figures),
-                    Core.σFromSeq(Fn<GraphTypes.GC, CBORObject>(σGC), gp.Controls),
+                    Core.σFromSeq(Fn<GraphTypes.GraphControl, CBORObject>(σGC), gp.Controls),
                     Core.σFromList(Fn((Tag tag) => CBORObject.FromObject((int)tag)), gp.Tags),
                     Mathematics.σStatement(gp.ManipulablesCondition),
                     CBORObject.FromObject(gp.VerticallyOriented)
@@ -251,7 +252,7 @@ namespace Serialization
         {
             var dig = Core.δToList(Fn<CBORObject, Figure>(δFigure), a[3]);
             // Controls are written from a sequence but are read back into an immutable array.
-            var gcs = Core.δToImmArray(Fn<CBORObject, GraphTypes.GC>(δGC), a[4]);
+            var gcs = Core.δToImmArray(Fn<CBORObject, GraphTypes.GraphControl>(δGC), a[4]);
             var tgs = Core.δToList(Fn((CBORObject v) => (Tag)v.AsInt32()), a[5]);
 
 

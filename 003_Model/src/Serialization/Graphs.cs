@@ -6,12 +6,12 @@ namespace Serialization
     using System.Linq;
     using Microsoft.FSharp.Core;
     using PeterO.Cbor;
-    using FormulaText=EduTypes.FormulaText;
+    using FormulaText=EduTypes.FormulaTerm;
     using FSUtils;
     using static Core;
 
     using static Mathematics;
-    using P=GraphTypes.P;
+    using P=GraphTypes.Point;
     using Graph=GraphTypes.Graph;
 
     internal static partial class Graphs
@@ -102,11 +102,11 @@ namespace Serialization
         private static readonly FSharpFunc<CBORObject, GraphTypes.Label> δLabelFn =
             FSharpFunc<CBORObject, GraphTypes.Label>.FromConverter(δLabel);
 
-        private static readonly FSharpFunc<GraphTypes.G, CBORObject> σGFn =
-            FSharpFunc<GraphTypes.G, CBORObject>.FromConverter(σG);
+        private static readonly FSharpFunc<GraphTypes.Graph2, CBORObject> σGFn =
+            FSharpFunc<GraphTypes.Graph2, CBORObject>.FromConverter(σG);
 
-        private static readonly FSharpFunc<CBORObject, GraphTypes.G> δGFn =
-            FSharpFunc<CBORObject, GraphTypes.G>.FromConverter(δG);
+        private static readonly FSharpFunc<CBORObject, GraphTypes.Graph2> δGFn =
+            FSharpFunc<CBORObject, GraphTypes.Graph2>.FromConverter(δG);
 
         private static readonly FSharpFunc<GraphTypes.Transformation, CBORObject> σTransformationFn =
             FSharpFunc<GraphTypes.Transformation, CBORObject>.FromConverter(σTransformation);
@@ -128,7 +128,7 @@ namespace Serialization
         /// <summary>
         /// V2D stores plain doubles, unlike P, whose coordinates are formulas.
         /// </summary>
-        internal static CBORObject σV2D(GraphTypes.V2D v2d) =>
+        internal static CBORObject σV2D(GraphTypes.Vector2D v2d) =>
             CBORObject.FromObject
                 (new CBORObject[]
                      {CBORObject.FromObject(v2d.X), CBORObject.FromObject(v2d.Y)});
@@ -276,7 +276,7 @@ namespace Serialization
             switch (t)
             {
                 case GraphTypes.Transformation.Rotate r:
-                    var (θ, p) = (r.θ, r.p);
+                    var (θ, p) = (r.θ, r.Center);
                     return CBORObject.FromObject(new CBORObject[]
                                                      {CBORObject.FromObject(0), σFormula(θ), σP(p)});
                 case GraphTypes.Transformation.Translate tr:
@@ -287,7 +287,7 @@ namespace Serialization
                     return CBORObject.FromObject(new CBORObject[]
                                                      {CBORObject.FromObject(2), σFromList(σTransformationFn, ls)});
                 case GraphTypes.Transformation.Matrix m:
-                    var (a00, a01, a10, a11) = (m.a00, m.a01, m.a10, m.a11);
+                    var (a00, a01, a10, a11) = (m.Entry00, m.Entry01, m.Entry10, m.Entry11);
                     return CBORObject.FromObject(new CBORObject[]
                                                      {
                                                          CBORObject.FromObject(3), σFormula(a00), σFormula(a01),
@@ -418,11 +418,11 @@ namespace Serialization
         /// Conditional, Seq and Transform recurse into nested G values, so nesting depth is bounded
         /// only by the call stack.
         /// </summary>
-        internal static CBORObject σG(GraphTypes.G g)
+        internal static CBORObject σG(GraphTypes.Graph2 g)
         {
             switch (g)
             {
-                case GraphTypes.G.Contour c:
+                case GraphTypes.Graph2.Contour c:
                 {
                     var equation = c.Item;
                     return CBORObject.FromObject(new CBORObject[]
@@ -431,18 +431,18 @@ namespace Serialization
                                                          σFormula(equation.RHS)
                                                      });
                 }
-                case GraphTypes.G.ѪPlot p:
+                case GraphTypes.Graph2.ѪPlot p:
                 {
-                    var (r, l, f) = (p.r, p.l, p.f);
+                    var (r, l, f) = (p.RightLimit, p.LeftLimit, p.Formula);
                     return CBORObject.FromObject(new CBORObject[]
                                                      {
                                                          CBORObject.FromObject(0), σFormula(f), σOpt(σFormulaFn, l),
                                                          σOpt(σFormulaFn, r)
                                                      });
                 }
-                case GraphTypes.G.ѪBetween ѪB:
+                case GraphTypes.Graph2.ѪBetween ѪB:
                 {
-                    var (r, l, f1, g1, gBelowFCol) = (ѪB.r, ѪB.l, ѪB.f, ѪB.g, ѪB.gBelowFCol);
+                    var (r, l, f1, g1, gBelowFCol) = (ѪB.RightLimit, ѪB.LeftLimit, ѪB.FirstFormula, ѪB.SecondFormula, ѪB.gBelowFCol);
                     return CBORObject.FromObject
                         (new CBORObject[]
                              {
@@ -450,7 +450,7 @@ namespace Serialization
                                , σOpt(σColor, gBelowFCol)
                              });
                 }
-                case GraphTypes.G.ѪParametric pa:
+                case GraphTypes.Graph2.ѪParametric pa:
                 {
                     var (ρ, initial, final, fill, parameter) = (pa.Item1, pa.initial, pa.final, pa.fill, pa.parameter);
                     return CBORObject.FromObject(new CBORObject[]
@@ -459,13 +459,13 @@ namespace Serialization
                                                          σFormula(initial), σFormula(final), CBORObject.FromObject(fill)
                                                      });
                 }
-                case GraphTypes.G.ѪPoint p:
+                case GraphTypes.Graph2.ѪPoint p:
                 {
                     var (_p, size, label) = (p.Item1, p.size, p.label);
                     return CBORObject.FromObject(new CBORObject[]
                                                      {CBORObject.FromObject(3), σP(_p), CBORObject.FromObject(size), σOpt(σLabelFn, label)});
                 }
-                case GraphTypes.G.ѪLineGeneral l:
+                case GraphTypes.Graph2.ѪLineGeneral l:
                 {
                     var (p1, p2, p1End, p2End, decoration, label1) = (l.p1, l.p2, l.p1End, l.p2End, l.Item5, l.label);
                     // The two line ends are enum integers as well, so LineEnd member values are
@@ -478,19 +478,19 @@ namespace Serialization
                                                          σOpt(σFTFn, label1)
                                                      });
                 }
-                case GraphTypes.G.ѪLabelRel lₛ:
+                case GraphTypes.Graph2.ѪLabelRel lₛ:
                 {
                     var (size, p, l1) = (lₛ.size, lₛ.Item1, lₛ.Item2);
                     // Stored as point, label, size. δG tag 6 reads the size from item 3.
                     return CBORObject.FromObject(new CBORObject[] {CBORObject.FromObject(6), σP(p), σLabel(l1), CBORObject.FromObject(size)});
                 }
-                case GraphTypes.G.ѪLabelAbs la:
+                case GraphTypes.Graph2.ѪLabelAbs la:
                 {
                     var (p1, ft) = (la.Item1, la.Item2);
                     // Tag 26 stores its position as a plain V2D pair, not as a formula point.
                     return CBORObject.FromObject(new CBORObject[] {CBORObject.FromObject(26), σV2D(p1), σFT(ft), CBORObject.FromObject(la.size)});
                 }
-                case GraphTypes.G.ѪBars ѪB:
+                case GraphTypes.Graph2.ѪBars ѪB:
                 {
                     var (varname, height, nBars, left, width, _fat, _fill) =
                         (ѪB.varname, ѪB.height, ѪB.nBars, ѪB.left, ѪB.width, ѪB.fat, ѪB.fill);
@@ -502,7 +502,7 @@ namespace Serialization
                                                          σOpt(σColor, _fill)
                                                      });
                 }
-                case GraphTypes.G.ContinuousDataBars cdbs:
+                case GraphTypes.Graph2.ContinuousDataBars cdbs:
                 {
                     // Both sequences are written as plain arrays of doubles. δG tag 11 maps each
                     // item back through δDouble.
@@ -514,7 +514,7 @@ namespace Serialization
                             , CBORObject.FromObject(ImmArray.map(σDouble, dividers).ToArray())
                         });
                 }
-                case GraphTypes.G.ѪDataXY dₛₚ:
+                case GraphTypes.Graph2.ѪDataXY dₛₚ:
                 {
                     var (xy, size1, lines) = (dₛₚ.xy, dₛₚ.size, dₛₚ.lines);
                     // Each pair becomes a two-item array, the same shape δDoublePair reads.
@@ -535,27 +535,27 @@ namespace Serialization
                                                      CBORObject.FromObject(size1)
                                                  });
                 }
-                case GraphTypes.G.DraggablePointGeneral d:
+                case GraphTypes.Graph2.DraggablePointGeneral d:
                 {
                     var dp = d.Item;
                     return CBORObject.FromObject(new CBORObject[]
                                                      {CBORObject.FromObject(13), σDraggablePoint(dp)});
                 }
-                case GraphTypes.G.OpenClosedDraggable oc:
+                case GraphTypes.Graph2.OpenClosedDraggable oc:
                 {
                     var (dp, toggleVar, initClosed) = (oc.Item1, oc.toggleVar, oc.initClosed);
                     return CBORObject.FromObject
                         (new CBORObject[]
                              {CBORObject.FromObject(25), σDraggablePoint(dp), CBORObject.FromObject((object) toggleVar), CBORObject.FromObject(initClosed)});
                 }
-                case GraphTypes.G.ClickToToggle c:
+                case GraphTypes.Graph2.ClickToToggle c:
                 {
                     var (_var1, zone, init) = (c.@var, c.region, c.init);
                     return CBORObject.FromObject
                         (new CBORObject[]
                              {CBORObject.FromObject(18), CBORObject.FromObject((object) _var1), CBORObject.FromObject(init), σStatement(zone)});
                 }
-                case GraphTypes.G.ClickToToggleShape c:
+                case GraphTypes.Graph2.ClickToToggleShape c:
                 {
                     var (var1, shape, init) = (c.@var, c.Item3, c.init);
                     return CBORObject.FromObject
@@ -565,24 +565,24 @@ namespace Serialization
                                  CBORObject.FromObject(init), σShape(shape)
                              });
                 }
-                case GraphTypes.G.ѪAngle a:
+                case GraphTypes.Graph2.ѪAngle a:
                 {
                     // Stored order is P, O, Q, radius, then the optional label.
-                    var (radius, q, pNode, oNode, label3) = (a.radius, a.Q, a.P, a.O, a.label);
+                    var (radius, q, pNode, oNode, label3) = (a.radius, a.SecondPoint, a.FirstPoint, a.Vertex, a.label);
                     return CBORObject.FromObject(new CBORObject[]
                                                      {
                                                          CBORObject.FromObject(14), σP(pNode), σP(oNode), σP(q), σFormula(radius), σOpt(σFTFn, label3)
                                                      });
                 }
-                case GraphTypes.G.RightAngle ra:
+                case GraphTypes.Graph2.RightAngle ra:
                 {
-                    var (pNode, oNode, length) = (ra.P, ra.O, ra.length);
+                    var (pNode, oNode, length) = (ra.Target, ra.Origin, ra.length);
                     // O is written at item 1 and P at item 2. δG tag 15 passes them to
                     // NewRightAngle in stored order.
                     return CBORObject.FromObject(new CBORObject[]
                                                      {CBORObject.FromObject(15), σP(oNode), σP(pNode), σFormula(length)});
                 }
-                case GraphTypes.G.FixedBars fb:
+                case GraphTypes.Graph2.FixedBars fb:
                 {
                     var (width1, vh) = (fb.width, fb.valuesAndHeights);
                     return CBORObject.FromObject(new CBORObject[]
@@ -591,13 +591,13 @@ namespace Serialization
                                                          σFromArray(σDoublePair, vh), CBORObject.FromObject(width1)
                                                      });
                 }
-                case GraphTypes.G.For f:
+                case GraphTypes.Graph2.For f:
                 {
                     var (v, n, list) = (f.@var, f.n, f.Item3);
                     return CBORObject.FromObject(new CBORObject[]
                         {CBORObject.FromObject(17), CBORObject.FromObject((object) v), σFormula(n), σG(list)});
                 }
-                case GraphTypes.G.ForFromTo f:
+                case GraphTypes.Graph2.ForFromTo f:
                 {
                     var (var0, start, step, goesTo, list) = (f.@var, f.from, f.step, f.goesTo, f.Item5);
                     return CBORObject.FromObject
@@ -607,7 +607,7 @@ namespace Serialization
                                  σFormula(step), σFormula(goesTo), σG(list)
                              });
                 }
-                case GraphTypes.G.Conditional cond:
+                case GraphTypes.Graph2.Conditional cond:
                 {
                     var (ilg, elseG) = (cond.Item1, cond.elseG);
                     // Item 1 is a list of [statement, graph] pairs and item 2 is the else graph.
@@ -615,7 +615,7 @@ namespace Serialization
                     return CBORObject.FromObject(new CBORObject[]
                                                      {
                                                          CBORObject.FromObject(19),
-                                                         σFromList(FSharpFunc<Tuple<Formulas.Statement, GraphTypes.G>, CBORObject>.FromConverter(
+                                                         σFromList(FSharpFunc<Tuple<Formulas.Statement, GraphTypes.Graph2>, CBORObject>.FromConverter(
                                                                        x => CBORObject.FromObject(new CBORObject[]
                                                                                                   {
                                                                                                       σStatement(x.Item1), σG(x.Item2)
@@ -623,9 +623,9 @@ namespace Serialization
                                                              ilg), σG(elseG)
                                                      });
                 }
-                case GraphTypes.G.ArcOrSector ch:
+                case GraphTypes.Graph2.ArcOrSector ch:
                 {
-                    var (_p1, theta, theta1, radius1, fill1) = (ch.o, ch.θ0, ch.θ1, ch.r, ch.fill);
+                    var (_p1, theta, theta1, radius1, fill1) = (ch.Center, ch.θ0, ch.θ1, ch.Radius, ch.fill);
                     return CBORObject.FromObject(new CBORObject[]
                                                      {
                                                          CBORObject.FromObject(20),
@@ -633,7 +633,7 @@ namespace Serialization
                                                          σFormula(radius1), CBORObject.FromObject(fill1)
                                                      });
                 }
-                case GraphTypes.G.PieChart pie:
+                case GraphTypes.Graph2.PieChart pie:
                 {
                     var (ratisie, origin, radius) = (pie.Item1, pie.origin, pie.radius);
                     // Each slice is [formula, ARGB integer], the same colour encoding as σColor.
@@ -649,38 +649,38 @@ namespace Serialization
                                                              ratisie), σP(origin), σFormula(radius)
                                                      });
                 }
-                case GraphTypes.G.Seq s:
+                case GraphTypes.Graph2.Seq s:
                 {
                     var gs = s.Item;
                     return CBORObject.FromObject(new CBORObject[]
                                                      {CBORObject.FromObject(22), σFromList(σGFn, gs)});
                 }
-                case GraphTypes.G.Transform tr:
+                case GraphTypes.Graph2.Transform tr:
                 {
                     var (tsn, gg) = (tr.Item1, tr.Item2);
                     return CBORObject.FromObject(new CBORObject[]
                                                      {CBORObject.FromObject(23), σTransformation(tsn), σG(gg)});
                 }
-                case GraphTypes.G.Shape sh:
+                case GraphTypes.Graph2.Shape sh:
                 {
                     var (shape, fill) = (sh.Item1, sh.fill);
                     return CBORObject.FromObject
                         (new CBORObject[] {CBORObject.FromObject(5), σShape(shape), CBORObject.FromObject(fill)});
                 }
-                case GraphTypes.G.Segments se:
+                case GraphTypes.Graph2.Segments se:
                 {
                     var l2 = se.Item;
                     return CBORObject.FromObject(new CBORObject[]
                                                      {CBORObject.FromObject(9), σFromList(σPFn, l2)});
                 }
-                case GraphTypes.G.DiscreteHistogram dh:
+                case GraphTypes.Graph2.DiscreteHistogram dh:
                 {
                     var (data, w, _fill) = (dh.data, dh.probabilityScale, dh.fill);
                     // Fill comes before the scale flag. Arrays without a fill item are still read
                     // (see δG tag 27).
                     return CBORObject.FromObject(new CBORObject[] {CBORObject.FromObject(27), σUnivariateDataF(data), σOpt(σColor, _fill), CBORObject.FromObject(w)});
                 }
-                case GraphTypes.G.ContinuousHistogram ch:
+                case GraphTypes.Graph2.ContinuousHistogram ch:
                 {
                     var (data, w, divs, _fill) = (ch.data, ch.probabilityScale, ch.dividers, ch.fill);
                     // Same order as tag 27, with the dividers inserted after the data.
@@ -696,21 +696,21 @@ namespace Serialization
         /// case needs an unused number, and existing numbers must never be moved or reused. An
         /// unknown tag throws MatchFailureException.
         /// </summary>
-        internal static GraphTypes.G δG(CBORObject a)
+        internal static GraphTypes.Graph2 δG(CBORObject a)
         {
             var tag = a[0];
             switch (tag.AsInt32())
             {
-                case 0: return GraphTypes.G.NewѪPlot(δFormula(a[1]), δOpt(δFormulaFn, a[2]), δOpt(δFormulaFn, a[3]));
+                case 0: return GraphTypes.Graph2.NewѪPlot(δFormula(a[1]), δOpt(δFormulaFn, a[2]), δOpt(δFormulaFn, a[3]));
                 case 1:
-                    return GraphTypes.G.NewѪBetween(δFormula(a[1]), δFormula(a[2]), δOpt(δFormulaFn, a[3]),
+                    return GraphTypes.Graph2.NewѪBetween(δFormula(a[1]), δFormula(a[2]), δOpt(δFormulaFn, a[3]),
                         δOpt(δFormulaFn, a[4]), δOpt(δColor, a[5]));
                 case 2:
                     var p = δP(a[1]);
                     tag = a[2];
                     var param = (char) tag.AsInt32();
-                    return GraphTypes.G.NewѪParametric(p, param, δFormula(a[3]), δFormula(a[4]), a[5].AsBoolean());
-                case 3: return GraphTypes.G.NewѪPoint(δP(a[1]), a[2].AsDouble(), δOpt(δLabelFn, a[3]));
+                    return GraphTypes.Graph2.NewѪParametric(p, param, δFormula(a[3]), δFormula(a[4]), a[5].AsBoolean());
+                case 3: return GraphTypes.Graph2.NewѪPoint(δP(a[1]), a[2].AsDouble(), δOpt(δLabelFn, a[3]));
                 case 4:
                     var p1 = δP(a[1]);
                     var p2 = δP(a[2]);
@@ -720,79 +720,79 @@ namespace Serialization
                     var p1End = tag.AsInt32();
                     tag = a[4];
                     var p2End = tag.AsInt32();
-                    return GraphTypes.G.NewѪLineGeneral(p1, p2, (GraphTypes.LineEnd)p1End, (GraphTypes.LineEnd)p2End, δOpt(δLineDecorationFn, a[5]), δOpt(δFTFn, a[6]));
-                case 5: return GraphTypes.G.NewShape(δShape(a[1]), a[2].AsBoolean());
-                case 6: return GraphTypes.G.NewѪLabelRel(δP(a[1]), δLabel(a[2]), a[3].AsDouble());
+                    return GraphTypes.Graph2.NewѪLineGeneral(p1, p2, (GraphTypes.LineEnd)p1End, (GraphTypes.LineEnd)p2End, δOpt(δLineDecorationFn, a[5]), δOpt(δFTFn, a[6]));
+                case 5: return GraphTypes.Graph2.NewShape(δShape(a[1]), a[2].AsBoolean());
+                case 6: return GraphTypes.Graph2.NewѪLabelRel(δP(a[1]), δLabel(a[2]), a[3].AsDouble());
                 case 7:
-                    return GraphTypes.G.NewContour(new Formulas.Equation(δFormula(a[1]), δFormula(a[2])));
+                    return GraphTypes.Graph2.NewContour(new Formulas.Equation(δFormula(a[1]), δFormula(a[2])));
                 case 8:
                     tag = a[1];
-                    return GraphTypes.G.NewForFromTo((char)tag.AsInt32(), δFormula(a[2]), δFormula(a[3]), δFormula(a[4]), δG(a[5]));
+                    return GraphTypes.Graph2.NewForFromTo((char)tag.AsInt32(), δFormula(a[2]), δFormula(a[3]), δFormula(a[4]), δG(a[5]));
                 case 9:
-                    return GraphTypes.G.NewSegments(δToList(δPFn, a[1]));
+                    return GraphTypes.Graph2.NewSegments(δToList(δPFn, a[1]));
                 case 10:
                     tag = a[1];
-                    return GraphTypes.G.NewѪBars((char) tag.AsInt32(),
+                    return GraphTypes.Graph2.NewѪBars((char) tag.AsInt32(),
                         δFormula(a[2]), δFormula(a[3]), δFormula(a[4]), δFormula(a[5]), a[6].AsBoolean(),
                         δOpt(δColor, a[7]));
                 case 11:
                     tag = a[1];
                     // Values gives the array's items in order, so the doubles come back in the
                     // order they were written.
-                    return GraphTypes.G.NewContinuousDataBars
+                    return GraphTypes.Graph2.NewContinuousDataBars
                         (ImmArray.map(δDouble, tag.Values.ToArray().ToImmutableArray())
                         , ImmArray.map(δDouble, a[2].Values.ToArray().ToImmutableArray()));
                 case 12:
                     tag = a[1];
-                    return GraphTypes.G.NewѪDataXY(ImmArray.map(
+                    return GraphTypes.Graph2.NewѪDataXY(ImmArray.map(
                         δDoublePair,
                         tag.Values.ToImmutableArray()), a[2].AsBoolean(), a[3].AsDouble());
                 case 13:
-                    return GraphTypes.G.NewDraggablePointGeneral(δDraggablePoint(a[1]));
+                    return GraphTypes.Graph2.NewDraggablePointGeneral(δDraggablePoint(a[1]));
                 case 14:
-                    return GraphTypes.G.NewѪAngle(δP(a[1]), δP(a[2]), δP(a[3]), δFormula(a[4]), δOpt(δFTFn, a[5]));
+                    return GraphTypes.Graph2.NewѪAngle(δP(a[1]), δP(a[2]), δP(a[3]), δFormula(a[4]), δOpt(δFTFn, a[5]));
                 case 15:
-                    return GraphTypes.G.NewRightAngle(δP(a[1]), δP(a[2]), δFormula(a[3]));
+                    return GraphTypes.Graph2.NewRightAngle(δP(a[1]), δP(a[2]), δFormula(a[3]));
                 case 16:
-                    return GraphTypes.G.NewFixedBars(δToArray(δDoublePair, a[1]), a[2].AsDouble());
+                    return GraphTypes.Graph2.NewFixedBars(δToArray(δDoublePair, a[1]), a[2].AsDouble());
                 case 17:
                     tag = a[1];
-                    return GraphTypes.G.NewFor((char)tag.AsInt32(),
+                    return GraphTypes.Graph2.NewFor((char)tag.AsInt32(),
                         δFormula(a[2]), δG(a[3]));
                 case 18:
                     tag = a[1];
-                    return GraphTypes.G.NewClickToToggle((char)tag.AsInt32(), a[2].AsBoolean(), δStatement(a[3]));
+                    return GraphTypes.Graph2.NewClickToToggle((char)tag.AsInt32(), a[2].AsBoolean(), δStatement(a[3]));
 case 19:
-                    return GraphTypes.G.NewConditional(δToList(FSharpFunc<CBORObject, Tuple<Formulas.Statement, GraphTypes.G>>.FromConverter(
-                            inner => new Tuple<Formulas.Statement, GraphTypes.G>(δStatement(inner[0]), δG(inner[1]))), a[1]),
+                    return GraphTypes.Graph2.NewConditional(δToList(FSharpFunc<CBORObject, Tuple<Formulas.Statement, GraphTypes.Graph2>>.FromConverter(
+                            inner => new Tuple<Formulas.Statement, GraphTypes.Graph2>(δStatement(inner[0]), δG(inner[1]))), a[1]),
                         δG(a[2]));
                 case 20:
-                    return GraphTypes.G.NewArcOrSector(δP(a[1]), δFormula(a[2]),
+                    return GraphTypes.Graph2.NewArcOrSector(δP(a[1]), δFormula(a[2]),
                         δFormula(a[3]), δFormula(a[4]), a[5].AsBoolean());
                 case 21:
-                    return GraphTypes.G.NewPieChart(δToList(FSharpFunc<CBORObject, Tuple<Formulas.Formula, System.Drawing.Color>>.FromConverter(inner =>
+                    return GraphTypes.Graph2.NewPieChart(δToList(FSharpFunc<CBORObject, Tuple<Formulas.Formula, System.Drawing.Color>>.FromConverter(inner =>
                         {
                             var formula = δFormula(inner[0]);
                             var innerVariable = inner[1];
                             return new Tuple<Formulas.Formula, System.Drawing.Color>(formula, System.Drawing.Color.FromArgb(innerVariable.AsInt32()));
                         }), a[1])
                     , δP(a[2]), δFormula(a[3]));
-                case 22: return GraphTypes.G.NewSeq(δToList(δGFn, a[1]));
-                case 23: return GraphTypes.G.NewTransform(δTransformation(a[1]), δG(a[2]));
+                case 22: return GraphTypes.Graph2.NewSeq(δToList(δGFn, a[1]));
+                case 23: return GraphTypes.Graph2.NewTransform(δTransformation(a[1]), δG(a[2]));
                 case 24:
 tag = a[1];
-                    return GraphTypes.G.NewClickToToggleShape((char)tag.AsInt32(), a[2].AsBoolean(), δShape(a[3]));
+                    return GraphTypes.Graph2.NewClickToToggleShape((char)tag.AsInt32(), a[2].AsBoolean(), δShape(a[3]));
                 case 25:
 var dp = δDraggablePoint(a[1]);
                 tag = a[2];
-                    return GraphTypes.G.NewOpenClosedDraggable(dp, (char)tag.AsInt32(), a[3].AsBoolean());
-                case 26: return GraphTypes.G.NewѪLabelAbs(δV2D(a[1]), δFT(a[2]), a[3].AsDouble());
+                    return GraphTypes.Graph2.NewOpenClosedDraggable(dp, (char)tag.AsInt32(), a[3].AsBoolean());
+                case 26: return GraphTypes.Graph2.NewѪLabelAbs(δV2D(a[1]), δFT(a[2]), a[3].AsDouble());
                 // Tag 27 is accepted in two shapes. A three-item array has no fill colour: item 2
                 // is the flag and fill is passed as null, which F# treats as None. Any other
                 // length reads fill from item 2 and the flag from item 3, which is the order σG
                 // writes.
-                case 27: return a.Count == 3 ? GraphTypes.G.NewDiscreteHistogram(δUnivariateDataF(a[1]), null, a[2].AsBoolean()) : GraphTypes.G.NewDiscreteHistogram(δUnivariateDataF(a[1]), δOpt(δColor, a[2]), a[3].AsBoolean());
-                case 28: return GraphTypes.G.NewContinuousHistogram(δUnivariateDataF(a[1]), δHistogramDividers(a[2]), δOpt(δColor, a[3]), a[4].AsBoolean());
+                case 27: return a.Count == 3 ? GraphTypes.Graph2.NewDiscreteHistogram(δUnivariateDataF(a[1]), null, a[2].AsBoolean()) : GraphTypes.Graph2.NewDiscreteHistogram(δUnivariateDataF(a[1]), δOpt(δColor, a[2]), a[3].AsBoolean());
+                case 28: return GraphTypes.Graph2.NewContinuousHistogram(δUnivariateDataF(a[1]), δHistogramDividers(a[2]), δOpt(δColor, a[3]), a[4].AsBoolean());
                 default: throw new MatchFailureException(
                              @"D:\a\1\s\Models\Serialization\SerializationGraphics.fs", 268, 14);
             }
@@ -1002,7 +1002,7 @@ var dp = δDraggablePoint(a[1]);
         {
             return CBORObject.FromObject(new CBORObject[]
                 {
-                    σFromSeq(FSharpFunc<Tuple<GraphTypes.G, GraphTypes.GStyle, GraphTypes.GAppear>, CBORObject>.FromConverter(
+                    σFromSeq(FSharpFunc<Tuple<GraphTypes.Graph2, GraphTypes.GStyle, GraphTypes.GAppear>, CBORObject>.FromConverter(
                                  t => CBORObject.FromObject(new CBORObject[] {σG(t.Item1), σGStyle(t.Item2), σGAppear(t.Item3)})),
                              g.GraphsAppearing), σBoundingBox(g.BB),
                     σFormula(g.WidthF), σFormula(g.HeightF), σOpt(σFTFn, g.Caption)

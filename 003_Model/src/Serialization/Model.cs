@@ -7,6 +7,7 @@ using AttemptContext = Model.Activity.AttemptContext;
 using TimedActivity = Model.Activity.TimedActivity;
 using TimedActivityReport = Model.Activity.TimedActivityReport;
 using NavPageRecord = Model.Navigation.NavPageRecord;
+using NavPageRecordEnum = Model.Navigation.NavPageRecordEnum;
 using System.Drawing;
 using System.Numerics;
 using Microsoft.FSharp.Collections;
@@ -174,7 +175,7 @@ internal static CBORObject SerializeAttemptContext(AttemptContext ctx)
         {
             cbor_a, CBORObject.FromObject(tar.time.DT.ToBinary()),
             CBORObject.FromObject(tar.name), σScore(tar.score),
-            CBORObject.FromObject(tar.progress.Progress)
+            CBORObject.FromObject(tar.progress.Value)
         };
         var _loop_tuple_ = __loop_tuple__;
         return CBORObject.FromObject(_loop_tuple_);

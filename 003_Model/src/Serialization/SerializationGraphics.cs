@@ -50,29 +50,29 @@ namespace Serialization
         /// Vertical comes before horizontal, and δTableMargin must read them in that order.
         /// </summary>
         internal static PeterO.Cbor.CBORObject σTableMargin(Table.TableMargin tm) => PeterO.Cbor.CBORObject.FromObject(new PeterO.Cbor.CBORObject[] { PeterO.Cbor.CBORObject.FromObject(tm.Vertical), PeterO.Cbor.CBORObject.FromObject(tm.Horizontal)} );
-        internal static PeterO.Cbor.CBORObject σTT(Table.TableCell tt) {
+        internal static PeterO.Cbor.CBORObject σTT(Table.TableTerm tt) {
             // The decoder maps 0 to FromFT, 1 to Input and 2 to Image. Any cell that is neither
             // Input nor Image is written as FromFT.
-            var a = PeterO.Cbor.CBORObject.FromObject((int) (tt is Table.TableCell.Input ? TTEnum.Input : ((tt is Table.TableCell.Image) ? TTEnum.Image : TTEnum.FromFT)));
-            if (tt is Table.TableCell.Input) { 
-                var b = (Table.TableCell.Input) tt;
+            var a = PeterO.Cbor.CBORObject.FromObject((int) (tt is Table.TableTerm.Input ? TTEnum.Input : ((tt is Table.TableTerm.Image) ? TTEnum.Image : TTEnum.FromFT)));
+            if (tt is Table.TableTerm.Input) { 
+                var b = (Table.TableTerm.Input) tt;
                 // The decoder reads this element with AsInt32 and casts it to char, so it must be
                 // stored in a form that reads back as an integer.
-                return PeterO.Cbor.CBORObject.FromObject(new PeterO.Cbor.CBORObject[] { a, PeterO.Cbor.CBORObject.FromObject((object) b.Item1), Mathematics.σFormula(b.init) });
-            } else if (tt is Table.TableCell.Image) {
-                var c = (Table.TableCell.Image) tt;
+                return PeterO.Cbor.CBORObject.FromObject(new PeterO.Cbor.CBORObject[] { a, PeterO.Cbor.CBORObject.FromObject((object) b.Item1), Mathematics.σFormula(b.InitialFormula) });
+            } else if (tt is Table.TableTerm.Image) {
+                var c = (Table.TableTerm.Image) tt;
                 // The width is a double after the image, read back with AsDouble.
                 return PeterO.Cbor.CBORObject.FromObject(new PeterO.Cbor.CBORObject[] { a, Images.σImage(c.Item1), PeterO.Cbor.CBORObject.FromObject(c.width) } );
             } else {
-                var d = (Table.TableCell.FromFT) tt;
+                var d = (Table.TableTerm.FromFT) tt;
                 return PeterO.Cbor.CBORObject.FromObject(new PeterO.Cbor.CBORObject[] { a, Mathematics.σFT(d.Item) });
             }
         }
-        internal static Table.TableCell δTT(PeterO.Cbor.CBORObject a) {
+        internal static Table.TableTerm δTT(PeterO.Cbor.CBORObject a) {
             switch (a[0].AsInt32()) {
-                case 0: return Table.TableCell.NewFromFT(Mathematics.δFT(a[1]));
-                case 1: return Table.TableCell.NewInput((char) a[1].AsInt32(), Mathematics.δFormula(a[2]));
-                case 2: return Table.TableCell.NewImage(Images.δImage(a[1]), a[2].AsDouble());
+                case 0: return Table.TableTerm.NewFromFT(Mathematics.δFT(a[1]));
+                case 1: return Table.TableTerm.NewInput((char) a[1].AsInt32(), Mathematics.δFormula(a[2]));
+                case 2: return Table.TableTerm.NewImage(Images.δImage(a[1]), a[2].AsDouble());
                 default: throw new MatchFailureException("D:\\a\\1\\s\\Models\\Serialization\\SerializationGraphics.fs", 565, 14);
             }
         }
@@ -105,32 +105,32 @@ namespace Serialization
             public override int Invoke(PeterO.Cbor.CBORObject cb) => cb.AsInt32();
             internal static readonly IntDecoder Instance = new IntDecoder();
         }
-        internal sealed class TableCellEncoder : FSharpFunc<Table.TableCell, PeterO.Cbor.CBORObject> {
-            public override PeterO.Cbor.CBORObject Invoke(Table.TableCell tt) => σTT(tt);
+        internal sealed class TableCellEncoder : FSharpFunc<Table.TableTerm, PeterO.Cbor.CBORObject> {
+            public override PeterO.Cbor.CBORObject Invoke(Table.TableTerm tt) => σTT(tt);
             internal static readonly TableCellEncoder Instance = new TableCellEncoder();
         }
         internal sealed class DoubleEncoder : FSharpFunc<double, PeterO.Cbor.CBORObject> {
             public override PeterO.Cbor.CBORObject Invoke(double f) => PeterO.Cbor.CBORObject.FromObject(f);
             internal static readonly DoubleEncoder Instance = new DoubleEncoder();
         }
-        internal sealed class FormulaTextEncoder : FSharpFunc<EduTypes.FormulaText, PeterO.Cbor.CBORObject> {
-            public override PeterO.Cbor.CBORObject Invoke(EduTypes.FormulaText ft) => Mathematics.σFT(ft);
+        internal sealed class FormulaTextEncoder : FSharpFunc<EduTypes.FormulaTerm, PeterO.Cbor.CBORObject> {
+            public override PeterO.Cbor.CBORObject Invoke(EduTypes.FormulaTerm ft) => Mathematics.σFT(ft);
             internal static readonly FormulaTextEncoder Instance = new FormulaTextEncoder();
         }
         internal sealed class TableMarginEncoder : FSharpFunc<Table.TableMargin, PeterO.Cbor.CBORObject> {
             public override PeterO.Cbor.CBORObject Invoke(Table.TableMargin tm) => σTableMargin(tm);
             internal static readonly TableMarginEncoder Instance = new TableMarginEncoder();
         }
-        internal sealed class TableCellDecoder : FSharpFunc<PeterO.Cbor.CBORObject, Table.TableCell> {
-            public override Table.TableCell Invoke(PeterO.Cbor.CBORObject a) => δTT(a);
+        internal sealed class TableCellDecoder : FSharpFunc<PeterO.Cbor.CBORObject, Table.TableTerm> {
+            public override Table.TableTerm Invoke(PeterO.Cbor.CBORObject a) => δTT(a);
             internal static readonly TableCellDecoder Instance = new TableCellDecoder();
         }
         internal sealed class DoubleDecoder : FSharpFunc<PeterO.Cbor.CBORObject, double> {
             public override double Invoke(PeterO.Cbor.CBORObject cb) => cb.AsDouble();
             internal static readonly DoubleDecoder Instance = new DoubleDecoder();
         }
-        internal sealed class FormulaTextDecoder : FSharpFunc<PeterO.Cbor.CBORObject, EduTypes.FormulaText> {
-            public override EduTypes.FormulaText Invoke(PeterO.Cbor.CBORObject a) => Mathematics.δFT(a);
+        internal sealed class FormulaTextDecoder : FSharpFunc<PeterO.Cbor.CBORObject, EduTypes.FormulaTerm> {
+            public override EduTypes.FormulaTerm Invoke(PeterO.Cbor.CBORObject a) => Mathematics.δFT(a);
             internal static readonly FormulaTextDecoder Instance = new FormulaTextDecoder();
         }
         internal sealed class TableMarginDecoder : FSharpFunc<PeterO.Cbor.CBORObject, Table.TableMargin> {

@@ -5,7 +5,7 @@ using System;
 namespace Serialization
 {
   [CompilationMapping(SourceConstructFlags.Module)]
-  public static class UsersAndInstitutions
+  public static partial class UsersAndInstitutions
   {
     /// <summary>
     /// Reads a user's e-mail from either stored form: a plain string or an optional value. A plain

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Collections.Immutable;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Realms;
@@ -55,8 +56,8 @@ namespace ContentRealmTypes {
     public double DifficultyValue { get; set; }
     public Test ToTest() {
       var tags = ListModule.OfSeq(Tags.Select(r_t => r_t.ToTag()));
-      var items = ListModule.OfSeq(Items.Select(r_ti => r_ti.ToTestItem()));
-      // Tags and items are copied into F# lists in stored order. The last two arguments are always
+      var items = ImmutableArray.CreateRange(Items.Select(r_ti => r_ti.ToTestItem()));
+      // Tags are copied into an F# list and items into an array, in stored order. The last two arguments are always
       // left as None here.
       Test t = new Test(Guid, Title, items, tags, Description,
         FSharpOption<int>.None, FSharpOption<short>.None);

@@ -13,7 +13,7 @@ namespace Model.Activity
     [Serializable]
     [RequireQualifiedAccess]
     [CompilationMapping(SourceConstructFlags.SumType)]
-    public abstract class AttemptContext : IEquatable<AttemptContext>, IStructuralEquatable, IComparable<AttemptContext>, IComparable, IStructuralComparable
+    public abstract partial class AttemptContext : IEquatable<AttemptContext>, IStructuralEquatable, IComparable<AttemptContext>, IComparable, IStructuralComparable
     {
         /// <summary>
         /// Case index 0. The constructor is internal, so code outside this assembly creates it
@@ -429,7 +429,7 @@ namespace Model.Activity
     [Serializable]
     [RequireQualifiedAccess]
     [CompilationMapping(SourceConstructFlags.SumType)]
-    public abstract class Activity : IEquatable<Activity>, IStructuralEquatable, IComparable<Activity>, IComparable, IStructuralComparable
+    public abstract partial class Activity : IEquatable<Activity>, IStructuralEquatable, IComparable<Activity>, IComparable, IStructuralComparable
     {
         /// <summary>
         /// Case index 0. Its _taId is a bare int, not wrapped in an AttemptContext.

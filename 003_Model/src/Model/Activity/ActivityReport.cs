@@ -18,7 +18,7 @@ namespace Model.Activity
     [RequireQualifiedAccess]
     [Struct]
     [CompilationMapping(SourceConstructFlags.SumType)]
-    public struct ActivityReport : IEquatable<ActivityReport>, IStructuralEquatable, IComparable<ActivityReport>, IComparable, IStructuralComparable
+    public partial struct ActivityReport : IEquatable<ActivityReport>, IStructuralEquatable, IComparable<ActivityReport>, IComparable, IStructuralComparable
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal int _taId;

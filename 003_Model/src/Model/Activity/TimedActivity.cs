@@ -7,7 +7,7 @@ namespace Model.Activity
     /// An activity for which an instant is recorded.
     /// </summary>
     [Serializable]
-    public class TimedActivity
+    public partial class TimedActivity
     {
         /// <summary>
         /// Instant recorded for this activity, from FSUtils rather than DateTime.

@@ -1,6 +1,6 @@
 using System;
 using FSUtils;
-using Model.Questions;
+using Questions;
 
 namespace Model.Activity
 {
@@ -8,7 +8,7 @@ namespace Model.Activity
     /// Like TimedActivity, but for a named report with score and progress.
     /// </summary>
     [Serializable]
-    public class TimedActivityReport
+    public partial class TimedActivityReport
     {
         internal FSUtils.Instant time;
 

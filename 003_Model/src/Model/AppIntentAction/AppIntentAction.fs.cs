@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 using Microsoft.FSharp.Core;
-using Navigation;
+using Model.Navigation;
 
 namespace Model.AppIntentAction {
     [Serializable]

@@ -13,5 +13,7 @@ namespace Model.UsersAndInstitutions
         ActiveDirectory = 2,
         NativeB2C = 5,
         Apple = 6,
+        Unknown = 7,
+        Microsoft = WindowsLive, MicrosoftWork = ActiveDirectory, Local = NativeB2C, LocalAccount = NativeB2C, Self = NativeB2C, Email = NativeB2C,
     }
 }

@@ -6,7 +6,7 @@ namespace Model.UsersAndInstitutions
 {
     [Serializable]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
-    public class B2CData
+    public partial class B2CData
     {
         internal string userName;
 

@@ -185,7 +185,7 @@ namespace Model.UsersAndInstitutions
     /// fewer.
     /// </summary>
     [Serializable]
-    public class Class : IComparable
+    public partial class Class : IComparable
     {
         public Class(string name, short institutionId, int id, bool adHoc)
         {
@@ -251,7 +251,7 @@ namespace Model.UsersAndInstitutions
     /// Mutable user record. Identity is the id alone for equality and hashing.
     /// </summary>
     [Serializable]
-    public class User : IComparable
+    public partial class User : IComparable
     {
         public User(string lastName, int id, string firstName, string email)
         {

@@ -6,7 +6,7 @@ namespace Model.UsersAndInstitutions
     /// Holds who is invited, by which InvitationType, with status and date.
     /// </summary>
     [Serializable]
-    public class Invitation
+    public partial class Invitation
     {
         internal String lastName;
         internal Model.UsersAndInstitutions.InvitationType invitationType;

@@ -4,7 +4,7 @@ using Microsoft.FSharp.Core;
 namespace Model.UsersAndInstitutions
 {
     [Serializable]
-    public class InviteCodeDisplayData
+    public partial class InviteCodeDisplayData
     {
 
         /// <summary>

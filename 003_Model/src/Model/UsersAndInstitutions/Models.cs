@@ -4,7 +4,7 @@ using Model.UsersAndInstitutions;
 
 namespace Model.UsersAndInstitutions {
     [CompilationMapping(SourceConstructFlags.Module)]
-    public static class RoleModule {
+    public static partial class RoleModule {
         /// <summary>
         /// Only Admin counts; an unknown enum value throws instead of returning false.
         /// </summary>

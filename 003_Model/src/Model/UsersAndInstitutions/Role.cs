@@ -11,6 +11,7 @@ namespace Model.UsersAndInstitutions
         Teacher = 0,
         Student = 1,
         Admin = 2,
+        Staff = Teacher, Tutor = Teacher,
 
     }
 

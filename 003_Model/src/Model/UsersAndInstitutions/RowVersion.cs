@@ -3,7 +3,7 @@ using System;
 namespace Model.UsersAndInstitutions
 {
     [Serializable]
-    public class RowVersion
+    public partial class RowVersion
     {
         /// <summary>
         /// Opaque bytes; compare contents, as array equality is by reference.

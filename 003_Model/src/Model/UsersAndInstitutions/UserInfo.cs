@@ -4,7 +4,7 @@ using System;
 namespace Model.UsersAndInstitutions
 {
     [Serializable]
-    public class UserInfo
+    public partial class UserInfo
     {
         internal string lastName;
         internal string firstName;

@@ -22,7 +22,7 @@ namespace e.j
 namespace Serialization
 {
     [CompilationMapping(SourceConstructFlags.Module)]
-    public static class Core
+    public static partial class Core
     {
         [CompilationMapping(SourceConstructFlags.Value)]
         internal static FSharpFunc<CBORObject, TimeSpan> δTimeSpan
