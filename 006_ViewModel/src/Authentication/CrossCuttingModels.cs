@@ -130,11 +130,11 @@ namespace Authentication
         internal static readonly LoginError _unique_PasswordResetError = new LoginError(5);
 
         /// <summary>
-        /// %+A prints the case name together with any carried string.
+        /// FSUtils.ToStr.anyToString prints the case name together with any carried string.
         /// </summary>
         public override string ToString()
         {
-            return Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString(new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<LoginError,System.String>,Microsoft.FSharp.Core.Unit,System.String,System.String,LoginError>("%+A")).Invoke(this);
+            return FSUtils.ToStr.anyToString(this);
         }
 
         /// <summary>
@@ -427,7 +427,7 @@ namespace Authentication
 
         public override string ToString()
         {
-            return Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString(new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<AuthenticationResult,System.String>,Microsoft.FSharp.Core.Unit,System.String,System.String,AuthenticationResult>("%+A")).Invoke(this);
+            return FSUtils.ToStr.anyToString(this);
         }
 
         [System.Diagnostics.DebuggerNonUserCodeAttribute]
@@ -550,7 +550,7 @@ namespace Authentication
 
         public override string ToString()
         {
-            return Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString(new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<RefreshAccessTokenResult,System.String>,Microsoft.FSharp.Core.Unit,System.String,System.String,RefreshAccessTokenResult>("%+A")).Invoke(this);
+            return FSUtils.ToStr.anyToString(this);
         }
 
         [System.Diagnostics.DebuggerNonUserCodeAttribute]

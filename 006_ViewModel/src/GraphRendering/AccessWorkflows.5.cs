@@ -256,11 +256,11 @@ namespace GraphRendering {
           // The test item type chooses which content kind is requested. Question maps to
           // ContentByCode.Q and RandomQuestionList maps to ContentByCode.RQL.
           switch (tibc.Type) {
-            case var type when type == EduTypes.TestItemType.Question: {
+            case var type when type == EduTypes.TestItemType.Q: {
               computation = this.Server.tryGetContentAndAuth(EduTypes.ContentByCode.NewQ(this.tibc.Code));
               break;
             }
-            case var type when type == EduTypes.TestItemType.RandomQuestionList: {
+            case var type when type == EduTypes.TestItemType.RQL: {
               computation = this.Server.tryGetContentAndAuth(EduTypes.ContentByCode.NewRQL(this.tibc.Code));
               break;
             }

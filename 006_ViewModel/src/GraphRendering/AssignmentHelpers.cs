@@ -102,8 +102,8 @@ namespace GraphRendering {
                             // Each array gets start times of ValueNone before sorting, so the sort
                             // order depends only on what Sort does with the assignment and a
                             // missing start time.
-                            this.@this.assignedByMe.Value = Microsoft.FSharp.Core.FSharpOption<System.Collections.Immutable.ImmutableArray<Questions.AssignmentWithStartTime>>.Some(Questions.AssignmentWithStartTime.Sort(AssignmentHelpers.ToAssignmentsWithStartTime(mine)));
-                            this.@this.otherInstAssignments.Value = Microsoft.FSharp.Core.FSharpOption<System.Collections.Immutable.ImmutableArray<Questions.AssignmentWithStartTime>>.Some(Questions.AssignmentWithStartTime.Sort(AssignmentHelpers.ToAssignmentsWithStartTime(others)));
+                            this.@this.assignedByMe.Value = Microsoft.FSharp.Core.FSharpOption<System.Collections.Immutable.ImmutableArray<Questions.TestAssignment>>.Some(Questions.AssignmentWithStartTime.Sort(AssignmentHelpers.ToAssignmentsWithStartTime(mine)));
+                            this.@this.otherInstAssignments.Value = Microsoft.FSharp.Core.FSharpOption<System.Collections.Immutable.ImmutableArray<Questions.TestAssignment>>.Some(Questions.AssignmentWithStartTime.Sort(AssignmentHelpers.ToAssignmentsWithStartTime(others)));
                             // The three view-model values are set only together and only on
                             // success; on any failure they keep whatever they held before.
                             this.@this.institutionalTestRecords.Value = Microsoft.FSharp.Core.FSharpOption<System.Collections.Immutable.ImmutableArray<EduTypes.TestRecord>>.Some(testRecords);

@@ -38,12 +38,12 @@ namespace GraphRendering
                 // Index i is zero-based, so the label shows i + 1. For example, prefix "2." with i
                 // = 1 gives "2.2.". If the parent has no prefix, the child gets none.
                 FSharpOption<string> prefix_ = OptionModule.Map(new NumberLabeler(i), this.@this.prefix);
-                // With i_first only the subsection at index 0 starts expanded. i_none collapses
-                // all of them and i_all expands all of them.
-                bool show = (this.@this).s.InitSubsectionDisplay switch {
-                    Document.InitSubsectionDisplay.i_none => false,
-                    Document.InitSubsectionDisplay.i_first => i == 0,
-                    Document.InitSubsectionDisplay.i_all => true,
+                // With ShowFirst only the subsection at index 0 starts expanded. HideAll collapses
+                // all of them and ShowAll expands all of them.
+                bool show = (this.@this).section.InitSubsectionDisplay switch {
+                    Document.InitSubsectionDisplay.HideAll => false,
+                    Document.InitSubsectionDisplay.ShowFirst => i == 0,
+                    Document.InitSubsectionDisplay.ShowAll => true,
                     var _e => throw new MatchFailureException (@"D:\a\1\s\ViewModels\DocumentVM.fs", 44, 22),
                 };
                 // The child is one level deeper than this section and inherits the parent's

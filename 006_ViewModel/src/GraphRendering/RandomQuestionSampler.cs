@@ -4,11 +4,11 @@ using LocalDbTypesQueries;
 using ViewModel.RandomQuestion;
 
 namespace GraphRendering {
-	internal static class RandomQuestionSampler {
+	internal static partial class RandomQuestionSampler {
 		internal static FSharpResult<QorSampledRQL, string> SampleRandomQuestion(RandomQuestionVM @this, Unit unitVar0) {
 			var _this = @this;
-			var replacements = LocalDb.Attempts.randomQuestionReplacements(_this.rql);
-			var samplingOpt = QorSampledRQL.TryGenerateSampledRQL(_this.rql, replacements);
+			var replacements = LocalDb.Attempts.randomQuestionReplacements(_this.randomQuestionList);
+			var samplingOpt = QorSampledRQL.TryGenerateSampledRQL(_this.randomQuestionList, replacements);
 			// A null option means no unused variant is left, so the view is told and an error is
 			// returned.
 			if(samplingOpt==null) {
@@ -18,7 +18,7 @@ namespace GraphRendering {
 			var sampled = samplingOpt.Value;
 			// Records the chosen replacements under the question code, so later draws can treat
 			// this variant as already used.
-			LocalDbTypesQueries.Attempts.SetRQLSampling(_this.rql.Code,sampled.ReplacementsOpt.Value);
+			LocalDbTypesQueries.Attempts.SetRQLSampling(_this.randomQuestionList.Code,sampled.ReplacementsOpt.Value);
 			return FSharpResult<QorSampledRQL,string>.NewOk(sampled);
 		}
 		internal static void RefreshAndAddSample(RandomQuestionVM @this, Unit unitVar0) {

@@ -49,7 +49,7 @@ namespace GraphRendering
                 {
                     var tupledArg = (Model.ApiMessage.Response.UserActivityReports)_arg1;
                     var u = tupledArg.Item1;
-                    var tars = tupledArg.tars;
+                    var tars = tupledArg.Reports;
                     @this.timedActivityReports.Value = FSharpOption<ImmutableArray<Model.Activity.TimedActivityReport>>.Some(tars);
                     @this.userName.Value = FSharpOption<string>.Some(u.FullName);
                     return DefaultAsyncBuilder.Zero();

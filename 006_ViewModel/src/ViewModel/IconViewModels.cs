@@ -20,13 +20,13 @@ public static class IconVM{
             case EduTypes.SearchResult.Tags.Question: {
                 return qIcon;
             }
-            case EduTypes.SearchResult.Tags.Repeated: {
+            case EduTypes.SearchResult.Tags.RandomQuestionList: {
                 return rqlIcon;
             }
             case EduTypes.SearchResult.Tags.GPanel: {
                 return gpanelIcon;
             }
-            case EduTypes.SearchResult.Tags.Exam: {
+            case EduTypes.SearchResult.Tags.Test: {
                 return testIcon;
             }
             case EduTypes.SearchResult.Tags.Document: {

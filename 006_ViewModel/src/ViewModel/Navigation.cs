@@ -84,7 +84,7 @@ namespace ViewModel
 
             /// <summary>Print formatting</summary>
             public override string ToString()
-            { return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<RefreshType, string>>(new PrintfFormat<FSharpFunc<RefreshType, string>, Unit, string, string, RefreshType>("%+A")).Invoke(this); }
+            { return FSUtils.ToStr.anyToString(this); }
 
             /// <summary>
             /// Default always hashes to 0; FullReload mixes the record's hash into the seed 1,

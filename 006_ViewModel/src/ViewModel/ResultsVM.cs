@@ -25,22 +25,23 @@ using Gjallarhorn;
 namespace ViewModel {
   public static partial class Results {
 
-    [System.Serializable] public class StaticResultsItemVM {
+    [System.Serializable] public partial class StaticResultsItemVM {
       /** Display "…" when ungraded, nothing for incomplete or skipped */
       public string EvalText {
         get {
-          // Incomplete and skipped items show blank and pending items show "…". Every other status
-          // maps to its own single character, and any status not listed throws.
+          // Not started and started-right items show blank and the other unfinished ones show "…".
+          // Corrected, correct and given-up items show their own single character, and any
+          // status not listed throws.
           switch (Evaluation.QuestionStatus) {
-            case QuestionStatus.Incomplete: case QuestionStatus.Skipped:
+            case QuestionStatus.NotStarted: case QuestionStatus.StartedOK:
               return "";
-            case QuestionStatus.UnsubmittedAnswers: case QuestionStatus.AwaitingGrading:
+            case QuestionStatus.StartedNotOK: case QuestionStatus.Finished:
               return "…";
-            case QuestionStatus.OutOfDate:
+            case QuestionStatus.Corrected:
               return "\ue860";
-            case QuestionStatus.Graded:
-              return "\ue834";
             case QuestionStatus.Correct:
+              return "\ue834";
+            case QuestionStatus.GaveUp:
               return "\uf11d";
             default: throw new MatchFailureException("D:\\a\\1\\s\\ViewModels\\ResultsVM.fs", 22, 14);
           }
@@ -329,8 +330,8 @@ namespace ViewModel {
       Tuple<TestItemAttempts, StaticResultsItemVM> attVM
     ) {
       var itemVM = attVM.Item2;
-      // Incomplete items get an empty cell rather than 0%. Skipped items still get a percentage.
-      if (itemVM.Evaluation.QuestionStatus == QuestionStatus.Incomplete)
+      // Items not started get an empty cell rather than 0%. Every other item gets a percentage.
+      if (itemVM.Evaluation.QuestionStatus == QuestionStatus.NotStarted)
         return "";
       return itemVM.ItemScore.PercentageStr;
     }

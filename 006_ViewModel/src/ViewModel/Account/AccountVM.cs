@@ -9,7 +9,7 @@ using GraphRendering;
 
 
 namespace ViewModel.Account{
-    public class AccountVM{
+    public partial class AccountVM{
 
         internal ServerComm.ServerComm ServerConnection;
 

@@ -98,7 +98,7 @@ namespace ViewModel.Admin
     /// <summary>
     /// Same deferral as the other actions: the code is removed only when the async runs.
     /// </summary>
-    private static FSharpAsync<Unit> removeCode(InviteCodesVM t, string code) =>
+    internal static FSharpAsync<Unit> removeCode(InviteCodesVM t, string code) =>
       Deferred(() => removeCodeAsync(t, code));
 
     private async static Task removeCodeAsync(InviteCodesVM t, string code)

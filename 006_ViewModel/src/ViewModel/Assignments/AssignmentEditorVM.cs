@@ -24,7 +24,7 @@ namespace ViewModel.Assignments
             // is started, and each start runs the update again with the same settings.
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(
                 FuncConvert.FromFunc<Unit, FSharpAsync<FSharpResult<string, string>>>(
-                    _ => AssignmentHelpers.UpdateAssignedQuestionSetAsync(this, settings)));
+                    _ => new GraphRendering.AssignmentHelpers.UpdateAssignedQuestionSetAsync { @this = this, settings = settings }.Invoke(null)));
         }
 
         public FSharpAsync<FSharpResult<string, string>> Delete()
@@ -33,7 +33,7 @@ namespace ViewModel.Assignments
             // running it twice sends two requests.
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(
                 FuncConvert.FromFunc<Unit, FSharpAsync<FSharpResult<string, string>>>(
-                    _ => AssignmentHelpers.DeleteTestAssignmentAsync(this)));
+                    _ => new GraphRendering.AssignmentHelpers.DeleteTestAssignmentAsync(this).Invoke(null)));
         }
     }
 }

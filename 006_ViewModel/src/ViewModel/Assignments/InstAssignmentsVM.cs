@@ -8,7 +8,7 @@ using EduTypes;
 using GraphRendering;
 
 namespace ViewModel.Assignments{
-    public class InstAssignmentsVM{
+    public partial class InstAssignmentsVM{
 
         internal short institutionId;
         internal ServerComm.ServerComm ServerConnection;

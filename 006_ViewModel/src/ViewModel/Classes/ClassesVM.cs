@@ -13,7 +13,7 @@ namespace ViewModel.Classes
     /// View Model representing all classes - users can select a class
     /// </summary>
     [Serializable]
-    public class ClassesVM
+    public partial class ClassesVM
     {
         internal ServerComm.ServerComm serverComm;
         internal Institution inst;

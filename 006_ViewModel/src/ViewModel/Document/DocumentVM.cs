@@ -17,7 +17,7 @@ namespace ViewModel.Document {
   /// </summary>
   [Serializable]
   [CompilationMapping(SourceConstructFlags.ObjectType)]
-  public class SectionVM {
+  public partial class SectionVM {
     internal int sectionNumber;
     internal int sectionLevel;
     internal global::Document.Section section;
@@ -93,7 +93,7 @@ namespace ViewModel.Document {
 
   [Serializable]
   [CompilationMapping(SourceConstructFlags.ObjectType)]
-  public class DocumentVM {
+  public partial class DocumentVM {
 
     internal ImmutableArray<Tuple<TestItem,bool>> fullTest;
     internal IMutatable<ImmutableArray<bool>> unfinishedStatuses;
@@ -134,7 +134,7 @@ namespace ViewModel.Document {
     /// </summary>
     public static string ListIcon (global::Document.ListType lt, int listLevel, int itemNum) { //note that itemNum is 0 based
       switch (lt) {
-        case global::Document.ListType.Bulleted: {
+        case global::Document.ListType.Bullets: {
           return "•";
         }
         case global::Document.ListType.Numbered: {
@@ -157,30 +157,25 @@ namespace ViewModel.Document {
     }
 
     /// <summary>
-    /// One flag per fullTest entry, in the same order, set to the negation of the entry's bool.
+    /// One flag per fullTest entry, in the same order: whether the item is unfinished by the
+    /// stored attempts.
     /// </summary>
     internal ImmutableArray<bool> getUnfinishedStatuses () {
       var fltd = fullTest;
-      var fromcasp = ImmArray.map (FuncConvert.FromFunc<Tuple<TestItem,bool>,bool> (tpl => !tpl.Item2), fltd);
+      var fromcasp = ImmArray.map (GraphRendering.Closures.IsUnfinishedTestItem.Instance, fltd);
       return fromcasp;
     }
 
     /// <summary>
-    /// Every entry counts as a candidate, so the index found is the position of the first
-    /// unfinished entry in fullTest. Returns None when nothing is unfinished or the test is empty.
+    /// Only the entries that require completion are candidates, so the index found counts the
+    /// required items before the first unfinished one; a section compares it with the required
+    /// items it has met. Returns None when nothing required is unfinished.
     /// </summary>
     internal FSharpOption<int> getIndexOfTestItemRequiringCompletion (ImmutableArray<bool> unfinished) {
       var candidateTpls = ImmArray.map2<Tuple<TestItem,bool>, bool, Tuple<bool,bool>> (
-        FuncConvert.FromFunc<Tuple<TestItem,bool>, bool, Tuple<bool,bool>> ((tia, ua) => {
-          var tisAQuestion = true;
-          return Tuple.Create (ua, tisAQuestion);
-        }), fullTest, unfinished);
+        GraphRendering.Closures.SplitTestItemFlag.Instance, fullTest, unfinished);
       var candidates = ImmArray.chooseV<Tuple<bool,bool>, bool> (
-        FuncConvert.FromFunc<Tuple<bool,bool>, FSharpValueOption<bool>> (tpl => {
-          var u = tpl.Item1;
-          var q = tpl.Item2;
-          return q ? FSharpValueOption<bool>.Some (u) : FSharpValueOption<bool>.None;
-        }), candidateTpls
+        GraphRendering.Closures.ValueSomeIfRequired.Instance, candidateTpls
       );
       var idxMaybe = SeqModule.TryFindIndex (FuncConvert.FromFunc<bool,bool> (x => x), candidates);
       return idxMaybe;

@@ -69,7 +69,7 @@ namespace ViewModel.FastGraphs
             }
         }
 
-        public override string ToString() => ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<CalculatedShape, string>, Unit, string, string, CalculatedShape>("%+A")).Invoke(this);
+        public override string ToString() => FSUtils.ToStr.anyToString(this);
 
         public int CompareTo(CalculatedShape obj)
         {

@@ -34,8 +34,8 @@ namespace ViewModel.FastGraphs
         }
         [global::System.Diagnostics.DebuggerNonUserCode]
         public override string ToString() {
-            // "%+A" prints the case name with its fields in structured F# form.
-            return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString<global::Microsoft.FSharp.Core.FSharpFunc<global::ViewModel.FastGraphs.FGLabelRelPosition, global::System.String>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<global::ViewModel.FastGraphs.FGLabelRelPosition, global::System.String>, global::Microsoft.FSharp.Core.Unit, global::System.String, global::System.String, global::ViewModel.FastGraphs.FGLabelRelPosition>("%+A")).Invoke(this);
+            // FSUtils.ToStr.anyToString prints the case name with its fields in structured F# form.
+            return FSUtils.ToStr.anyToString(this);
         }
         public Int32 GetHashCode(global::System.Collections.IEqualityComparer comp) {
             if (this != null) {
@@ -212,7 +212,7 @@ namespace ViewModel.FastGraphs
         }
         [global::System.Diagnostics.DebuggerNonUserCode]
         public override string ToString() {
-            return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString<global::Microsoft.FSharp.Core.FSharpFunc<global::ViewModel.FastGraphs.FGLabelPosition, global::System.String>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<global::ViewModel.FastGraphs.FGLabelPosition, global::System.String>, global::Microsoft.FSharp.Core.Unit, global::System.String, global::System.String, global::ViewModel.FastGraphs.FGLabelPosition>("%+A")).Invoke(this);
+            return FSUtils.ToStr.anyToString(this);
         }
         public Int32 GetHashCode(global::System.Collections.IEqualityComparer comp) {
             if (this != null) {

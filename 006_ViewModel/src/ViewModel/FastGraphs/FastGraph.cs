@@ -108,12 +108,11 @@ namespace ViewModel.FastGraphs {
       bool _probScale) => new ContinuousHistogram(item1, item2, _fill, _probScale);
 
     /// <summary>
-    /// Prints the whole element tree, with field names, through F# "%+A" structured formatting.
+    /// Prints the whole element tree, with field names, through FSUtils.ToStr.anyToString.
     /// Meant for debugging output, not for parsing.
     /// </summary>
     public override string ToString() {
-      return Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<FastGraph, string>>(
-        new PrintfFormat<FSharpFunc<FastGraph, string>, Unit, string, string, FastGraph>("%+A")).Invoke(this);
+      return FSUtils.ToStr.anyToString(this);
     }
 
     /// <summary>

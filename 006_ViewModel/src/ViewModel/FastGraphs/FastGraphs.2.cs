@@ -63,8 +63,8 @@ namespace ViewModel.FastGraphs
 
     public override string ToString()
     {
-      // F# structured formatting ("%+A") prints the case name together with its fields.
-      return PrintFormatToString<FSharpFunc<MachineDragOptions, string>>(new PrintfFormat<FSharpFunc<MachineDragOptions, string>, Unit, string, string, MachineDragOptions>("%+A")).Invoke(this);
+      // FSUtils.ToStr.anyToString prints the case name together with its fields.
+      return FSUtils.ToStr.anyToString(this);
     }
 
     public int GetHashCode(IEqualityComparer comp)
@@ -342,7 +342,7 @@ namespace ViewModel.FastGraphs
 
     public override string ToString()
     {
-      return PrintFormatToString<FSharpFunc<FGLabelFixedRelPosition, string>>(new PrintfFormat<FSharpFunc<FGLabelFixedRelPosition, string>, Unit, string, string, FGLabelFixedRelPosition>("%+A")).Invoke(this);
+      return FSUtils.ToStr.anyToString(this);
     }
 
     /// <summary>

@@ -168,10 +168,10 @@ namespace ViewModel.FastGraphs {
         }
         
         /// <summary>
-        /// %+A prints the case name with all its fields, non-public ones included.
+        /// FSUtils.ToStr.anyToString prints the case name with all its fields, non-public ones included.
         /// </summary>
         public override string ToString() {
-            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<FastShape,string>>( new PrintfFormat<FSharpFunc<FastShape,string>,Unit,string,string,FastShape>("%+A")).Invoke(this);
+            return FSUtils.ToStr.anyToString(this);
         }
         
         /// <summary>

@@ -282,7 +282,7 @@ namespace ViewModel.FastGraphs
         public MachineGraph(GraphTypes.Graph graph, MutableVarHolder.MutableVarHolder mvh)
         {
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(FastGraphHelpers).TypeHandle);
-            graphBounds = graph.Bounds;
+            graphBounds = graph.BB;
             graphDrawableWidth = graph.Width;
             graphDrawableHeight = graph.Height;
             externalXTextHeight = graphBounds.XAxisSettings.AxisType == GraphTypes.AxisType.External ? externalXTextHeightConstant : 0.0;

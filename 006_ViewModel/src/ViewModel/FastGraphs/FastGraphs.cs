@@ -179,7 +179,7 @@ namespace ViewModel.FastGraphs {
     static int CompareItems(IComparer comp, double h, double i) =>
       h < i ? -1 : h > i ? 1 : h == i ? 0 : Fs.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, h, i);
 
-    public override string ToString() => Fs.ExtraTopLevelOperators.PrintFormatToString(new Fs.PrintfFormat<Fs.FSharpFunc<AxisSpacingCombinedValue, string>, Fs.Unit, string, string, AxisSpacingCombinedValue>("%+A")).Invoke(this);
+    public override string ToString() => FSUtils.ToStr.anyToString(this);
 
     public int CompareTo(AxisSpacingCombinedValue obj) => this == null
              ? obj == null ? 0 : -1

@@ -24,8 +24,7 @@ namespace ViewModel.FastGraphs
 
     public override string ToString()
     {
-      return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<FastHistDivs, string>>(
-        new PrintfFormat<FSharpFunc<FastHistDivs, string>, Unit, string, string, FastHistDivs>("%+A")).Invoke(this);
+      return FSUtils.ToStr.anyToString(this);
     }
 
     public int GetHashCode(IEqualityComparer comp)

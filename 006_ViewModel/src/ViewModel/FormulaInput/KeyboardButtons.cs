@@ -147,9 +147,9 @@ namespace ViewModel.FormulaInput
         public int Tag { [DebuggerNonUserCode] get { return this._tag; } }
 
         /// <summary>
-        /// Formats with F# "%+A", which prints the case name.
+        /// Formats with FSUtils.ToStr.anyToString, which prints the case name.
         /// </summary>
-        public override string ToString() => ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<KDFontStyle, string>>(new PrintfFormat<FSharpFunc<KDFontStyle, string>, Unit, string, string, KDFontStyle>("%+A")).Invoke(this);
+        public override string ToString() => FSUtils.ToStr.anyToString(this);
         /// <summary>
         /// Null sorts before any case, and cases sort by tag: Normal, Italic, Bold, Symbol.
         /// </summary>
@@ -241,9 +241,9 @@ namespace ViewModel.FormulaInput
         public int Tag { [DebuggerNonUserCode] get { return this._tag; } }
 
         /// <summary>
-        /// Formats with F# "%+A", which prints the case name.
+        /// Formats with FSUtils.ToStr.anyToString, which prints the case name.
         /// </summary>
-        public override string ToString() => ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<KDFontSize, string>>(new PrintfFormat<FSharpFunc<KDFontSize, string>, Unit, string, string, KDFontSize>("%+A")).Invoke(this);
+        public override string ToString() => FSUtils.ToStr.anyToString(this);
         /// <summary>
         /// Null sorts first, then VerySmall, Small, Standard, Large by tag.
         /// </summary>

@@ -57,10 +57,10 @@ namespace ViewModel.GraphPanel
         public static MachineFigure NewT(Table.Table item) { return new TableFigure(item); }//[Generated]
         public static MachineFigure NewI(GraphTypes.Image item1, double _targetWidth, Microsoft.FSharp.Core.FSharpOption<EduTypes.FormulaTerm> _caption) { return new ImageFigure(item1, _targetWidth, _caption); }//[Generated]
         /// <summary>
-        /// "%+A" is F# structured formatting, so the text shows the case name and every field,
+        /// FSUtils.ToStr.anyToString is structured formatting, so the text shows the case name and every field,
         /// including internal ones.
         /// </summary>
-        public override string ToString() { return Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString<Microsoft.FSharp.Core.FSharpFunc<MachineFigure, string>>(new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<ViewModel.GraphPanel.MachineFigure, string>, Microsoft.FSharp.Core.Unit, string, string, ViewModel.GraphPanel.MachineFigure>("%+A")).Invoke(this); }//[Generated]
+        public override string ToString() { return FSUtils.ToStr.anyToString(this); }//[Generated]
         public int GetHashCode(System.Collections.IEqualityComparer comp) {//[Generated]
             MachineFigure _unionEqualityThis = this;
             if (object.ReferenceEquals(_unionEqualityThis, null)) return 0;//[Generated]

@@ -38,7 +38,7 @@ namespace ViewModel.HomeVM
             var allOthers = ListModule.Filter(new CourseLookup.DiffersFromCourse(course), combinedCoursesAndSyllabi);
 
             // newSyIndex must be a valid index into the chosen course's SyllabusRecords.
-            var newStatus = new CourseSelectionStatus(
+            var newStatus = new Model.CourseSelectionStatus(
                 new Tuple<Guid, Guid>(newCs.Guid, newCs.SyllabusRecords[newSyIndex].FolderGuid),
                 ListModule.Map(CourseLookup.CourseSyllabusKey.CourseSyllabusKeySelector, allOthers));
 
@@ -59,7 +59,7 @@ namespace ViewModel.HomeVM
             var currCourseSelectionStatus = Dictionary.getCourseSelectionStatus();
             // Alternatives come from the saved status, not from the signal. syllabusNumber must
             // index the current course's SyllabusRecords.
-            var newCourseSelectionStatus = new CourseSelectionStatus(
+            var newCourseSelectionStatus = new Model.CourseSelectionStatus(
                 new Tuple<Guid, Guid>(currCS.Guid, currCS.SyllabusRecords[syllabusNumber].FolderGuid), currCourseSelectionStatus.OtherCoursesAndSyllabi);
             Dictionary.saveCourseSelectionStatus(newCourseSelectionStatus);
             var currCsAndSyId = newCourseSelectionStatus.CurrentCourseAndSyllabusId;

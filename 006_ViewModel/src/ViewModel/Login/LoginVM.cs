@@ -6,7 +6,7 @@ using GraphRendering;
 
 namespace ViewModel.Login
 {
-    public class LoginVM
+    public partial class LoginVM
     {
         internal ServerComm.ServerComm ServerConnection;
 

@@ -9,7 +9,7 @@ using FSUtils;
 using GraphRendering;
 
 namespace ViewModel.Members{
-    public class MemberActivityReportVM: IDisposable{
+    public partial class MemberActivityReportVM: IDisposable{
         internal int userId;
         internal ServerComm.ServerComm ServerConnection;
 

@@ -17,7 +17,7 @@ namespace ViewModel.Members
     /// Handles the admin view related to users, including deleting or changing member status
     /// </summary>
     [Serializable]
-    public class MembersAdminVM
+    public partial class MembersAdminVM
     {
         internal ServerComm.ServerComm serverComm;
         internal Institution institution;
@@ -87,49 +87,7 @@ namespace ViewModel.Members
         /// </summary>
         /// <returns>Result SendOk or some error message</returns>
         public FSharpAsync<FSharpResult<string, string>> DeletedSelectedUsers() =>
-            ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FSharpFunc<Unit, FSharpAsync<FSharpResult<string, string>>>.FromConverter(_ => FSharpAsync.AwaitTask(deleteSelectedUsersTask())));
-
-        /// <summary>
-        /// The selection is taken and cleared first. Then come the request, the class reload and
-        /// the updateUsers flag, in that order. Any exception on the way restores the taken
-        /// selection and becomes an Error result.
-        /// </summary>
-        private async Task<FSharpResult<string, string>> deleteSelectedUsersTask()
-        {
-            // The snapshot is taken before clearing, so the ids sent and the restore in the catch
-            // block refer to the same members.
-            var sel = selectedMembers.Value.ToArray();
-            try
-            {
-                // The selection is cleared before the request is awaited, so the view drops it
-                // while the deletion is in flight.
-                selectedMembers.Value = SetModule.Empty<User>();
-                // Every selected user is mapped to an invalidated status. An empty selection still
-                // sends a request, with an empty dictionary.
-                var idict = new Dictionary<int, InstitutionalStatus>();
-                foreach (var user in sel)
-                    idict.Add(user.Id, InstitutionalStatus.NewInvalidated());
-                var resp = await FSharpAsync.StartAsTask(serverComm.UpdateUserInsitutionalStatuses(idict), null, null);
-
-                // do these regardless of success - so a user isn't left with an old class name
-                if (OptionModule.IsSome(classUsers.Value))
-                    await FSharpAsync.StartAsTask(updateClassUsers(classUsers.Value.Value[0].Id), null, null);
-                // This is set after both Ok and Error answers; only an exception skips it.
-                membersVM.updateUsers = true;
-
-                if (resp.IsOk)
-                    return FSharpResult<string, string>.NewOk("Deleted selected users");
-                else
-                    return FSharpResult<string, string>.NewError(resp.ErrorValue);
-            }
-            catch (Exception e)
-            {
-                // Restoring the selection lets the user retry. This also happens when the
-                // exception came after the request had been sent.
-                selectedMembers.Value = SetModule.OfSeq(sel);
-                return FSharpResult<string, string>.NewError(e.Message);
-            }
-        }
+            ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new GraphRendering.MemberOperations.RemoveSelectedUsersAsync(this));
 
         /// <summary>
         /// Deletes the user with a given ID
@@ -137,23 +95,7 @@ namespace ViewModel.Members
         /// <param name="userId">The ID of the user to delete</param>
         /// <returns>Result SendOk or some error message</returns>
         public FSharpAsync<FSharpResult<string, string>> DeleteUser(int userId) =>
-            ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FSharpFunc<Unit, FSharpAsync<FSharpResult<string, string>>>.FromConverter(_ => FSharpAsync.AwaitTask(deleteUserTask(userId))));
-
-        /// <summary>
-        /// Unlike the batch deletion, nothing here is caught, so an exception reaches the caller of
-        /// the async. The user also stays in selectedMembers if they were selected.
-        /// </summary>
-        private async Task<FSharpResult<string, string>> deleteUserTask(int userId)
-        {
-            var resp = await FSharpAsync.StartAsTask(serverComm.UpdateUserInsitutionalStatuses(new Dictionary<int, InstitutionalStatus>() { { userId, InstitutionalStatus.NewInvalidated() } }), null, null);
-            if (OptionModule.IsSome(classUsers.Value))
-                await FSharpAsync.StartAsTask(updateClassUsers(classUsers.Value.Value[0].Id), null, null);
-            membersVM.updateUsers = true;
-            if (resp.IsOk)
-                return FSharpResult<string, string>.NewOk("User Deleted");
-            else
-                return FSharpResult<string, string>.NewError(resp.ErrorValue);
-        }
+            ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new GraphRendering.MemberOperations.RemoveUserFromInstitutionAsync(this, userId));
 
         /// <summary>
         /// Updates a users role
@@ -162,24 +104,7 @@ namespace ViewModel.Members
         /// <param name="role">the role to update to</param>
         /// <returns>Result SendOk or some error message</returns>
         public FSharpAsync<FSharpResult<string, string>> UpdateUserRole(int userId, Role role) =>
-            ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FSharpFunc<Unit, FSharpAsync<FSharpResult<string, string>>>.FromConverter(_ => FSharpAsync.AwaitTask(updateUserRoleTask(userId, role))));
-
-        /// <summary>
-        /// Unlike the deletions, classUsers is not reloaded here. Only the updateUsers flag is set,
-        /// whatever the answer.
-        /// </summary>
-        private async Task<FSharpResult<string, string>> updateUserRoleTask(int userId, Role role)
-        {
-            // The status always carries this view model's institution id, with the same two flag
-            // values for every role change.
-            var ist = new InstitutionalStatus(userId, institution.Id, role, true, false);
-            var res = await FSharpAsync.StartAsTask(serverComm.UpdateUserInsitutionalStatuses(new Dictionary<int, InstitutionalStatus>() { { userId, ist } }), null, null);
-            membersVM.updateUsers = true;
-            if (res.IsOk)
-                return FSharpResult<string, string>.NewOk("Updated user role");
-            else
-                return FSharpResult<string, string>.NewError(res.ErrorValue);
-        }
+            ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new GraphRendering.MemberOperations.UpdateUserRoleAsync(this, userId, role));
 
         /// <summary>
         /// Selects a class to visualize - set to 0 to visualize all members
@@ -210,29 +135,7 @@ namespace ViewModel.Members
         }
 
         internal FSharpAsync<Unit> updateClassUsers(int classId) =>
-            ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(_ => FSharpAsync.AwaitTask(updateClassUsersTask(classId))));
-
-        /// <summary>
-        /// Every outcome ends in Some, never None. An empty class and a failed request both give an
-        /// empty array, so the view stays filtered.
-        /// </summary>
-        private async Task updateClassUsersTask(int classId)
-        {
-            var rem = await FSharpAsync.StartAsTask(serverComm.GetClassUsers(classId), null, null);
-            if(rem.IsOk)
-            {
-                FSharpList<User> resp = rem.ResultValue;
-                if (!resp.IsEmpty)
-                    classUsers.Value = FSharpOption<User[]>.Some(resp.ToArray());
-                else
-                    classUsers.Value = FSharpOption<User[]>.Some(new User[] { });
-            }
-            else
-            {
-                classUsers.Value = FSharpOption<User[]>.Some(new User[] { });
-                Log.Error(rem.ErrorValue);
-            }
-        }
+            ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new GraphRendering.MemberOperations.FetchClassUsersAsync { viewModel = this, classId = classId });
 
         /// <summary>
         /// the members view model this class uses
@@ -244,7 +147,7 @@ namespace ViewModel.Members
     /// View model for viewing the users in a year
     /// </summary>
     [Serializable]
-    public class ClassMembersVM
+    public partial class ClassMembersVM
     {
         internal ServerComm.ServerComm serverComm;
         internal MembersVM membersVM;
@@ -257,25 +160,7 @@ namespace ViewModel.Members
         /// Users in a class that the current user can also view per the insitutional restrictions
         /// </summary>
         public ISignal<Tuple<FSharpSet<Tuple<User, InstitutionalStatus>>, FSharpSet<Tuple<User, InstitutionalStatus>>>> FilteredUsers
-        {
-            get
-            {
-                var clm = allClassMembers;
-                var fm = membersVM.filteredMembers;
-                // Item1 is every class member with a status derived from their class role; Item2
-                // keeps those also in membersVM.filteredMembers. With class members A, B, C and
-                // filtered members A, C, D, Item1 is {A, B, C} and Item2 is {A, C}.
-                return SignalModule.map2(FuncConvert.FromFunc((FSharpSet<Tuple<User, Role>> allMems, FSharpSet<Tuple<User, InstitutionalStatus>> currMems) =>
-                {
-                    // Matching is by user alone, so statuses in filteredMembers are dropped and
-                    // the class role decides the shown status.
-                    var newFM = SetModule.Map(FSharpFunc<Tuple<User, InstitutionalStatus>, User>.FromConverter(tuple => tuple.Item1), currMems);
-                    var allMapped = SetModule.Map(FSharpFunc<Tuple<User, Role>, Tuple<User, InstitutionalStatus>>.FromConverter(tuple => new Tuple<User, InstitutionalStatus>(tuple.Item1, tuple.Item2.ToInstitutionalStatus())), allMems);
-                    var res = SetModule.Filter(FSharpFunc<Tuple<User, InstitutionalStatus>, bool>.FromConverter(tuple => SetModule.Contains(tuple.Item1, newFM)), allMapped);
-                    return new Tuple<FSharpSet<Tuple<User, InstitutionalStatus>>, FSharpSet<Tuple<User, InstitutionalStatus>>>(allMapped, res);
-                }), clm, fm);
-            }
-        }
+            => SignalModule.map2(GraphRendering.MemberOperations.PartitionMembersByClass.Instance, allClassMembers, membersVM.filteredMembers);
 
         /// <summary>
         /// Function to add a user to a class, based on their user id
@@ -309,105 +194,15 @@ namespace ViewModel.Members
 
         //updates user list for class
         internal FSharpAsync<Unit> updateClassUsers() =>
-            ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(_ => FSharpAsync.AwaitTask(updateClassUsersTask())));
-
-        /// <summary>
-        /// Newly returned users are merged into allClassMembers. Entries are only removed here when
-        /// the server returns an empty list or an error.
-        /// </summary>
-        private async Task updateClassUsersTask()
-        {
-            var res = await FSharpAsync.StartAsTask(serverComm.GetClassUsers(currentClass.Id), null, null);
-            if(res.IsOk)
-            {
-                FSharpList<User> resp = res.ResultValue;
-                if (!resp.IsEmpty)
-                {
-                    // fill in roles
-                    var knownUsers = SetModule.OfSeq(allClassMembers.Value.Select(t => t.Item1));
-                    var usersWithRoles = new List<Tuple<User, Role>>();
-                    // Roles are fetched only for users not already held, one awaited request per
-                    // user in turn, so existing entries keep their roles.
-                    foreach (var m in resp.Where(user => !knownUsers.Contains(user)))
-                    {
-                        var roleRes = await FSharpAsync.StartAsTask(serverComm.GetUserCourseRole(currentClass.Id, m.Id), null, null);
-                        if (roleRes.IsOk)
-                            usersWithRoles.Add(new Tuple<User, Role>(m, roleRes.ResultValue));
-                        else
-                            usersWithRoles.Add(new Tuple<User, Role>(m, new Role(false,false,false,false,false,false,false)));
-                    }
-                    allClassMembers.Value = SetModule.Union(allClassMembers.Value, SetModule.OfSeq(usersWithRoles));
-                    classUsersChanged.Trigger(null);
-                }
-                else
-                {
-                    allClassMembers.Value = SetModule.Empty<Tuple<User,Role>>();
-                    classUsersChanged.Trigger(null);
-                }
-                // An empty Ok marks a successful load with no message to show.
-                classUsersResult.Value = FSharpResult<string, string>.NewOk("");
-                
-            }
-            else
-            {
-                allClassMembers.Value = SetModule.Empty<Tuple<User, Role>>();
-                classUsersChanged.Trigger(null);
-                classUsersResult.Value = FSharpResult<string, string>.NewError(res.ErrorValue);
-            }
-        }
+            ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new GraphRendering.MemberOperations.FetchClassUsersOperation { viewModel = this });
 
         //removes a user from class
         internal FSharpAsync<Unit> removeUserFromClass(User u) =>
-            ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(_ => FSharpAsync.AwaitTask(removeUserFromClassTask(u))));
-
-        private async Task removeUserFromClassTask(User u)
-        {
-            try
-            {
-                // Adding and removing both go through ToggleUserClassMembership with the same
-                // arguments.
-                var l = serverComm.ToggleUserClassMembership(u.Id, currentClass.Id);
-                var result = await FSharpAsync.StartAsTask(l.AsyncResult, null, null);
-                if (result.IsOk)
-                    msgResult.Value = FSharpOption<FSharpResult<string,string>>.Some(FSharpResult<string,string>.NewOk($"Removed {u.Username} from class {currentClass.Name}"));
-                else
-                    msgResult.Value = FSharpOption<FSharpResult<string, string>>.Some(FSharpResult<string, string>.NewError(result.ErrorValue));
-                // The user is dropped locally after both Ok and Error answers; only an exception
-                // leaves the set unchanged.
-                allClassMembers.Value = SetModule.Filter(FSharpFunc<Tuple<User, Role>, bool>.FromConverter(t => !object.Equals(t.Item1, u)), allClassMembers.Value);
-                classUsersChanged.Trigger(null);
-            }
-            catch (Exception e)
-            {
-                msgResult.Value = FSharpOption<FSharpResult<string, string>>.Some(FSharpResult<string, string>.NewError(e.Message));
-            }
-        }
+            ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new GraphRendering.MemberOperations.RemoveUserFromClassAsync { viewModel = this, user5 = u });
 
         //adds user to class
         internal FSharpAsync<Unit> addUserToClassByUserId(int userId) =>
-            ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(_ => FSharpAsync.AwaitTask(addUserToClassByUserIdTask(userId))));
-
-        private async Task addUserToClassByUserIdTask(int userId)
-        {
-            IProgressObservable<Unit, string> res;
-            try
-            {
-                res = serverComm.ToggleUserClassMembership(userId, currentClass.Id);
-                var result = await FSharpAsync.StartAsTask(res.AsyncResult, null, null);
-                if (result.IsOk)
-                    msgResult.Value = FSharpOption<FSharpResult<string, string>>.Some(FSharpResult<string, string>.NewOk("Added user " + userId + " to class"));
-                else
-                    msgResult.Value = FSharpOption<FSharpResult<string, string>>.Some(FSharpResult<string,string>.NewError(result.ErrorValue));
-            }
-            catch (Exception e)
-            {
-                msgResult.Value = FSharpOption<FSharpResult<string, string>>.Some(FSharpResult<string, string>.NewError(e.Message));
-            }
-
-            // This reload runs after success, error or exception, and it is what gives the added
-            // user a role. It lies outside the try, so a failed reload propagates to the caller.
-            await FSharpAsync.StartAsTask(updateClassUsers(), null, null);
-        }
+            ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new GraphRendering.MemberOperations.AddUserToClassAsync { viewModel = this, userId = userId });
 
     }
 }

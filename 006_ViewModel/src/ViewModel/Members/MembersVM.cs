@@ -10,7 +10,7 @@ using GraphRendering;
 
 namespace ViewModel.Members
 {
-    public class MembersVM{
+    public partial class MembersVM{
 
         internal ServerComm.ServerComm ServerConnection;
         internal Institution institution;

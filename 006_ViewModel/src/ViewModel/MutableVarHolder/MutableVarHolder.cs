@@ -15,7 +15,7 @@ using Formulas;
 
 namespace ViewModel.MutableVarHolder {
     [Serializable]
-    public class MutableVarHolder : IGetSubs {
+    public partial class MutableVarHolder : IGetSubs {
         internal Formulas.Statement manipulablesCondition;
         internal FSharpEvent<ImmutableArray<ValueTuple<char, double>>> variablesChanged;
         internal FSharpEvent<Tuple<Substitutions, ImmutableArray<ValueTuple<char, double>>>> nonFloatChange;

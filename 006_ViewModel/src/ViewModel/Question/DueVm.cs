@@ -6,7 +6,7 @@ using FSUtils;
 namespace ViewModel.Question
 {
     [Serializable]
-    public class DueVM : IDisposable
+    public partial class DueVM : IDisposable
     {
         internal SimpleCD countdown;
         internal ISignal<bool> beforeDue;

@@ -15,7 +15,7 @@ namespace ViewModel.Question
         /// </summary>
         internal static TClr GetEvalStyle(QPEval ev) {
             if (ev.IsWrong) return new TClr(Color.Red, "\uE835");
-            if (ev.IsCorrectedThus) return new TClr(Color.Orange, "\uE860");
+            if (ev.IsCorrected) return new TClr(Color.Orange, "\uE860");
             if (ev.IsGaveUp) return new TClr(Color.Red, "\uF11D");
             // Both not-final verdicts share black and the same icon.
             if (ev.IsRightButNotFinal || ev.IsCorrectedButNotFinal) return new TClr(Color.Black, "\uE85F");
@@ -48,7 +48,7 @@ namespace ViewModel.Question
 
 
                     break;
-                case QPEval.Tags.CorrectedThus:
+                case QPEval.Tags.Corrected:
                     types_txt = new SS(
                         "Right answer after correction.",
                         "Keep it up!"

@@ -3,7 +3,7 @@ namespace ViewModel.Question
 	/// <summary>
 	/// This is the viewmodel for the Question interaction. It holds a question and combines the evaluations of its parts.
 	/// </summary>
-	public class QuestionInteractionVM
+	public partial class QuestionInteractionVM
 	{
         // Fields
         internal Questions.QorSampledRQL SampledQuestion;

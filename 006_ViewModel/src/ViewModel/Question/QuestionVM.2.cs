@@ -13,6 +13,7 @@ using PartAnsResult = Microsoft.FSharp.Core.FSharpResult<System.Tuple<int, Micro
 
 namespace ViewModel.Question
 {
+    using QP = Questions.Question2;
     [Serializable()]
     public abstract class QuestionVMDU
     {
@@ -106,7 +107,7 @@ namespace ViewModel.Question
     }
 
     [Serializable()]
-    public class QuestionVM
+    public partial class QuestionVM
     {
         internal FSharpOption<int> samplingNumber;
         internal QuestionVMDU qvmdu;
@@ -125,7 +126,7 @@ namespace ViewModel.Question
         /// <summary>
         /// Merges the parsing settings of all parts and is recomputed on every access.
         /// </summary>
-        public ParsingContext CalcParsingContext => ParsingContext.Combine(FSUtils.ImmArray.map(FuncConvert.FromFunc<QP, ParsingContext>(x => x.settings), q.QData.QPs));
+        public ParsingContext CalcParsingContext => ParsingContext.Combine(FSUtils.ImmArray.map(FuncConvert.FromFunc<QP, ParsingContext>(x => x.ParsingContext), q.QData.QPs));
 
         /// <summary>
         /// A null option means no number. With "3", the result is "\teal{Q3:} " followed by the
@@ -142,7 +143,7 @@ namespace ViewModel.Question
     }
 
     [Serializable()]
-    public class OrderVM
+    public partial class OrderVM
     {
         internal FSharpOption<QPAns> prevAns;
         internal int n;
@@ -291,7 +292,7 @@ namespace ViewModel.Question
      }
 
     [Serializable()]
-    public class MCfVM
+    public partial class MCfVM
     {
         internal ParsingContext settings;
         internal FSharpList<Tuple<string, bool>> l;

@@ -49,9 +49,9 @@ namespace ViewModel.Question{
         internal static string IntervalBoundSymbol(Intervals.IntervalBoundEnum ibe)
         {
             return
-                ibe == Intervals.IntervalBoundEnum.None
+                ibe == Intervals.IntervalBoundEnum.Infinite
                     ? "(none)"
-                : ibe == Intervals.IntervalBoundEnum.Open
+                : ibe == Intervals.IntervalBoundEnum.OpenBounded
                     ? "<"
                 : ibe == Intervals.IntervalBoundEnum.Closed
                     ? "≤"
@@ -71,7 +71,7 @@ namespace ViewModel.Question{
             var r = Microsoft.FSharp.Core.OptionModule.Map(new FormulaParser(settings), tex);
             switch(ibe){
                 // An unbounded side ignores any typed text, even text that fails to parse.
-                case Intervals.IntervalBoundEnum.None:
+                case Intervals.IntervalBoundEnum.Infinite:
                     return FSharpResult<Intervals.IntervalBound,string>.NewOk(Intervals.IntervalBound.Infinite);
                 case Intervals.IntervalBoundEnum.Closed:
                     // A closed or open bound needs a value, and a missing one is reported as an
@@ -89,7 +89,7 @@ namespace ViewModel.Question{
                             var f = r.Value.ResultValue;
                             return FSharpResult<Intervals.IntervalBound,string>.NewOk(Intervals.IntervalBound.NewClosed(f));
                             }
-                case Intervals.IntervalBoundEnum.Open:
+                case Intervals.IntervalBoundEnum.OpenBounded:
                     if(r==null){
                         Log.Error("Invalid interval combination");
                         return FSharpResult<Intervals.IntervalBound,string>.NewError("Invalid interval combination");
@@ -118,11 +118,11 @@ namespace ViewModel.Question{
             public bool start;
             public override string Invoke(Intervals.IntervalBoundEnum ibe){
                 return
-                    ibe == Intervals.IntervalBoundEnum.None
+                    ibe == Intervals.IntervalBoundEnum.Infinite
                         ? start
                             ? "(-∞"
                             : "∞)"
-                    : ibe == Intervals.IntervalBoundEnum.Open
+                    : ibe == Intervals.IntervalBoundEnum.OpenBounded
                         ? start
                             ? "("
                             : ")"

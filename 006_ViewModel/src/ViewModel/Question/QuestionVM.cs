@@ -13,11 +13,12 @@ using LocalDbTypesQueries;
 
 namespace ViewModel.Question
 {
+    using ValueOption = Microsoft.FSharp.Core.ValueOption;
     /// <summary>
     /// Holds an assignment's settings and derives the time window in which it may be worked on.
     /// </summary>
     [Serializable]
-    public class AssignmentSettingsVM : IDisposable
+    public partial class AssignmentSettingsVM : IDisposable
     {
         //external
         internal readonly TestAssignment TestAssignment;
@@ -87,7 +88,7 @@ namespace ViewModel.Question
                 case AssignmentSettings.Exam x:
                     var exam = x.Item;
                     var stOpt = ValueOption.Map(
-                        FuncConvert.FromFunc<TimedActivity, Instant>(a => a.DateTime),
+                        FuncConvert.FromFunc<TimedActivity, Instant>(a => a.Time),
                         LocalDbTypesQueries.Activities.GetActivity(activity));
                     // Reading the dates also records the stored start, as a side effect that
                     // IsStarted follows. So IsStarted only changes when this Exam branch runs.
@@ -124,7 +125,7 @@ namespace ViewModel.Question
     /// that shows hint or solution.
     /// </summary>
     [Serializable]
-    public class QPInteractionVM
+    public partial class QPInteractionVM
     {
         // external
         internal readonly QPart qpart;
@@ -273,8 +274,7 @@ namespace ViewModel.Question
         internal QPVM() { }
 
         public override string ToString() =>
-            ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<QPVM, string>>(
-                new PrintfFormat<FSharpFunc<QPVM, string>, Unit, string, string, QPVM>("%+A")).Invoke(this);
+            FSUtils.ToStr.anyToString(this);
 
         public int GetHashCode(IEqualityComparer comp)
         {

@@ -7,6 +7,7 @@ using Questions;
 
 namespace ViewModel.Question
 {
+    using QP = Questions.Question2;
     ///Viewmodel for a possible parse as a QuestionPart of a UIValue.
     ///The logic here is: Since we have awarded marks, don't bother checking other parses, and don't allow the editor to change it.
     [Serializable]
@@ -92,20 +93,14 @@ namespace ViewModel.Question
             // value and never recomputes it.
             switch (evaluation.Tag)
             {
-                case Questions.QPEval.Tags.OkAnsNotInFunc:               tint = System.Drawing.Color.LightYellow; break;
-                case Questions.QPEval.Tags.OkAnsForDDEq:                 tint = System.Drawing.Color.LightBlue; break;
-                case Questions.QPEval.Tags.OkAnsScalarEqAll4:            tint = System.Drawing.Color.LightBlue; break;
-                case Questions.QPEval.Tags.OkAnsNotEqualToScalar:        tint = System.Drawing.Color.Orange; break;
-                case Questions.QPEval.Tags.OkAnsEqAnswerToScalar:        tint = System.Drawing.Color.PaleGreen; break;
-                case Questions.QPEval.Tags.OkAnsEqSelectedVar:           tint = System.Drawing.Color.PaleGreen; break;
-                case Questions.QPEval.Tags.NotOkAnsEq:                   tint = System.Drawing.Color.LightGray; break;
-                case Questions.QPEval.Tags.NotOkAnsNotEqVar:             tint = System.Drawing.Color.LightGray; break;
-                case Questions.QPEval.Tags.NotOkEqFreeVarSecondOccuring: tint = System.Drawing.Color.Yellow; break;
-                case Questions.QPEval.Tags.OkAns4UndefinedDoubleFunc:    tint = System.Drawing.Color.LightGreen; break;
-                case Questions.QPEval.Tags.NotOkAnsLinCombOfDefinedVars: tint = System.Drawing.Color.Pink; break;
-                case Questions.QPEval.Tags.NotOkOtherAnsClassOccuring:   tint = System.Drawing.Color.Red; break;
-                // This tag shares the light grey of the default branch.
-                case Questions.QPEval.Tags.NotOkAnsNotNonZeroScalar:
+                // The tags are those of QPEval: right answers green, corrected ones blue,
+                // unfinished forms orange, and wrong or given-up answers grey.
+                case Questions.QPEval.Tags.Right:                        tint = System.Drawing.Color.PaleGreen; break;
+                case Questions.QPEval.Tags.Corrected:                    tint = System.Drawing.Color.LightBlue; break;
+                case Questions.QPEval.Tags.RightButNotFinal:             tint = System.Drawing.Color.Orange; break;
+                case Questions.QPEval.Tags.CorrectedButNotFinal:         tint = System.Drawing.Color.Orange; break;
+                case Questions.QPEval.Tags.GaveUp:
+                case Questions.QPEval.Tags.Wrong:
                 default:                                                 tint = System.Drawing.Color.LightGray; break;
             }
         }
@@ -116,8 +111,8 @@ namespace ViewModel.Question
         public Questions.QPEval QPEval => evaluation;
 
         /// <summary>
-        /// Only the five OK tags listed are left uncrossed. Every other tag is crossed out,
-        /// including OkAnsNotEqualToScalar and OkAns4UndefinedDoubleFunc.
+        /// Only right and corrected answers are left uncrossed. Every other tag is crossed out,
+        /// including the right-but-not-final forms.
         /// </summary>
         public bool IsCrossedOut
         {
@@ -125,11 +120,8 @@ namespace ViewModel.Question
             {
                 switch (evaluation.Tag)
                 {
-                    case Questions.QPEval.Tags.OkAnsNotInFunc:
-                    case Questions.QPEval.Tags.OkAnsEqAnswerToScalar:
-                    case Questions.QPEval.Tags.OkAnsForDDEq:
-                    case Questions.QPEval.Tags.OkAnsScalarEqAll4:
-                    case Questions.QPEval.Tags.OkAnsEqSelectedVar:
+                    case Questions.QPEval.Tags.Right:
+                    case Questions.QPEval.Tags.Corrected:
                         return false;
                     default:
                         return true;

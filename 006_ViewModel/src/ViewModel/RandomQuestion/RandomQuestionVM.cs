@@ -9,9 +9,10 @@ using Questions;
 
 namespace ViewModel.RandomQuestion
 {
+    using QP = Questions.Question2;
     ///Interface specification for RandomQuestionVM with bindings.
     [Serializable]
-    public class RandomQuestionVM : IDisposable
+    public partial class RandomQuestionVM : IDisposable
     {
         internal RandomQuestionList randomQuestionList;
         internal FSharpOption<int> qNumInQset;
@@ -27,7 +28,7 @@ namespace ViewModel.RandomQuestion
         internal FSharpEvent<SampledRQLVM> qvmAdded;
         internal ISignal<RQLTodoStatus> todoStatus;
 
-        internal RandomQuestionVM(
+        public RandomQuestionVM(
             RandomQuestionList randomQuestionList,
             FSharpOption<int> qNumInQset,
             bool fullAccess,
@@ -41,22 +42,21 @@ namespace ViewModel.RandomQuestion
             this.settingsOption = settingsOption;
             this.actionOnSubmission = actionOnSubmission;
             disposable = new FSUtils.SimpleCD();
-            rqlAttempts = new Gjallarhorn.Internal.Mutable<Questions.Attempts.RQLAttempts>(Questions.Attempts.RQLAttempts.NewNoAttempts(0u, 0));
-            // Only an OverUse state carries an evaluation. Every other attempts state maps to
-            // NotEvaluated.
+            rqlAttempts = new Gjallarhorn.Internal.Mutable<Questions.Attempts.RQLAttempts>(new Questions.Attempts.RQLAttempts(randomQuestionList, ImmutableArray<Questions.Attempts.QorSampledRQLAttempts>.Empty));
+            // The evaluation of the attempts grouped by sampled variant (see refreshAttempts).
             rqlEvalS = disposable.Track(Signal.Map(FuncConvert.FromFunc<Questions.Attempts.RQLAttempts, RQLEvaluation>(attempts =>
-                attempts is Questions.Attempts.RQLAttempts.OverUse overUse ? overUse.correctUpToNow.Item1 : RQLEvaluation.NotEvaluated), rqlAttempts));
-            // Satisfied exactly when the attempts state is OverUse. newQ uses this to decide
+                RQLEvaluation.FromRQLAttempts(attempts)), rqlAttempts));
+            // Satisfied once the completion condition is met. newQ uses this to decide
             // whether a stored sampling may be reused.
-            isSatisfied = disposable.Track(Signal.Map(FuncConvert.FromFunc<Questions.Attempts.RQLAttempts, bool>(attempts => attempts.IsOverUse), rqlAttempts));
+            isSatisfied = disposable.Track(Signal.Map(FuncConvert.FromFunc<RQLEvaluation, bool>(e => e.CCIsSatisfied), rqlEvalS));
             showOutOfSampledError = new FSharpEvent<Unit>();
 
             // This sets up the questions that are currently available at start. In the current setup, it should be something that's stored for later evaluation.
             questionVMs = new List<SampledRQLVM>();
             qvmAdded = new FSharpEvent<SampledRQLVM>();
-            // Any state other than OverUse reports ExtraAttempts.
-            todoStatus = Signal.Map(FuncConvert.FromFunc<Questions.Attempts.RQLAttempts, RQLTodoStatus>(attempts =>
-                attempts is Questions.Attempts.RQLAttempts.OverUse overUse ? overUse.todoStatus : RQLTodoStatus.ExtraAttempts), rqlAttempts);
+            // Whether every drawn variant is finished and whether the completion condition is met.
+            todoStatus = Signal.Map(FuncConvert.FromFunc<RQLEvaluation, RQLTodoStatus>(RQLTodoStatus.FromRQLEvaluation), rqlEvalS);
+            startWithStoredOrNewSample();
         }
 
         void IDisposable.Dispose() { disposable.Dispose(); }

@@ -16,7 +16,7 @@ namespace ViewModel.RandomQuestion
         /// Only the question view model is required. addNewSampledQuestion passes nothing else, so
         /// IsExpanded, VariantText and Score are null for those entries.
         /// </summary>
-        internal SampledRQLVM(ViewModel.Question.QuestionVM questionViewModel, IMutatable<bool> isExpanded = null, string variantText = null, ISignal<Questions.Score> scoreSignal = null)
+        public SampledRQLVM(ViewModel.Question.QuestionVM questionViewModel, IMutatable<bool> isExpanded = null, string variantText = null, ISignal<Questions.Score> scoreSignal = null)
         {
             this.questionViewModel = questionViewModel;
             this.isExpanded = isExpanded;

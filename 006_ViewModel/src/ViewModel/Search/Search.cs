@@ -57,7 +57,7 @@ namespace ViewModel.Search
         /// </summary>
         private int CaseTag => this is AddQuestionsToSet ? 1 : 0;
 
-        public override string ToString() => ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<SearchVMSettings, string>>(new PrintfFormat<FSharpFunc<SearchVMSettings, string>, Unit, string, string, SearchVMSettings>("%+A")).Invoke(this);
+        public override string ToString() => FSUtils.ToStr.anyToString(this);
 
         private int CompareWith(SearchVMSettings obj, IComparer comp)
         {
@@ -198,7 +198,7 @@ namespace ViewModel.Search
         /// </summary>
         private int CaseTag => this is _Unfiltered ? 2 : this is _Searching ? 1 : 0;
 
-        public override string ToString() => ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<SearchResultStatus, string>>(new PrintfFormat<FSharpFunc<SearchResultStatus, string>, Unit, string, string, SearchResultStatus>("%+A")).Invoke(this);
+        public override string ToString() => FSUtils.ToStr.anyToString(this);
 
         private int CompareWith(SearchResultStatus obj, IComparer comp)
         {

@@ -10,7 +10,7 @@ using ViewModel.SearchResultItem;
 
 namespace ViewModel.Search {
     [Serializable]
-    public class SearchVM:IDisposable {
+    public partial class SearchVM:IDisposable {
         internal SearchVMSettings settings;
         internal SearchFor maxSearchFor;
         internal SimpleCD disposables;
@@ -97,7 +97,7 @@ namespace ViewModel.Search {
             sf.RQL==maxSearchFor.RQL;
     }
     [Serializable]
-    public class SearchResultsPageVM {
+    public partial class SearchResultsPageVM {
         internal IMutatable<FSharpOption<int>> selectedIndex;
         internal ISignal<FSharpOption<SearchResult>> selectedSearchResult;
         internal ImmutableArray<System.Tuple<int,SearchResultItemVM>> searchResultVMs;

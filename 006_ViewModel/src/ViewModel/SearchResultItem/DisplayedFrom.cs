@@ -85,11 +85,7 @@ namespace ViewModel.SearchResultItem
         #region Formatting
         public override string ToString()
         {
-            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<DisplayedFrom, string>>(
-                        new Microsoft.FSharp.Core.PrintfFormat<
-                                                   Microsoft.FSharp.Core.FSharpFunc<DisplayedFrom, string>,
-                                                   Unit, string, string, DisplayedFrom>(
-                                                       "%+A")).Invoke(this);
+            return FSUtils.ToStr.anyToString(this);
         }
         #endregion
         #region Structural comparison   IComparable         Primary

@@ -15,7 +15,7 @@ namespace ViewModel.SearchResultItem
     /// both branch on that context.
     /// </summary>
     [Serializable]
-    public class SearchResultItemVM
+    public partial class SearchResultItemVM
     {
         internal SearchResult searchResultData;
         internal DisplayedFrom displayedFrom;
@@ -23,11 +23,11 @@ namespace ViewModel.SearchResultItem
         public void NavigateToContent()
         {
             var displayedFrom = this.displayedFrom;
-            // NotShown goes nowhere. A folder context passes its current folder guid prepended to
-            // the path. Any other context passes an empty path.
+            // The test creator's list goes nowhere. A folder context passes its current folder guid
+            // prepended to the path. Any other context passes an empty path.
             switch (displayedFrom.Tag)
             {
-                case DisplayedFrom.Tags.NotShown:
+                case DisplayedFrom.Tags.TestCreator:
                     break;
                 case DisplayedFrom.Tags.Folder:
                     var _pathContext = ((DisplayedFrom.Folder)displayedFrom)._pathContext;
@@ -61,12 +61,11 @@ namespace ViewModel.SearchResultItem
         {
             get
             {
-                // Only StdQue and ImgQue results can be bold, and only outside a folder context.
+                // Only questions can be bold, and only outside a folder context.
                 // Every other result is Normal.
                 switch (searchResultData.Tag)
                 {
-                    case SearchResult.Tags.StdQue:
-                    case SearchResult.Tags.ImgQue:
+                    case SearchResult.Tags.Question:
                         break;
                     default:
                         return Typesetting.Style.Normal;

@@ -45,9 +45,7 @@ namespace ViewModel.Subscriptions {
       get { return this is _Synced ? 2 : this is Error ? 1 : 0; }
     }
     public override string ToString () {
-      return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<InAppBillingConnectionStatus, string>> (
-        new PrintfFormat<FSharpFunc<InAppBillingConnectionStatus, string>, Unit, string, string, InAppBillingConnectionStatus> ("%+A")
-      ).Invoke (this);
+      return FSUtils.ToStr.anyToString(this);
     }
     /// <summary>
     /// Compares by case first, so Syncing &lt; Error &lt; Synced. For Synced against Syncing this

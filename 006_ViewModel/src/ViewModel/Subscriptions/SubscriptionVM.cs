@@ -136,7 +136,7 @@ namespace ViewModel.Subscriptions
         }
     }
 
-    public class InAppSubscriptionVM{
+    public partial class InAppSubscriptionVM{
         internal ServerComm.ServerComm ServerConnection;
         internal Model.Subscriptions.InAppPurchasePlatform deviceInAppPurchasePlatform;
         internal IMutatable<FSharpList<InAppBillingProduct>> inAppBillingProducts;
@@ -172,7 +172,7 @@ namespace ViewModel.Subscriptions
             ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new SubscriptionPurchaseFlow.RestoreStartStep(billing));
     }
 
-    public class SubscriptionVM{
+    public partial class SubscriptionVM{
         internal FSharpOption<InAppSubscriptionVM> iasvmOpt;
         internal ISignal<FSharpList<PurchasableSubscriptionItemData>> purchasableSubscriptionItemData;
         internal FSharpOption<ISignal<FSharpResult<string,string>>> inAppConnectionMsgData;

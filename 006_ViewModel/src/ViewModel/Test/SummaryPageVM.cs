@@ -10,17 +10,17 @@ namespace ViewModel.Test {
     public static class SummaryPageVM {
         /// <summary>
         /// Collapses the seven statuses into three symbols: "-" for not started, "…" while started
-        /// or awaiting marking, "done" once any mark exists.
+        /// and not finished, "done" once finished (right, corrected or given up).
         /// </summary>
         internal static string displayQuestionStatus(this Questions.QuestionStatus _arg1) {
             switch (_arg1) {
                 case Questions.QuestionStatus.NotStarted: return "-";
-                case Questions.QuestionStatus.Started: return "…";
-                case Questions.QuestionStatus.Unmarked: return "…";
+                case Questions.QuestionStatus.StartedOK: return "…";
+                case Questions.QuestionStatus.StartedNotOK: return "…";
                 case Questions.QuestionStatus.Correct: return "done";
-                case Questions.QuestionStatus.PartCorrect: return "done";
-                case Questions.QuestionStatus.Incorrect: return "done";
-                case Questions.QuestionStatus.Marked: return "done";
+                case Questions.QuestionStatus.Corrected: return "done";
+                case Questions.QuestionStatus.GaveUp: return "done";
+                case Questions.QuestionStatus.Finished: return "done";
                 // Reached only if the enum gains a value not listed above.
                 default: throw new Microsoft.FSharp.Core.MatchFailureException("D:\\a\\1\\s\\ViewModels\\TestVM.fs", 112, 40);
             }

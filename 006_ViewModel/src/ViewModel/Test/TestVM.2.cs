@@ -33,17 +33,17 @@ namespace ViewModel.Test {
                 // partly from cache.
                 if (itemOpts.IsNone) {
                     return builder.Bind(sc.tryGetContentAndAuth(EduTypes.ContentByCode.NewT(tr.Guid)),
-                        FuncConvert.FromFunc((ContentResult<Content> cResAuthor) => {
+                        FuncConvert.FromFunc((ContentResult<EduTypes.Content> cResAuthor) => {
                             // An unknown guid is logged and gives no test rather than throwing.
                             if (cResAuthor.IsUnknownContent) {
                                 Log.Error("Unable to load the test record: " + tr.Guid.ToString());
                                 return builder.Return(FSharpValueOption<BaseTest>.ValueNone);
                             } else {
-                                var cAuthor = ((ContentResult<Content>.FoundContent)cResAuthor).Item1;
+                                var cAuthor = ((ContentResult<EduTypes.Content>.FoundContent)cResAuthor).Item1;
                                 // The server may answer with content that is not a test; that is
                                 // logged and treated like a miss.
                                 if (cAuthor.IsT) {
-                                    var test_ = ((Content.T)cAuthor).Item;
+                                    var test_ = ((EduTypes.Content.T)cAuthor).Item;
                                     return builder.Return(FSharpValueOption<BaseTest>.NewValueSome(test_));
                                 } else {
                                     Log.Error("Unexpected content type returned from FromTestRecord");

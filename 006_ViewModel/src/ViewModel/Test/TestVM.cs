@@ -10,7 +10,7 @@ namespace ViewModel.Test
 {
     /// If the index number isn't in the range 0..x-1, we assume it's the last summary page.
     [Serializable]
-    public class TestVM : IDisposable
+    public partial class TestVM : IDisposable
     {
         internal Questions.Test test;
         internal ServerComm.ServerComm serverComm;
@@ -28,35 +28,30 @@ namespace ViewModel.Test
         internal ISignal<bool> onSummarySignal;
         internal ISignal<FSharpOption<int>> firstUnfinishedSignal;
 
-        internal TestVM(
-            Questions.Test test, ServerComm.ServerComm serverComm,
-            FSharpOption<ViewModel.Question.AssignmentSettingsVM> settingsVMOpt)
+        public TestVM(
+            Questions.Test test, bool authorized, FSharpOption<int> initialItem, ServerComm.ServerComm serverComm,
+            FSharpOption<Questions.TestAssignment> assignmentOpt, FSharpOption<FSharpFunc<Unit, Unit>> onSubmission)
         {
             this.test = test;
             this.serverComm = serverComm;
-            this.settingsVMOpt = settingsVMOpt;
             disposable = new FSUtils.SimpleCD();
+            this.settingsVMOpt = OptionModule.Map(new GraphRendering.TestVMHelpers.AssignmentSettingsFactory { @this = this }, assignmentOpt);
             // The item count is taken once here. It sets the length of unFinished and the last
             // index that hides Next.
-            nItems = test.itemList.Length;
+            nItems = test.Items.Length;
 
             ///State whether the caller of the testVM object is authorized to submit the test
-            isAuthorized = test.timings.Duration != null
-                ? (serverComm.User.Value.Equals(test.organizer) || serverComm.User.Value.Equals(test.executor))
-                : true;
+            isAuthorized = authorized;
 
             ///Current item number of the displayed item list. If none is passed, it is displaying the summary sheet
-            cItemNo = disposable.Track(new Gjallarhorn.Internal.Mutable<FSharpOption<int>>(isAuthorized ? FSharpOption<int>.Some(0) : FSharpOption<int>.None));
+            cItemNo = disposable.Track(new Gjallarhorn.Internal.Mutable<FSharpOption<int>>(isAuthorized ? initialItem : FSharpOption<int>.None));
 
-            // None, the summary page, maps to None. Some i reads itemList[i].
+            // None, the summary page, maps to None. Some i reads Items[i].
             cItem = disposable.Track(Signal.Map(FuncConvert.FromFunc<FSharpOption<int>, FSharpOption<Questions.TestItem>>(index =>
-                OptionModule.Map(FuncConvert.FromFunc<int, Questions.TestItem>(i => test.itemList[i]), index)), cItemNo));
+                OptionModule.Map(FuncConvert.FromFunc<int, Questions.TestItem>(i => test.Items[i]), index)), cItemNo));
 
-            // The score is read once from the starting item. It does not follow later changes of
-            // cItem. A caller who is not authorized starts on the summary page, so the score is
-            // NONE.
-            testScore = disposable.Track(new Gjallarhorn.Internal.Mutable<Questions.Score>(
-                cItem.Value != null ? cItem.Value.Value.testScore : Questions.Score.NONE));
+            // The sum of the items' scores; updateData counts it from the stored attempts.
+            testScore = disposable.Track(new Gjallarhorn.Internal.Mutable<Questions.Score>(new Questions.Score(0.0, 0.0)));
 
             // Every item starts unfinished. For example 3 items give [true, true, true], and
             // FirstUnfinished is then Some 0.
@@ -72,13 +67,14 @@ namespace ViewModel.Test
             // None when every item is finished or the test has no items.
             firstUnfinishedSignal = Signal.Map(FuncConvert.FromFunc<ImmutableArray<bool>, FSharpOption<int>>(unfinishedItems =>
                 SeqModule.TryFindIndex(FuncConvert.FromFunc<bool, bool>(isUnfinished => isUnfinished), unfinishedItems)), unFinished);
+            followSubmissions(assignmentOpt, onSubmission);
         }
 
         /// <summary>
-        /// Settings are built only from the test's duration.
+        /// A question set outside any assignment, opened at its first item.
         /// </summary>
         public TestVM(Questions.Test test, ServerComm.ServerComm serverComm, bool showBackButton)
-            : this(test, serverComm, ViewModel.Question.AssignmentSettingsVM.CreateAssignmentSettingsNoSettings(test.timings.Duration))
+            : this(test, true, FSharpOption<int>.Some(0), serverComm, null, null)
         {
         }
 

@@ -32,8 +32,7 @@ namespace ViewModel.TestCreator
 
 		public override string ToString()
 		{
-			return ExtraTopLevelOperators.PrintFormatToString(
-				new PrintfFormat<FSharpFunc<SaveOperation, string>, Unit, string, string, SaveOperation>("%+A")).Invoke(this);
+			return FSUtils.ToStr.anyToString(this);
 		}
 
 		public int CompareTo(SaveOperation obj)

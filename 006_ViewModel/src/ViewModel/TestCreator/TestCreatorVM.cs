@@ -67,13 +67,13 @@ namespace ViewModel.TestCreator {
           case (int)SearchResult.Tags.Question : {
             var sr_ = ((SearchResult.Question)sr);
             var qr = sr_.Item;
-            tisBuilder.Add (new TestItemByCode (TestItemType.Question, qr.Code));
+            tisBuilder.Add (new TestItemByCode (TestItemType.Q, qr.Code));
             break;
           }
           case (int)SearchResult.Tags.RandomQuestionList : {
             var sr_ = ((SearchResult.RandomQuestionList)sr);
             var rlr = sr_.Item;
-            tisBuilder.Add (new TestItemByCode (TestItemType.RandomQuestionList, rlr.Code));
+            tisBuilder.Add (new TestItemByCode (TestItemType.RQL, rlr.Code));
             break;
           }
           default: {

@@ -63,9 +63,8 @@ namespace ViewModel.Typesetting
 
         public override string ToString()
         {
-            // %+A prints the case name and fields in F# structured form.
-            var format = new PrintfFormat<FSharpFunc<FlowElement, string>, Unit, string, string, FlowElement>("%+A");
-            return ExtraTopLevelOperators.PrintFormatToString(format).Invoke(this);
+            // FSUtils.ToStr.anyToString prints the case name and fields in F# structured form.
+            return FSUtils.ToStr.anyToString(this);
         }
 
         /// <summary>

@@ -98,9 +98,9 @@ namespace ViewModel.Typesetting {
             get => _tag;
         }
         /// <summary>
-        /// Formats with F# "%+A", and DebuggerDisplay shows this text.
+        /// Formats with FSUtils.ToStr.anyToString, and DebuggerDisplay shows this text.
         /// </summary>
-        public override string ToString() => ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<Paintable, string>>(new PrintfFormat<FSharpFunc<Paintable, string>, Unit, string, string, Paintable>("%+A")).Invoke(this);
+        public override string ToString() => FSUtils.ToStr.anyToString(this);
 
         static int CombineHash(int hash, int value) => -1640531527 + (value + ((hash << 6) + (hash >> 2)));
 

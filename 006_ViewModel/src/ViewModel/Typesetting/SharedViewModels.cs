@@ -47,7 +47,7 @@ namespace ViewModel.Graph {
 
 namespace ViewModel.MainWindow {
     [Serializable]
-    public class MasterItem {
+    public partial class MasterItem {
         /// <summary>
         /// This function is asked whether the given page is the one this item represents, so the
         /// item can show as selected.
@@ -70,8 +70,8 @@ namespace ViewModel.MutableVarHolder {
 
 namespace ViewModel.Search {
     [Serializable]
-    public class SearchResultsVM {
-        internal ISignal<ImmutableArray<EduTypes.SearchResult>> SearchResults;
+    public partial class SearchResultsVM {
+        public ISignal<ImmutableArray<EduTypes.SearchResult>> SearchResults;
         internal ISignal<FSharpOption<string>> searchResultText;
         internal SearchResultItem.DisplayedFrom displayedFrom;
         /// <summary>
@@ -87,7 +87,7 @@ namespace ViewModel.Question {
     [Serializable]
     public enum HintSolButtonStatus { Nothing, Hint, Sol }
     [Serializable]
-    public class QuestionViewAttemptsVM {
+    public partial class QuestionViewAttemptsVM {
         /// <summary>
         /// There is one question view model for each question in the attempts.
         /// </summary>
@@ -97,7 +97,7 @@ namespace ViewModel.Question {
 
 namespace ViewModel.Subscriptions {
     [Serializable]
-    public class PurchasableSubscriptionItemData {
+    public partial class PurchasableSubscriptionItemData {
         internal Model.Subscriptions.PurchasableSubscription Subscription;
         internal string priceText;
         internal bool enabled;
@@ -143,7 +143,7 @@ namespace ViewModel.FastGraphs {
 
 namespace ViewModel {
     [Serializable]
-    public class FileSaveData {
+    public partial class FileSaveData {
         internal string suggestedFileName, content;
     }
 }

@@ -35,7 +35,7 @@ namespace ViewModel.Typesetting
         [DebuggerBrowsable(DebuggerBrowsableState.Never)] internal float Width;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)] internal bool Centred;
         internal LineData(int startElement, int endElement, float aboveLine, float belowLine, float width, bool centred) { StartElement = startElement; EndElement = endElement; AboveLine = aboveLine; BelowLine = belowLine; Width = width; Centred = centred; }
-        public override string ToString() { return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<LineData, string>>(new PrintfFormat<FSharpFunc<LineData, string>, Unit, string, string, LineData>(@"%+A")).Invoke(this); }
+        public override string ToString() { return FSUtils.ToStr.anyToString(this); }
         /// <summary>
         /// Lines are ordered field by field: StartElement, EndElement, AboveLine, BelowLine, Width,
         /// then Centred, with false before true. The first field that differs decides the result.
