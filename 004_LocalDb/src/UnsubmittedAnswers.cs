@@ -31,8 +31,7 @@ public static class UnsubmittedAnswers {
             this.PartNumber = partNumber;
         }
         public override string ToString() {
-            return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString(
-                new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<UnsubmittedAnswers.QOrSampledRQlPart, string>, global::Microsoft.FSharp.Core.Unit, string, string, UnsubmittedAnswers.QOrSampledRQlPart>("%+A")).Invoke(this);
+            return FSUtils.ToStr.anyToString(this);
         }
         public int GetHashCode(global::System.Collections.IEqualityComparer comp) {
             // The null check mirrors F# record semantics, and a null receiver hashes to zero.

@@ -141,6 +141,15 @@ namespace LocalDb {
 
         #region RecentItems
 
+        /// <summary>
+        /// Empty when nothing is stored.
+        /// </summary>
+        public static FSharpList<SearchResult> loadRecentItems() =>
+            OptionModule.DefaultValue(FSharpList<SearchResult>.Empty
+                , getFromDictionary(DictionaryKey.RecentItems
+                    , FuncConvert.FromFunc<CBORObject, FSharpList<SearchResult>>(cb => δToList(
+                        FuncConvert.FromFunc<CBORObject, SearchResult>(Serialization.EduTypesRecords.SearchResult.δSearchResult), cb))));
+
         public static void saveRecentItems(FSharpList<SearchResult> items) =>
             saveToDictionary(DictionaryKey.RecentItems
                 , new FSharpOption<FSharpList<SearchResult>>(items)

@@ -26,7 +26,7 @@ namespace LocalDbTypesQueries
         /// Attempts on one question (isRQL false) or one random question list (isRQL true, every
         /// sampled variant) whose time stamp lies from fromTime to toTime inclusive, oldest first.
         /// </summary>
-        internal static ImmutableArray<QorSampledRQLAttempt> GetAttempts(int code, bool isRQL, FSUtils.Instant fromTime, FSUtils.Instant toTime)
+        public static ImmutableArray<QorSampledRQLAttempt> GetAttempts(int code, bool isRQL, FSUtils.Instant fromTime, FSUtils.Instant toTime)
         {
             using (var realm = GeneralConfig.GetRealm())
             {

@@ -1,0 +1,45 @@
+using System;
+using System.IO;
+using Realms;
+using Xunit;
+using GeneralRealmTypes;
+
+namespace Tests.LocalDb
+{
+    /// <summary>
+    /// The tests that use the general realm (dictionary, attempts) run one at a time, with the realm in
+    /// a temporary folder instead of the user's data folder. The content realm is the shipped file.
+    /// </summary>
+    [CollectionDefinition("General realm")]
+    public class GeneralRealmCollection : ICollectionFixture<GeneralRealm> { }
+
+    public sealed class GeneralRealm : IDisposable
+    {
+        readonly string dir = Path.Combine(Path.GetTempPath(), "localdb-tests-" + Guid.NewGuid().ToString("N"));
+
+        public GeneralRealm() => OpenAt("General.realm");
+
+        void OpenAt(string name) =>
+            GeneralConfig.Config = new RealmConfiguration(Path.Combine(dir, name))
+            {
+                SchemaVersion = GeneralConfig.Config.SchemaVersion,
+                ObjectClasses = GeneralConfig.Config.ObjectClasses
+            };
+
+        /// <summary>
+        /// A new open of what was saved: the file copied to a path no store has open, so it is read
+        /// from disk.
+        /// </summary>
+        public void Reopen()
+        {
+            var name = Guid.NewGuid().ToString("N") + ".realm";
+            File.Copy(GeneralConfig.Config.DatabasePath, Path.Combine(dir, name));
+            OpenAt(name);
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(dir, true); } catch (IOException) { }
+        }
+    }
+}
