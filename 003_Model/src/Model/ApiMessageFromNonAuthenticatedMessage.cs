@@ -45,10 +45,9 @@ namespace Model
 
             public override string ToString()
             {
-                // The F# "%+A" format prints the case name together with its fields, which is what
+                // FSUtils.ToStr.anyToString prints the case name together with its fields, which is what
                 // the readable text output relies on.
-                return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<FeedbackType, string>>(
-                    new PrintfFormat<FSharpFunc<FeedbackType, string>, Unit, string, string, FeedbackType>("%+A")).Invoke(this);
+                return FSUtils.ToStr.anyToString(this);
             }
 
             private static int GetCaseIndex(FeedbackType value)
@@ -201,8 +200,7 @@ namespace Model
 
             public override string ToString()
             {
-                return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<NonAuthenticatedMessage, string>>(
-                    new PrintfFormat<FSharpFunc<NonAuthenticatedMessage, string>, Unit, string, string, NonAuthenticatedMessage>("%+A")).Invoke(this);
+                return FSUtils.ToStr.anyToString(this);
             }
 
             private static int ComparePlatforms(PlatformType.OS left, PlatformType.OS right)
@@ -349,8 +347,7 @@ namespace Model
 
             public override string ToString()
             {
-                return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<NonAuthenticatedResponse, string>>(
-                    new PrintfFormat<FSharpFunc<NonAuthenticatedResponse, string>, Unit, string, string, NonAuthenticatedResponse>("%+A")).Invoke(this);
+                return FSUtils.ToStr.anyToString(this);
             }
 
             private static int GetCaseIndex(NonAuthenticatedResponse value)

@@ -40,8 +40,7 @@ namespace Questions
 
         public override string ToString()
         {
-            return ExtraTopLevelOperators.PrintFormatToString(
-                new PrintfFormat<FSharpFunc<AssignmentSettings, string>, Unit, string, string, AssignmentSettings>("%+A")).Invoke(this);
+            return FSUtils.ToStr.anyToString(this);
         }
 
         public int GetHashCode(IEqualityComparer comp)

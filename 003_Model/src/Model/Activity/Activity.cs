@@ -70,11 +70,11 @@ namespace Model.Activity
         }
 
         /// <summary>
-        /// Prints with the FSharp.Core "%+A" format, showing the case name and its field value.
+        /// Prints in F# structured style through FSUtils.ToStr.anyToString, showing the case name and its field value.
         /// </summary>
         public override string ToString()
         {
-            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<AttemptContext, string>>(new PrintfFormat<FSharpFunc<AttemptContext, string>, Unit, string, string, AttemptContext>("%+A")).Invoke(this);
+            return FSUtils.ToStr.anyToString(this);
         }
 
         /// <summary>
@@ -483,7 +483,7 @@ namespace Model.Activity
 
         public override string ToString()
         {
-            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<Activity, string>>(new PrintfFormat<FSharpFunc<Activity, string>, Unit, string, string, Activity>("%+A")).Invoke(this);
+            return FSUtils.ToStr.anyToString(this);
         }
 
         /// <summary>

@@ -73,7 +73,7 @@ namespace Model.Activity
 
         public override string ToString()
         {
-            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<ActivityReport, string>>(new PrintfFormat<FSharpFunc<ActivityReport, string>, Unit, string, string, ActivityReport>("%+A")).Invoke(this);
+            return FSUtils.ToStr.anyToString(this);
         }
 
         /// <summary>

@@ -32,9 +32,9 @@ namespace Model.AppIntentAction {
             }
         }
         public override string ToString() {
-            // Formats through F# %+A structured printing, so the text follows the shape of the
+            // Formats in F# structured style (FSUtils.ToStr.anyToString), so the text follows the shape of the
             // whole item.
-            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<AppIntentAction, string>>(new PrintfFormat<FSharpFunc<AppIntentAction, string>, Unit, string, string, AppIntentAction>("%+A")).Invoke(this);
+            return FSUtils.ToStr.anyToString(this);
         }
         public int GetHashCode(IEqualityComparer comp) {
             if (this != null) {

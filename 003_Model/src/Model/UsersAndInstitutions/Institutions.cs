@@ -47,8 +47,7 @@ namespace Model.UsersAndInstitutions
 
         public override string ToString()
         {
-            return ExtraTopLevelOperators.PrintFormatToString(
-                new PrintfFormat<FSharpFunc<Institution, string>, Unit, string, string, Institution>("%+A")).Invoke(this);
+            return FSUtils.ToStr.anyToString(this);
         }
 
         /// <summary>
@@ -349,8 +348,7 @@ namespace Model.UsersAndInstitutions
 
         public override string ToString()
         {
-            return ExtraTopLevelOperators.PrintFormatToString(
-                new PrintfFormat<FSharpFunc<InstitutionalStatus, string>, Unit, string, string, InstitutionalStatus>("%+A")).Invoke(this);
+            return FSUtils.ToStr.anyToString(this);
         }
 
         public int CompareTo(InstitutionalStatus obj)
