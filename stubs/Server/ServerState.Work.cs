@@ -479,13 +479,16 @@ namespace ReplacementBackend
 
         // ------------------------------------------------------------ not authenticated
 
+        /// <summary>The latest version of the app that the nonauth endpoint announces: the app's current one unless set.</summary>
+        public Version LatestVersion { get; set; } = AppVersions.currentVersion;
+
         /// <summary>
-        /// The latest version is the app's current one; an upgrade is required of versions older
+        /// The latest version is LatestVersion; an upgrade is required of versions older
         /// than the oldest release in the version history.
         /// </summary>
         public NonAuthenticatedResponse Answer(NonAuthenticatedMessage m)
         {
-            var latest = AppVersions.currentVersion;
+            var latest = LatestVersion;
             var oldest = global::App.VersionHistory.Releases.Select(r => r.Item1).Min();
             return NonAuthenticatedResponse.NewLatestVersionInfo(latest, m.appVersion < oldest);
         }
