@@ -206,3 +206,28 @@ namespace Xamarin.Essentials
         }
     }
 }
+
+namespace Xamarin.Essentials
+{
+    /// What is shared: a link and the title of the share sheet.
+    public class ShareTextRequest
+    {
+        public string Uri { get; set; }
+        public string Title { get; set; }
+    }
+
+    /// Shows no share sheet here: records and prints each request.
+    public static class Share
+    {
+        private static readonly List<ShareTextRequest> requests = new List<ShareTextRequest>();
+
+        public static IReadOnlyList<ShareTextRequest> Requests { get { lock (requests) return requests.ToArray(); } }
+
+        public static Task RequestAsync(ShareTextRequest request)
+        {
+            lock (requests) requests.Add(request);
+            Console.WriteLine("Share: " + request.Title + " " + request.Uri);
+            return Task.CompletedTask;
+        }
+    }
+}

@@ -183,7 +183,7 @@ namespace ViewModel.FormulaInput
             // Character j is compared with the atom at FinalIndex - s.Length + j. For s = "sin"
             // with FinalIndex 5, indexes 2, 3 and 4 are checked.
             return s.Select((x, j) => Tuple.Create(x, j))
-                    .All(pair => insertionIndex.FinalIndex - s.Length + pair.Item2 > 0
+                    .All(pair => insertionIndex.FinalIndex - s.Length + pair.Item2 >= 0
                                  && pair.Item1 == keyboard[insertionIndex.FinalIndex - s.Length + pair.Item2]);
         }
 
