@@ -88,7 +88,7 @@ namespace Svg {
     /// </summary>
     [global::Microsoft.FSharp.Core.AutoOpenAttribute()]
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Module)]
-    static partial class Loader {
+    public static partial class Loader {
         /// <summary>
         /// This returns the same reader instance stored in SvgResources.StreamResolver, not a new
         /// function on each read.

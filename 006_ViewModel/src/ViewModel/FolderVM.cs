@@ -24,7 +24,7 @@ namespace ViewModel
             /// </summary>
             public Search.SearchResultsVM SearchResultsVM => new Search.SearchResultsVM(searchResults, searchResultText.AsSignal, SearchResultItem.DisplayedFrom.NewFolder(currentFGuid, path));
 
-            internal void getSearchResults()
+            public void getSearchResults()
             {
                 // Delay defers all the work, the loading notice included, until Start runs it on
                 // the thread pool. A null token makes Start use the default cancellation token.

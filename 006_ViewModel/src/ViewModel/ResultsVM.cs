@@ -345,7 +345,7 @@ namespace ViewModel {
         rdtOpt);
     }
 
-    [System.Serializable] public class ResultsVM {
+    [System.Serializable] public partial class ResultsVM {
       internal ServerComm.ServerComm Server;
       internal ResultsViewType ViewType;
       internal IMutatable<FSharpOption<ResultsDataType>> resultsDataType;

@@ -249,7 +249,7 @@ public override Microsoft.FSharp.Core.Unit Invoke(Microsoft.FSharp.Core.Unit uni
             {
                 // Passes the unit argument on, so the page call happens only when the action runs,
                 // not when it is built.
-                this.page.ayi(this.index, unitVar0);
+                this.page.itemSelected(this.index, unitVar0);
 return null;
               }
 }

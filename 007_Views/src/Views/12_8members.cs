@@ -46,7 +46,7 @@ namespace Views {
     }// class
 
     [Serializable]
-    public class MemberActivityV : StackLayout, IDisposable {
+    public partial class MemberActivityV : StackLayout, IDisposable {
       internal SimpleCD disposables;
       internal BasicViewsAndStyling.StripedGrid.ScrollingStripedGrid usersActivitySsg;
 
@@ -95,11 +95,10 @@ namespace Views {
         => new WithSelection( _selectedMembers, _onChecked );
 
       /// <summary>
-      /// %+A prints the case together with its fields.
+      /// Prints the case together with its fields.
       /// </summary>
       public override string ToString () =>
-        ExtraTopLevelOperators.PrintFormatToString(
-          new PrintfFormat<FSharpFunc<MemberCardType, string>, Unit, string, string, MemberCardType>("%+A")).Invoke(this);
+        FSUtils.ToStr.anyToString(this);
 
     }// abstract class
   }// ns

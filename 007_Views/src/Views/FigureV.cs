@@ -36,10 +36,10 @@ public abstract class FigureV : global::System.IEquatable<global::Views.GraphPan
     return new global::Views.GraphPanel.FigureV.ImageFigure(item);
   }
   /// <summary>
-  /// "%+A" prints the case name and its item in F# structured form.
+  /// Prints the case name and its item in structured form.
   /// </summary>
   public override string ToString() {
-    return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString<global::Microsoft.FSharp.Core.FSharpFunc<global::Views.GraphPanel.FigureV,string>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<global::Views.GraphPanel.FigureV,string>,global::Microsoft.FSharp.Core.Unit,string,string,global::Views.GraphPanel.FigureV>("%+A")).Invoke(this);
+    return FSUtils.ToStr.anyToString(this);
   }
   /// <summary>
   /// The case tag (graph 0, table 1, image 2) is mixed in as (tag &lt;&lt; 6) + (tag &gt;&gt; 2). A

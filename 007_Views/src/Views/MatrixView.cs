@@ -42,10 +42,10 @@ namespace Views
             internal abstract class CellType : IEquatable<CellType>, System.Collections.IStructuralEquatable, IComparable<CellType>, IComparable, System.Collections.IStructuralComparable
             {
                 /// <summary>
-                /// Printing goes through F# structured formatting (%+A), so the output shows the
+                /// Printing goes through structured formatting, so the output shows the
                 /// case and its option payload.
                 /// </summary>
-                public override string ToString() => ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<CellType, string>, Microsoft.FSharp.Core.Unit, string, string, CellType>("%+A")).Invoke(this);
+                public override string ToString() => FSUtils.ToStr.anyToString(this);
 
                 /// <summary>
                 /// Float has tag 1 and every other case, in practice Formula, has tag 0. All
@@ -160,7 +160,7 @@ namespace Views
             }
 
             [Serializable]
-            internal class EditableMatrixView : ContentView, IDisposable
+            internal partial class EditableMatrixView : ContentView, IDisposable
             {
                 internal TeX.ParsingContext settings;
 

@@ -9,6 +9,8 @@ namespace Views {
   [Serializable]
   public partial class WideOrNarrowHelper : IDisposable {
     internal static Boolean defaultIsWideValue;
+    /// <summary>Set (to 2) when the module's start-up values are in place.</summary>
+    internal static int ayh;
     internal IMutatable<Boolean> isWide;
     internal IDisposable disp;
     void IDisposable.Dispose() { this.disp.Dispose(); }

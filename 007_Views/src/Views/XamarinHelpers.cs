@@ -502,22 +502,23 @@ namespace Views
             }
 
             /// <summary>
-            /// For the question tags, the accent is the plain colour from SearchResultPlainColor
-            /// lightened with AddLuminosity. Keep the two switches in step. The default branch also
+            /// Folders and documents are grey; questions and random lists red, graph panels and tests
+            /// blue, as their frames in documents. For those, the accent is the plain colour from
+            /// SearchResultPlainColor lightened with AddLuminosity. Keep the two switches in step. The default branch also
             /// covers any tag not listed.
             /// </summary>
             public static XF.Color SearchResultAccentColor(EduTypes.SearchResult sr)
             {
                 switch (sr.Tag)
                 {
-                    case EduTypes.SearchResult.Tags.Create:
-                    case EduTypes.SearchResult.Tags.Advice:
+                    case EduTypes.SearchResult.Tags.Folder:
+                    case EduTypes.SearchResult.Tags.Document:
                         return XF.Color.FromRgb(242, 242, 242);
-                    case EduTypes.SearchResult.Tags.QCorrectRetry:
-                    case EduTypes.SearchResult.Tags.QWindow:
+                    case EduTypes.SearchResult.Tags.Question:
+                    case EduTypes.SearchResult.Tags.RandomQuestionList:
                         return XF.Color.FromRgb(150, 45, 62).AddLuminosity(0.55);
-                    case EduTypes.SearchResult.Tags.QCorrect:
-                    case EduTypes.SearchResult.Tags.QUnderstand:
+                    case EduTypes.SearchResult.Tags.GPanel:
+                    case EduTypes.SearchResult.Tags.Test:
                     default:
                         return XF.Color.FromRgb(76, 86, 160).AddLuminosity(0.45);
                 }
@@ -527,14 +528,14 @@ namespace Views
             {
                 switch (sr.Tag)
                 {
-                    case EduTypes.SearchResult.Tags.Create:
-                    case EduTypes.SearchResult.Tags.Advice:
+                    case EduTypes.SearchResult.Tags.Folder:
+                    case EduTypes.SearchResult.Tags.Document:
                         return XF.Color.Gray;
-                    case EduTypes.SearchResult.Tags.QCorrectRetry:
-                    case EduTypes.SearchResult.Tags.QWindow:
+                    case EduTypes.SearchResult.Tags.Question:
+                    case EduTypes.SearchResult.Tags.RandomQuestionList:
                         return XF.Color.FromRgb(150, 45, 62);
-                    case EduTypes.SearchResult.Tags.QCorrect:
-                    case EduTypes.SearchResult.Tags.QUnderstand:
+                    case EduTypes.SearchResult.Tags.GPanel:
+                    case EduTypes.SearchResult.Tags.Test:
                     default:
                         return XF.Color.FromRgb(76, 86, 160);
                 }

@@ -24,6 +24,7 @@ namespace ViewModel.TestCreator {
       guid = Mutable.create (init.Guid);
       createdByUser = Mutable.create (init.CreatedByUser == null ? userId : init.CreatedByUser.Value);
       title = Mutable.create (init.Title);
+      queryString = init.CreatedByUser == null ? defQueryString : init.Guid.ToString ();
       isEmpty = SignalModule.map (TestCreatorContinuations.SearchResultsEmptyCheck.Instance, questionResults);
       var owned = new TestCreatorContinuations.OwnedEditableCheck { vm = this };
       var editsAndEmpty = SignalModule.map2 (FuncConvert.FromFunc<bool, bool, Tuple<bool, bool>> (Tuple.Create), hasUnsavedEdits, isEmpty);

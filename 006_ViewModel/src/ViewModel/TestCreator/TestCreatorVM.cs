@@ -15,7 +15,7 @@ namespace ViewModel.TestCreator {
   [CompilationMapping(SourceConstructFlags.ObjectType)]
   public partial class TestCreatorVM {
     internal int userId;
-    internal ServerComm.ServerComm serverComm;
+    public ServerComm.ServerComm serverComm;
     internal short instId;
     internal Questions.Test init;
     public Questions.Test InitTest {get { return init;}}
@@ -48,7 +48,7 @@ namespace ViewModel.TestCreator {
                        , ImmutableArray<TestItem>.Empty, ListModule.Empty<Tag>(), ""
                        , FSharpOption<int>.Some (userId), FSharpOption<short>.Some (instId)
       );
-      return new TestCreatorVM (t, userId, instId, sc);
+      return new TestCreatorVM (t, userId, instId, sc) { queryString = defQueryString };
     }
     public FSharpAsync<FSharpValueOption<Questions.Test>> CurrentTest () {
       var tr = getTestRecord (guid.Value, title.Value, createdByUser.Value);

@@ -14,7 +14,6 @@ using System.Reactive.Linq;
 using ViewModel;
 using static Views.BasicViewsAndStyling.Pickers.Standard;
 using static ViewModel.Login.LoginVM;
-using static ViewModel.Login.LoginVM.Recognized;
 using Xamarin.Forms;
 using static Views.XamarinHelpers;
 using Microsoft.FSharp.Core;

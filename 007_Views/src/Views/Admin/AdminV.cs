@@ -14,7 +14,6 @@ using ViewModel.Members;
 using Xamarin.Forms;
 using static Views.XamarinHelpers;
 using static ViewModel.Login.LoginVM;
-using static ViewModel.Login.LoginVM.Recognized;
 using Views.BasicViewsAndStyling;
 using Views.Members;
 using static Views.Members.UserDetailsPopup;

@@ -13,7 +13,6 @@ using Xamarin.Forms;
 using Rg.Plugins.Popup.Extensions;
 using ViewModel;
 using static ViewModel.Login.LoginVM;
-using static ViewModel.Login.LoginVM.Recognized;
 using static ViewModel.Members.MembersAdminVM;
 using Views.BasicViewsAndStyling;
 

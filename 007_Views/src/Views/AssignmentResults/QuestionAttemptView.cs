@@ -9,7 +9,7 @@ using Questions;
 namespace Views.AssignmentResults
 {
   [Serializable]
-  public class QuestionAttemptView : StackLayout, IDisposable
+  public partial class QuestionAttemptView : StackLayout, IDisposable
   {
     internal FSUtils.SimpleCD compositeDisposable;
     void IDisposable.Dispose()

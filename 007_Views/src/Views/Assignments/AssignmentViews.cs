@@ -64,7 +64,7 @@ namespace Views.Assignments
     }
 
     /// <summary>The class the assignment was set to.</summary>
-    internal View ClassV => new Labels.StandardSized { Text = this.TestAssignment.Classroom.Name };
+    internal View ClassV => new Labels.StandardSized { Text = this.TestAssignment.Class.Name };
   }
 
   internal partial class CustomQuestionSetRow

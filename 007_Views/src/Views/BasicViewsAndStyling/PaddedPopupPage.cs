@@ -13,6 +13,8 @@ namespace Views.BasicViewsAndStyling
     /// Static, so one value is shared by every popup page.
     /// </summary>
     internal static double UWPTitlebarHeight;
+    /// <summary>Set (to 1) with the shared popup settings when they are first used.</summary>
+    internal static int ShowAlwaysClose;
 
     public static void SetUWPTitlebarHeight(double h)
     {

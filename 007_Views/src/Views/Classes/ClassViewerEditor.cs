@@ -12,7 +12,6 @@ using System.Reactive.Disposables;
 using Gjallarhorn;
 using ViewModel;
 using static ViewModel.Login.LoginVM;
-using static ViewModel.Login.LoginVM.Recognized;
 using Xamarin.Forms;
 using LocalDbTypesQueries;
 using System.Reactive.Concurrency;

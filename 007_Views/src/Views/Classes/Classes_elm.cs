@@ -12,11 +12,9 @@ using System.Reactive.Disposables;
 using Gjallarhorn;
 using ViewModel;
 using static ViewModel.Login.LoginVM;
-using static ViewModel.Login.LoginVM.Recognized;
 using Xamarin.Forms;
 using ViewModel;
 using static ViewModel.Classes.ClassesVM;
-using static ViewModel.Assignments.ClassVM;
 using LocalDbTypesQueries;
 
 namespace Views.Classes

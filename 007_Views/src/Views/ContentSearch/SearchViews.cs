@@ -252,16 +252,10 @@ namespace Views.FolderV
     internal SimpleCD Disposables;
     internal StackLayout ContentStack;
 
-    public FolderV(FolderRecord folder, FSharpList<Guid> path, ServerComm.ServerComm sc)
+    public FolderV(FolderRecord folder, FSharpList<FolderRecord> pathFolders, ServerComm.ServerComm sc)
     {
       this.Disposables = new SimpleCD();
-      var state = new ViewModel.FolderVM.FolderState(folder.Guid, path);
-      // The path's folders, found by their Guids; a folder no longer in the content is skipped.
-      FSharpList<FolderRecord> pathFolders = ListModule.Choose(FuncConvert.FromFunc<Guid, FSharpOption<FolderRecord>>(g =>
-      {
-        FSharpValueOption<FolderRecord> f = LocalDbTypesQueries.ContentLookup.FindFolderRecord(g);
-        return f.IsSome ? FSharpOption<FolderRecord>.Some(f.Value) : null;
-      }), path);
+      var state = new ViewModel.FolderVM.FolderState(folder.Guid, ListModule.Map(FuncConvert.FromFunc<FolderRecord, Guid>(f => f.Guid), pathFolders));
       var pathV = new PathV(pathFolders);
       var resultsV = new WideOrNarrow(
         LazyExtensions.Create<View>(new FolderViewFactory.SearchResultsWithPreviewFactory(this, sc, state)),

@@ -31,11 +31,10 @@ namespace Views.ContentV
         public static ContentAction NewFeedback(M.NavPageRecord item) => new Feedback(item);
 
         /// <summary>
-        /// Uses F# "%+A" structured formatting, so the output lists the case and its item.
+        /// Uses structured formatting, so the output lists the case and its item.
         /// </summary>
         public override string ToString() =>
-            ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<ContentAction, string>>(
-                new PrintfFormat<FSharpFunc<ContentAction, string>, Unit, string, string, ContentAction>("%+A")).Invoke(this);
+            FSUtils.ToStr.anyToString(this);
 
         public int GetHashCode(IEqualityComparer comp) {
             // Share gets tag 0 and Feedback gets tag 1. The tag term below adds 0 for Share and

@@ -22,7 +22,7 @@ namespace Views.DocumentV
     /// all together.
     /// </summary>
     [Serializable]
-    public class SectionV : IDisposable
+    public partial class SectionV : IDisposable
     {
         internal ViewModel.Document.SectionVM sectionViewModel;
         internal DisplayAlert displayAlert;
@@ -343,7 +343,7 @@ namespace Views.DocumentV
                 var l = x.Item;
                 var stackLayout = new StackLayout();
                 // Children keep the current listLevel, so a sequence adds no list depth.
-                StackLayoutWith(stackLayout, ListModule.Map(FSharpFunc<DocumentElement, View>.FromConverter(element => RenderDisplayElement(listLevel, element)), l));
+                SetChildren(stackLayout, ListModule.Map(FSharpFunc<DocumentElement, View>.FromConverter(element => RenderDisplayElement(listLevel, element)), l));
                 elementView = stackLayout;
             }
             else if (de is DocumentElement.SizedColumns)
@@ -355,8 +355,8 @@ namespace Views.DocumentV
                 var columnWidths = ListModule.Map<Tuple<ColumnWidth, DocumentElement>, GridLength>(DocumentSectionBuilders.ColumnWidthConverter.Default, columns);
                 var columnViews = SeqModule.ToList(columns.Select(column => RenderDisplayElement(0, column.Item2)));
                 var grid = new Grid();
-                GridWithSizings(grid, columnWidths);
-                RowDefinitions(grid, FSharpList<GridLength>.Cons(GridLength.Auto, FSharpList<GridLength>.Empty));
+                SetColumnDefinitions(grid, columnWidths);
+                SetRowDefinitions(grid, FSharpList<GridLength>.Cons(GridLength.Auto, FSharpList<GridLength>.Empty));
                 AddRowViews(grid, 0, columnViews);
                 elementView = grid;
             }
@@ -368,8 +368,8 @@ namespace Views.DocumentV
                 var grid = new Grid();
                 // There is a fixed 50-unit marker column and a star-sized content column, with one
                 // Auto row per item.
-                GridWithSizings(grid, FSharpList<GridLength>.Cons(new GridLength(50.0 * DevicePlatform.Ϟ), FSharpList<GridLength>.Cons(GridLength.Star, FSharpList<GridLength>.Empty)));
-                RowDefinitions(grid, ArrayModule.Create(items.Length, GridLength.Auto));
+                SetColumnDefinitions(grid, FSharpList<GridLength>.Cons(new GridLength(50.0 * DevicePlatform.Ϟ), FSharpList<GridLength>.Cons(GridLength.Star, FSharpList<GridLength>.Empty)));
+                SetRowDefinitions(grid, ArrayModule.Create(items.Length, GridLength.Auto));
                 // rowCounter is shared by reference across AddElementRow calls. index is the
                 // item's position in the list.
                 var rowCounter = new FSharpRef<int>(0);
@@ -437,7 +437,7 @@ namespace Views.DocumentV
     /// reacts to question submissions.
     /// </summary>
     [Serializable]
-    public class DocumentV : StackLayout, IDisposable
+    public partial class DocumentV : StackLayout, IDisposable
     {
         internal ServerComm.ServerComm serverComm;
         internal FSUtils.SimpleCD disposables;

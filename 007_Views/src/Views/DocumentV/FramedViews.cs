@@ -121,7 +121,7 @@ namespace Views.Feedback
 namespace Views.SharingContent
 {
   /// <summary>Hands content to the device's apps.</summary>
-  internal static class ShareContent
+  internal static partial class ShareContent
   {
     /// <summary>Opens the mail app with a message to the address, its subject and body filled in.</summary>
     internal static void openEmail(string to, string subject, string body)

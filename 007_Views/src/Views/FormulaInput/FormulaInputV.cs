@@ -26,6 +26,7 @@ namespace Views.FormulaInput
         /// Lazily instantiated FormulaInputKeypads.
         /// </summary>
         internal static HashSet<ManagedFormulaInputKeypad> lazyFIKs = new HashSet<ManagedFormulaInputKeypad>();
+        internal static int initLevel;
 
         /// <summary>
         /// Exactly the view equal to newS becomes selected, and all others are cleared. Only the

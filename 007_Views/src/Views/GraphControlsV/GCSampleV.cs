@@ -8,7 +8,7 @@ using VUtils = Views.BasicViewsAndStyling;
 
 namespace Views.GraphControlsV
 {
-    public class GCSampleV : IGCView, IDisposable
+    public partial class GCSampleV : IGCView, IDisposable
     {
         internal ViewModel.MutableVarHolder.MutableVarHolder variableHolder;
         internal GraphTypes.GCSampledData sampleDataSource;

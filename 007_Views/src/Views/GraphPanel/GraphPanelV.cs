@@ -11,7 +11,7 @@ using ViewModel.GraphPanel;
 namespace Views.GraphPanel {
 /// A graph panel is a panel filled with "figures".
 [System.Serializable]
-public class GraphPanelV : global::System.IDisposable {
+public partial class GraphPanelV : global::System.IDisposable {
   internal global::Xamarin.Forms.StackLayout ContentLayout;
   internal SimpleCD Disposables;
   internal GraphPanelVM PanelModel;

@@ -99,13 +99,8 @@ namespace Views.MainWindow
 
       public override string ToString()
       {
-        PrintfFormat<FSharpFunc<ViewType, string>, Unit, string, string> pf;
-        // "%+A" prints the case together with its fields using F# structured formatting.
-        PrintfFormat<FSharpFunc<ViewType, string>, Unit, string, string> pf1 = new PrintfFormat<FSharpFunc<ViewType, string>, Unit, string, string, ViewType>("%+A");
-        pf = pf1;
-        FSharpFunc<ViewType, string> str = ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<ViewType, string>>(pf);
-        ViewType objectValue = this;
-        return str.Invoke(objectValue);
+        // The case name together with its fields.
+        return FSUtils.ToStr.anyToString(this);
       }
 
       public int GetHashCode(IEqualityComparer comp)

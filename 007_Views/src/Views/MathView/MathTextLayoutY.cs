@@ -29,10 +29,10 @@ namespace Views.MathView {
     }
     
     /// <summary>
-    /// Uses F# %+A formatting, which prints the case name and its field.
+    /// Prints the case name and its field in structured form.
     /// </summary>
     public override string ToString() {
-      return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<MathTextLayoutY,string>>(new PrintfFormat<FSharpFunc<MathTextLayoutY,string>,Unit,string,string,MathTextLayoutY>("%+A")).Invoke(this);
+      return FSUtils.ToStr.anyToString(this);
     }
     
     public int CompareTo(MathTextLayoutY obj) {

@@ -18,19 +18,13 @@ using FSUtils;
 using static Views.XamarinHelpers;
 using CSharpMath;
 using Gjallarhorn;
-using static ViewModel.Members.MemberActiveVM;
 using CSharpMath.Atom;
-using static ViewModel.Members.MemberActiveVM.NextQuestion;
-using static ViewModel.Members.MemberActiveVM.LastQuestion;
 using CSharpMath.Structures;
 using CSharpMath.Rendering;
 using System.Numerics;
 using static Views.XamarinHelpers;
 using ViewModel;
 using static ViewModel.Login.LoginVM;
-using static ViewModel.Login.LoginVM.Recognized;
-using static ViewModel.Members.MemberActiveVM.ActiveQuestion;
-using static ViewModel.Members.MemberActiveVM.ActiveAnswerOption;
 using System.Reactive.Concurrency;
 
 namespace Views.Members

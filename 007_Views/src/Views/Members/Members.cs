@@ -15,27 +15,13 @@ using PanCardView;
 using Gjallarhorn;
 using ViewModel;
 using static ViewModel.Login.LoginVM;
-using static ViewModel.Login.LoginVM.Recognized;
 using Xamarin.Forms;
 using ViewModel;
-using static ViewModel.Members.MemberActiveVM;
-using static ViewModel.Members.MemberActiveVM.NextQuestion;
-using static ViewModel.Members.MemberActiveVM.LastQuestion;
-using static ViewModel.Members.MemberActiveVM.ActiveQuestion;
-using static ViewModel.Members.MemberActiveVM.ActiveAnswerOption;
 using static ViewModel.Members.MembersAdminVM;
-using static ViewModel.Members.MemberTimedActivityVM;
 using Svg;
 using static Views.XamarinHelpers;
 using FSharp.Control;
 using Rg.Plugins.Popup.Extensions;
-using static ViewModel.Members.MemberTimedActivityVM.Receiver;
-using static ViewModel.Members.MemberTimedActivityVM.ReportingOn;
-using static ViewModel.Members.MemberTimedActivityVM.ReportOfConcern;
-using static ViewModel.Members.MemberTimedActivityVM.BasicReportOfConcern;
-using static ViewModel.Members.MemberTimedActivityVM.Sender;
-using static ViewModel.Members.MemberTimedActivityVM.MemberTimedActivityReportVM.SendReportMsg.SendReportSuccess;
-using static ViewModel.Members.MemberTimedActivityVM.MemberTimedActivityReportVM.SendReportMsg.SendReportFailure;
 using static Views.BasicViewsAndStyling.Card;
 using System.Reactive.Threading.Tasks;
 using SkiaSharp.Views.Forms;
@@ -52,7 +38,7 @@ namespace Views.Members
     /// </summary>
     [Serializable]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
-    public class MemberTimedActivityReportV : ContentView, IDisposable
+    public partial class MemberTimedActivityReportV : ContentView, IDisposable
     {
         internal FSUtils.SimpleCD Subscriptions;
 

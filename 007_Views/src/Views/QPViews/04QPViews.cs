@@ -6,7 +6,7 @@ using Xamarin.Forms;
 
 namespace Views.QPViews
 {
-    internal class BorderedTexView : ContentView, IDisposable
+    internal partial class BorderedTexView : ContentView, IDisposable
     {
         internal Views.TexView.TexView TexPreview;
 
@@ -16,7 +16,7 @@ namespace Views.QPViews
         }
     }
 
-    internal class SelectionListView : Grid, IDisposable
+    internal partial class SelectionListView : Grid, IDisposable
     {
         internal FSUtils.SimpleCD Disposables;
 
@@ -26,7 +26,7 @@ namespace Views.QPViews
         }
     }
 
-    internal class CoordFormulaEditor : StackLayout, IDisposable
+    internal partial class CoordFormulaEditor : StackLayout, IDisposable
     {
         internal TeX.ParsingContext settings;
         internal FSUtils.SimpleCD Disposables;
@@ -44,7 +44,7 @@ namespace Views.QPViews
         }
     }
 
-    internal class InputSetV<TRow, TTex> : IDisposable where TRow : View, IDisposable
+    internal partial class InputSetV<TRow, TTex> : IDisposable where TRow : View, IDisposable
     {
         internal bool revealNumber;
         internal FSharpFunc<FSharpOption<TTex>, TRow> getNewRowV;

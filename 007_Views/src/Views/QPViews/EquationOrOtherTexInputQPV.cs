@@ -20,7 +20,7 @@ using Formulas;
 
 /// A free-text input that supports both equation input and typical formula input.
 [System.Serializable]
-internal class EquationOrOtherTexInputQPV : System.IDisposable, ITeXInput {
+internal partial class EquationOrOtherTexInputQPV : System.IDisposable, ITeXInput {
   internal SimplifyingInputVM PanelModel;
   internal FSharpSet<char> varsInAnswer;
   internal ParsingContext settings;

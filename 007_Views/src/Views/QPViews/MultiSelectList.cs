@@ -17,7 +17,7 @@ using Questions;
 
 /// A lists of "multi-selection" bulletpoints. Any number of these can be selected.
 [System.Serializable]
-internal class MultiSelectList : global::Xamarin.Forms.Grid, System.IDisposable {
+internal partial class MultiSelectList : global::Xamarin.Forms.Grid, System.IDisposable {
   internal SimpleCD Disposables;
   internal global::Gjallarhorn.IMutatable<bool>[] Selections;
   /// <summary>

@@ -18,7 +18,7 @@ using Questions;
 
 /// A lists of "multiple-choice" bulletpoints. Exactly one can be selected at once.
 [System.Serializable]
-internal class MultipleChoiceListV : global::Xamarin.Forms.Grid, System.IDisposable {
+internal partial class MultipleChoiceListV : global::Xamarin.Forms.Grid, System.IDisposable {
   internal SimpleCD Disposables;
   internal global::Microsoft.FSharp.Collections.FSharpList<global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<global::Views.FormulaInput.ManagedFormulaInputKeypad,global::Views.FormulaInput.FormulaInputV,global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.FSharpOption<int>,global::Microsoft.FSharp.Core.Unit>,global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit,string>>>> viewsAndSels;
   internal global::Microsoft.FSharp.Core.FSharpOption<int> selectedIndex;

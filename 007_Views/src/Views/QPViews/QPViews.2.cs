@@ -7,7 +7,7 @@ using Microsoft.FSharp.Core;
 namespace Views.QPViews
 {
     [Serializable]
-    internal class OrderItemV :IDisposable
+    internal partial class OrderItemV :IDisposable
     {
         internal String TexSource;
         internal SimpleCD Disposables;

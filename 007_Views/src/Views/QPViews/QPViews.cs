@@ -20,11 +20,12 @@ using static Views.BasicViewsAndStyling.Entries;
 using EduTypes;
 using Questions;
 using Views.QPViews;
+using QP = Questions.Question2;
 using static Microsoft.FSharp.Core.FSharpResult<int, string>;
 
 namespace Views.QPViews {
 	[Serializable]
-	public class CoordsFlV : StackLayout, IDisposable {
+	public partial class CoordsFlV : StackLayout, IDisposable {
 		internal FSharpList<BaseViews.Entries.MediumLarge> entries;
 		public FSharpResult<FSharpList<FloatProperties>, QPAnsError> GetAns() {
 			// Entry texts are passed in list order. getAns turns them into values or a QPAnsError.
@@ -34,7 +35,7 @@ namespace Views.QPViews {
 	}
 
 	[Serializable]
-	public class QuestionPart : ContentView, IDisposable {
+	public partial class QuestionPart : ContentView, IDisposable {
 		public FSharpFunc<Unit, FSharpResult<QPAns, QPAnsError>> GetAns => getAns;
 		internal FSharpFunc<Unit, FSharpResult<QPAns, QPAnsError>> getAns;
 		internal SimpleCD disposables;
@@ -46,7 +47,7 @@ namespace Views.QPViews {
 
 namespace Views.Question {
 	[Serializable]
-	class QPartView : StackLayout, IDisposable {
+	partial class QPartView : StackLayout, IDisposable {
 		internal ViewModel.Question.QPVM viewModel;
 		internal TeX.ParsingContext context;
 		internal SimpleCD disposables;
@@ -61,7 +62,7 @@ namespace Views.Question {
 
 		internal void UpdateUnsubmittedAnswersDict() {
 			// Does nothing when there is no interaction view model.
-			viewModel.QPInteractionVM.Iterate(ivm=>ivm.QPVM.UnsubmittedAnswers.Change(FSharpOption<QPAns>.Some(ivm.DerivableAnswer)));
+			viewModel.QPInteractionVM.Iterate(ivm=>uiqpOpt.Iterate(p=>{var a=p.GetAns.Invoke(null); if(a.IsOk) ivm.UpdateUnsubmittedAnswersDict(a.ResultValue);}));
 		}
 		void IDisposable.Dispose() {
 			// Runs before anything is disposed, so the answer derived from the learner's current
@@ -87,7 +88,7 @@ namespace Views.Question {
 	}
 
 	[Serializable]
-	public class QuestionV : StackLayout, IDisposable {
+	public partial class QuestionV : StackLayout, IDisposable {
 		internal ViewModel.Question.QuestionVM viewModel;
 		internal SimpleCD disposables = new SimpleCD();
 		void IDisposable.Dispose() {
@@ -133,7 +134,7 @@ namespace Views.RandomQuestion {
 	}
 
 	[Serializable]
-	public class RandomQuestionListV : IDisposable {
+	public partial class RandomQuestionListV : IDisposable {
 		internal SimpleCD disposables = new SimpleCD();
 		internal StackLayout stackLayout = new StackLayout();
 		internal RQLTodoV todoV = new RQLTodoV();
@@ -156,7 +157,7 @@ namespace Views.RandomQuestion {
 
 namespace Views.DocumentV {
 	[Serializable]
-	class QDV : IDisposable {
+	partial class QDV : IDisposable {
 		internal Questions.QorSampledRQL question;
 		internal SimpleCD disposables = new SimpleCD();
 		internal StackLayout qStack = new StackLayout();
@@ -175,7 +176,7 @@ namespace Views.DocumentV {
 		}
 	}
 	[Serializable]
-	class RQLDV : IDisposable {
+	partial class RQLDV : IDisposable {
 		internal SimpleCD disposables = new SimpleCD();
 		internal StackLayout qStack = new StackLayout();
 		internal View View {

@@ -17,7 +17,7 @@ using Questions;
 using Formulas;
 
 [System.Serializable]
-internal class RatioFormulaEditor : global::Xamarin.Forms.StackLayout, System.IDisposable {
+internal partial class RatioFormulaEditor : global::Xamarin.Forms.StackLayout, System.IDisposable {
   internal SimpleCD Disposables;
   internal ManagedFormulaInputKeypad Keypad;
   internal FormulaInputV FirstInput;

@@ -18,7 +18,7 @@ using Questions;
 
 /// View for a free-text input with a TeX input keyboard present.
 [System.Serializable]
-internal class TexInputQPV : global::Xamarin.Forms.StackLayout, System.IDisposable, ITeXInput {
+internal partial class TexInputQPV : global::Xamarin.Forms.StackLayout, System.IDisposable, ITeXInput {
   internal SimplifyingInputVM PanelModel;
   internal SimpleCD Disposables;
   internal FormulaInputV Input;

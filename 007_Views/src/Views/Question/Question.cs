@@ -8,7 +8,7 @@ using Xamarin.Forms;
 namespace Views.Question
 {
     [Serializable]
-    class SolView:ContentView,IDisposable
+    partial class SolView:ContentView,IDisposable
     {
         internal System.Drawing.Color SolutionColor;
         internal SimpleCD Disposables;
@@ -47,7 +47,7 @@ namespace Views.Question
                     var graphPanelV=new GraphPanel.GraphPanelV(gpanel,true,false,true,true,null,null);
 
                     Disposables.Add(graphPanelV);
-                    return ListModule.OfSeq(new View[] {graphPanelV.sl});
+                    return ListModule.OfSeq(new View[] {graphPanelV.ContentLayout});
                 }
                 case Questions.SS.Tags.Seq:{
                     var ssL=((Questions.SS.Seq)ss).Item;
@@ -74,7 +74,7 @@ namespace Views.Question
         }
     }
     [Serializable]
-    class FixedAnswerViewWithEval: Grid,IDisposable
+    partial class FixedAnswerViewWithEval: Grid,IDisposable
     {
         internal SimpleCD Disposables;
         void IDisposable.Dispose()
@@ -83,7 +83,7 @@ namespace Views.Question
         }
     }
     [Serializable]
-    class FixedAnswersViewWithEvaluations: StackLayout,IDisposable
+    partial class FixedAnswersViewWithEvaluations: StackLayout,IDisposable
     {
         internal SimpleCD Disposables;
         void IDisposable.Dispose()
@@ -103,7 +103,7 @@ namespace Views.Question
         }
     }
     [Serializable]
-    class TitleBar: Frame,IDisposable
+    partial class TitleBar: Frame,IDisposable
     {
         internal SimpleCD Disposables;
         void IDisposable.Dispose()

@@ -4,7 +4,7 @@ using FSUtils;
 
 namespace Views.RandomQuestion{
     [Serializable]
-    class RQLProgressBox : IDisposable
+    partial class RQLProgressBox : IDisposable
     {
         internal SimpleCD Disposables;
         internal View ProgressView;
@@ -14,7 +14,7 @@ namespace Views.RandomQuestion{
         }
     }
     [Serializable]
-    class RQLConditionL: IDisposable
+    partial class RQLConditionL: IDisposable
     {
         internal BasicViewsAndStyling.Labels.MediumLarge conditionL;
         internal SimpleCD Disposables;
@@ -24,7 +24,7 @@ namespace Views.RandomQuestion{
         }
     }
     [Serializable]
-    class RQLProgressV : StackLayout,IDisposable
+    partial class RQLProgressV : StackLayout,IDisposable
     {
         internal SimpleCD Disposables;
 
@@ -34,7 +34,7 @@ namespace Views.RandomQuestion{
         }
     }
     [Serializable]
-    class SingleRQLQV:StackLayout,IDisposable
+    partial class SingleRQLQV:StackLayout,IDisposable
     {
         /// <summary>
         /// The expansion state lives on this view model rather than on the view.
@@ -67,7 +67,7 @@ namespace Views.RandomQuestion{
         }
     }
     [Serializable]
-    public class RandomQuestionAttemptsV:ContentView,IDisposable
+    public partial class RandomQuestionAttemptsV:ContentView,IDisposable
     {
         internal SimpleCD Disposables;
         void IDisposable.Dispose()

@@ -34,7 +34,7 @@ namespace Views.TableV
     internal class Image : Cell { internal readonly ImageV item; [System.Diagnostics.DebuggerNonUserCode()] internal Image(ImageV item) { this.item = item; } }
     internal static Cell NewImage(ImageV item) { return new Image(item); }
 
-    public override string ToString() { return Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString<Microsoft.FSharp.Core.FSharpFunc<Cell, string>>((Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<Cell, string>, Unit, string, string>)(new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<Cell, string>, Unit, string, string, Cell>("%+A"))).Invoke(this); }
+    public override string ToString() { return FSUtils.ToStr.anyToString(this); }
     /// <summary>
     /// Mixes a case tag (TeX 0, Input 1, Image 2) with the item's hash: C + h(item) + (tag &lt;&lt;
     /// 6) + (tag &gt;&gt; 2). So Input adds 64 and Image adds 128 to C + h(item), while TeX adds

@@ -6,7 +6,7 @@ using Table;
 namespace Views.TableV
 {
     [Serializable]
-    public class TableV : IDisposable
+    public partial class TableV : IDisposable
     {
         internal Table.Table table;
         internal SimpleCD Subscriptions;

@@ -6,7 +6,7 @@ using Xamarin.Forms;
 namespace Views.Test
 {
     [Serializable]
-    class TestItemV : ContentView,IDisposable
+    partial class TestItemV : ContentView,IDisposable
     {
         internal SimpleCD Disposables;
         internal View TestBodyView;
@@ -16,7 +16,7 @@ namespace Views.Test
         }
     }
     [Serializable]
-    class SummaryPage : StackLayout
+    partial class SummaryPage : StackLayout
     {
         internal ViewModel.Test.TestVM TestViewModel;
         internal XamarinHelpers.DisplayAlert displayAlert;
@@ -82,7 +82,7 @@ namespace Views.Test
     }
 
     [Serializable]
-    public class TestControlV:StackLayout,IDisposable
+    public partial class TestControlV:StackLayout,IDisposable
     {
         internal SimpleCD Disposables;
         internal FSharpOption<IDisposable> currentTiv;

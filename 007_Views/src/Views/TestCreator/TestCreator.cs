@@ -11,6 +11,7 @@ using Views.Assignments;
 using EduTypes;
 using ViewModel;
 using ViewModel.Test;
+using ViewModel.TestCreator;
 using Views.Test;
 using static Views.XamarinHelpers;
 
@@ -95,6 +96,7 @@ namespace Views.TestCreator
 
             //The list of questions
             var testQuestionsListV = new TestQuestionsListV(TestCreatorViewModel.QuestionResults, TestCreatorViewModel.QueryString);
+            testQuestionsListV.onEdit = FuncConvert.FromAction(TestCreatorViewModel.ReportChange);
             void showQBank(Unit _)
             {
                 var c = new QuestionBankV(TestCreatorViewModel, testQuestionsListV);
@@ -106,7 +108,7 @@ namespace Views.TestCreator
             //Delete can only operate on saved user-defined tests
             var deleteB = new SizedButton.Red() { Text = "Delete", FontSize = 14 * DevicePlatform.Ϟ };
             deleteB.Clicked += fEvent(deleteTest);
-            void deleteTest(Unit _)
+            void deleteTest(Unit _u)
             {
                 // The record is taken before any awaits, so the delete acts on the set this page
                 // opened with.
