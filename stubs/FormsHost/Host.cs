@@ -47,7 +47,8 @@ namespace FormsHost
         public static SynchronizationContext MainContext => loop;
 
         /// Sets up Xamarin.Forms as a platform would: platform services, the device's idiom and
-        /// screen, system resources, and answers to alerts. Later calls change nothing.
+        /// screen, system resources, the platform data the views ask for, and answers to alerts.
+        /// Later calls change nothing.
         public static void Init(TargetIdiom idiom = TargetIdiom.Phone, string runtimePlatform = Device.Android)
         {
             lock (gate)
@@ -58,6 +59,7 @@ namespace FormsHost
                 Device.SetIdiom(idiom);
                 Device.Info = new ScreenInfo(idiom);
                 DependencyService.Register<ISystemResourcesProvider, SystemResources>();
+                DependencyService.Register<DevicePlatform.IPlatformData, PlatformData>();
                 MessagingCenter.Subscribe<Page, AlertArguments>(alertSubscriber, Page.AlertSignalName, OnAlert);
             }
         }

@@ -47,7 +47,7 @@ namespace AppLinking
         // -- Login & sync
         // ---------------
         // Goes to Home when logged in (Login otherwise) and then syncs in the background.
-        internal static FSharpFunc<bool, Unit> LoginStateNavigation(App app) =>
+        internal static FSharpFunc<bool, Unit> LoginStateNavigation(Views.App app) =>
             FSharpFunc<bool, Unit>.FromConverter(loggedIn =>
             {
                 var navPage = loggedIn ? Model.Navigation.NavPageRecord.Home : Model.Navigation.NavPageRecord.Login;
@@ -61,14 +61,14 @@ namespace AppLinking
         /// The two calls run one after the other and their results are dropped. When shouldSync is
         /// false, nothing runs.
         /// </summary>
-        internal static FSharpAsync<Unit> SyncAllIfRequired(App app, bool shouldSync) =>
+        internal static FSharpAsync<Unit> SyncAllIfRequired(Views.App app, bool shouldSync) =>
             Delay(() => shouldSync
                 ? Then(FSharpAsync.Ignore(app.sc.SyncAll()),
                        _ => Then(FSharpAsync.Ignore(app.sc.GetMyInstitutionsAndUserData()), __ => Done))
                 : Done);
 
         // Stores the operation to run after login and asks the user to log in.
-        internal static FSharpAsync<Unit> LoginOperationStep(App app, FSharpAsync<Unit> intentAction) =>
+        internal static FSharpAsync<Unit> LoginOperationStep(Views.App app, FSharpAsync<Unit> intentAction) =>
             Delay(() =>
             {
                 // The operation is stored before the prompt, so it is in place however the alert
@@ -81,7 +81,7 @@ namespace AppLinking
         // -- Links
         // ---------------
         // The `id` query parameter holds a base64 encoded CBOR intent.
-        internal static FSharpAsync<Unit> LinkRouteStep(App t, Uri uri) =>
+        internal static FSharpAsync<Unit> LinkRouteStep(Views.App t, Uri uri) =>
             Delay(() =>
             {
                 var queryVarMap = System.Web.HttpUtility.ParseQueryString(uri.Query);
@@ -104,7 +104,7 @@ namespace AppLinking
                 return Catch(handleIntent, error => HandleInvalidLinkAsync(t, uri, error));
             });
 
-        internal static FSharpAsync<Unit> HandleInvalidLinkAsync(App t, Uri uri, Exception error) =>
+        internal static FSharpAsync<Unit> HandleInvalidLinkAsync(Views.App t, Uri uri, Exception error) =>
             OnUiThread(() => FSharpAsync.AwaitTask(t.mainPage.DisplayAlert("Invalid link", "The link was not recognised: " + uri, "Ok")));
 
         internal static FSharpAsync<Unit> AppIntentRouteStep(CBORObject cborAppIntentAction) =>
@@ -119,7 +119,7 @@ namespace AppLinking
         // -- Store updates
         // ---------------
         // A required update only informs the user; otherwise the user answers Yes or No.
-        internal static FSharpFunc<Tuple<string, string, bool>, FSharpAsync<bool>> UpdatePromptTupleHandler(App t) =>
+        internal static FSharpFunc<Tuple<string, string, bool>, FSharpAsync<bool>> UpdatePromptTupleHandler(Views.App t) =>
             FSharpFunc<Tuple<string, string, bool>, FSharpAsync<bool>>.FromConverter(prompt =>
             {
                 var title = prompt.Item1;
@@ -135,7 +135,7 @@ namespace AppLinking
         /// <summary>
         /// The Catch sits inside OnUiThread, so the failure alert also runs on the UI context.
         /// </summary>
-        internal static FSharpAsync<Unit> OpenStoreOuterStep(App t) =>
+        internal static FSharpAsync<Unit> OpenStoreOuterStep(Views.App t) =>
             Delay(() => OnUiThread(() =>
                 Catch(Delay(() => FSharpAsync.AwaitTask(t.openAppInStore.Invoke())),
                       error => ShowStoreUpdateFailureAsync(t, error))));
@@ -143,7 +143,7 @@ namespace AppLinking
         /// <summary>
         /// This does not switch context itself, so callers must already be on the UI context.
         /// </summary>
-        internal static FSharpAsync<Unit> ShowStoreUpdateFailureAsync(App t, Exception error)
+        internal static FSharpAsync<Unit> ShowStoreUpdateFailureAsync(Views.App t, Exception error)
         {
             Log.Exception(error, "Failed to open app in store");
             return FSharpAsync.AwaitTask(t.mainPage.DisplayAlert("New Version", "Please go to the Store to update.", "Ok"));

@@ -1,14 +1,8 @@
 using System;
 
 using Gjallarhorn;
-using Gjallarhorn.Bindable;
-using Gjallarhorn.Validation;
-using Gjallarhorn.Input;
-using Gjallarhorn.Operators;
-using Gjallarhorn.Validators;
 
 
-using Gjallarhorn.Streams;
 using System.Threading.Tasks;
 using FSUtils;
 
@@ -18,13 +12,11 @@ using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Control;
 using PeterO.Cbor;
 
-using LocalState;
 using LocalDb;
 
 using ViewModel;
 using Views.Onboarding;
 
-using View=Gjallarhorn.View;
 
 namespace Views
 {
@@ -32,7 +24,7 @@ namespace Views
   /// Application shell that owns the update-check flag, the server connection and the main page
   /// used for deep-link routing and start-up work.
   /// </summary>
-  public class App : Xamarin.Forms.Application, IDisposable
+  public partial class App : Xamarin.Forms.Application, IDisposable
   {
     internal Boolean performUpdateCheckOnStart;
     internal Func<Task> openAppInStore;
@@ -45,12 +37,13 @@ namespace Views
       // Delay defers parsing and page access until the async is started, so nothing runs on the
       // calling thread before Start.
       var handleUri = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(_ => {
-        var cborAppIntentAction = DeeplinkParser.createAppIntentAction(uri.AbsolutePath);
         var mainFlyoutPage = mainPage as Xamarin.Forms.FlyoutPage;
-        // The cast assumes the main page is a FlyoutPage. Closing the flyout lets the intent's
-        // target page be seen.
-        mainFlyoutPage.IsPresented=false;
-        return handleIntentAsync(cborAppIntentAction);
+        // Where the main page is a FlyoutPage, closing the flyout lets the intent's target page
+        // be seen; the main window's pages are not flyouts.
+        mainFlyoutPage?.IsPresented=false;
+        // The link's id query parameter holds the intent; a link that is not valid is told to the
+        // user.
+        return AppLinking.DeepLinkHandler.LinkRouteStep(this, uri);
       }));
       FSharpAsync.Start(handleUri, null);
     }
@@ -102,12 +95,7 @@ namespace Views
     internal FSharpAsync<Unit> handleIntentAsync( CBORObject cborAppIntentAction ) {
 
       var intentAction = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(_ => {
-        return new HomeVM(
-          sc,
-          DevicePlatform.Platform,
-          UtilInternal.AccessPhone.getInfoAuth(),
-          UtilInternal.AccessPhone.displayUpdateDialog,
-          UtilInternal.Actions.attemptCloseAndShortenProfilePicReceived).UpdVM.execAppIntentActionsAsync(cborAppIntentAction);
+        return AppLinking.DeepLinkHandler.AppIntentRouteStep(cborAppIntentAction);
       }));
 
       // Signed-in users skip the storage move and run the intent directly.

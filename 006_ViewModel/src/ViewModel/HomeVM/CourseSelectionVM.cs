@@ -11,7 +11,7 @@ using static FSUtils.Signal2;
 namespace ViewModel.HomeVM
 {
     [Serializable]
-    public class CourseSelectionVM : IDisposable
+    public partial class CourseSelectionVM : IDisposable
     {
         internal FSUtils.SimpleCD disposables;
         internal IMutatable<Tuple<Tuple<CourseRecord, int>, FSharpList<Tuple<CourseRecord, int>>>> coursesAndInitialSelectedSyllabusNumbers;

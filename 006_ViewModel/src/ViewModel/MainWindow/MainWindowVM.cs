@@ -9,7 +9,7 @@ using Microsoft.FSharp.Collections;
 namespace ViewModel.MainWindow
 {
     [Serializable]
-    public class MenuPageVM
+    public partial class MenuPageVM
     {
         internal ISignal<FSharpList<MasterItem>> allMasterItems;
 
@@ -17,7 +17,7 @@ namespace ViewModel.MainWindow
     }
 
     [Serializable]
-    public class MainWindowVM : IDisposable
+    public partial class MainWindowVM : IDisposable
     {
         internal FSUtils.SimpleCD disposables;
         internal ISignal<Model.Navigation.NavPage> navPage;

@@ -14,14 +14,15 @@ namespace ViewModel.RandomQuestion
 
         /// <summary>
         /// Only the question view model is required. addNewSampledQuestion passes nothing else, so
-        /// IsExpanded, VariantText and Score are null for those entries.
+        /// those entries start expanded, score as their question's evaluation does, and have no
+        /// VariantText.
         /// </summary>
         public SampledRQLVM(ViewModel.Question.QuestionVM questionViewModel, IMutatable<bool> isExpanded = null, string variantText = null, ISignal<Questions.Score> scoreSignal = null)
         {
             this.questionViewModel = questionViewModel;
-            this.isExpanded = isExpanded;
+            this.isExpanded = isExpanded ?? Mutable.create(true);
             this.variantText = variantText;
-            this.scoreSignal = scoreSignal;
+            this.scoreSignal = scoreSignal ?? Signal.Map(Microsoft.FSharp.Core.FuncConvert.FromFunc<Questions.QorSampledRQLEvaluation, Questions.Score>(e => e.Score), questionViewModel.QEval);
         }
 
         public ViewModel.Question.QuestionVM QVM => questionViewModel;

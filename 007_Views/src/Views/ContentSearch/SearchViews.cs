@@ -128,7 +128,7 @@ namespace Views.SearchResults
       this.searchResultsDisp = new SerialDisposable();
       this.Disposables.Add(this.searchResultsDisp);
       var msgL = new Labels.StandardSized { IsVisible = false };
-      var container = new ContentView();
+      var container = new ContentView { VerticalOptions = LayoutOptions.FillAndExpand };
       AddChildren(this, new View[] { msgL, container });
       this.Disposables.Add(bindUi(new SearchResultItemBindings.OptionalLabelUpdater(msgL), vm.SearchResultText));
       this.Disposables.Add(bindUi(new SearchResultItemBindings.SearchResultsPageUpdater(this, select, isShowingPreview, forGreyBackground, container), vm.SearchResults));
@@ -262,6 +262,7 @@ namespace Views.FolderV
         LazyExtensions.Create<View>(new FolderViewFactory.SearchResultsWithoutPreviewFactory(this, state)),
         800.0);
       this.Disposables.Add(resultsV);
+      resultsV.ContentHost.VerticalOptions = LayoutOptions.FillAndExpand;
       this.ContentStack = new StackLayout { Padding = new Thickness(scale(10.0)) };
       AddChildren(this.ContentStack, new View[] { pathV, new Labels.Header1 { Text = folder.Name }, resultsV.ContentHost });
       state.getSearchResults();

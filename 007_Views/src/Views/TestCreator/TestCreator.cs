@@ -205,7 +205,7 @@ namespace Views.TestCreator
             // but keeps its width.
             mode.Subscribe((TestCreatorMode m) => setTitle(m == TestCreatorMode.SelectQs));
             //Toggle changes the view through toggling the state
-            mode.Subscribe((TestCreatorMode m) =>
+            Action<TestCreatorMode> showMode = (TestCreatorMode m) =>
             {
                 //Dispose any views/disps
                 if (contentDisp.IsSome)
@@ -268,7 +268,10 @@ namespace Views.TestCreator
                     if (content != null)
                         ContentHost.Content = content.Value;
                 });
-            });
+            };
+            mode.Subscribe(showMode);
+            // Subscribers hear only of changes: the starting mode's view is built here.
+            showMode(mode.Value);
             Content = new StackLayout() { Children = { buttonBoxHRec, contentView }, Spacing = 0 };
         }
     }

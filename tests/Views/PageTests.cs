@@ -1,0 +1,78 @@
+using System;
+using Microsoft.FSharp.Collections;
+using Xunit;
+using FSUtils;
+using Model.Activity;
+using Views.MainWindow;
+using R = Model.Navigation.NavPageRecord;
+
+namespace Tests.Views
+{
+    /// <summary>Every page of the app, gone to through its record as the menu and links do.</summary>
+    [Collection("Views")]
+    public class PageTests
+    {
+        readonly School school;
+
+        public PageTests(School school) { this.school = school; }
+
+        R Record(string page)
+        {
+            switch (page)
+            {
+                case "Home": return R.Home;
+                case "Login": return R.Login;
+                case "Account": return R.Account;
+                case "Search": return R.NewSearch(null);
+                case "Folder": return R.NewFolder(AnswerStore.LibraryInfo.LibraryGuid, FSharpList<Guid>.Empty);
+                case "Test": return R.NewTest(School.QuickTest);
+                case "AssignedTest": return R.NewAssignedTest(school.AssignmentId);
+                case "GraphPanel": return R.NewGraphPanel(1);
+                case "Document": return R.NewDocument(1);
+                case "RQL": return R.NewRQL(1);
+                case "TestCreator": return R.NewTestCreator(null);
+                case "Classes": return R.Classes;
+                case "Assignments": return R.Assignments;
+                case "Results": return R.NewResults(school.AssignmentId);
+                case "AdminPage": return R.AdminPage;
+                case "Members": return R.Members;
+                case "Member": return R.NewMember(school.BobId);
+                case "MemberActivityReport":
+                    return R.NewMemberActivityReport(school.BobId, new TimedActivityReport(ActivityReport.NewQuestionSetActive(School.QuickTest),
+                        Instant.Now, "Quick test", new Questions.Score(1.0, 2.0), new Questions.Progress(0.5)));
+                case "NotFound": return R.NewQ(99);
+                case "PermissionDenied": return R.NewPermissionDenied("You need to be an admin to view this page", R.AdminPage);
+                default: return R.NewQ(int.Parse(page.Substring(1)));
+            }
+        }
+
+        /// <summary>
+        /// The record is routed to its page (content from the shipped data, school pages from the
+        /// server, as Ada, an admin), the page's view is built from its view model and shows what
+        /// the model holds, and the work the view starts goes through without error.
+        /// </summary>
+        [Theory]
+        [InlineData("Home", "Sample Content"), InlineData("Login", "Sign in with email"), InlineData("Account", "Hill School"), InlineData("Search", null)]
+        [InlineData("Folder", "Sums"), InlineData("Test", "Quick test"), InlineData("AssignedTest", "Quick test")]
+        [InlineData("Q1", "Differentiate a square"), InlineData("Q2", "A third as a decimal"), InlineData("Q3", "Times table")]
+        [InlineData("Q4", "Solve a linear equation"), InlineData("Q5", "Add two matrices"), InlineData("RQL", "Sums")]
+        [InlineData("GraphPanel", "The graph of y = x^2"), InlineData("Document", "Getting started"), InlineData("TestCreator", "[Question Bank]")]
+        [InlineData("Classes", "9Z"), InlineData("Assignments", "9Z"), InlineData("Results", "Quick test, 9Z"), InlineData("AdminPage", "Hill School")]
+        [InlineData("Members", "bob@hill.test"), InlineData("Member", "Recent usage: Bob Hill"), InlineData("MemberActivityReport", "Quick test")]
+        [InlineData("NotFound", "Content not found: please check that app is updated."), InlineData("PermissionDenied", "You need to be an admin to view this page")]
+        public void EachPageIsBuiltFromItsRecord(string page, string shows)
+        {
+            var record = Record(page);
+            using (var window = new Window(school.Ada.Comm))
+            {
+                var shown = window.GoTo(record);
+                Assert.Equal(page == "NotFound" ? R.Tags.NotFound : record.Tag, shown.Tag);
+                Assert.NotEqual(ViewType.Blank, window.ShownType);
+                Assert.NotNull(window.Shown);
+                if (shows != null) Assert.Contains(shows, window.TextsShownWithin(5000, shows));
+                window.Settle();
+                Assert.Empty(window.NewErrors);
+            }
+        }
+    }
+}
