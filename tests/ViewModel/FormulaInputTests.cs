@@ -83,6 +83,21 @@ namespace Tests.ViewModels
             Assert.Equal(QPEval.Tags.Right, again.QPVMs[1].QPInteractionVM.Value.CurrQPEval.Value.Item.Tag);
         }
 
+        /// <summary>A vector part's bold i and j keys type unit vectors, not the imaginary unit or plain letters.</summary>
+        [Fact]
+        public void UnitVectorKeysTypeTheVectorAnswer()
+        {
+            var vector = FormulaPart("Write the vector.", @"2\mathbf{i}+3\mathbf{j}");
+            var parts = Open(Question(7104, vector, vector)).QPVMs;
+            var settings = vector.QP.ParsingContext;
+            var right = parts[0].QPInteractionVM.Value;
+            right.Submit.Invoke(Read(new Keypad(settings).Press("2", "i", "+", "3", "j"), SimplifyingInputVM.Formula(settings), settings).ResultValue);
+            Assert.Equal(QPEval.Tags.Right, right.CurrQPEval.Value.Item.Tag);
+            var wrong = parts[1].QPInteractionVM.Value;
+            wrong.Submit.Invoke(Read(new Keypad(settings).Press("3", "i", "+", "2", "j"), SimplifyingInputVM.Formula(settings), settings).ResultValue);
+            Assert.True(wrong.CurrQPEval.Value.Item.IsWrong);
+        }
+
         /// <summary>Each key types what the answer reader takes for the key's meaning.</summary>
         [Theory]
         [InlineData("2 × 3", 6.0)]

@@ -290,6 +290,7 @@ namespace TeX
             bool stopAtDifferential;
             readonly FSharpSet<char> vars;
             readonly bool iIsImaginary;
+            readonly bool vecIJK;
 
             static readonly Dictionary<string, Univariate> Functions = BuildFunctions();
             static readonly Dictionary<string, Univariate> Inverses = BuildInverses();
@@ -323,6 +324,7 @@ namespace TeX
                 this.tokens = tokens;
                 vars = settings == null || settings.varsNeeded == null ? SetModule.Empty<char>() : settings.varsNeeded;
                 iIsImaginary = settings != null && settings.iIsImaginary;
+                vecIJK = settings != null && settings.vecIJK;
             }
 
             Token Peek => pos < tokens.Count ? tokens[pos] : null;
@@ -532,6 +534,8 @@ namespace TeX
             Formula Letter(char c)
             {
                 if (c == 'e' && !vars.Contains('e')) return Formula.E;
+                // Where the answer holds unit vectors, a plain i, j or k (the keypad's bold keys) is one.
+                if (vecIJK && c >= 'i' && c <= 'k') return Formula.NewVar(c == 'i' ? Formulas.SpecialVariableChars.iVecChar : c == 'j' ? Formulas.SpecialVariableChars.jVecChar : Formulas.SpecialVariableChars.kVecChar);
                 if (c == 'i' && iIsImaginary) return Formula.NewResult(Result.NewCXRA(new Rational(0, 1), new Rational(1, 1)));
                 if (c == 'π' && !vars.Contains('π')) return Formula.Pi;
                 return Formula.NewVar(c);

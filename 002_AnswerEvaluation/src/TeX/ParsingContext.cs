@@ -15,8 +15,9 @@ namespace TeX
   public partial class ParsingContext
   {
     /// <summary>
-    /// Flags for the answer parser. vecIJK is set when i, j or k appear as variables, iIsImaginary
-    /// reads i as the imaginary unit, and equationIsPossibleAnswer lets an equation be accepted.
+    /// Flags for the answer parser. vecIJK is set when unit vectors i, j or k appear as variables
+    /// (a plain i, j or k is then read as one), iIsImaginary reads i as the imaginary unit, and
+    /// equationIsPossibleAnswer lets an equation be accepted.
     /// </summary>
     internal bool vecIJK;
     internal FSharpSet<char> varsNeeded;
@@ -40,11 +41,11 @@ namespace TeX
 
     /// <summary>
     /// Context for one target: its variables, imaginary i if it contains a complex value, equations
-    /// off, and the last flag set when i, j or k is a variable.
+    /// off, and the last flag set when a unit vector i, j or k is a variable.
     /// </summary>
     public static ParsingContext FromTargetFormula(Formulas.Formula f) {
       FSharpSet<char> s = f.Variables; 
-      return new ParsingContext(s, f.ContainsComplex, false, SetModule.Exists(FuncConvert.FromFunc<char, bool>(c => (c == 'i' || c == 'j' || c == 'k')), s)); 
+      return new ParsingContext(s, f.ContainsComplex, false, SetModule.Exists(FuncConvert.FromFunc<char, bool>(SpecialVariableChars.isVecChar), s)); 
     }
 
     /// <summary>

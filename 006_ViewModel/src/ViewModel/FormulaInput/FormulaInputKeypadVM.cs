@@ -122,7 +122,7 @@ namespace ViewModel.FormulaInput
             char l = tup.Item1;
             var s = tup.Item2;
             // The key sends the displayed letter, so a vector character's key sends its ordinary
-            // letter's input, with the vector meaning carried only by the bold style.
+            // letter's input; the parsing context's vecIJK flag has the answer reader take it as the vector.
             return new KeyButtonModel(l.ToString(), new ButtonColoring(Color.White,Color.Gray,Color.Gray), s,
                             FSharpList<MathKeyboardInput>.Cons((MathKeyboardInput)l, FSharpList<MathKeyboardInput>.Empty), null);
         }
