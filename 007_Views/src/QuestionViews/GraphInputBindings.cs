@@ -39,7 +39,8 @@ namespace QuestionViews
         {
             SKSize size = gv.CanvasSize;
             if (size.Width <= 0 || size.Height <= 0) return;
-            vm.ProcessTouch(x, y, size.Width, size.Height, t);
+            // The view model measures y upwards from the bottom edge, as the plot's y axis runs.
+            vm.ProcessTouch(x, size.Height - y, size.Width, size.Height, t);
         }
 
         [Serializable]

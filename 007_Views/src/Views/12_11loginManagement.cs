@@ -42,11 +42,11 @@ namespace Views {
 
       void IDisposable.Dispose () => binding.Dispose();
       /// <summary>
-      /// Index 0 and -1 (nothing picked) both give None. Other indexes read classes.Value directly,
-      /// so that array must line up with the picker items, slot 0 included.
+      /// Index 0 ("None") and -1 (nothing picked) both give None. Index k is classes.Value[k - 1],
+      /// the picker's items being "None" and then the class names.
       /// </summary>
       public FSharpOption<Model.UsersAndInstitutions.Class> SelectedClassOpt => picker.SelectedIndex <= 0 ? 
-        null : new FSharpOption<Model.UsersAndInstitutions.Class>(classes.Value[picker.SelectedIndex]);
+        null : new FSharpOption<Model.UsersAndInstitutions.Class>(classes.Value[picker.SelectedIndex - 1]);
     }
 
     [Serializable]

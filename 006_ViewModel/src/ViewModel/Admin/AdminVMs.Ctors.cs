@@ -36,7 +36,7 @@ namespace ViewModel.Admin
 
     public partial class InviteCodesVM
     {
-        /// <summary>The codes for joining the institution; none are shown until they are fetched.</summary>
+        /// <summary>The codes for joining the institution: none are shown until they are fetched, which starts now.</summary>
         public InviteCodesVM(ServerComm.ServerComm serverClient, Institution inst)
         {
             this.ServerClient = serverClient;
@@ -44,6 +44,7 @@ namespace ViewModel.Admin
             this.inviteCodesDisplayAlert = new Mutable.Mutable<FSharpOption<string>>(null);
             this.instClassMsgLabelResult = new Mutable.Mutable<FSharpOption<FSharpResult<string, string>>>(null);
             this.inviteCodes = new Mutable.Mutable<FSharpOption<InviteCodeDisplayData[]>>(null);
+            FSharpAsync.Start(updateInvitationCodes(), null);
         }
     }
 }

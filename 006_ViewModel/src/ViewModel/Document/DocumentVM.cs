@@ -38,21 +38,14 @@ namespace ViewModel.Document {
     }
 
     /// <summary>
-    /// localCount is captured when this property is read, so later calls to
+    /// The count is captured when this property is read, so later calls to
     /// EncounteredTestItemRequiringCompletion do not affect the returned function. The section is
-    /// visible when no item is pending, or when the pending index is below the count. With a count
-    /// of 3, index 2 is visible and index 3 is hidden.
+    /// visible when no item is pending, or when the pending index is at or beyond the count: with
+    /// a count of 3, index 3 is visible and index 2 (a required item before it) hides it.
     /// </summary>
     public FSharpFunc<Unit,ISignal<bool>> GetIsVisible {
       get {
-        var localCount = this.currentRequiredTIs;
-        FSharpFunc<Unit,ISignal<bool>> retF = FuncConvert.FromFunc<Unit,ISignal<bool>> ((Unit u) => {
-          ISignal<bool> retS = Signal.map<FSharpOption<int>,bool> (FuncConvert.FromFunc<FSharpOption<int>,bool> (indexMaybe => {
-            return OptionModule.IsNone (indexMaybe) ? true : indexMaybe.Value < localCount;
-          }), this.indexOfTestItemRequiringCompletion);
-          return retS;
-        });
-        return retF;
+        return new GraphRendering.Closures.RequiredCompletionSignal (this, this.currentRequiredTIs);
       }
     }
 

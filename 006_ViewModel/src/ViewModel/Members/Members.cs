@@ -31,9 +31,9 @@ namespace ViewModel.Members
         internal IMutatable<FSharpSet<User>> selectedMembers;
         internal ISignal<FSharpSet<Tuple<User, InstitutionalStatus>>> filteredUsersByClass;
         /// <summary>
-        /// The names of the institution's classes. Used with SelectClass, where 0 is all members and 1-> n is an index into this list
+        /// "All Classes" and the names of the institution's classes. Used with SelectClass, where 0 is all members and 1-> n is an index into the classes
         /// </summary>
-        public ISignal<string[]> AllClasses => SignalModule.map(FSharpFunc<Class[], string[]>.FromConverter(cs => cs.Select(c => c.Name).ToArray()), allClasses);
+        public ISignal<string[]> AllClasses => SignalModule.map(GraphRendering.MemberOperations.ClassNamesArrayConverter.Instance, allClasses);
 
         /// <summary>
         /// The filtered users.

@@ -13,19 +13,20 @@ namespace ViewModel.Search {
     public partial class SearchVM {
         /// <summary>
         /// The content search: the kinds of content searched (initSearchForOpt, when given, is the
-        /// widest a screen allows, and a screen opened with other kinds than last time starts
-        /// from them), the course and syllabus the search is limited to, and the words. Whenever
-        /// any of them changes, a new search replaces the running one.
+        /// widest a screen allows, else all the kinds the filter offers; a screen opened with
+        /// other kinds than last time starts from its widest), the course and syllabus the search
+        /// is limited to, and the words. Whenever any of them changes, a new search replaces the
+        /// running one.
         /// </summary>
         public SearchVM(FSharpOption<SearchFor> initSearchForOpt, ServerComm.ServerComm sc) {
             settings = SearchVMSettings.Normal;
             disposables = new SimpleCD();
-            maxSearchFor = initSearchForOpt != null ? initSearchForOpt.Value : new SearchFor(true, true, true, true, true, true);
+            maxSearchFor = initSearchForOpt != null ? initSearchForOpt.Value : SearchToggleVM.toSearchFor(SearchToggleVM.SearchFilter.All);
             RuntimeHelpersRunSearchFilterData();
             if (!Equals(staticInitSearchForOpt, initSearchForOpt)) {
                 staticInitSearchForOpt = initSearchForOpt;
                 staticMaxSearchForOpt = initSearchForOpt;
-                if (initSearchForOpt != null) searchFor.Value = initSearchForOpt.Value;
+                searchFor.Value = maxSearchFor;
             }
 
             allCourses = SignalModule.map(SearchFilterData.CourseArrayConverter.Instance, ServerComm.ServerCommData.CoursesAccessible);
@@ -77,14 +78,13 @@ namespace ViewModel {
     public static partial class FolderVM {
         public partial class FolderState {
             /// <summary>
-            /// The contents of one folder (reached through path), loaded now from the local content.
+            /// The contents of one folder (reached through path), loaded from the local content by getSearchResults.
             /// </summary>
             public FolderState(Guid currentFGuid, FSharpList<Guid> path) {
                 this.currentFGuid = currentFGuid;
                 this.path = path;
                 searchResults = Mutable.create(ImmutableArray<SearchResult>.Empty);
                 searchResultText = Mutable.create<FSharpOption<string>>(null);
-                getSearchResults();
             }
         }
     }

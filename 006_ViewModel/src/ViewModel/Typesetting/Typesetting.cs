@@ -242,9 +242,10 @@ var pe = pwm.PaintableItem;
 // painting is skipped.
 if (pe.Tag == 5) {
 var str = ((Paintable.Footnote)pe)._footnote;
-float aboveLine = removeFloat32Unit(pwm.Measure.aboveLine);
-// The rectangle spans from the top of the footnote glyph down to the baseline.
-positionedFootnotes.Add(new Tuple<RectangleF, string>(new RectangleF(removeFloat32Unit(startx), removeFloat32Unit(gety - aboveLine), removeFloat32Unit(pwm.Measure.width), aboveLine), str));
+float aboveLine = removeFloat32Unit(pwm.Measure.aboveLine) * scale;
+// The rectangle spans from the top of the footnote glyph down to the baseline, at the scale it is
+// painted.
+positionedFootnotes.Add(new Tuple<RectangleF, string>(new RectangleF(removeFloat32Unit(startx), removeFloat32Unit(gety - aboveLine), removeFloat32Unit(pwm.Measure.width) * scale, aboveLine), str));
 }
 else {  }
 // Once disposal has been requested, painting stops, but the loop still records footnotes and

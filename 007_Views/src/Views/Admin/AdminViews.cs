@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using FSUtils;
 using Gjallarhorn;
 using Microsoft.FSharp.Collections;
@@ -107,7 +108,8 @@ namespace Views.Admin
       : base(null)
     {
       this.Subscriptions = new SimpleCD();
-      var rolePicker = new Pickers.Standard { Title = "Role", ItemsSource = RoleModule.names, SelectedIndex = 0 };
+      // In the order InviteUserAction reads the picker: 0 Admin, 1 Student, 2 Tutor.
+      var rolePicker = new Pickers.Standard { Title = "Role", ItemsSource = new[] { Role.Admin, Role.Student, Role.Tutor }.Select(RoleModule.toString).ToArray(), SelectedIndex = 0 };
       var firstNameEntry = new Entries.Medium { Placeholder = "First name" };
       var lastNameEntry = new Entries.Medium { Placeholder = "Last name" };
       var emailEntry = new Entries.Medium { Placeholder = "Email", Keyboard = Keyboard.Email };

@@ -36,6 +36,14 @@ namespace Views.ContentSearch
       searchE.Completed += (sender, e) => completed.Invoke(e);
       var filter = new CourseAndSyllabusFilterG(vm);
       this.Disposables.Add(filter);
+      // The kind of content searched: its symbol, and the picker of the kinds.
+      var kind = SearchToggleVM.fromSearchFor(vm.SearchFor.Value);
+      var kindL = new Labels.StandardSized { Text = SearchToggleVM.searchFilterSymbol(kind), FontFamily = DevicePlatform.SymbolFont, VerticalOptions = LayoutOptions.Center };
+      var kindP = new Pickers.Standard { ItemsSource = SearchToggleVM.searchFilterStrings, SelectedIndex = (int)kind, HorizontalOptions = LayoutOptions.FillAndExpand };
+      var kindChanged = new EventBindings2.SearchFilterSelectionHandler(vm, kindL, kindP);
+      kindP.SelectedIndexChanged += (sender, e) => kindChanged.Invoke(e);
+      var kindRow = new StackLayout { Orientation = StackOrientation.Horizontal };
+      AddChildren(kindRow, new View[] { kindL, kindP });
       SearchResultsVM results = vm.SearchResultsVM(DisplayedFrom.Search);
       var resultsV = new WideOrNarrow(
         LazyExtensions.Create<View>(new EventBindings2.SearchResultsWithPreviewFactory(this, sc, results)),
@@ -44,7 +52,7 @@ namespace Views.ContentSearch
       this.Disposables.Add(resultsV);
       resultsV.ContentHost.VerticalOptions = LayoutOptions.FillAndExpand;
       this.Padding = new Thickness(scale(10.0));
-      AddChildren(this, new View[] { searchE, filter, resultsV.ContentHost });
+      AddChildren(this, new View[] { searchE, kindRow, filter, resultsV.ContentHost });
     }
 
     void IDisposable.Dispose()

@@ -76,7 +76,7 @@ namespace Views.GraphControlsV {
     private FSharpOption<View> mv;
 
     private void bindToModel() {
-      this.s = new Slider();
+      this.s = new Slider(vm.SliderData.Min, vm.SliderData.Max, vm.CurrentValue.Value);
       this.s.HorizontalOptions = LayoutOptions.FillAndExpand;
 
       ObservableModule.Add(FuncConvert.FromAction<double>(cv => {

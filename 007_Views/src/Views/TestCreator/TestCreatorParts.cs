@@ -16,10 +16,38 @@ using AC = QuestionViews.AssignmentClosures;
 
 namespace Views.TestCreator
 {
-    /// <summary>Lets the question set editor await an F# async: it is started as a task when awaited.</summary>
+    /// <summary>
+    /// Lets the question set editor await an F# async: it is started when awaited, and the code
+    /// after the await goes on where the async ended, as after a let! (so awaiting switchToUiCtx
+    /// goes on on the UI thread).
+    /// </summary>
     internal static class FSharpAsyncAwaiting
     {
-        internal static TaskAwaiter<T> GetAwaiter<T>(this FSharpAsync<T> a) => FSharpAsync.StartAsTask(a, null, null).GetAwaiter();
+        internal static FSharpAsyncAwaiter<T> GetAwaiter<T>(this FSharpAsync<T> a) => new FSharpAsyncAwaiter<T>(a);
+    }
+
+    internal sealed class FSharpAsyncAwaiter<T> : INotifyCompletion
+    {
+        readonly FSharpAsync<T> a;
+        T result;
+        System.Runtime.ExceptionServices.ExceptionDispatchInfo error;
+
+        internal FSharpAsyncAwaiter(FSharpAsync<T> a) { this.a = a; }
+
+        public bool IsCompleted => false;
+
+        public void OnCompleted(Action continuation) =>
+            FSharpAsync.StartWithContinuations(a,
+                FuncConvert.FromAction<T>(r => { result = r; continuation(); }),
+                FuncConvert.FromAction<Exception>(e => { error = System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e); continuation(); }),
+                FuncConvert.FromAction<OperationCanceledException>(e => { error = System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e); continuation(); }),
+                null);
+
+        public T GetResult()
+        {
+            error?.Throw();
+            return result;
+        }
     }
 
     partial class TestCreator : IDisposable
