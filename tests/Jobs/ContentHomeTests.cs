@@ -73,3 +73,25 @@ namespace Tests.Jobs
         }
     }
 }
+
+namespace Tests.Jobs
+{
+    /// <summary>The home page's Recently Viewed list, as pages are opened.</summary>
+    [Collection("General realm")]
+    public class ContentRecentItemsTests
+    {
+        public ContentRecentItemsTests(GeneralRealm realm) { }
+
+        [Fact]
+        public void AnOpenedItemComesFirstInTheRecentItemsAndStandsThereOnce()
+        {
+            global::LocalDb.Dictionary.saveRecentItems(FSharpList<SearchResult>.Empty);
+            var doc = SearchResult.NewDocument(LocalDbTypesQueries.ContentLookup.GetIntroDoc().Value);
+            var test = SearchResult.NewTest(LocalDbTypesQueries.ContentLookup.GetIntroTest().Value);
+            global::ViewModel.Navigation.itemViewed(doc);
+            global::ViewModel.Navigation.itemViewed(test);
+            global::ViewModel.Navigation.itemViewed(doc);
+            Assert.Equal(new[] { doc, test }, global::LocalDb.Dictionary.loadRecentItems());
+        }
+    }
+}

@@ -81,10 +81,18 @@ namespace ViewModel
             }
         }
 
-        /// <summary>Reports to the analytics that an item was opened.</summary>
+        /// <summary>How many items the home page's Recently Viewed list keeps.</summary>
+        const int recentItemsKept = 10;
+
+        /// <summary>
+        /// Reports to the analytics that an item was opened, and puts it first in the recently
+        /// viewed items that the home page lists (each item once).
+        /// </summary>
         public static void itemViewed(SearchResult sr)
         {
             Log.EventWithParameters("Item_Viewed", new Dictionary<string, string> { { "item", SearchResultToString.Instance.Invoke(sr) } });
+            var others = ListModule.Filter(FuncConvert.FromFunc<SearchResult, bool>(r => !r.Equals(sr)), LocalDb.Dictionary.loadRecentItems());
+            LocalDb.Dictionary.saveRecentItems(FSharpList<SearchResult>.Cons(sr, ListModule.Truncate(recentItemsKept - 1, others)));
         }
     }
 }
