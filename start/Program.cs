@@ -20,6 +20,9 @@ namespace Start
             if (!string.IsNullOrWhiteSpace(serverUrl)) ab.ad.ServerCommInstantiation.BaseUrl = serverUrl.Trim();
             Console.WriteLine("Server: " + ab.ad.ServerCommInstantiation.BaseUrl);
 
+            // The platform starts the app's diagnostics (App Center stand-in; no Firebase here).
+            Diagnostics.StartDiagnostics(Environment.GetEnvironmentVariable("APPCENTER_SECRET") ?? "", FSharpOption<Firebase.IFirebaseAnalyticsService>.None);
+
             // No app store here: the app is not offered an opener for one.
             var app = FormsHost.Host.Invoke(() => new Views.App(SignIn.LocalAuthenticationService.FromEnvironment(), true, null));
 
