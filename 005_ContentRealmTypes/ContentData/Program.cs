@@ -57,7 +57,7 @@ static class Program
                 Question2.NewѪInt(56, NamedVarCond.Default, Subs.Empty),
                 "$7\\times8=56$", null),
             Q(4, "Solve a linear equation", "Solve $2x+1=7$.", "Choose the solution.",
-                Question2.NewѪMCf(L(Tuple.Create("$x=2$", false), Tuple.Create("$x=3$", true), Tuple.Create("$x=4$", false)), 1, null, false),
+                Question2.NewѪMCf(L(Tuple.Create("$x=2$", false), Tuple.Create("$x=3$", false), Tuple.Create("$x=4$", false)), 1, null, false),
                 "$2x=6$, so $x=3$.", null, Tag.LineEquation),
             Q(5, "Add two matrices", "Work out $\\begin{pmatrix}1&2\\\\3&4\\end{pmatrix}+\\begin{pmatrix}1&0\\\\0&1\\end{pmatrix}$.", "Give the sum.",
                 Question2.NewѪMat(new double[,] { { 2, 2 }, { 3, 5 } }, 0, null),

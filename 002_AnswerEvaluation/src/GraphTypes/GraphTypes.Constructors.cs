@@ -95,5 +95,9 @@ namespace Intervals
             this.startBound = startBound;
             this.endBound = endBound;
         }
+
+        /// <summary>The ends, as the answer input shows a previous answer.</summary>
+        public IntervalBound StartBound => startBound;
+        public IntervalBound EndBound => endBound;
     }
 }

@@ -60,8 +60,11 @@ namespace Questions
 
                 case Tags.FaBook:
                 case Tags.GradingOne:
+                case Tags.Complex:
+                case Tags.ComplexSet:
                     // No symbols come from the question here. The character set is left empty and
-                    // only the first flag is set, whereas Intervals sets only the set.
+                    // only the first flag is set (i is the imaginary unit, so the keypad has an i
+                    // key), whereas Intervals sets only the set.
                     return new ParsingContext(SetModule.Empty<char>(), true, false, false);
 
                 case Tags.Order:

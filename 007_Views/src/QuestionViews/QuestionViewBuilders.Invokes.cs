@@ -16,7 +16,7 @@ namespace QuestionViews
             {
                 var e = new Entries.MediumLarge();
                 if (prevAns != null && prevAns.Value.Length == length && i < length)
-                    e.Text = prevAns.Value[i].ToString();
+                    e.Text = prevAns.Value[i].ToTex;
                 return e;
             }
         }

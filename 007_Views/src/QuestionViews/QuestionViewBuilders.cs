@@ -2239,9 +2239,9 @@ namespace QuestionViews
 
             public override TexInputQPV Invoke(FSharpOption<Complex> cxOpt)
             {
-                // A missing value starts empty; otherwise the question's own TeX formatting is
-                // used, so the prefill matches how the question displays answers.
-                string dat = cxOpt is null ? "" : QP.TeX(QPAns.NewComplex(cxOpt.Value));
+                // A missing value starts empty; otherwise the number as the question displays it
+                // in its answers, without the $ signs, so that the input reads it back.
+                string dat = cxOpt is null ? "" : TeX.Display.formula(FloatDisplay.DefaultFloatDisplay).Invoke(Formula.NewResult(Mathematics.Results.Result.NewCX(cxOpt.Value)));
                 TexInputQPV input = new TexInputQPV(SimplifyingInputVM.Float(globalContext), dat, null, false, null, globalContext);
                 input.HorizontalOptions = LayoutOptions.FillAndExpand;
                 return input;

@@ -196,18 +196,21 @@ namespace ViewModel.Question
                     : ans.Value.IsOk
                         ? PartAnsResult.NewOk(Tuple.Create(index, FSharpOption<QPAns>.Some(ans.Value.ResultValue)))
                         : PartAnsResult.NewError(ans.Value.ErrorValue);
-            // An unselected part, or a selected one whose thunk returns None, becomes Ok with no
-            // answer. Its index is still kept, so parts stay aligned with their positions.
-            var x = from index in Enumerable.Range(0, n)
+            // The selected parts in the order shown (order maps a shown position to a part), each
+            // with its part's index; a selected one whose thunk returns None has no answer, and an
+            // unselected part is left out.
+            var x = from pos in Enumerable.Range(0, n)
+                 let index = order[pos]
                  let itemV = itemVs[index]
                  let itemVval = itemV.Item2
                  let tag = itemV.Item1
-                 select tag ? PartResult(index, itemVval.Invoke(null)) : PartAnsResult.NewOk(Tuple.Create(index, FSharpOption<QPAns>.None));
+                 where tag
+                 select PartResult(index, itemVval.Invoke(null));
             var y = x.ToArray();
             // Succeeds only when every part parsed.
             if (y.All(r => r.IsOk))
                 return AnsResult.NewOk(QPAns.NewOrder(y.Select(r => FSUtils.Extensions.UnwrapOk(r)).ToArray()));
-            // When several parts fail, the error of the lowest-indexed one is reported.
+            // When several parts fail, the error of the first one shown is reported.
             return AnsResult.NewError(FSUtils.Extensions.UnwrapError(y.First(r => r.IsError)));
         }
 

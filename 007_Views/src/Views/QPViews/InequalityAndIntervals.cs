@@ -15,10 +15,10 @@ namespace Views.InequalityAndIntervals
 {
     /// <summary>
     /// Input of a union of intervals: a row an interval, each with a picker for the kind of each end
-    /// (the rows start empty: Interval offers no public reading of its ends)
     /// (unbounded, open, closed) and a formula input for each bounded end. Written as intervals,
-    /// or as inequalities in the range's variable. With revealNumber the number of rows is the
-    /// number of intervals of the answer; otherwise rows can be added.
+    /// or as inequalities in the range's variable. The rows start from the previous answer. With
+    /// revealNumber the number of rows is the number of intervals of the answer; otherwise rows
+    /// can be added.
     /// </summary>
     [Serializable]
     internal class EditableIneqIntervalView : StackLayout, IDisposable
@@ -38,6 +38,8 @@ namespace Views.InequalityAndIntervals
                 : RangeDisplayType.Interval;
             this.Keypad = ManagedFormulaInputKeypad.Create(settings);
             this.Disposables.Add(this.Keypad);
+            if (prevAns != null && prevAns.Value is QPAns.Intervals prev)
+                foreach (var i in prev.Item1) if (!revealNumber || rows.Count < nIntervals) addRow(i.StartBound, i.EndBound);
             while (rows.Count < (revealNumber ? nIntervals : 1)) addRow(IntervalBound.Infinite, IntervalBound.Infinite);
             this.Children.Add(rowsS);
             if (!revealNumber)

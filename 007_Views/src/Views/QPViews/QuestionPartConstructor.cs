@@ -53,7 +53,7 @@ namespace Views.QPViews
                     break;
                 case QP.Complex q:
                 {
-                    string tex = prevAns != null && prevAns.Value is QPAns.Complex pc ? qp.TeX(prevAns.Value) : "";
+                    string tex = prevAns != null && prevAns.Value is QPAns.Complex pc ? TeX.Display.formula(FloatDisplay.DefaultFloatDisplay).Invoke(Formula.NewResult(Mathematics.Results.Result.NewCX(pc.Item))) : "";
                     var input = add(new TexInputQPV(SimplifyingInputVM.Complex, tex, null, showSeparator, null, context));
                     getAns = new QVB.TexInputAnswer(input);
                     view = input;
