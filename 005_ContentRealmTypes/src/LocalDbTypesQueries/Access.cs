@@ -16,12 +16,7 @@ namespace LocalDbTypesQueries
         {
             using (var realm = ContentConfig.GetAppReadOnlyRealm())
             {
-                var folders = courses
-                    .SelectMany(course => course.SyllabusRecords.Select(syllabus => syllabus.FolderGuid))
-                    .Distinct()
-                    .Select(guid => realm.Find<R_Folder>(guid))
-                    .Where(folder => folder != null)
-                    .ToList();
+                var folders = ContentSearch.rootFolders(realm, SearchRestriction.NewInCourses(courses));
                 if (cbc is EduTypes.ContentByCode.F f)
                     return folders.SelectMany(folder => folder.AllFolders(realm)).Any(folder => folder.Guid == f.folderGuid);
                 return folders

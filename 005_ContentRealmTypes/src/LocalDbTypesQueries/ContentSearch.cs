@@ -16,7 +16,7 @@ namespace LocalDbTypesQueries
     /// </summary>
     public static class ContentSearch
     {
-        static List<R_Folder> rootFolders(Realm realm, SearchRestriction sr)
+        internal static List<R_Folder> rootFolders(Realm realm, SearchRestriction sr)
         {
             IEnumerable<Guid> folderGuids;
             if (sr is SearchRestriction.SingleSyllabus single)
