@@ -14,6 +14,6 @@ namespace Model.UsersAndInstitutions
         NativeB2C = 5,
         Apple = 6,
         Unknown = 7,
-        Microsoft = WindowsLive, MicrosoftWork = ActiveDirectory, Local = NativeB2C, LocalAccount = NativeB2C, Self = NativeB2C, Email = NativeB2C,
+        Microsoft = WindowsLive, MicrosoftWork = ActiveDirectory, Local = NativeB2C, Self = NativeB2C, Email = NativeB2C,
     }
 }
