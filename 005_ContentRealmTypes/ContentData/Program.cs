@@ -112,9 +112,7 @@ static class Program
         var course = new R_Course { Guid = library, Name = folder.Name, Description = folder.Description, DifficultyLevel = (int)easy.Level };
         course.Syllabi.Add(new R_Syllabus { Name = folder.Name, RFolder = folder });
 
-        var config = new RealmConfiguration(path) { ObjectClasses = new[] {
-            typeof(R_Tag), typeof(R_GPanel), typeof(R_QPart), typeof(R_Question), typeof(R_RQL), typeof(R_TestItem),
-            typeof(R_Test), typeof(R_Document), typeof(R_Content), typeof(R_Folder), typeof(R_Course), typeof(R_Syllabus) } };
+        var config = new RealmConfiguration(path) { ObjectClasses = ContentConfig.AppConfig.ObjectClasses };
         using (var realm = Realm.GetInstance(config))
             realm.Write(() => realm.Add(course));
         Console.WriteLine("Wrote " + path);

@@ -14,7 +14,7 @@ namespace ContentRealmTypes
         /// The content file is opened read-only, so any write through this config throws. It sets
         /// no schema version.
         /// </summary>
-        static readonly RealmConfiguration AppConfig = new RealmConfiguration(FileTools.contentRealmPath)
+        internal static readonly RealmConfiguration AppConfig = new RealmConfiguration(FileTools.contentRealmPath)
         {
             IsReadOnly = true,
             ObjectClasses = new[]
