@@ -143,10 +143,8 @@ namespace Model
 
             internal static readonly Response _unique_Ok = new Response(0);
             public static Response Ok => _unique_Ok;
-            public static Response Success => _unique_Ok;
 
             public bool IsOk => _tag == 0;
-            public bool IsSuccess => _tag == 0;
             public bool IsError => _tag == 1;
             public bool IsInstitutions => _tag == 2;
             public bool IsClasses => _tag == 3;
