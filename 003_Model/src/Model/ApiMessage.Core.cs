@@ -221,25 +221,13 @@ namespace Model
                 }
             }
 
-            public bool Equals(object obj, IEqualityComparer comp)
-            {
-                if (!(obj is Response other) || other._tag != _tag) return false;
-                object[] a = CaseFields(), b = other.CaseFields();
-                for (int i = 0; i < a.Length; i++)
-                    if (!LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, a[i], b[i])) return false;
-                return true;
-            }
+            public bool Equals(object obj, IEqualityComparer comp) =>
+                obj is Response other && other._tag == _tag && Navigation.UnionEquality.FieldsEqual(CaseFields(), other.CaseFields(), comp);
 
             public bool Equals(Response obj) => Equals(obj, LanguagePrimitives.GenericEqualityComparer);
             public sealed override bool Equals(object obj) => Equals(obj as Response);
 
-            public int GetHashCode(IEqualityComparer comp)
-            {
-                int num = _tag;
-                foreach (var f in CaseFields())
-                    num = -1640531527 + ((f == null ? 0 : LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, f)) + ((num << 6) + (num >> 2)));
-                return num;
-            }
+            public int GetHashCode(IEqualityComparer comp) => Navigation.UnionEquality.FieldsHash(_tag, CaseFields(), comp);
 
             public sealed override int GetHashCode() => GetHashCode(LanguagePrimitives.GenericEqualityComparer);
 
