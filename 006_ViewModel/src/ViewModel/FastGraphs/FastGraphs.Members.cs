@@ -208,7 +208,7 @@ namespace ViewModel.FastGraphs
                         break;
                     }
                 case ClickToToggleShape ts:
-                    SetShapeVar(ts.item3, mcu);
+                    ts.item3.SetVar(mcu);
                     break;
                 case For f:
                     f.Limit.SetVar(mcu); f.item3.SetVar(mcu);
@@ -220,7 +220,7 @@ namespace ViewModel.FastGraphs
                     cond.Body.SetVar(mcu);
                     break;
                 case Shape s:
-                    SetShapeVar(s.item1, mcu);
+                    s.item1.SetVar(mcu);
                     break;
                 case ArcOrSector a:
                     a.Center.SetVar(mcu); a._θ0.SetVar(mcu); a._θ1.SetVar(mcu); a.Radius.SetVar(mcu);
@@ -231,28 +231,6 @@ namespace ViewModel.FastGraphs
                 case ContinuousHistogram ch:
                     ch.item2.SetVar(mcu);
                     RefreshData(ch.item1, mcu);
-                    break;
-            }
-        }
-
-        static void SetShapeVar(FastShape shape, MCUpdate mcu)
-        {
-            switch (shape)
-            {
-                case FastShape.Ellipse e:
-                    e._point.SetVar(mcu); e.SemiAxisA.SetVar(mcu); e.SemiAxisB.SetVar(mcu); e._θ.SetVar(mcu);
-                    break;
-                case FastShape.Polygon p:
-                    foreach (var mp in p._points) mp.SetVar(mcu);
-                    break;
-                case FastShape.PolygonFa pf:
-                    pf._pointi.SetVar(mcu); pf.Count.SetVar(mcu);
-                    break;
-                case FastShape.HalfPlane h:
-                    h.Start.SetVar(mcu); h.End.SetVar(mcu);
-                    break;
-                case FastShape.Point pt:
-                    pt.Location.SetVar(mcu);
                     break;
             }
         }
