@@ -93,7 +93,6 @@ namespace GraphRendering
                         int n = (int)Math.Round(bars.Counts.Calculate());
                         double left = bars._left.Calculate(), w = bars.Widths.Calculate();
                         var path = NewPath();
-                        var fillPath = NewPath();
                         for (int i = 0; i < n; i++)
                         {
                             double h = bars.Heights.CalculateWith(i);
@@ -101,17 +100,14 @@ namespace GraphRendering
                             if (bars.Fat)
                             {
                                 DrawConstrainedRectangle(rect, toSKP, path, x0, x0 + w, h);
-                                DrawConstrainedRectangle(rect, toSKP, fillPath, x0, x0 + w, h);
                             }
                             else
                             {
                                 AddLineSegment(path, toSKP.Invoke(new V2D(x0 + w / 2, 0.0)), toSKP.Invoke(new V2D(x0 + w / 2, h)));
                             }
                         }
-                        var result = new List<RetainedPaintable>();
-                        if (bars._fill != null && bars.Fat) result.Add(PathPaintable(fillPath, FillPaint(bars._fill)));
-                        result.Add(PathPaintable(path, Paint(SKPaintStyle.Stroke)));
-                        return result;
+                        // Only fat bars are filled, with the outline's own path.
+                        return HistogramPaintables(path, bars.Fat ? bars._fill : null);
                     }
 
                 case FastGraph.Bar bar:
