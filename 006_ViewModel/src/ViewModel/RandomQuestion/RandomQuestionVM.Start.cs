@@ -1,6 +1,3 @@
-using Microsoft.FSharp.Core;
-using Questions;
-
 namespace ViewModel.RandomQuestion
 {
     public partial class RandomQuestionVM
@@ -12,15 +9,7 @@ namespace ViewModel.RandomQuestion
         internal void startWithStoredOrNewSample()
         {
             refreshAttempts();
-            FSharpResult<QorSampledRQL, string> result = newQ();
-            if (result.IsError)
-            {
-                Log.Error(result.ErrorValue);
-                return;
-            }
-            var vm = new ViewModel.Question.QuestionInteractionVM(result.ResultValue, fullAccess, settingsOption, new GraphRendering.RandomQuestionSampler.SubmitOnUnitHandler(this));
-            addQVM(new SampledRQLVM(new ViewModel.Question.QuestionVM(ViewModel.Question.QuestionVMDU.NewInteraction(vm), qNumInQset, FSharpOption<int>.Some(questionVMs.Count))));
-            refreshAttempts();
+            addSampledQuestion();
         }
     }
 }

@@ -134,9 +134,18 @@ namespace ViewModel.RandomQuestion
             // Deleting the stored sampling first makes newQ draw a fresh question instead of
             // reproducing the old one.
             LocalDbTypesQueries.Attempts.DeleteRQLSampling(randomQuestionList.Code);
+            addSampledQuestion();
+        }
+
+        /// <summary>
+        /// Shows the question newQ gives (the stored sampling reproduced, or a fresh draw) as the
+        /// next sample.
+        /// </summary>
+        internal void addSampledQuestion()
+        {
             FSharpResult<QorSampledRQL, string> result = newQ();
-            // On error the message is logged and no view model is added. The stored sampling is
-            // already gone at this point.
+            // On error the message is logged and no view model is added. After
+            // addNewSampledQuestion the stored sampling is already gone at this point.
             if (result.IsError)
             {
                 Log.Error(result.ErrorValue);
