@@ -26,7 +26,7 @@ namespace ViewModel.Question
             var handler = Functions.ElapsedHandlerFactory.Instance.Invoke(
                 FuncConvert.FromFunc<object, System.Timers.ElapsedEventArgs, Unit>((_, e) => new Functions.UpdateCurrentUtc(currentUtc).Invoke(e)));
             new Functions.AddElapsedHandler(timer).Invoke(handler);
-            countdown.Add(new ActionDisposable(() => new Functions.RemoveElapsedHandler(timer).Invoke(handler)));
+            countdown.Add(System.Reactive.Disposables.Disposable.Create(() => new Functions.RemoveElapsedHandler(timer).Invoke(handler)));
             countdown.Add(timer);
             beforeDue = SignalModule.map2(Functions.InstantLessOrEqual.Instance, currentUtc, dateRange);
             text = SignalModule.map2(Functions.GetDueTextFormatter<Instant>(), currentUtc, dateRange);
@@ -34,13 +34,6 @@ namespace ViewModel.Question
         }
 
         public ISignal<bool> BeforeDue => beforeDue;
-
-        private sealed class ActionDisposable : IDisposable
-        {
-            private readonly Action action;
-            internal ActionDisposable(Action action) { this.action = action; }
-            public void Dispose() => action();
-        }
     }
 
     public partial class AssignmentSettingsVM
