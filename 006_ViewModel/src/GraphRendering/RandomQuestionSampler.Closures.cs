@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Immutable;
-using System.Linq;
 using Microsoft.FSharp.Core;
 using FSUtils;
 using Questions;
@@ -18,12 +17,8 @@ namespace GraphRendering {
 			public Instant rangeEnd;
 			public Instant rangeStart;
 			internal AttemptsFetcher(QorSampledRQL q, Instant rangeEnd, Instant rangeStart) { this.q = q; this.rangeEnd = rangeEnd; this.rangeStart = rangeStart; }
-			public override ImmutableArray<QorSampledRQLAttempt> Invoke(int partNo, Question2 qp) {
-				var id = q.QorSampledRqlId;
-				return LocalDbTypesQueries.Attempts.GetAttempts(id.Code, id.IsRQL, rangeStart, rangeEnd)
-					.Where(a => a.QOrSampledRQLId.Equals(id) && a.PartNumber == partNo)
-					.ToImmutableArray();
-			}
+			public override ImmutableArray<QorSampledRQLAttempt> Invoke(int partNo, Question2 qp) =>
+				ViewModel.Question.QPInteractionVM.StoredAttempts(q.QorSampledRqlId, partNo, rangeStart, rangeEnd);
 		}
 
 		/// <summary>True for a part that has at least one attempt.</summary>

@@ -75,9 +75,7 @@ namespace ViewModel.Question
             this.actionOnSubmission = actionOnSubmission;
 
             var range = AssignmentSettingsVM.UpdatedDateRangeFromVMOpt(assignmentSettings);
-            var stored = LocalDbTypesQueries.Attempts.GetAttempts(qOrSampledRQLId.Code, qOrSampledRQLId.IsRQL, range.Item1, range.Item2)
-                .Where(a => a.QOrSampledRQLId.Equals(qOrSampledRQLId) && a.PartNumber == partNumber)
-                .ToImmutableArray();
+            var stored = StoredAttempts(qOrSampledRQLId, partNumber, range.Item1, range.Item2);
             submittedAttempts = new Gjallarhorn.Internal.Mutable<ImmutableArray<QorSampledRQLAttempt>>(stored);
             hintUsed = new Gjallarhorn.Internal.Mutable<bool>(stored.Any(a => a.HintUsed));
             submittedAnsWithEvals = SignalModule.map(new Functions.EvaluateAttemptsChoose { @this = this }, submittedAttempts);
@@ -121,6 +119,15 @@ namespace ViewModel.Question
             SubmitAvailable = SignalModule.map2(Functions.ConjunctionCheck.Instance, editable, answeringAllowed);
             HintButtonShown = SignalModule.map(Functions.IsButtonActive.Instance, hintSolButtonStatus);
         }
+
+        /// <summary>
+        /// The stored attempts on part partNumber of the question (or sampled variant) id, from
+        /// from to until, oldest first.
+        /// </summary>
+        internal static ImmutableArray<QorSampledRQLAttempt> StoredAttempts(QorSampledRQLId id, int partNumber, Instant from, Instant until) =>
+            LocalDbTypesQueries.Attempts.GetAttempts(id.Code, id.IsRQL, from, until)
+                .Where(a => a.QOrSampledRQLId.Equals(id) && a.PartNumber == partNumber)
+                .ToImmutableArray();
 
         /// <summary>
         /// The part's current evaluation (None before any answer is submitted).
