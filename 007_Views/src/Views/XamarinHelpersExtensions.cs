@@ -84,13 +84,7 @@ namespace Controls.List
     public static class LayoutExtensions
     {
         /// <summary>Replaces the layout's children by the views of the sequence.</summary>
-        public static void setChildrenFromSeq<V>(this Xamarin.Forms.Layout<Xamarin.Forms.View> l, IEnumerable<V> views) where V : Xamarin.Forms.View
-        {
-            l.Children.Clear();
-            foreach (V v in views)
-            {
-                l.Children.Add(v);
-            }
-        }
+        public static void setChildrenFromSeq<V>(this Xamarin.Forms.Layout<Xamarin.Forms.View> l, IEnumerable<V> views) where V : Xamarin.Forms.View =>
+            Views.XamarinHelpers.SetChildren(l, views);
     }
 }
