@@ -232,17 +232,7 @@ namespace Views.SearchPreview
       this.sv = new ScrollView { Content = sl };
       IMutatable<FSharpOption<ContentResult<PreviewableContent>>> content = Mutable.create<FSharpOption<ContentResult<PreviewableContent>>>(null);
       this.cd.Add(bindUi(new SearchPreviewBuilders.SearchResultPreviewUpdater(this, sr, sc, sl), content));
-      EduTypes.ContentByCode cbc;
-      switch (sr)
-      {
-        case SearchResult.Question q: cbc = EduTypes.ContentByCode.NewQ(q.Item.Code); break;
-        case SearchResult.RandomQuestionList r: cbc = EduTypes.ContentByCode.NewRQL(r.Item.Code); break;
-        case SearchResult.GPanel g: cbc = EduTypes.ContentByCode.NewG(g.Item.Code); break;
-        case SearchResult.Test t: cbc = EduTypes.ContentByCode.NewT(t.Item.Guid); break;
-        case SearchResult.Document d: cbc = EduTypes.ContentByCode.NewD(d.Item.Code); break;
-        default: cbc = EduTypes.ContentByCode.NewF(((SearchResult.Folder)sr).Item.Guid); break;
-      }
-      FSharpAsync.Start(XamarinHelpers.bindAsync(sc.tryGetPreviewableContentAndAuth(cbc), r =>
+      FSharpAsync.Start(XamarinHelpers.bindAsync(sc.tryGetPreviewableContentAndAuth(sr.ToContentByCode()), r =>
       {
         content.Value = FSharpOption<ContentResult<PreviewableContent>>.Some(r);
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
