@@ -51,12 +51,10 @@ namespace Gjallarhorn
         }
     }
 
-    /// The same mapping as SignalModule.map, under the names C# callers use.
+    /// The same mapping as SignalModule.map, under the name C# callers use.
     public static class Signal
     {
         public static ISignal<B> Map<A, B>(FSharpFunc<A, B> f, ISignal<A> source) => SignalModule.map(f, source);
-
-        public static ISignal<B> map<A, B>(FSharpFunc<A, B> f, ISignal<A> source) => SignalModule.map(f, source);
     }
 }
 
