@@ -28,7 +28,6 @@ namespace NameParser
         public HumanName(string fullName)
         {
             First = "";
-            Middle = "";
             Last = "";
             var text = (fullName ?? "").Trim();
             string lastFromComma = null;
@@ -52,11 +51,7 @@ namespace NameParser
             if (lastFromComma != null)
             {
                 Last = lastFromComma;
-                if (words.Count > 0)
-                {
-                    First = words[0];
-                    Middle = string.Join(" ", words.Skip(1));
-                }
+                if (words.Count > 0) First = words[0];
             }
             else if (words.Count == 1)
             {
@@ -67,14 +62,11 @@ namespace NameParser
                 int lastStart = words.Count - 1;
                 while (lastStart > 1 && LastNamePrefixes.Contains(words[lastStart - 1].TrimEnd('.'))) lastStart--;
                 First = words[0];
-                Middle = string.Join(" ", words.Skip(1).Take(lastStart - 1));
                 Last = string.Join(" ", words.Skip(lastStart));
             }
         }
 
         public string First { get; }
-
-        internal string Middle { get; }
 
         public string Last { get; }
 
