@@ -80,7 +80,7 @@ namespace ReplacementBackend
         {
             lock (gate)
             {
-                var code = NewCode(c => joinCodes.ContainsKey(c) || accessCodes.ContainsKey(c));
+                var code = NewCode();
                 accessCodes[code] = new AccessCodeRecord { Code = code, Grant = grant, BillPayerId = billPayerId, SubscriptionId = "sub_" + Guid.NewGuid().ToString("N") };
                 return code;
             }

@@ -433,14 +433,17 @@ namespace ReplacementBackend
 
         // ------------------------------------------------------------ codes for joining an institution
 
-        /// <summary>A new code of the access-code form: ten of its characters, drawn at random.</summary>
-        string NewCode(Func<string, bool> taken)
+        /// <summary>
+        /// A new code of the access-code form: ten of its characters, drawn at random, that is
+        /// neither a join code nor an access code yet.
+        /// </summary>
+        string NewCode()
         {
-            var chars = global::AccessCode.AccessCode.valid ?? "ABCDEFGHIJKLMNOPQRSTUVWXYZ1234567890";
+            var chars = global::AccessCode.AccessCode.valid;
             while (true)
             {
                 var code = new string(Enumerable.Range(0, 10).Select(_ => chars[RandomNumberGenerator.GetInt32(chars.Length)]).ToArray());
-                if (!taken(code)) return code;
+                if (!joinCodes.ContainsKey(code) && !accessCodes.ContainsKey(code)) return code;
             }
         }
 
@@ -451,7 +454,7 @@ namespace ReplacementBackend
             RequireAdmin(me, inst);
             if (classId != null && ClassAt(classId.Value, inst) == null) throw new Refusal("No such class at this institution.");
             var d = domain == null || string.IsNullOrWhiteSpace(domain.Value) ? null : FSharpOption<string>.Some(domain.Value.Trim().TrimStart('@'));
-            var code = NewCode(c => joinCodes.ContainsKey(c) || accessCodes.ContainsKey(c));
+            var code = NewCode();
             joinCodes[code] = new JoinCode { Code = code, InstitutionId = inst, ClassId = classId, Domain = d };
             return Response.NewCodeString(code);
         }
