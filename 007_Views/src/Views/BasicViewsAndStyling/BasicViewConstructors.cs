@@ -167,7 +167,7 @@ namespace Views
       var watcher = new QuestionViews.WideOrNarrowModule.WidthWatcher(this, baseView, threshold);
       EventHandler h = (sender, e) => watcher.Invoke(e);
       baseView.SizeChanged += h;
-      this.disp = new BasicViewsAndStyling.ActionDisposable(() => baseView.SizeChanged -= h);
+      this.disp = System.Reactive.Disposables.Disposable.Create(() => baseView.SizeChanged -= h);
     }
   }
 

@@ -35,23 +35,7 @@ namespace Views.BasicViewsAndStyling
         : (SKColor?)null;
       EventHandler<SKPaintSurfaceEventArgs> paint = (sender, e) => drawing.Draw(e.Surface.Canvas, e.Info.Width, e.Info.Height, over);
       this.CanvasView.PaintSurface += paint;
-      this.CancelDisposable.Add(new ActionDisposable(() => this.CanvasView.PaintSurface -= paint));
-    }
-  }
-
-  internal sealed class ActionDisposable : IDisposable
-  {
-    private Action action;
-
-    internal ActionDisposable(Action action)
-    {
-      this.action = action;
-    }
-
-    public void Dispose()
-    {
-      Action a = System.Threading.Interlocked.Exchange(ref this.action, null);
-      if (a != null) a();
+      this.CancelDisposable.Add(System.Reactive.Disposables.Disposable.Create(() => this.CanvasView.PaintSurface -= paint));
     }
   }
 

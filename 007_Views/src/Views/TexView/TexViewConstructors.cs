@@ -41,7 +41,7 @@ namespace Views.TexView
         if (h > 0.0 && Math.Abs(canvas.HeightRequest - h) > 0.5) canvas.HeightRequest = h;
       };
       canvas.PaintSurface += paint;
-      this.cd.Add(new BasicViewsAndStyling.ActionDisposable(() => canvas.PaintSurface -= paint));
+      this.cd.Add(System.Reactive.Disposables.Disposable.Create(() => canvas.PaintSurface -= paint));
       canvas.HeightRequest = size * 1.5;
       this.addTouchHandlerIfNeeded();
     }
