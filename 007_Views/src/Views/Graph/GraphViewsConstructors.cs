@@ -84,15 +84,7 @@ namespace Views.GraphPanel
         XamarinHelpers.SetColumnDefinitions(g, ListModule.Initialize(n, GraphPanelHelpers.AutoGridLengthSelector.Instance));
         XamarinHelpers.AddRowViews(g, 0, framed);
         if (!ListModule.ForAll(GraphPanelHelpers.IsNoneCaptionPredicate.Instance, captions))
-        {
-          int c = 0;
-          foreach (var cap in captions)
-          {
-            View cv = GraphPanelHelpers.CaptionViewConverter.Instance.Invoke(cap);
-            if (cv != null) g.Children.Add(cv, c, 1);
-            c++;
-          }
-        }
+          XamarinHelpers.AddRowViews(g, 1, ListModule.Map(GraphPanelHelpers.CaptionViewConverter.Instance, captions));
         figuresView = g;
       }
       this.Disposables.Add(CommonExtensions.SubscribeToObservable<EventArgs>(
