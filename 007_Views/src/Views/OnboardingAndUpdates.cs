@@ -29,7 +29,7 @@ namespace Views.Onboarding
       var carouselV = new Views.TypedCardsView.TypedCardsView<Page>(ps, new OH.PageViewFactory(this));
       var skipB = new StyledButton.Borderless { Text = "Skip", TextColor = Color.Gray };
       XamarinHelpers.AddButtonClick(skipB, skip);
-      var nextB = new StyledButton.BorderlessIcon("\uE85F", Color.FromRgb(150, 45, 62)) { FontFamily = DevicePlatform.SymbolFont, FontSize = 40.0 * DevicePlatform.Ϟ };
+      var nextB = new StyledButton.BorderlessIcon("\uE85F", Palette.Red) { FontFamily = DevicePlatform.SymbolFont, FontSize = 40.0 * DevicePlatform.Ϟ };
       XamarinHelpers.AddButtonClick(nextB, new OH.CarouselAdvance(skip, ps, carouselV));
       this.BackgroundColor = Color.White;
       this.Children.Add(carouselV, Constraint.Constant(0.0), Constraint.Constant(0.0),

@@ -203,7 +203,7 @@ namespace Views.Login
     {
       this.Subscriptions = new FSUtils.SimpleCD();
       var vm = new ViewModel.Login.LoginVM(sc);
-      var red = Color.FromRgb(150, 45, 62);
+      var red = Palette.Red;
       var microsoft = new LoginCard("Sign in with Microsoft", Model.UsersAndInstitutions.AuthenticationProvider.WindowsLive, vm, Color.Black, Color.White);
       var google = new LoginCard("Sign in with Google", Model.UsersAndInstitutions.AuthenticationProvider.Google, vm, Color.Black, Color.White);
       var school = new LoginCard("Sign in with your school account", Model.UsersAndInstitutions.AuthenticationProvider.ActiveDirectory, vm, Color.Black, Color.White);

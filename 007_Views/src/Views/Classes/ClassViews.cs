@@ -80,7 +80,7 @@ namespace Views.Classes
   {
     internal AddClassCard(ClassesVM vm, DisplayAlert displayAlert)
     {
-      this.Content = new Labels.MediumLarge { Text = "+ New class", TextColor = Color.FromRgb(150, 45, 62) };
+      this.Content = new Labels.MediumLarge { Text = "+ New class", TextColor = Palette.Red };
       AddTapGesture(this, new ClassWorkflows.ShowNewClassPopup(vm, displayAlert));
     }
   }

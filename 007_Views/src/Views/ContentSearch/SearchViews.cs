@@ -171,7 +171,7 @@ namespace Views.SearchResults
     }
 
     /// <summary>The card colour: white on a grey background, else a light grey.</summary>
-    internal Color color(SearchResult sr) => this.forGreyBackground ? Color.White : Color.FromRgb(242, 242, 242);
+    internal Color color(SearchResult sr) => this.forGreyBackground ? Color.White : Palette.Stripe;
 
     void IDisposable.Dispose()
     {

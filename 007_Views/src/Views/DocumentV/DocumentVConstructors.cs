@@ -73,7 +73,7 @@ namespace Views.DocumentV
             string prefix = sectionViewModel.Prefix != null ? sectionViewModel.Prefix.Value + " " : "";
             var titleL = new Label
             {
-                Text = prefix + sectionViewModel.Section.Title, FontAttributes = FontAttributes.Bold, TextColor = Color.FromRgb(150, 45, 62),
+                Text = prefix + sectionViewModel.Section.Title, FontAttributes = FontAttributes.Bold, TextColor = Palette.Red,
                 FontSize = DocumentVM.SectionLevelFontSize(sectionViewModel.SectionLevel) * DevicePlatform.Ϟ, VerticalOptions = LayoutOptions.Center
             };
             var toggleB = new StyledButton.Borderless { FontFamily = DevicePlatform.SymbolFont, FontSize = 22.0 * DevicePlatform.Ϟ };
@@ -103,7 +103,7 @@ namespace Views.DocumentV
             var sectionV = new SectionV(this.viewModel.SectionVM, displayAlert, new DSB.SubmitInvoker(this));
             this.disposables.Add(sectionV);
             var titleV = new Labels.Header0 { Text = document.Title };
-            var endInstrL = new Labels.MediumLarge { TextColor = Color.FromRgb(150, 45, 62) };
+            var endInstrL = new Labels.MediumLarge { TextColor = Palette.Red };
             this.disposables.Add(XamarinHelpers.bindUi(new DSB.EndInstructionSetter(endInstrL), this.viewModel.EndInstruction));
             this.Padding = new Thickness(10.0 * DevicePlatform.Ϟ);
             XamarinHelpers.AddChildren(this, SeqModule.ToList(new DSB.SectionBlockSequence(titleV, endInstrL, sectionV.View, 0, null)));

@@ -64,7 +64,7 @@ namespace Views.DocumentV
       this.revealed = Mutable.create(false);
       var cover = new Frame
       {
-        BackgroundColor = Color.FromRgb(242, 242, 242), HasShadow = false,
+        BackgroundColor = Palette.Stripe, HasShadow = false,
         Content = new Labels.StandardSizedItalic { Text = "Tap to reveal", HorizontalTextAlignment = TextAlignment.Center, VerticalTextAlignment = TextAlignment.Center }
       };
       this.Children.Add(inner, 0, 0);

@@ -17,7 +17,7 @@ namespace Views.FormulaInput
       this.FontSize = d.Size * DevicePlatform.Ϟ;
       this.Padding = new Thickness(0.0);
       this.CornerRadius = (int)(3.0 * DevicePlatform.Ϟ);
-      this.BackgroundColor = Color.FromRgb(242, 242, 242);
+      this.BackgroundColor = BasicViewsAndStyling.Palette.Stripe;
       this.TextColor = Color.Black;
       XamarinHelpers.AddButtonClick(this, onPress);
     }

@@ -55,10 +55,10 @@ namespace Views.MainWindow
         this.subscriptions.Add(menu);
         var menuView = menu.View;
         menuView.WidthRequest = Sizes.MasterDetailPane.width;
-        menuView.BackgroundColor = Color.FromRgb(150, 45, 62);
+        menuView.BackgroundColor = Palette.Red;
         var grid = new Grid { ColumnSpacing = 0.0 };
         SetColumnDefinitions(grid, new[] { new GridLength(Sizes.MasterDetailPane.width), GridLength.Star });
-        grid.Children.Add(new ScrollView { Content = menuView, BackgroundColor = Color.FromRgb(150, 45, 62) }, 0, 0);
+        grid.Children.Add(new ScrollView { Content = menuView, BackgroundColor = Palette.Red }, 0, 0);
         grid.Children.Add(mainV.View, 1, 0);
         this.Content = grid;
       }
@@ -140,7 +140,7 @@ namespace Views.MainWindow
       {
         this.subscriptions = new SimpleCD();
         this.grid = new Grid { ColumnSpacing = 0.0, BackgroundColor = Color.White, HeightRequest = 56.0 * DevicePlatform.Ϟ };
-        var backB = new StyledButton.BorderlessIcon("\xe82f", Color.FromRgb(150, 45, 62));
+        var backB = new StyledButton.BorderlessIcon("\xe82f", Palette.Red);
         AddButtonClick(backB, PhoneBackPressedHandler.Instance);
         ISignal<Tuple<FSharpList<ViewModel.MainWindow.MasterItem>, bool>> itemsAndBack = SignalModule.map2(PairBuilder.Instance, items, ViewModel.Navigation.backEnabled);
         this.subscriptions.Add(bindUi(new TabsUpdater { @this = this, backB = backB }, itemsAndBack));

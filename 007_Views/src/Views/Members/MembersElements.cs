@@ -70,7 +70,7 @@ namespace Views.Members
             this.emailL = new Labels.StandardSized();
             this.rolePicker = new Pickers.Standard { Title = "Role" };
             this.msgLabel = new MsgLabel { IsVisible = false };
-            this.deleteL = new Labels.LinkLabel("Remove user", FuncConvert.FromAction(() => { }), FSharpOption<Color>.Some(Color.FromRgb(150, 45, 62)));
+            this.deleteL = new Labels.LinkLabel("Remove user", FuncConvert.FromAction(() => { }), FSharpOption<Color>.Some(Palette.Red));
             var roleRow = new StackLayout { Orientation = StackOrientation.Horizontal };
             AddChildren(roleRow, new View[] { new Labels.StandardSized { Text = "Role:" }, this.rolePicker });
             this.Content = PaddedPopupPage.StandardPopup("User details",

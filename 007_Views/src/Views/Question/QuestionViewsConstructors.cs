@@ -24,7 +24,7 @@ namespace Views.Question
         internal TitleBar(bool showToggle, string titleTex, ISignal<Score> score, FSharpOption<FSharpFunc<Unit, Unit>> onToggle, bool inTest, FSharpOption<ISignal<bool>> isExpanded)
         {
             this.Disposables = new SimpleCD();
-            this.BackgroundColor = Color.FromRgb(150, 45, 62);
+            this.BackgroundColor = Palette.Red;
             this.BorderColor = Color.Transparent;
             this.CornerRadius = 0f;
             this.HasShadow = false;

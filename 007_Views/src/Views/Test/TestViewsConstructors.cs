@@ -30,7 +30,7 @@ namespace Views.Test
                 this.Children.Add(new Frame
                 {
                     Padding = new Thickness(6.0 * DevicePlatform.Ϟ, 2.0 * DevicePlatform.Ϟ),
-                    BackgroundColor = Color.FromRgb(242, 242, 242), HasShadow = false, CornerRadius = 8f,
+                    BackgroundColor = Palette.Stripe, HasShadow = false, CornerRadius = 8f,
                     Content = new Labels.Standard { Text = TPH.TagNameFunc.Instance.Invoke(t) }
                 });
         }
@@ -152,8 +152,8 @@ namespace Views.RandomQuestion
                 case QuestionStatus.Correct: c = Color.FromRgb(110, 182, 0); break;
                 case QuestionStatus.Corrected: c = Color.Orange; break;
                 case QuestionStatus.GaveUp: c = Color.Red; break;
-                case QuestionStatus.Finished: c = Color.FromRgb(76, 86, 160); break;
-                case QuestionStatus.StartedNotOK: c = Color.FromRgb(150, 45, 62); break;
+                case QuestionStatus.Finished: c = Palette.Blue; break;
+                case QuestionStatus.StartedNotOK: c = Palette.Red; break;
                 case QuestionStatus.StartedOK: c = Color.FromRgb(230, 200, 60); break;
                 default: c = Color.LightGray; break;
             }
@@ -182,7 +182,7 @@ namespace Views.RandomQuestion
             this.Disposables.Add(condition);
             var grid = new XamarinHelpers.SingleRowGrid { ColumnSpacing = 3.0 * DevicePlatform.Ϟ, HorizontalOptions = LayoutOptions.Start };
             this.Disposables.Add(XamarinHelpers.bindUi(new RQC.ProgressRowUpdater(this, new GridLength(18.0 * DevicePlatform.Ϟ), grid), vm.RqlEval));
-            var explainB = new StyledButton.Borderless { Text = "?", FontSize = 20.0 * DevicePlatform.Ϟ, TextColor = Color.FromRgb(76, 86, 160) };
+            var explainB = new StyledButton.Borderless { Text = "?", FontSize = 20.0 * DevicePlatform.Ϟ, TextColor = Palette.Blue };
             XamarinHelpers.AddButtonClick(explainB, new RQC.HintPopupPresenter(vm.RqlEval));
             var row = new StackLayout { Orientation = StackOrientation.Horizontal };
             XamarinHelpers.AddChildren(row, new View[] { grid, explainB });

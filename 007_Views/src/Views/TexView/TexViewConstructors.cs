@@ -158,7 +158,7 @@ namespace Views.TexViews
   internal class TipView : TexIconedBoxView
   {
     internal TipView(string tex)
-      : base(tex, "Tip", Color.FromRgb(76, 86, 160), "\uE84B", null)
+      : base(tex, "Tip", BasicViewsAndStyling.Palette.Blue, "\uE84B", null)
     {
     }
   }
