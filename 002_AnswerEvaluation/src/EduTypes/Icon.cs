@@ -139,34 +139,7 @@ namespace EduTypes
             var that = (Icon)obj;
             if (that == null) return 1;
             if (_tag != that._tag) return _tag < that._tag ? -1 : 1;
-            switch (_tag)
-            {
-                case 0:
-                {
-                    var a = (MathTeX)this;
-                    var b = (MathTeX)that;
-                    int r;
-                    return LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<string>(comp, a.item, b.item);
-                }
-                case 1:
-                {
-                    var a = (TextSymbol)this;
-                    var b = (TextSymbol)that;
-                    int r;
-                    return LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<string>(comp, a.item, b.item);
-                }
-                case 2:
-                {
-                    var a = (SVG)this;
-                    var b = (SVG)that;
-                    int r;
-                    r = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, a._margin, b._margin);
-                    if (r != 0) return r;
-                    return LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<string>(comp, a._svg, b._svg);
-                }
-                default:
-                    return 0;
-            }
+            return global::AnswerEvaluation.ContentAndIconComparers.CompareIconWithComparer(comp, this, that, null);
         }
         public int CompareTo(Icon obj) => CompareTo(obj, LanguagePrimitives.GenericComparer);
         public int CompareTo(object obj) => CompareTo(obj, LanguagePrimitives.GenericComparer);
