@@ -110,33 +110,8 @@ namespace GraphTypes
         }
         public sealed override int GetHashCode() => GetHashCode(LanguagePrimitives.GenericEqualityComparer);
 
-        public bool Equals(object obj, IEqualityComparer comp)
-        {
-            if (!(obj is HistogramDividers that) || that._tag != _tag) return false;
-            switch (_tag)
-            {
-                case 0:
-                {
-                    var a = (Heterogeneous)this;
-                    var b = (Heterogeneous)that;
-                    return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpList<double>>(comp, a.item, b.item);
-                }
-                case 1:
-                {
-                    var a = (Uniform)this;
-                    var b = (Uniform)that;
-                    return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Formulas.Formula>(comp, a._start, b._start) && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Formulas.Formula>(comp, a._interval, b._interval) && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Formulas.Formula>(comp, a._n, b._n);
-                }
-                case 2:
-                {
-                    var a = (Infinite)this;
-                    var b = (Infinite)that;
-                    return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Formulas.Formula>(comp, a._interval, b._interval);
-                }
-                default:
-                    return true;
-            }
-        }
+        public bool Equals(object obj, IEqualityComparer comp) =>
+            obj is HistogramDividers that && global::AnswerEvaluation.GraphComparers.EqualDividers(this, that, comp, null);
         public bool Equals(HistogramDividers obj) => Equals(obj, LanguagePrimitives.GenericEqualityERComparer);
         public sealed override bool Equals(object obj) => obj is HistogramDividers that && Equals(that);
 
@@ -145,36 +120,7 @@ namespace GraphTypes
             var that = (HistogramDividers)obj;
             if (that == null) return 1;
             if (_tag != that._tag) return _tag < that._tag ? -1 : 1;
-            switch (_tag)
-            {
-                case 0:
-                {
-                    var a = (Heterogeneous)this;
-                    var b = (Heterogeneous)that;
-                    int r;
-                    return LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpList<double>>(comp, a.item, b.item);
-                }
-                case 1:
-                {
-                    var a = (Uniform)this;
-                    var b = (Uniform)that;
-                    int r;
-                    r = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<global::Formulas.Formula>(comp, a._start, b._start);
-                    if (r != 0) return r;
-                    r = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<global::Formulas.Formula>(comp, a._interval, b._interval);
-                    if (r != 0) return r;
-                    return LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<global::Formulas.Formula>(comp, a._n, b._n);
-                }
-                case 2:
-                {
-                    var a = (Infinite)this;
-                    var b = (Infinite)that;
-                    int r;
-                    return LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<global::Formulas.Formula>(comp, a._interval, b._interval);
-                }
-                default:
-                    return 0;
-            }
+            return global::AnswerEvaluation.GraphComparers.CompareDividersWithComparer(comp, this, that, null);
         }
         public int CompareTo(HistogramDividers obj) => CompareTo(obj, LanguagePrimitives.GenericComparer);
         public int CompareTo(object obj) => CompareTo(obj, LanguagePrimitives.GenericComparer);
