@@ -109,88 +109,11 @@ namespace Questions
             public FSharpList<global::Questions.SS> Item => item;
         }
 
-        public int GetHashCode(IEqualityComparer comp)
-        {
-            int num = _tag;
-            switch (_tag)
-            {
-                case 0:
-                {
-                    var c = (FromFT)this;
-                    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::EduTypes.FormulaTerm>(comp, c.item) + ((num << 6) + (num >> 2)));
-                    return num;
-                }
-                case 1:
-                {
-                    var c = (Solve)this;
-                    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<char>(comp, c._solveFor) + ((num << 6) + (num >> 2)));
-                    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Formulas.Equation>(comp, c.item2) + ((num << 6) + (num >> 2)));
-                    return num;
-                }
-                case 2:
-                {
-                    var c = (Simplify)this;
-                    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Formulas.Formula>(comp, c.item1) + ((num << 6) + (num >> 2)));
-                    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Mathematics.SymbolicAlgebra.Simplification.SimplificationLevel>(comp, c.item2) + ((num << 6) + (num >> 2)));
-                    return num;
-                }
-                case 3:
-                {
-                    var c = (Figure)this;
-                    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::GraphTypes.Figure>(comp, c.item) + ((num << 6) + (num >> 2)));
-                    return num;
-                }
-                case 4:
-                {
-                    var c = (Seq)this;
-                    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpList<global::Questions.SS>>(comp, c.item) + ((num << 6) + (num >> 2)));
-                    return num;
-                }
-                default:
-                    return num;
-            }
-        }
+        public int GetHashCode(IEqualityComparer comp) => global::AnswerEvaluation.QuizHelpers.ComputeSSHash(comp, this, null);
         public sealed override int GetHashCode() => GetHashCode(LanguagePrimitives.GenericEqualityComparer);
 
-        public bool Equals(object obj, IEqualityComparer comp)
-        {
-            if (!(obj is SS that) || that._tag != _tag) return false;
-            switch (_tag)
-            {
-                case 0:
-                {
-                    var a = (FromFT)this;
-                    var b = (FromFT)that;
-                    return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::EduTypes.FormulaTerm>(comp, a.item, b.item);
-                }
-                case 1:
-                {
-                    var a = (Solve)this;
-                    var b = (Solve)that;
-                    return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<char>(comp, a._solveFor, b._solveFor) && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Formulas.Equation>(comp, a.item2, b.item2);
-                }
-                case 2:
-                {
-                    var a = (Simplify)this;
-                    var b = (Simplify)that;
-                    return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Formulas.Formula>(comp, a.item1, b.item1) && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Mathematics.SymbolicAlgebra.Simplification.SimplificationLevel>(comp, a.item2, b.item2);
-                }
-                case 3:
-                {
-                    var a = (Figure)this;
-                    var b = (Figure)that;
-                    return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::GraphTypes.Figure>(comp, a.item, b.item);
-                }
-                case 4:
-                {
-                    var a = (Seq)this;
-                    var b = (Seq)that;
-                    return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpList<global::Questions.SS>>(comp, a.item, b.item);
-                }
-                default:
-                    return true;
-            }
-        }
+        public bool Equals(object obj, IEqualityComparer comp) =>
+            obj is SS that && that._tag == _tag && global::AnswerEvaluation.QuizHelpers.SSEqualsWithComparer(this, that, comp, null);
         public bool Equals(SS obj) => Equals(obj, LanguagePrimitives.GenericEqualityERComparer);
         public sealed override bool Equals(object obj) => obj is SS that && Equals(that);
 
