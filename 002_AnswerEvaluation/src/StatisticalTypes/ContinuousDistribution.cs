@@ -248,12 +248,6 @@ namespace StatisticalTypes
             }
         }
 
-        private static FSharpOption<double> EvalFloat(global::Formulas.Formula f)
-        {
-            var r = global::Mathematics.SymbolicAlgebra.Evaluation.Formula.evalWithoutInputs.Invoke(f);
-            return r.IsSome ? global::Mathematics.Results.ResultAPs.AsMaybeFloat(r.Item) : null;
-        }
-
         /// <summary>
         /// A sampler, when the parameters evaluate to numbers. Normal and uniform draws are direct;
         /// any other distribution inverts its CDF numerically.
@@ -265,18 +259,18 @@ namespace StatisticalTypes
                 case Tags.Normal:
                 {
                     var n = (Normal)this;
-                    var m = EvalFloat(n._mean);
-                    var v = EvalFloat(n._variance);
-                    if (m == null || v == null || v.Value < 0.0) return FSharpValueOption<FSharpFunc<Unit, double>>.ValueNone;
-                    return FSharpValueOption<FSharpFunc<Unit, double>>.NewValueSome(new global::AnswerEvaluation.SamplingHelpers.NormalSampler(m.Value, v.Value));
+                    var m = global::AnswerEvaluation.SamplingHelpers.TryEvaluateToFloat(n._mean);
+                    var v = global::AnswerEvaluation.SamplingHelpers.TryEvaluateToFloat(n._variance);
+                    if (m.IsNone || v.IsNone || v.Item < 0.0) return FSharpValueOption<FSharpFunc<Unit, double>>.ValueNone;
+                    return FSharpValueOption<FSharpFunc<Unit, double>>.NewValueSome(new global::AnswerEvaluation.SamplingHelpers.NormalSampler(m.Item, v.Item));
                 }
                 case Tags.Uniform:
                 {
                     var u = (Uniform)this;
-                    var lo = EvalFloat(u._lower);
-                    var hi = EvalFloat(u._upper);
-                    if (lo == null || hi == null) return FSharpValueOption<FSharpFunc<Unit, double>>.ValueNone;
-                    return FSharpValueOption<FSharpFunc<Unit, double>>.NewValueSome(new global::AnswerEvaluation.SamplingHelpers.UniformSampler(hi.Value, lo.Value));
+                    var lo = global::AnswerEvaluation.SamplingHelpers.TryEvaluateToFloat(u._lower);
+                    var hi = global::AnswerEvaluation.SamplingHelpers.TryEvaluateToFloat(u._upper);
+                    if (lo.IsNone || hi.IsNone) return FSharpValueOption<FSharpFunc<Unit, double>>.ValueNone;
+                    return FSharpValueOption<FSharpFunc<Unit, double>>.NewValueSome(new global::AnswerEvaluation.SamplingHelpers.UniformSampler(hi.Item, lo.Item));
                 }
                 default:
                     return FSharpValueOption<FSharpFunc<Unit, double>>.NewValueSome(new global::AnswerEvaluation.SamplingHelpers.ContinuousDistributionSampler(this));
