@@ -65,7 +65,7 @@ namespace Mathematics {
             var guess = (long)Math.Round(Math.Pow(m, 1.0 / k));
             for (var r = Math.Max(0, guess - 1); r <= guess + 1; r++) {
                 long p = 1;
-                for (var i = 0; i < k && p <= m; i++) p *= r;
+                for (var i = 0; i < k; i++) { p *= r; if (p > m) break; }
                 if (p == m) return FSharpValueOption<int>.NewValueSome(n < 0 ? (int)-r : (int)r);
             }
             return FSharpValueOption<int>.ValueNone;
