@@ -15,7 +15,8 @@ namespace Start
     {
         public static int Main(string[] args)
         {
-            FormsHost.Host.Init();
+            // IDIOM=Desktop|Tablet|Phone picks the main window; a phone unless set.
+            FormsHost.Host.Init(Enum.TryParse<Xamarin.Forms.TargetIdiom>(Environment.GetEnvironmentVariable("IDIOM"), true, out var idiom) ? idiom : Xamarin.Forms.TargetIdiom.Phone);
             var serverUrl = Environment.GetEnvironmentVariable("SERVER_BASE_URL");
             if (!string.IsNullOrWhiteSpace(serverUrl)) ab.ad.ServerCommInstantiation.BaseUrl = serverUrl.Trim();
             Console.WriteLine("Server: " + ab.ad.ServerCommInstantiation.BaseUrl);

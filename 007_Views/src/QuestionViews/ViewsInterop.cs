@@ -352,7 +352,8 @@ internal static partial class WideOrNarrowModule
  internal static int DefaultLayoutMode;
  /// <summary>
  /// The default layout follows the device type: phones start narrow, tablets and desktops start
- /// wide, and any other device type throws a match failure when this module first loads.
+ /// wide (a TV, as the desktop idiom maps to, too), and any other device type throws a match
+/// failure when this module first loads.
  /// </summary>
  static WideOrNarrowModule() {
     bool isWideByDefault;
@@ -362,6 +363,7 @@ internal static partial class WideOrNarrowModule
         break;
     case PlatformType.DeviceType.Tablet:
     case PlatformType.DeviceType.Desktop:
+    case PlatformType.DeviceType.tv:
         isWideByDefault = true;
         break;
     default:
