@@ -102,8 +102,9 @@ namespace Views
       if (sc.AuthStore.IsAuthenticated.Value)
         return intentAction;
 
-      // Signed-out users need first-time storage preparation. The intent runs only if moving files
-      // succeeds, otherwise an alert is shown instead.
+      // Signed-out users need first-time storage preparation. If moving files succeeds, the intent
+      // is kept to run after signing in and the user is asked to sign in; otherwise an alert is
+      // shown instead.
       async Task moveFilesThenExecAsync() {
         var result = await PermanentStorageCommand.moveFiles().AsyncRun().StartAsTask();
         if(result.IsError) {
@@ -114,7 +115,7 @@ namespace Views
           UtilInternal.AccessPhone.displayAlert(dialogData);
         }
         else {
-          await FSharpAsync.StartAsTask(intentAction, null, null);
+          await FSharpAsync.StartAsTask(AppLinking.DeepLinkHandler.LoginOperationStep(this, intentAction), null, null);
         }
       }
 
