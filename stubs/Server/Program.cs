@@ -8,11 +8,12 @@ using Model.UsersAndInstitutions;
 namespace ReplacementBackend
 {
     /// <summary>
-    /// Server --port N [--content FILE] [--secret TEXT] [--institution NAME --admin EMAIL]...
+    /// Server --port N [--content FILE] [--secret TEXT] [--latest-version X] [--institution NAME --admin EMAIL]...
     /// Listens on 127.0.0.1:N until Ctrl+C. --content is the content data file (default: the
     /// content file beside the server); --secret verifies the sign-in tokens (default:
-    /// SIGNIN_SECRET or the shared key file); each --institution is added with the following
-    /// --admin as its admin.
+    /// SIGNIN_SECRET or the shared key file); --latest-version is the version announced as the
+    /// latest (default: the app's own); each --institution is added with the following --admin
+    /// as its admin. The paid courses of the content are offered as in-app subscriptions.
     /// </summary>
     public static class Program
     {
@@ -32,6 +33,7 @@ namespace ReplacementBackend
                         case "--port": port = int.Parse(Next()); break;
                         case "--content": FileTools.contentRealmPath = Path.GetFullPath(Next()); break;
                         case "--secret": secret = Encoding.UTF8.GetBytes(Next()); break;
+                        case "--latest-version": state.LatestVersion = Version.Parse(Next()); break;
                         case "--institution": last = state.AddInstitution(Next()); break;
                         case "--admin":
                             var email = Next();
@@ -45,11 +47,12 @@ namespace ReplacementBackend
                     }
                 }
                 if (port <= 0 || port > 65535) throw new ArgumentException("--port is required");
+                state.OfferContentCourses();
             }
             catch (Exception e) when (e is ArgumentException || e is FormatException)
             {
                 Console.Error.WriteLine(e.Message);
-                Console.Error.WriteLine("usage: Server --port N [--content FILE] [--secret TEXT] [--institution NAME --admin EMAIL]...");
+                Console.Error.WriteLine("usage: Server --port N [--content FILE] [--secret TEXT] [--latest-version X] [--institution NAME --admin EMAIL]...");
                 return 2;
             }
             using (var backend = Backend.Start(port, secret, state))

@@ -67,6 +67,23 @@ namespace ReplacementBackend
         }
 
         /// <summary>
+        /// Offers each course of the content data file but the free sample (the library's course,
+        /// which every user has) as a monthly in-app subscription on both stores; only a verified
+        /// store purchase grants it.
+        /// </summary>
+        public void OfferContentCourses()
+        {
+            using (var realm = ContentRealmTypes.ContentConfig.GetAppReadOnlyRealm())
+                foreach (var c in realm.All<ContentRealmTypes.R_Course>().ToList().Where(c => c.Guid != AnswerStore.LibraryInfo.LibraryGuid))
+                {
+                    var course = new CourseRecord(ListModule.OfSeq(c.Syllabi.Select(s => new SyllabusRecord(s.Name, s.RFolder.Guid))), c.Name, c.Guid, c.Description);
+                    var info = new PurchasableSubscriptionCommonInfo(SubscriptionPeriod.NewMonthly(1), 4.99m, null, "GBP", AppAccessBundle.SingleCourse(course));
+                    foreach (var store in new[] { InAppPurchasePlatform.Apple, InAppPurchasePlatform.Droid })
+                        AddPurchasableSubscription(PurchasableSubscription.NewInApp(info, store, "course." + c.Guid.ToString("N") + ".monthly"));
+                }
+        }
+
+        /// <summary>
         /// The app store's record of a purchase that really happened: only receipts recorded here
         /// pass VerifyAppPurchase.
         /// </summary>
