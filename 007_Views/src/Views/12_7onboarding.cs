@@ -92,6 +92,23 @@ namespace Views {
       internal BasicViewsAndStyling.SkiaCanvasHolder svgV;
 
       /// <summary>
+      /// The logo, the title and its subheader, then (when showVersion) the version line, whose
+      /// icon opens the updates.
+      /// </summary>
+      public WelviLinTheLearningPlatformV(bool showVersion) {
+        svgV = new BasicViewsAndStyling.SkiaCanvasHolder(Svg.WelviLinLogo.WithText, null);
+        View logo = svgV.CanvasView;
+        logo.WidthRequest = 200 * DevicePlatform.Ϟ;
+        logo.HorizontalOptions = LayoutOptions.Center;
+        var title = new BasicViewsAndStyling.Labels.Header1() { Text = "WelviLin", HorizontalOptions = LayoutOptions.Center };
+        var subheader = new BasicViewsAndStyling.Labels.StandardSized() {
+          Text = "The Learning Platform", TextColor = Xamarin.Forms.Color.Gray, HorizontalOptions = LayoutOptions.Center
+        };
+        Children.Add(logo);
+        XamarinHelpers.AddChildren(this, SeqModule.ToList(new QuestionViews.UpdatesScreens.VersionHeaderSequence(this, showVersion, title, subheader, 0, null)));
+      }
+
+      /// <summary>
       /// Only the canvas holder needs releasing, and svgV must be assigned before disposal.
       /// </summary>
       void IDisposable.Dispose() { ((IDisposable)svgV).Dispose(); }

@@ -19,18 +19,8 @@ namespace Views
         this.Access = access;
       }
 
-      /// <summary>The period of the access: from its start, to its end if it has one.</summary>
-      internal View CourseL
-      {
-        get
-        {
-          Model.Subscriptions.AppAccessGrant grant = this.Access.AppAccessGrant;
-          string period = grant.EndDate != null
-            ? grant.StartDate.LocalTimeString(null) + " - " + grant.EndDate.Value.LocalTimeString(null)
-            : "From " + grant.StartDate.LocalTimeString(null);
-          return new Labels.StandardSized { Text = period };
-        }
-      }
+      /// <summary>The course (bundle) the access is to.</summary>
+      internal View CourseL => new Labels.StandardSized { Text = this.Access.AppAccessGrant.AppAccessBundle.Name };
 
       /// <summary>How the access was had: school, trial or subscription.</summary>
       internal View SubscribedViaL

@@ -44,8 +44,9 @@ namespace Views.Account
   {
     /// <summary>
     /// The signed-in user: name and email, current institution, joining an institution by code,
-    /// invitations, other memberships, password, feedback, the introduction, removing answer data
-    /// (staff), and signing out.
+    /// invitations, other memberships, the courses owned, an access code and the subscriptions on
+    /// sale (asked of the server when the page opens), password, feedback, the introduction,
+    /// removing answer data (staff), signing out, and the app's title and version.
     /// </summary>
     public LoggedInAccountV(ServerComm.ServerComm sc, DisplayAlert displayAlert)
     {
@@ -74,6 +75,18 @@ namespace Views.Account
       var institutionsCV = new ContentView();
       this.Subscriptions.Add(bindUi(new AccountCallbacks.MembershipsViewUpdater(sc, institutionsCV), vm.OtherInstitutalMemberships));
 
+      // In-app purchases go through the store of the device's platform; elsewhere there is none.
+      var inAppPlatform = DevicePlatform.deviceOS == PlatformType.OS.iOS ? FSharpOption<Model.Subscriptions.InAppPurchasePlatform>.Some(Model.Subscriptions.InAppPurchasePlatform.Apple)
+        : DevicePlatform.deviceOS == PlatformType.OS.Android ? FSharpOption<Model.Subscriptions.InAppPurchasePlatform>.Some(Model.Subscriptions.InAppPurchasePlatform.Droid)
+        : FSharpOption<Model.Subscriptions.InAppPurchasePlatform>.None;
+      var subscriptionVM = new ViewModel.Subscriptions.SubscriptionVM(sc, inAppPlatform);
+      var ownedAccessV = new Subscription.OwnedAccessV();
+      var purchasableV = new Subscription.PurchasableSubscriptionsV(subscriptionVM);
+      var subscriptionCodeV = new Subscription.SubscriptionCodeV(sc);
+      var titleV = new Views.TitleAndVersion.WelviLinTheLearningPlatformV(true);
+      foreach (IDisposable d in new IDisposable[] { ownedAccessV, purchasableV, subscriptionVM, titleV }) this.Subscriptions.Add(d);
+      Microsoft.FSharp.Control.FSharpAsync.Start(Microsoft.FSharp.Control.FSharpAsync.Ignore(sc.UpdateSubscriptions()), null);
+
       var passwordB = new SizedButton.White { Text = "Change password" };
       AddButtonClick(passwordB, new AccountCallbacks.ChangePasswordHandler(vm));
       var passwordChangeV = new StackLayout();
@@ -95,7 +108,8 @@ namespace Views.Account
         new Labels.Header1 { Text = "Account" }, nameL, inststatusCV,
         new Labels.Header2 { Text = "Join an institution" }, joinRow, joinMsgL,
         invitationsCV, invitationsMsgL, institutionsCV,
-        passwordChangeV, accountMsgL, feedbackB, introB, deleteUserDataV, experimentalV, logoutB });
+        new Labels.Header2 { Text = "Courses" }, ownedAccessV.ownedAccessSsg, subscriptionCodeV, purchasableV,
+        passwordChangeV, accountMsgL, feedbackB, introB, deleteUserDataV, experimentalV, logoutB, titleV });
     }
   }
 
