@@ -92,14 +92,21 @@ namespace Tests.App
             Assert.True(run.App.sc.AuthStore.IsAuthenticated.Value);
         }
 
-        /// <summary>An app link to a question (as the app shares it) opens that question's page.</summary>
+        /// <summary>
+        /// An app link to a question (as the app shares it), opened while signed out, asks for
+        /// signing in and opens that question's page once signed in.
+        /// </summary>
         [Fact]
         public void AppLinkOpensItsPage()
         {
             using var run = new RunningApp();
-            run.WaitFor<global::Views.Login.LoginV>();
+            var card = run.WaitFor<global::Views.Login.LoginCard>();
             var link = new Uri(global::Views.SharingContent.ShareContent.navPageRecordAppLink(R.NewQ(2)));
             FormsHost.Host.Invoke(() => run.App.SendOnAppLinkRequestReceived(link));
+            var until = DateTime.UtcNow.AddSeconds(20);
+            while (!FormsHost.Host.Alerts.Any(a => a.Message == "Please login to access this page.") && DateTime.UtcNow < until) Thread.Sleep(20);
+            Assert.True(global::ViewModel.Navigation.currentNavPage.Value.IsLogin);
+            FormsHost.Host.Invoke(() => card.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(card));
             run.WaitFor<global::Views.Test.TestItemV>();
             Assert.Equal(R.NewQ(2), global::ViewModel.Navigation.currentNavPage.Value.ToNavPageRecord);
         }
