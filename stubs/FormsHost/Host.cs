@@ -1,7 +1,6 @@
 // Stand-in for the Xamarin.Forms platform: start-up of the host (Init), its screen, alerts and the app it runs.
 using System;
 using System.Collections.Generic;
-using System.Threading;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -42,9 +41,6 @@ namespace FormsHost
 
         /// Exceptions that work on the main thread let through.
         public static IReadOnlyList<Exception> Errors => loop?.Errors ?? Array.Empty<Exception>();
-
-        /// The main thread's context: work posted to it runs on the main thread, in order.
-        public static SynchronizationContext MainContext => loop;
 
         /// Sets up Xamarin.Forms as a platform would: platform services, the device's idiom and
         /// screen, system resources, the platform data the views ask for, and answers to alerts.

@@ -72,12 +72,8 @@ namespace Rg.Plugins.Popup.Services
 
 namespace Rg.Plugins.Popup.Extensions
 {
+    /// Named by the app's usings; it calls none of its members.
     public static class NavigationExtensions
     {
-        public static Task PushPopupAsync(this INavigation navigation, PopupPage page, bool animate = true) =>
-            Services.PopupNavigation.Instance.PushAsync(page, animate);
-
-        public static Task PopPopupAsync(this INavigation navigation, bool animate = true) =>
-            Services.PopupNavigation.Instance.PopAsync(animate);
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for Xamarin.Essentials: only the members this app calls, answered by the Xamarin.Forms host.
 using System;
-using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using XF = Xamarin.Forms;
@@ -176,31 +175,21 @@ namespace Xamarin.Essentials
     {
     }
 
-    /// Opens nothing here: records and prints each address it is asked to open.
+    /// Opens nothing here: prints each address it is asked to open.
     public static class Launcher
     {
-        private static readonly List<Uri> opened = new List<Uri>();
-
-        public static IReadOnlyList<Uri> Opened { get { lock (opened) return opened.ToArray(); } }
-
         public static Task OpenAsync(Uri uri)
         {
-            lock (opened) opened.Add(uri);
             Console.WriteLine("Launcher: open " + uri);
             return Task.CompletedTask;
         }
     }
 
-    /// Opens nothing here: records and prints each address it is asked to open.
+    /// Opens nothing here: prints each address it is asked to open.
     public static class Browser
     {
-        private static readonly List<string> opened = new List<string>();
-
-        public static IReadOnlyList<string> Opened { get { lock (opened) return opened.ToArray(); } }
-
         public static Task OpenAsync(string uri)
         {
-            lock (opened) opened.Add(uri);
             Console.WriteLine("Browser: open " + uri);
             return Task.CompletedTask;
         }
@@ -216,16 +205,11 @@ namespace Xamarin.Essentials
         public string Title { get; set; }
     }
 
-    /// Shows no share sheet here: records and prints each request.
+    /// Shows no share sheet here: prints each request.
     public static class Share
     {
-        private static readonly List<ShareTextRequest> requests = new List<ShareTextRequest>();
-
-        public static IReadOnlyList<ShareTextRequest> Requests { get { lock (requests) return requests.ToArray(); } }
-
         public static Task RequestAsync(ShareTextRequest request)
         {
-            lock (requests) requests.Add(request);
             Console.WriteLine("Share: " + request.Title + " " + request.Uri);
             return Task.CompletedTask;
         }

@@ -47,8 +47,6 @@ namespace Realms {
             }
         }
 
-        public bool IsInTransaction => store.InWrite;
-
         public void Dispose() { }
     }
 
@@ -65,7 +63,7 @@ namespace Realms {
             s.Commit();
         }
 
-        public void Rollback() {
+        void Rollback() {
             if (store == null) throw new InvalidOperationException("The transaction has already ended.");
             var s = store;
             store = null;

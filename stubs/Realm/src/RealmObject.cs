@@ -20,9 +20,6 @@ namespace Realms {
             foreach (var l in schema.Lists) l.Init(this);
             foreach (var b in schema.Backlinks) b.Init(this);
         }
-
-        /// <summary>True once the object has been added to a Realm.</summary>
-        public bool IsManaged => _store != null;
     }
 
     /// <summary>How the store sees one RealmObject class.</summary>

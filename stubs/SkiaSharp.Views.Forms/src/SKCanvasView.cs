@@ -23,7 +23,6 @@ namespace SkiaSharp.Views.Forms
         public event EventHandler<SKTouchEventArgs> Touch;
 
         public bool EnableTouchEvents { get; set; }
-        public bool IgnorePixelScaling { get; set; }
 
         /// <summary>The pixel size of the surface last painted.</summary>
         public SKSize CanvasSize { get; private set; }

@@ -18,21 +18,14 @@ namespace SkiaSharp.Views.Forms
     {
         public SKTouchEventArgs(long id, SKTouchAction type, SKPoint location, bool inContact)
         {
-            Id = id;
             ActionType = type;
             Location = location;
-            InContact = inContact;
         }
 
-        /// <summary>Which finger or pointer this touch belongs to.</summary>
-        public long Id { get; }
         public SKTouchAction ActionType { get; }
         /// <summary>Position in the view's canvas coordinates.</summary>
         public SKPoint Location { get; }
-        public bool InContact { get; }
         /// <summary>Set by a handler that has dealt with the touch.</summary>
         public bool Handled { get; set; }
-
-        public override string ToString() => $"{ActionType} #{Id} at {Location}{(InContact ? " (in contact)" : "")}";
     }
 }
