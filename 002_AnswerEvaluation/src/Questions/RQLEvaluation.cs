@@ -158,18 +158,6 @@ namespace Questions
             this.conditionPercentage = ConditionPercentage;
         }
 
-        private RQLEvaluation() : base(CompletionCondition.NewStreak(1), ImmutableArray<Score>.Empty)
-        {
-            this.qEvals = ImmutableArray<QorSampledRQLEvaluation>.Empty;
-            this.statuses = ImmutableArray<QuestionStatus>.Empty;
-            this.conditionPercentage = 0.0;
-        }
-
-        /// <summary>
-        /// Nothing answered and nothing evaluated yet.
-        /// </summary>
-        public static readonly RQLEvaluation NotEvaluated = new RQLEvaluation();
-
         public static RQLEvaluation FromRQLAttempts(RQLAttempts attempts) =>
             new RQLEvaluation(attempts.rql, ImmArray.map(CompletionChecks.EvaluationFromAttempts.Instance, attempts.qas));
 

@@ -33,12 +33,6 @@ namespace Serialization
             return cb.Count == 0 ? null : FSharpOption<T>.Some(δVal.Invoke(cb[0]));
         }
 
-        /// <summary>
-        /// Reads what σVOpt writes: CBOR null is ValueNone, anything else the value itself.
-        /// </summary>
-        public static FSharpValueOption<T> δVOpt<T>(FSharpFunc<CBORObject, T> δVal, CBORObject cb) =>
-            cb == null || cb.IsNull ? FSharpValueOption<T>.None : FSharpValueOption<T>.NewValueSome(δVal.Invoke(cb));
-
         /// <summary>Item i of the array, or None when the array is shorter (fields added later).</summary>
         internal static FSharpOption<CBORObject> auw(CBORObject a, int i) =>
             a.Type == CBORType.Array && a.Count > i ? FSharpOption<CBORObject>.Some(a[i]) : null;
@@ -100,11 +94,6 @@ namespace Serialization
                 default: throw new MatchFailureException("SerializationCore.fs", 0, 0);
             }
         }
-
-        /// <summary>The inverse of σFromArray.</summary>
-        public static T[] δFromArray<T>(FSharpFunc<CBORObject, T> δ, CBORObject b) => δToArray(δ, b);
-
-        public static Guid δGuid(CBORObject cb) => cb.ToObject<Guid>();
 
         /// <summary>An instant is its UTC DateTime in DateTime.ToBinary form, as σTimedActivity writes it.</summary>
         public static CBORObject σInstant(FSUtils.Instant i) => CBORObject.FromObject(i.DT.ToBinary());

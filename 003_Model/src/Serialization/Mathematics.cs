@@ -19,7 +19,6 @@ namespace Serialization
         public static Formulas.Statement δStatement(CBORObject a) => Structural.δ<Formulas.Statement>(a);
 
         /// <summary>An equation is the pair [left side, right side].</summary>
-        public static CBORObject σEquation(Formulas.Equation e) => CBORObject.FromObject(new[] { σFormula(e.LHS), σFormula(e.RHS) });
         public static Formulas.Equation δEquation(CBORObject a) => new Formulas.Equation(δFormula(a[0]), δFormula(a[1]));
 
         public static CBORObject σFT(EduTypes.FormulaTerm ft) => Structural.σ(ft);

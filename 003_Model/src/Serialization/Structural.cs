@@ -28,10 +28,6 @@ namespace Serialization
 
         internal static T δ<T>(CBORObject cb) => (T)δ(typeof(T), cb);
 
-        internal static FSharpFunc<T, CBORObject> σFn<T>() => FSharpFunc<T, CBORObject>.FromConverter(v => σ(typeof(T), v));
-
-        internal static FSharpFunc<CBORObject, T> δFn<T>() => FSharpFunc<CBORObject, T>.FromConverter(cb => (T)δ(typeof(T), cb));
-
         static readonly ConcurrentDictionary<Type, FieldInfo[]> fieldCache = new ConcurrentDictionary<Type, FieldInfo[]>();
 
         /// <summary>The instance fields of a class and its bases, base fields first.</summary>

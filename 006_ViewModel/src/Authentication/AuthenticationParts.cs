@@ -94,9 +94,6 @@ namespace Authentication
     {
         /// <summary>The signed-in user's details.</summary>
         public M.UserInfo UserInfo => User;
-
-        /// <summary>A silent sign-in found the account already signed in; it carries no new data.</summary>
-        public static readonly AuthenticationResult AlreadyAuthenticated = new AuthenticationResult(null, null, default(FSUtils.Instant), null);
     }
 
     internal static partial class Queuer

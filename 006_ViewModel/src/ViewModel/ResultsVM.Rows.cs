@@ -15,7 +15,6 @@ namespace ViewModel {
       this.content = content;
     }
 
-    public string SuggestedFileName => suggestedFileName;
     public string Content => content;
   }
 

@@ -28,7 +28,6 @@ namespace ViewModel.Document {
     }
 
     public FSharpOption<string> Prefix => prefix;
-    public int SectionNumber => sectionNumber;
   }
 
   public partial class DocumentVM {

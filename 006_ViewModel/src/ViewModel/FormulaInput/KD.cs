@@ -6,8 +6,8 @@ using CSharpMath.Editor;
 namespace ViewModel.FormulaInput
 {
     /// <summary>
-    /// The record's constructor and field accessors: what a key shows, its colours and font, and
-    /// the inputs one press injects. A key starts enabled.
+    /// The record's constructor (what a key shows, its colours and font, and the inputs one press
+    /// injects; a key starts enabled) and the accessors of what it shows and injects.
     /// </summary>
     public partial class KD
     {
@@ -22,9 +22,6 @@ namespace ViewModel.FormulaInput
         }
 
         public string DisplayString => displayString;
-        public ButtonColoring Coloring => coloring;
-        public KDFontStyle FontStyle => fontStyle;
         public FSharpList<MathKeyboardInput> Injections => injections;
-        public bool Enabled => enabled;
     }
 }

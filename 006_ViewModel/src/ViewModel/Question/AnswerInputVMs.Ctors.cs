@@ -41,8 +41,5 @@ namespace ViewModel.Question
             scrambledL = ListModule.OfSeq(p.Select(i => l[i]));
             this.prevMCfAns = prevMCfAns;
         }
-
-        /// <summary>The shown position of option n of l.</summary>
-        public int PositionOf(int n) => Array.IndexOf(p, n);
     }
 }

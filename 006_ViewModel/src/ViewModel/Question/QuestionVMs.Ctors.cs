@@ -32,8 +32,6 @@ namespace ViewModel.Question
             text = SignalModule.map2(Functions.GetDueTextFormatter<Instant>(), currentUtc, dateRange);
             timer.Start();
         }
-
-        public ISignal<bool> BeforeDue => beforeDue;
     }
 
     public partial class AssignmentSettingsVM
@@ -185,7 +183,5 @@ namespace ViewModel.Question
             nParts = q.QData.QParts.Length;
             questionNumberStr = OptionModule.Map(new Functions.SamplingLabelFormatter { @this = this }, qNumber);
         }
-
-        public QuestionVMDU QVMDU => qvmdu;
     }
 }

@@ -55,8 +55,6 @@ namespace ViewModel.Search {
         /// <summary>The shared search state (string, kinds, selection) is set up once, on first use.</summary>
         static void RuntimeHelpersRunSearchFilterData() =>
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(SearchFilterData).TypeHandle);
-
-        public ISignal<FSharpOption<string>> SearchResultText => searchResultText;
     }
 
     public partial class SearchResultsPageVM {
@@ -69,8 +67,6 @@ namespace ViewModel.Search {
             selectedSearchResult = SignalModule.map(new SearchFilterData.MapOptionalResult(new SearchFilterData.ResultAtIndex(searchResults)), selectedIndex);
             Signal2.bind(new SearchFilterData.SelectResultHandler { page = this }, selectedIndex);
         }
-
-        public ISignal<FSharpOption<SearchResult>> SelectedSearchResult => selectedSearchResult;
     }
 }
 

@@ -516,8 +516,6 @@ namespace ViewModel.Typesetting
         /// <summary>The height the paragraph took when last painted.</summary>
         public float Height => FixedRenderer.height;
 
-        public IEvent<FSharpHandler<float>, float> HeightChanged => heightChanged.Publish;
-
         /// <summary>The text of the footnote drawn at (x, y), if any.</summary>
         public FSharpValueOption<string> FindFootnote(float x, float y) => FixedRenderer.FindFootnote(x, y);
 
