@@ -200,17 +200,9 @@ namespace EduProtoBuff
     /// <summary>The request body: the CBOR bytes of the request.</summary>
     public static class Request
     {
-        /// <summary>
-        /// Encodes the CBOR object into the body; a key, when there is one, goes along in the
-        /// "key" header.
-        /// </summary>
-        public static HttpContent encodeAndMakeByteArrayContent(CBORObject cbor, string key)
-        {
-            var content = new ByteArrayContent(cbor.EncodeToBytes());
-            if (!string.IsNullOrEmpty(key))
-                content.Headers.Add("key", key);
-            return content;
-        }
+        /// <summary>Encodes the CBOR object into the body; the key is not used.</summary>
+        public static HttpContent encodeAndMakeByteArrayContent(CBORObject cbor, string key) =>
+            new ByteArrayContent(cbor.EncodeToBytes());
     }
 }
 
@@ -218,7 +210,7 @@ namespace Persistence
 {
     public static class Encryption
     {
-        /// <summary>The key sent with requests; none unless the start sets one.</summary>
+        /// <summary>The key the request encoder is given; nothing sets one.</summary>
         public static string currentKey = null;
     }
 }
