@@ -16,8 +16,6 @@ namespace Start
         public static int Main(string[] args)
         {
             FormsHost.Host.Init();
-            var serverUrl = Environment.GetEnvironmentVariable("SERVER_BASE_URL");
-            if (!string.IsNullOrWhiteSpace(serverUrl)) ab.ad.ServerCommInstantiation.BaseUrl = serverUrl.Trim();
             Console.WriteLine("Server: " + ab.ad.ServerCommInstantiation.BaseUrl);
 
             // The platform starts the app's diagnostics (App Center stand-in; no Firebase here).
