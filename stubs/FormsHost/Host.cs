@@ -6,15 +6,38 @@ using Xamarin.Forms.Internals;
 
 namespace FormsHost
 {
+    /// An alert a page asked to show, and the answer the host gave.
+    public sealed class AlertRecord
+    {
+        internal AlertRecord(string title, string message, string accept, string cancel, bool answer)
+        {
+            Title = title;
+            Message = message;
+            Accept = accept;
+            Cancel = cancel;
+            Answer = answer;
+        }
+
+        public string Title { get; }
+        public string Message { get; }
+        public string Accept { get; }
+        public string Cancel { get; }
+        /// True when the accept button was chosen.
+        public bool Answer { get; }
+    }
+
     public static class Host
     {
         private static readonly object gate = new object();
         private static MainLoop loop;
+        private static readonly List<AlertRecord> alerts = new List<AlertRecord>();
         private static readonly object alertSubscriber = new object();
 
         /// Chooses the answer to each alert (true: the accept button). Unless set, an alert is
         /// dismissed with its cancel button.
         public static Func<AlertArguments, bool> AnswerAlert { get; set; } = _ => false;
+
+        public static IReadOnlyList<AlertRecord> Alerts { get { lock (alerts) return alerts.ToArray(); } }
 
         /// Exceptions that work on the main thread let through.
         public static IReadOnlyList<Exception> Errors => loop?.Errors ?? Array.Empty<Exception>();
@@ -95,6 +118,7 @@ namespace FormsHost
         private static void OnAlert(Page page, AlertArguments args)
         {
             bool answer = args.Accept != null && AnswerAlert(args);
+            lock (alerts) alerts.Add(new AlertRecord(args.Title, args.Message, args.Accept, args.Cancel, answer));
             Console.WriteLine($"Alert: {args.Title}: {args.Message} [{args.Accept ?? "-"} / {args.Cancel ?? "-"}] -> {(answer ? args.Accept : args.Cancel)}");
             args.SetResult(answer);
         }
