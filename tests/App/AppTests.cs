@@ -105,6 +105,7 @@ namespace Tests.App
             FormsHost.Host.Invoke(() => run.App.SendOnAppLinkRequestReceived(link));
             var until = DateTime.UtcNow.AddSeconds(20);
             while (!FormsHost.Host.Alerts.Any(a => a.Message == "Please login to access this page.") && DateTime.UtcNow < until) Thread.Sleep(20);
+            Assert.Contains(FormsHost.Host.Alerts, a => a.Message == "Please login to access this page.");
             Assert.True(global::ViewModel.Navigation.currentNavPage.Value.IsLogin);
             FormsHost.Host.Invoke(() => card.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(card));
             run.WaitFor<global::Views.Test.TestItemV>();
