@@ -256,7 +256,7 @@ namespace AnswerEvaluation
             }
 
             public override int Invoke(Unit unitVar0) =>
-                Misc.random.Next(LowerInt, UpperInt);
+                Misc.random.Next(LowerInt, UpperInt + 1);
         }
 
         /// <summary>Poisson PMF with parameter λ.</summary>
