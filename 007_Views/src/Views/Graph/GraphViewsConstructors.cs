@@ -231,7 +231,7 @@ namespace Views.GraphControlsV
       this.disposables = new SimpleCD();
       this.varsAllowed = SetModule.OfList(formulaInput.VarsAllowed);
       this.messageLabel = new XamarinHelpers.MsgLabel { IsVisible = false };
-      this.keypad = ManagedFormulaInputKeypad.Create(TeX.ParsingContext.Default);
+      this.keypad = ManagedFormulaInputKeypad.Create(new TeX.ParsingContext(this.varsAllowed, false, false, false));
       this.disposables.Add(this.keypad);
       this.setB = new SizedButton.Red { Text = "Set" };
       this.cancelB = new SizedButton.Lime { Text = "Cancel" };
