@@ -81,7 +81,7 @@ namespace Tests.Jobs
                 var inside = FormsHost.Host.Invoke(() => Tree(view.ContentLayout).ToList());
                 var graph = inside.OfType<GraphView>().Single();
                 var slider = inside.OfType<GCSliderV>().Single();
-                var entry = inside.OfType<global::Views.BasicViewsAndStyling.Entries.MediumLarge>().Single();
+                var entry = inside.OfType<global::Views.BasicViewsAndStyling.Entries.MediumLarge>().ElementAt(1); // after the slider's own box
                 Assert.True(DrawnAt(graph.viewModel, 0.5, 0.25));
 
                 // The slider's value is snapped to its step; the entry takes only numbers.

@@ -96,16 +96,24 @@ namespace Views.GraphControlsV {
         s.Value = vm.CurrentValue.Value; // Pin to value bounded by implemented bounds!
       };
 
-      ObservableModule.Add(FuncConvert.FromAction<bool>(updating => {
+      Action<bool> play = updating => {
         // Any running timer is disposed before a new one starts, so toggling play twice never
         // leaves two timers feeding the slider.
         OptionModule.Iterate<IDisposable>(FuncConvert.FromAction<IDisposable>(dt => dt.Dispose()), currentTimer);
         currentTimer = updating
           ? FSharpOption<IDisposable>.Some(DisposableTimer.XamarinFormsTimer.StartTimer.Invoke(FuncConvert.FromAction(() => vm.ProcessOnRefresh(s.Value))))
           : null;
-      }), vm.IsSetToPlay);
+      };
+      ObservableModule.Add(FuncConvert.FromAction(play), vm.IsSetToPlay);
+      // An animated slider starts set to play, so the timer follows the starting value too.
+      play(vm.IsSetToPlay.Value);
 
-      playPauseButton(vm);
+      this.mv = vm.ShowVarTex != null ? FSharpOption<View>.Some(new MathViewSized(vm.ShowVarTex.Value)) : null;
+      this.entry = FSharpOption<MediumLarge>.Some(new MediumLarge { WidthRequest = 90.0 * DevicePlatform.Ϟ, Keyboard = Keyboard.Numeric,
+        Text = Math.Round(vm.CurrentValue.Value, vm.SliderData.Dp).ToString(System.Globalization.CultureInfo.InvariantCulture) });
+
+      // Only an animated slider has something to play.
+      if (vm.SliderData.Animate != null) playPauseButton(vm);
       setVFromEntryToFocused();
 
       var numToFormat = new Grid();
@@ -140,10 +148,12 @@ namespace Views.GraphControlsV {
 
       view.Clicked += (sender, e) => objectArg.ToggleIsSetToPlay();
       // The button shows one glyph while playing and the other while paused.
-      ObservableModule.Add(FuncConvert.FromAction<bool>(r => {
+      Action<bool> glyph = r => {
         if (r) view.Text = "\uf00e";
         else view.Text = "\uf00f";
-      }), objectArg.IsSetToPlay);
+      };
+      ObservableModule.Add(FuncConvert.FromAction(glyph), objectArg.IsSetToPlay);
+      glyph(objectArg.IsSetToPlay.Value);
     }
 
     private IEnumerable<Tuple<GridLength, View>> refInit(FSharpOption<View> mv) {
