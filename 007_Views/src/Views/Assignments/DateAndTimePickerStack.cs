@@ -148,7 +148,7 @@ namespace Views.Assignments
           var assD = assU.due.Value;
           this.assignmentStartDateLS.ToggleSwitch.IsToggled = true;
           this.endS.SetDateTimeOffset(assD.Due);
-
+          this.allowGiveUpLS.ToggleSwitch.IsToggled = assD.AllowShowSolutionsBeforeDue;
         }
         else
         {
