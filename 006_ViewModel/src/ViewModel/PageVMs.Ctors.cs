@@ -88,7 +88,7 @@ namespace ViewModel.Classes
 {
     public partial class ClassesVM
     {
-        /// <summary>The institution's classes, none selected, with its members for the class views.</summary>
+        /// <summary>The institution's classes, none selected, with its members for the class views; the classes are fetched now.</summary>
         public ClassesVM(ServerComm.ServerComm serverComm, Institution inst)
         {
             this.serverComm = serverComm;
@@ -96,6 +96,7 @@ namespace ViewModel.Classes
             membersVM = new ViewModel.Members.MembersVM(serverComm, inst);
             selectedClass = Mutable.create<FSharpOption<Class>>(null);
             classesMsgResult = Mutable.create<FSharpOption<FSharpResult<string, string>>>(null);
+            FSharpAsync.Start(new GraphRendering.ClassUpdateClosures.UpdateClassesWorkflow { @this = this }.Invoke(null), null);
         }
     }
 }
