@@ -77,6 +77,7 @@ namespace Views.Members
                         FuncConvert.FromAction<bool>(b => vm.SelectDeselectMember(user.Item1, b))
                     );
                     var card = new Members.MembersCard(user.Item1, user.Item2.Role, infoB, cardType);
+                    card.onClick(() => ViewModel.Navigation.goToNewPage(Model.Navigation.NavPageRecord.NewMember(user.Item1.Id)));
 
                     Subscriptions.Add(card);
                     return card;
