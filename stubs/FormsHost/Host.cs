@@ -60,6 +60,8 @@ namespace FormsHost
                 Device.Info = new ScreenInfo(idiom);
                 DependencyService.Register<ISystemResourcesProvider, SystemResources>();
                 DependencyService.Register<DevicePlatform.IPlatformData, PlatformData>();
+                var files = Files.FromEnvironment(); // the files the app saves and picks (FILES_FOLDER, FILES_PICK)
+                if (files != null) DependencyService.RegisterSingleton(files);
                 MessagingCenter.Subscribe<Page, AlertArguments>(alertSubscriber, Page.AlertSignalName, OnAlert);
             }
         }

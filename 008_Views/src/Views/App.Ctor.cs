@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Microsoft.FSharp.Core;
 using FSUtils;
 using Xamarin.Forms;
 using ViewModel.MainWindow;
@@ -15,7 +16,9 @@ namespace Views
     /// the page above the tabs); the navigation handler that builds the view of each page gone to;
     /// the global styles; and the initial page, Login while nobody is signed in and Home
     /// otherwise (followed again whenever the sign-in changes).
-    /// openAppInStore opens the app's page in the device's store, where there is one.
+    /// openAppInStore opens the app's page in the device's store, where there is one. Saving and
+    /// picking files (the CSV download, the upload of users) is the platform's, as DependencyService
+    /// gives it; without one they are not offered.
     /// </summary>
     public App(Authentication.IAuthenticationService authService, bool performUpdateCheckOnStart, Func<Task> openAppInStore)
     {
@@ -45,7 +48,9 @@ namespace Views
       cd.Add(mainWindow);
       var sd = new SerialDisposable();
       cd.Add(sd);
-      var navPageHandler = new QuestionViews.ViewFactory.NavPageHandler(mainWindow, sc, XamarinHelpers.CreateDisplayAlert(mainPage), null, sd);
+      var fileLoaderSaver = DependencyService.Get<ViewModel.FileLoaderSaver.FileLoaderSaver>();
+      var navPageHandler = new QuestionViews.ViewFactory.NavPageHandler(mainWindow, sc, XamarinHelpers.CreateDisplayAlert(mainPage),
+        fileLoaderSaver == null ? null : FSharpOption<ViewModel.FileLoaderSaver.FileLoaderSaver>.Some(fileLoaderSaver), sd);
       cd.Add(XamarinHelpers.bindUi(navPageHandler, mainWindowVM.NavPage));
       MainPage = mainPage;
 
