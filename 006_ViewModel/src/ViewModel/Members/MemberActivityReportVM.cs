@@ -52,5 +52,13 @@ namespace ViewModel.Members{
         public int UserId => userId;
         public ISignal<FSharpOption<Questions.Test>> Test => test.AsSignal;
 
+        /// <summary>The member's question set of the given test, fetched now.</summary>
+        public MemberQuestionSetActiveVM(int userId, Guid testGuid, ServerComm.ServerComm serverComm){
+            this.userId = userId;
+            test = Mutable.create<FSharpOption<Questions.Test>>(null);
+            FSharpAsync.Start(ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(
+                new ViewModelSetup.QuestionSetLoader { @this = this, testGuid = testGuid, Server = serverComm }), null);
+        }
+
     }
 }

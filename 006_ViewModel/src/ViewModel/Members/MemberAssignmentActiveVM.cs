@@ -27,5 +27,12 @@ namespace ViewModel.Members
                 return testAssignmentAndTest.AsSignal;
             }
         }
+
+        /// <summary>The assignment of the given id and its test, fetched now.</summary>
+        public MemberAssignmentActiveVM(int taId, ServerComm.ServerComm serverComm)
+        {
+            Microsoft.FSharp.Control.FSharpAsync.Start(Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(
+                new GraphRendering.ViewModelSetup.TestAssignmentRequest { @this = this, AssignmentId = taId, Server = serverComm }), null);
+        }
     }
 }

@@ -41,6 +41,16 @@ namespace Views.Members
         /// </summary>
         internal FSUtils.SimpleCD Subscriptions;
 
+        /// <summary>The results of the assignment of the given id, once it and its test are loaded.</summary>
+        internal AssignmentActiveV(int taId, ServerComm.ServerComm sc, FSharpOption<ViewModel.FileLoaderSaver.FileLoaderSaver> fileSaverOpt)
+        {
+            Subscriptions = new SimpleCD();
+            var vm = new ViewModel.Members.MemberAssignmentActiveVM(taId, sc);
+            var cv = new ContentView();
+            Subscriptions.Add(bindUi(new QuestionViews.ScreenLoaders.TestAssignmentLoader(this, sc, fileSaverOpt, cv), vm.TestAssignmentAndTest));
+            Children.Add(cv);
+        }
+
         void IDisposable.Dispose()
         {
             Subscriptions.Dispose();
@@ -58,6 +68,16 @@ namespace Views.Members
         /// Every subscription this view makes goes here, so one Dispose stops them all.
         /// </summary>
         internal FSUtils.SimpleCD Subscriptions;
+
+        /// <summary>The member's results in the question set of the given test, once the test is loaded.</summary>
+        internal QuestionSetActiveV(int userId, Guid testGuid, ServerComm.ServerComm sc, FSharpOption<ViewModel.FileLoaderSaver.FileLoaderSaver> fileSaverOpt)
+        {
+            Subscriptions = new SimpleCD();
+            var vm = new ViewModel.Members.MemberQuestionSetActiveVM(userId, testGuid, sc);
+            var cv = new ContentView();
+            Subscriptions.Add(bindUi(new QuestionViews.ScreenLoaders.TestQuestionSetLoader(vm, sc, fileSaverOpt, cv), vm.Test));
+            Children.Add(cv);
+        }
 
         void IDisposable.Dispose()
         {

@@ -54,7 +54,7 @@ namespace Views.Members
 
     public partial class MemberTimedActivityReportV
     {
-        /// <summary>One activity of a member: what it was, when, and the progress and score reached.</summary>
+        /// <summary>One activity of a member: what it was, when, the progress and score reached, and its results.</summary>
         public MemberTimedActivityReportV(int userId, Model.Activity.TimedActivityReport tar, ServerComm.ServerComm sc,
             FSharpOption<ViewModel.FileLoaderSaver.FileLoaderSaver> fileSaverOpt)
         {
@@ -66,7 +66,12 @@ namespace Views.Members
                 new View[] { new Labels.StandardSizedBold { Text = "Progress" }, new Labels.StandardSized { Text = tar.ActivityProgress.PercentageStr } },
                 new View[] { new Labels.StandardSizedBold { Text = "Score" }, new Labels.StandardSized { Text = tar.Score.PercentageStr } } });
             var stack = new StackLayout { Padding = new Thickness(10.0 * DevicePlatform.Ϟ) };
-            XamarinHelpers.AddChildren(stack, new View[] { new Labels.Header1 { Text = tar.Name }, grid });
+            var report = tar.ActivityReport;
+            StackLayout activityV = report.IsAssignmentActive
+                ? new AssignmentActiveV(report.taId, sc, fileSaverOpt)
+                : new QuestionSetActiveV(userId, report.testGuid, sc, fileSaverOpt);
+            this.Subscriptions.Add((IDisposable)activityV);
+            XamarinHelpers.AddChildren(stack, new View[] { new Labels.Header1 { Text = tar.Name }, grid, activityV });
             this.Content = stack;
         }
     }
