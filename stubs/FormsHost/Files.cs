@@ -10,8 +10,9 @@ namespace FormsHost
     internal static class Files
     {
         /// The files of the folder that FILES_FOLDER names: a saved file is written there under its
-        /// suggested name; the file picked is the one FILES_PICK names (in that folder), else the
-        /// first there by name, else none (no lines). No folder set: none (the device offers no files).
+        /// suggested name (a character no file name takes made _); the file picked is the one
+        /// FILES_PICK names (in that folder), else the first there by name, else none (no lines).
+        /// No folder set: none (the device offers no files).
         internal static FileLoaderSaver FromEnvironment()
         {
             var folder = Environment.GetEnvironmentVariable("FILES_FOLDER");
@@ -21,7 +22,7 @@ namespace FormsHost
                 fsd => Task.Run(() =>
                 {
                     Directory.CreateDirectory(folder);
-                    var path = Path.Combine(folder, Path.GetFileName(fsd.SuggestedFileName));
+                    var path = Path.Combine(folder, string.Join("_", fsd.SuggestedFileName.Split(Path.GetInvalidFileNameChars())));
                     File.WriteAllText(path, fsd.Content);
                     Console.WriteLine("File saved: " + path);
                     return true;
