@@ -15,6 +15,7 @@ namespace ViewModel {
       this.content = content;
     }
 
+    public string SuggestedFileName => suggestedFileName;
     public string Content => content;
   }
 
