@@ -27,7 +27,7 @@ namespace ReplacementBackend
 
         public int Port { get; }
         public string BaseUrl => "http://127.0.0.1:" + Port;
-        public ServerState State { get; }
+        ServerState State { get; }
 
         Backend(int port, byte[] secret, ServerState state)
         {

@@ -37,8 +37,6 @@ namespace ViewModel.Subscriptions
             inAppBillingConnectionStatus = Mutable.create(InAppBillingConnectionStatus.Syncing);
             purchaseProductStatus = Mutable.create(PurchaseProductStatus.NotStarted);
         }
-
-        public ISignal<FSharpList<InAppBillingProduct>> InAppBillingProducts => inAppBillingProducts;
     }
 
     public partial class SubscriptionVM : IDisposable
