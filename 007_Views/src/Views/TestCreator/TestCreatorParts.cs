@@ -135,7 +135,7 @@ namespace Views.TestCreator
 
     /// <summary>
     /// The question bank: a search over questions and random question lists whose results can be
-    /// staged and added to the end of the set.
+    /// staged and, on Done, added to the end of the set.
     /// </summary>
     [Serializable]
     internal class QuestionBankV : ContentView, IDisposable
@@ -161,7 +161,7 @@ namespace Views.TestCreator
                 FuncConvert.FromAction<FSharpOption<SearchResult>>(_ => { }), false, false, FSharpOption<FSharpFunc<FSharpList<SearchResult>, Unit>>.Some(add));
             disposables.Add(results);
             var closeB = new SizedButton.Red { Text = "Done" };
-            XamarinHelpers.AddButtonClick(closeB, FuncConvert.FromAction(XamarinHelpers.PopUp.close));
+            XamarinHelpers.AddButtonClick(closeB, FuncConvert.FromAction(() => { results.Commit(); XamarinHelpers.PopUp.close(); }));
             var row = new StackLayout { Orientation = StackOrientation.Horizontal };
             XamarinHelpers.AddChildren(row, new View[] { searchE, searchB });
             var stack = new StackLayout { Padding = new Thickness(15.0 * DevicePlatform.Ϟ), BackgroundColor = Color.White };
