@@ -182,8 +182,10 @@ namespace Views.SearchResults
   internal partial class SearchResultItemView
   {
     /// <summary>
-    /// The card of one result: its icon and title, a red border while selected, and (when results
-    /// can be staged) the button that stages it. A tap selects it, or opens it.
+    /// The card of one result: its icon and title, a red border while selected, (when results
+    /// can be staged) the button that stages it, and for staff on a question set the button that
+    /// opens it in the test creator to edit or assign, shown while selected. A tap selects it, or
+    /// opens it.
     /// </summary>
     internal SearchResultItemView(SearchResultItemVM vm, FSharpFunc<Unit, Unit> select, DisplayedFrom displayedFrom, Color color, bool isShowingPreview,
       FSharpOption<FSharpFunc<bool, Unit>> onStagedChanged)
@@ -199,7 +201,16 @@ namespace Views.SearchResults
       var row = new StackLayout { Orientation = StackOrientation.Horizontal };
       AddChildren(row, new View[] { icon.view, title });
       if (onStagedChanged != null) row.Children.Add(new SearchResultItemBindings.SearchResultItemViewFactory(this).Invoke(onStagedChanged.Value));
-      this.card = new Card.Standard { BackgroundColor = color, BorderColor = color, Content = row };
+      View content = row;
+      if (vm.SearchResult is SearchResult.Test test && ServerComm.ServerCommData.IsStaff.Value)
+      {
+        var editAssignB = new SizedButton.Red { Text = "Edit / Assign", HorizontalOptions = LayoutOptions.Start };
+        AddButtonClick(editAssignB, new SearchResultItemBindings.NavigateToTestCreator(test.Item));
+        this.Disposables.Add(bindUi(new SearchResultItemBindings.VisibilityToggle(FSharpOption<View>.Some(editAssignB)), vm.GotoIsVisible));
+        this.editAssignBOpt = FSharpOption<SizedButton.Red>.Some(editAssignB);
+        content = new StackLayout { Children = { row, editAssignB } };
+      }
+      this.card = new Card.Standard { BackgroundColor = color, BorderColor = color, Content = content };
       AddTapGesture(this.card, new SearchResultItemBindings.TappedHandler(this));
       this.Disposables.Add(bindUi(new SearchResultItemBindings.CardBorderColorUpdater(color, this), vm.Selected));
     }
