@@ -109,8 +109,9 @@ namespace Views.Test
     public partial class TestControlV
     {
         /// <summary>
-        /// A test being taken: a bar with the item's title and the previous/next buttons (hidden on
-        /// the summary), and the current item (or the summary) below it.
+        /// A test being taken: the assignment's due date (on items), a bar with the item's title and
+        /// the previous/next buttons (hidden on the summary), and the current item (or the summary)
+        /// below it.
         /// </summary>
         public TestControlV(ViewModel.Test.TestVM vm, XamarinHelpers.DisplayAlert displayAlert)
         {
@@ -128,12 +129,20 @@ namespace Views.Test
             var qBarG = new Grid { ColumnSpacing = 4.0 * DevicePlatform.Ϟ };
             XamarinHelpers.SetColumnDefinitions(qBarG, new[] { GridLength.Auto, GridLength.Star, GridLength.Auto, GridLength.Auto });
             XamarinHelpers.AddRowViews(qBarG, 0, new View[] { prevB, titleCV, nextB, summaryB });
-            var assignmentInfoBar = new ContentView { IsVisible = false };
+            var assignmentInfoBar = new ContentView { IsVisible = false, BackgroundColor = Palette.Blue, Padding = new Thickness(10.0 * DevicePlatform.Ϟ, 4.0 * DevicePlatform.Ϟ) };
+            // An assignment with a due date shows it over its items (and past due, once it is).
+            bool hasDue = vm.ASVMo != null && vm.ASVMo.Value.DVMOpt != null;
+            if (hasDue)
+            {
+                var dueL = new Labels.StandardSized { TextColor = Color.White, HorizontalTextAlignment = TextAlignment.Center };
+                assignmentInfoBar.Content = dueL;
+                this.Disposables.Add(XamarinHelpers.bindUi(new TPH.PastDueLabelUpdater(vm.ASVMo.Value, vm.Test.ToTestRecord, dueL), vm.ASVMo.Value.DVMOpt.Value.DueText));
+            }
             this.Disposables.Add(XamarinHelpers.bindUi(new TPH.PrevButtonVisibilitySetter(prevB), vm.PrevVis));
             this.Disposables.Add(XamarinHelpers.bindUi(new TPH.NextButtonVisibilitySetter(nextB), vm.NextVis));
             this.Disposables.Add(XamarinHelpers.bindUi(new TPH.QuestionBarVisibilitySetter(qBarG), vm.OnSummaryPage));
             XamarinHelpers.AddChildren(this, SeqModule.ToList(new TPH.TestLayoutSequence(vm, assignmentInfoBar, qBarG, itemV, 0, null)));
-            this.Disposables.Add(XamarinHelpers.bindUi(new TPH.TestItemUpdater(this, vm, displayAlert, null, titleCV, itemV), vm.CurrentItem));
+            this.Disposables.Add(XamarinHelpers.bindUi(new TPH.TestItemUpdater(this, vm, displayAlert, hasDue ? assignmentInfoBar : null, titleCV, itemV), vm.CurrentItem));
         }
     }
 }
