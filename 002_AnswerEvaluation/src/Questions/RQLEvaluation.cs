@@ -77,13 +77,26 @@ namespace Questions
 
         private int FullMarks => Seq.countWhere(CompletionChecks.FullMarkScorePredicate.Instance, scores);
 
+        /// <summary>
+        /// Whether variant i has been answered; from scores alone, every variant has.
+        /// </summary>
+        internal virtual bool IsAnswered(int i) => true;
+
+        /// <summary>
+        /// The full marks in a row at the end of the answered variants: a variant drawn and not
+        /// answered yet neither counts nor breaks the streak.
+        /// </summary>
         private int CurrentStreak
         {
             get
             {
                 int n = 0;
-                for (int i = scores.Length - 1; i >= 0 && CompletionChecks.FullMarkScoreCheck.Instance.Invoke(scores[i]); i--)
+                for (int i = scores.Length - 1; i >= 0; i--)
+                {
+                    if (!IsAnswered(i)) continue;
+                    if (!CompletionChecks.FullMarkScoreCheck.Instance.Invoke(scores[i])) break;
                     n++;
+                }
                 return n;
             }
         }
@@ -178,6 +191,8 @@ namespace Questions
         public ImmutableArray<QuestionStatus> Statuses => statuses;
 
         public override string ProgressText => rql == null ? "" : base.ProgressText;
+
+        internal override bool IsAnswered(int i) => statuses[i] != QuestionStatus.NotStarted;
 
         /// <summary>
         /// What the learner can still do: meet the condition, then correct answers.
