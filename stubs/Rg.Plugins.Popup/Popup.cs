@@ -31,10 +31,22 @@ namespace Rg.Plugins.Popup.Services
     }
 
     /// Shows a popup by putting it on top of the stack, under the application so that its
-    /// resources reach it; the popup appears, and disappears when popped.
+    /// resources reach it; the popup appears, and disappears when popped. As the library's
+    /// platform part does, the popup and every view in it (as they come and go) are put on the
+    /// screen, and the popup is laid out over the screen, as the host does for the main page.
     internal sealed class PopupStackNavigation : IPopupNavigation
     {
         private readonly List<PopupPage> stack = new List<PopupPage>();
+
+        private static void PutOnScreen(object sender, ElementEventArgs e)
+        {
+            if (e.Element is VisualElement v) v.IsPlatformEnabled = true;
+        }
+
+        private static void TakeOffScreen(object sender, ElementEventArgs e)
+        {
+            if (e.Element is VisualElement v) v.IsPlatformEnabled = false;
+        }
 
         public IReadOnlyList<PopupPage> PopupStack { get { lock (stack) return stack.ToArray(); } }
 
@@ -48,6 +60,11 @@ namespace Rg.Plugins.Popup.Services
             }
             if (page.Parent == null) page.Parent = Application.Current;
             page.IsPlatformEnabled = true;
+            foreach (var e in page.Descendants()) PutOnScreen(page, new ElementEventArgs(e));
+            page.DescendantAdded += PutOnScreen;
+            page.DescendantRemoved += TakeOffScreen;
+            var screen = Device.Info.ScaledScreenSize;
+            page.Layout(new Rectangle(0, 0, screen.Width, screen.Height));
             page.SendAppearing();
             return Task.CompletedTask;
         }
@@ -63,6 +80,8 @@ namespace Rg.Plugins.Popup.Services
                 stack.RemoveAt(stack.Count - 1);
             }
             page.SendDisappearing();
+            page.DescendantAdded -= PutOnScreen;
+            page.DescendantRemoved -= TakeOffScreen;
             page.IsPlatformEnabled = false;
             if (page.Parent == Application.Current) page.Parent = null;
             return Task.CompletedTask;
