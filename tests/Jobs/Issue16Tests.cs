@@ -1,0 +1,118 @@
+using System;
+using System.Linq;
+using System.Threading;
+using Microsoft.FSharp.Core;
+using Xamarin.Forms;
+using Xunit;
+using FSUtils;
+using Questions;
+using Rg.Plugins.Popup.Services;
+using Tests.LocalDb;
+using Tests.Views;
+using global::ViewModel.RandomQuestion;
+using static Model.ApiMessage;
+using static Tests.Server.Servers;
+using static Tests.Views.Window;
+using R = Model.Navigation.NavPageRecord;
+
+namespace Tests.Jobs
+{
+    /// <summary>
+    /// The test creator, question sets from search and assigned tests, as Ada (an admin) uses them
+    /// through the app's pages.
+    /// </summary>
+    [Collection("Views")]
+    public class Issue16Tests
+    {
+        readonly School school;
+
+        public Issue16Tests(School school) { this.school = school; }
+
+        static T[] All<T>(Element root) where T : Element => FormsHost.Host.Invoke(() => Tree(root).OfType<T>().Where(Shown).ToArray());
+
+        static bool Shown(Element e)
+        {
+            for (var x = e; x != null; x = x.Parent) if (x is VisualElement v && !v.IsVisible) return false;
+            return true;
+        }
+
+        static void Click(Button b) => FormsHost.Host.Invoke(() => ((IButtonController)b).SendClicked());
+
+        static T Until<T>(Func<T> f, Func<T, bool> done)
+        {
+            var until = DateTime.UtcNow.AddSeconds(10);
+            var x = f();
+            while (!done(x) && DateTime.UtcNow < until) { Thread.Sleep(20); x = f(); }
+            Assert.True(done(x));
+            return x;
+        }
+
+        /// <summary>
+        /// The question bank opens as a popup; its results show (the popup is laid out when shown),
+        /// three are picked with Add, and Done puts them in the set.
+        /// </summary>
+        [Fact]
+        public void QuestionsPickedInTheQuestionBankAreAddedOnDone()
+        {
+            using var w = new Window(school.Ada.Comm);
+            w.GoTo(R.NewTestCreator(null));
+            Click(All<Button>(w.Page).Single(b => b.Text == "Question Bank"));
+            var popup = Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault(), p => p != null);
+            var search = All<Entry>(popup).Single(e => e.Placeholder == "Search questions");
+            FormsHost.Host.Invoke(() => { search.Text = "a"; search.SendCompleted(); });
+            var adds = Until(() => All<global::Views.BasicViewsAndStyling.RoundButton.Add>(popup), a => a.Length >= 3);
+            foreach (var add in adds.Take(3)) Click(add);
+            Click(All<Button>(popup).Single(b => b.Text == "Done"));
+            var texts = w.TextsShownWithin(5000, "3. A third as a decimal");
+            Assert.Contains("1. Differentiate a square", texts);
+            Assert.Empty(PopupNavigation.Instance.PopupStack);
+        }
+
+        /// <summary>A question set found in search is opened, for staff, in the test creator by its Edit / Assign button.</summary>
+        [Fact]
+        public void AQuestionSetFromSearchOpensInTheTestCreator()
+        {
+            using var w = new Window(school.Ada.Comm);
+            w.GoTo(R.NewSearch(null));
+            var search = All<Entry>(w.Page).Single(e => e.Placeholder == "Search");
+            FormsHost.Host.Invoke(() => { search.Text = "quick"; search.SendCompleted(); });
+            var card = Until(() => All<global::Views.BasicViewsAndStyling.Card.Standard>(w.Page).Where(c => Tree(c).OfType<Label>().Any(l => l.Text == "Quick test")).ToArray(), c => c.Length == 1).Single();
+            Assert.DoesNotContain(All<Button>(w.Page), b => b.Text == "Edit / Assign");
+            FormsHost.Host.Invoke(() => card.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(card));
+            Click(All<Button>(w.Page).Single(b => b.Text == "Edit / Assign"));
+            Until(() => global::ViewModel.Navigation.currentNavPage.Value.ToNavPageRecord, r => r.Equals(R.NewTestCreator(FSharpOption<Guid>.Some(School.QuickTest))));
+        }
+
+        /// <summary>An assigned test with a due date shows it above its questions.</summary>
+        [Fact]
+        public void AnAssignedTestShowsItsDueDate()
+        {
+            var due = new AssignmentDueSettings(Instant.Now + TimeSpan.FromDays(2.1), false);
+            var cls = ((Response.Classes)Run(school.Ada.Comm.PostToServer.Invoke(Message.GetMyClasses))).Item.Single();
+            Assert.True(Run(school.Ada.Comm.PostToServer.Invoke(Message.NewAssignQuestionSet(cls.Id, School.QuickTest, AssignmentSettings.NewAssignment(FSharpOption<AssignmentDueSettings>.Some(due))))).IsOk);
+            var id = ((Response.TestAssignments)Run(school.Ada.Comm.PostToServer.Invoke(Message.NewGetTestAssignmentsAtInstitution(cls.InstitutionId)))).Item
+                .Single(a => a.AssignmentSettings.DueOpt != null).Id;
+            using var w = new Window(school.Ada.Comm);
+            w.GoTo(R.NewAssignedTest(id));
+            Click(Until(() => All<Button>(w.Page).Where(b => b.Text == "Start").ToArray(), b => b.Length == 1).Single());
+            Until(() => w.Texts, t => t.Contains("Due: " + due.Due.LocalTimeString(null) + " (in 2 days)"));
+        }
+    }
+
+    /// <summary>A random list's streak as its label reports it.</summary>
+    [Collection("General realm")]
+    public class Issue16StreakTests
+    {
+        public Issue16StreakTests(GeneralRealm realm) { }
+
+        /// <summary>A first right answer starts the streak, though a new variant is drawn and waits unanswered.</summary>
+        [Fact]
+        public void AFirstRightAnswerCountsInTheStreak()
+        {
+            var vm = new RandomQuestionVM(Tests.ViewModels.Build.SumList(7601, 2, CompletionCondition.NewStreak(2)), null, true, null, FuncConvert.FromAction(() => { }));
+            vm.QuestionVMs[0].QVM.QPVMs[0].QPInteractionVM.Value.Submit.Invoke(QPAns.NewInt(3)); // 1+2 or 2+1
+            Assert.Equal(2, vm.QuestionVMs.Count);
+            Assert.Equal("Current streak: 1 of 2.", vm.RqlEval.Value.ProgressText);
+        }
+    }
+}
