@@ -22,9 +22,9 @@ namespace Tests.LocalDb
         public void ContentIsFoundByCodeAndTheLibraryCourseListsIt()
         {
             var folder = (EduTypes.Content.F)global::ContentByCode.tryGetLocalContent(CBC.NewF(library)).Value;
-            Assert.Equal(9, folder.Item.Contents.Length);
+            Assert.Equal(30, folder.Item.Contents.Length);
             var listed = global::ContentByCode.tryGetLocalFolderContents(library);
-            Assert.Equal(9, Microsoft.FSharp.Control.FSharpAsync.RunSynchronously(listed, null, null).Value.Length);
+            Assert.Equal(30, Microsoft.FSharp.Control.FSharpAsync.RunSynchronously(listed, null, null).Value.Length);
             foreach (var cbc in new[] { CBC.NewT(quickTest), CBC.NewD(1), CBC.NewG(1), CBC.NewQ(5), CBC.NewRQL(1) })
                 Assert.True(global::ContentByCode.tryGetLocalContent(cbc).IsValueSome, cbc.ToString());
             Assert.True(global::ContentByCode.tryGetLocalContent(CBC.NewQ(99)).IsValueNone);
@@ -59,7 +59,7 @@ namespace Tests.LocalDb
         [Fact]
         public void SearchFindsEachKindInTheCoursesGiven()
         {
-            Assert.Equal(new[] { 5 }, ContentSearch.QuestionSearch(new[] { "MATRIX" }, inLibrary).Select(q => q.Code));
+            Assert.Equal(new[] { 5, 8, 17, 18 }, ContentSearch.QuestionSearch(new[] { "MATRIX" }, inLibrary).Select(q => q.Code));
             // Questions inside the test are found once; every term must match.
             Assert.Equal(new[] { 1 }, ContentSearch.QuestionSearch(new[] { "differentiate", "x^2" }, inLibrary).Select(q => q.Code));
             Assert.Equal(new[] { 1 }, ContentSearch.RQLSearch(new[] { "sum" }, inLibrary).Select(r => r.Code));
