@@ -51,7 +51,7 @@ namespace Tests.Jobs
                 vm.SearchString = "";
                 Assert.Equal(("", "Search or filter to see results."), shown());
                 pick(Filter.Graphs);
-                Assert.Equal("The graph of y = x^2", shown("The graph of y = x^2").Item1);
+                Assert.Equal("The graph of y = x^2 | Sliders, a formula and a dice", shown("The graph of y = x^2", "Sliders, a formula and a dice").Item1);
                 pick(Filter.All);
                 vm.SearchString = "x^2";
                 Assert.Equal("The graph of y = x^2 | Quick test", shown("The graph of y = x^2", "Quick test").Item1);
@@ -83,14 +83,15 @@ namespace Tests.Jobs
             var folder = new global::ViewModel.FolderVM.FolderState(library, FSharpList<Guid>.Empty);
             var results = folder.SearchResultsVM;
             folder.getSearchResults();
-            var listed = Eventually.Wait(() => results.SearchResults.Value, r => r.Length == 9);
-            Assert.Equal(new[] { "Getting started", "Quick test", "The graph of y = x^2", "Differentiate a square", "A third as a decimal",
-                "Times table", "Solve a linear equation", "Add two matrices", "Sums" }, listed.Select(r => r.Title));
+            var listed = Eventually.Wait(() => results.SearchResults.Value, r => r.Length == 30);
+            Assert.Equal(new[] { "Getting started", "Quick test", "The graph of y = x^2", "Sliders, a formula and a dice", "Differentiate a square", "A third as a decimal",
+                "Times table", "Solve a linear equation", "Add two matrices" }, listed.Take(9).Select(r => r.Title));
+            Assert.Equal(new[] { "Sums", "Data" }, listed.Skip(28).Select(r => r.Title));
             Assert.Null(Eventually.Wait(() => results.SearchResultText.Value, t => t == null));
 
             var page = new SearchResultsPageVM(listed, results.DisplayedFrom);
             Nav.goToInitialPage(NavPageRecord.Home);
-            foreach (var (i, record) in new[] { (0, NavPageRecord.NewDocument(1)), (2, NavPageRecord.NewGraphPanel(1)), (7, NavPageRecord.NewQ(5)), (8, NavPageRecord.NewRQL(1)) })
+            foreach (var (i, record) in new[] { (0, NavPageRecord.NewDocument(1)), (2, NavPageRecord.NewGraphPanel(1)), (8, NavPageRecord.NewQ(5)), (28, NavPageRecord.NewRQL(1)) })
             {
                 page.SelectedIndex.Value = FSharpOption<int>.Some(i);
                 Assert.Equal(new[] { i }, page.IndexedSearchResultVMs.Where(t => t.Item2.Selected.Value).Select(t => t.Item1));
