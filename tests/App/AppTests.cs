@@ -23,7 +23,8 @@ namespace Tests.App
     /// <summary>
     /// Views.App as the platform starts it, under the host stand-in: created on the main thread
     /// with the sign-in stand-in, run, against the replacement backend, with a new device's local
-    /// database in a temporary folder. Disposing signs out and puts the previous database back.
+    /// database in a temporary folder; the backend's state and the sign-in account may be given.
+    /// Disposing signs out and puts the previous database back.
     /// </summary>
     sealed class RunningApp : IDisposable
     {
@@ -32,7 +33,7 @@ namespace Tests.App
         readonly Backend backend;
         public readonly global::Views.App App;
 
-        public RunningApp()
+        public RunningApp(ServerState state = null, string email = "cy@app.test", string first = "Cy", string last = "Appleby")
         {
             FormsHost.Host.Init();
             GeneralConfig.Config = new RealmConfiguration(Path.Combine(dir, "General.realm"))
@@ -40,8 +41,8 @@ namespace Tests.App
                 SchemaVersion = previous.SchemaVersion,
                 ObjectClasses = previous.ObjectClasses
             };
-            backend = Servers.Start(new ServerState());
-            var signIn = new LocalAuthenticationService("cy@app.test", "Cy", "Appleby", Servers.Secret);
+            backend = Servers.Start(state ?? new ServerState());
+            var signIn = new LocalAuthenticationService(email, first, last, Servers.Secret);
             App = FormsHost.Host.Invoke(() => new global::Views.App(signIn, true, null));
             FormsHost.Host.Run(App);
         }

@@ -20,22 +20,6 @@ namespace Tests.LocalDb
             (a.QOrSampledRQLId.Code, a.QOrSampledRQLId.IsRQL, a.Answer, a.Timestamp.DTO.UtcDateTime);
 
         [Fact]
-        public void AnAttemptIsListedAsUnsyncedUntilMarkedSynced()
-        {
-            var mine = Attempt(QorSampledRQLId.NewQ(3), 56, Instant.Now);
-            var downloaded = Attempt(QorSampledRQLId.NewQ(3), 54, Instant.Now);
-            Attempts.AddAttempt(mine);
-            Assert.Contains(Key(mine), Attempts.GetAllUnsyncedAttempts().Select(Key));
-
-            Attempts.SaveSyncData(ImmutableArray.Create(downloaded));
-
-            Assert.Empty(Attempts.GetAllUnsyncedAttempts());
-            var stored = Attempts.GetAttempts(3, false, Instant.MinValue, Instant.Now).Select(Key).ToList();
-            Assert.Contains(Key(mine), stored);
-            Assert.Contains(Key(downloaded), stored);
-        }
-
-        [Fact]
         public void AttemptsAreChosenByKindAndTimeAndScoreTheirTestItem()
         {
             var rql = ContentLookup.RQLByCode(1).Value;

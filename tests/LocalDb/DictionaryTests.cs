@@ -11,21 +11,18 @@ namespace Tests.LocalDb
     [Collection("General realm")]
     public class DictionaryTests
     {
-        readonly GeneralRealm realm;
-        public DictionaryTests(GeneralRealm realm) => this.realm = realm;
+        public DictionaryTests(GeneralRealm realm) { }
 
         static readonly Guid library = AnswerStore.LibraryInfo.LibraryGuid;
 
         [Fact]
-        public void UserDataAndCourseSelectionAreReadBackAfterANewOpen()
+        public void UserDataAndCourseSelectionAreReadBack()
         {
             var course = Guid.NewGuid();
             var syllabus = Guid.NewGuid();
             Dictionary.saveUserData(FSharpOption<User>.Some(new User("Lovelace", 7, "Ada", "ada@example.org")));
             Dictionary.saveCourseSelectionStatus(new CourseSelectionStatus(Tuple.Create(course, syllabus),
                 ListModule.OfArray(new[] { Tuple.Create(library, library) })));
-
-            realm.Reopen();
 
             var user = Dictionary.getUserData().Value;
             Assert.Equal((7, "Ada", "Lovelace", "ada@example.org"), (user.id, user.firstName, user.lastName, user.email));

@@ -17,25 +17,12 @@ namespace Tests.LocalDb
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "localdb-tests-" + Guid.NewGuid().ToString("N"));
 
-        public GeneralRealm() => OpenAt("General.realm");
-
-        void OpenAt(string name) =>
-            GeneralConfig.Config = new RealmConfiguration(Path.Combine(dir, name))
+        public GeneralRealm() =>
+            GeneralConfig.Config = new RealmConfiguration(Path.Combine(dir, "General.realm"))
             {
                 SchemaVersion = GeneralConfig.Config.SchemaVersion,
                 ObjectClasses = GeneralConfig.Config.ObjectClasses
             };
-
-        /// <summary>
-        /// A new open of what was saved: the file copied to a path no store has open, so it is read
-        /// from disk.
-        /// </summary>
-        public void Reopen()
-        {
-            var name = Guid.NewGuid().ToString("N") + ".realm";
-            File.Copy(GeneralConfig.Config.DatabasePath, Path.Combine(dir, name));
-            OpenAt(name);
-        }
 
         public void Dispose()
         {

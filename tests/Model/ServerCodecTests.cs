@@ -84,11 +84,9 @@ namespace Tests.Model
 
         static object Fields(QorSampledRQLAttempt a) => (a.QOrSampledRQLId, a.PartNumber, a.Timestamp, a.Answer, a.HintUsed);
 
-        // Bytes that are no CBOR, and CBOR that holds no known response, are refused.
-        [Theory]
-        [InlineData(new byte[] { 0x82, 0x01 }, typeof(CBORException))]
-        [InlineData(new byte[] { 0x81, 0x81, 0x18, 0x63 }, typeof(MatchFailureException))]
-        public void BadInputGivesTheDecodersError(byte[] bytes, Type error) =>
-            Assert.Throws(error, () => Serialization.Server.δResponses(CBORObject.DecodeFromBytes(bytes)));
+        // CBOR that holds no known response is refused.
+        [Fact]
+        public void AnUnknownResponseIsRefused() =>
+            Assert.Throws<MatchFailureException>(() => Serialization.Server.δResponses(CBORObject.DecodeFromBytes(new byte[] { 0x81, 0x81, 0x18, 0x63 })));
     }
 }

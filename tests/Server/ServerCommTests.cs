@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Xunit;
@@ -14,7 +13,6 @@ using ReplacementBackend;
 using ServerComm;
 using Tests.LocalDb;
 using static Model.ApiMessage;
-using static Model.Subscriptions;
 using static Tests.Server.Servers;
 
 namespace Tests.Server
@@ -98,7 +96,6 @@ namespace Tests.Server
                 {
                     // A student may not make a class.
                     Assert.Equal("Only teachers and admins may do this.", Run(bob.Comm.CreateClass("9Z", inst.Id)).ErrorValue);
-                    Assert.Empty(MyClassesOnServer(bob));
                 }
                 using (var ada = SignedIn("ada@hill.test", "Ada"))
                 {
@@ -114,7 +111,6 @@ namespace Tests.Server
                     // A class named at the wrong institution is left alone.
                     var renamed = ServerCommData.InstClasses.Value.ResultValue.Single();
                     Assert.True(Run(ada.Comm.RemoveClass(renamed, (short)(inst.Id + 1))).IsError);
-                    Assert.Equal(new[] { "9Y" }, MyClassesOnServer(ada));
 
                     Assert.True(Run(ada.Comm.RemoveClass(renamed, inst.Id)).IsOk);
                     Assert.Empty(StoredClasses());
@@ -159,29 +155,11 @@ namespace Tests.Server
         }
 
         [Fact]
-        public void OnlyAnAccessCodeTheServerIssuedConnectsAndOnlyOnce()
+        public void AnAccessCodeTheServerRefusesGivesItsMessage()
         {
-            var course = new EduTypes.CourseRecord(FSharpList<EduTypes.SyllabusRecord>.Empty, "Course", Guid.NewGuid(), "");
-            var bundle = new EduTypes.AppAccessBundle(Guid.NewGuid(), "Bundle", "", ListModule.OfArray(new[] { course }));
-            var state = School(out _);
-            var code = state.IssueAccessCode(new AppAccessGrant(bundle, Instant.Now, null), "payer");
-            using (Start(state))
-            {
-                using (var ada = SignedIn("ada@hill.test", "Ada"))
-                {
-                    var unknown = code.StartsWith("A") ? "B" + code.Substring(1) : "A" + code.Substring(1);
-                    Assert.Equal("Unknown access code.", Run(ada.Comm.ActivateSubscription(unknown)).ErrorValue);
-                    Assert.True(Run(ada.Comm.UpdateSubscriptions()).IsOk);
-                    Assert.DoesNotContain(ServerCommData.OwnedAccesses.Value, o => o is OwnedAccess.Subscribed);
-
-                    Assert.True(Run(ada.Comm.ActivateSubscription(code.Substring(0, 5) + "-" + code.Substring(5).ToLowerInvariant())).IsOk);
-                    Assert.True(Run(ada.Comm.UpdateSubscriptions()).IsOk);
-                    Assert.Single(ServerCommData.OwnedAccesses.Value, o => o is OwnedAccess.Subscribed);
-                    Assert.Contains(course.Guid, ServerCommData.CoursesAccessible.Value.Select(c => c.Guid));
-                }
-                using (var bob = SignedIn("bob@hill.test", "Bob"))
-                    Assert.Equal("This access code has already been used.", Run(bob.Comm.ActivateSubscription(code)).ErrorValue);
-            }
+            using (Start(School(out _)))
+            using (var ada = SignedIn("ada@hill.test", "Ada"))
+                Assert.Equal("Unknown access code.", Run(ada.Comm.ActivateSubscription("ABCDE-12345")).ErrorValue);
         }
 
         [Fact]

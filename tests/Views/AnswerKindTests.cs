@@ -13,7 +13,6 @@ using EduTypes;
 using Formulas;
 using GraphTypes;
 using Questions;
-using global::ViewModel.Question;
 using global::Views.BasicViewsAndStyling;
 using global::Views.FormulaInput;
 using static Tests.Views.Window;
@@ -30,7 +29,9 @@ namespace Tests.Views
     [Collection("Views")]
     public class AnswerKindTests
     {
-        public AnswerKindTests(School school) { }
+        readonly Window window;
+
+        public AnswerKindTests(School school) { window = school.Window; }
 
         static Formula F(string tex) => TeX.Parse.parseFormula(TeX.ParsingContext.Default, tex).ResultValue;
         static FSharpList<T> L<T>(params T[] xs) => ListModule.OfArray(xs);
@@ -75,14 +76,14 @@ namespace Tests.Views
             ["Inequalities"] = () => Question2.NewIntervals(L(new Interval(Bound.Infinite, Bound.NewOpenBounded(F("1"))), new Interval(Bound.NewClosed(F("2")), Bound.Infinite)),
                 true, Intervals.RangeInputType.NewInequality('x')),
             ["Ratio"] = () => Question2.NewRatio(F("1"), F("2")),
+            // A vector: its bold i and j keys type unit vectors, not the imaginary unit or plain letters.
+            ["Vector"] = () => Question2.NewѪFaEqualPlusCond(F(@"2\mathbf{i}+3\mathbf{j}"), FormulaProperty.True, null, NamedVarCond.Default, Subs.Empty),
         };
 
         static int code = 7700;
 
-        static QuestionVM Open(int code, Question2 qp) =>
-            new QuestionVM(QuestionVMDU.NewInteraction(new QuestionInteractionVM(QorSampledRQL.FromQuestion(new Question(code, new QuestionData("Q" + code,
-                ImmutableArray.Create(new QPart("Answer.", qp, null, null, null)), ImmutableArray<Tag>.Empty, default, null, null, ImmutableArray<Link>.Empty))),
-                true, null, FuncConvert.FromAction(() => { }))), FSharpOption<int>.Some(0), null);
+        static Question Open(int code, Question2 qp, string hint = null) => new Question(code, new QuestionData("Q" + code,
+            ImmutableArray.Create(new QPart("Answer.", qp, hint == null ? null : FSharpOption<string>.Some(hint), null, null)), ImmutableArray<Tag>.Empty, default, null, null, ImmutableArray<Link>.Empty));
 
         static List<T> Shown<T>(Element root) where T : Element =>
             Tree(root).OfType<T>().Where(e => !(e is VisualElement v) || v.IsVisible).ToList();
@@ -92,15 +93,28 @@ namespace Tests.Views
         static void Click(Button b) => ((IButtonController)b).SendClicked();
 
         /// <summary>
-        /// Runs the steps (split by ';') on the question's view, Submit last, and gives the verdict
+        /// Opens the question's page in the app and runs the steps (split by ';') on the question's
+        /// view, Submit last, and gives the verdict
         /// shown, or the message when the input was refused. "f1 2 x": touch formula box 1, press
         /// keys 2 and x; "e0 1.5": type in entry 0; "t2": tap check box or radio button 2; "p0 [":
         /// pick "[" in picker 0; "+": the add-row button; "o 1 0": tick items 1 and 0 of an
         /// ordering (untick the rest) and move them up, in that order, with the swap buttons.
         /// </summary>
-        static string Answer(QuestionVM vm, string steps) => FormsHost.Host.Invoke(() =>
+        string Answer(Question q, string steps)
         {
-            var view = new global::Views.Question.QuestionV(vm);
+            var view = Show(q);
+            return FormsHost.Host.Invoke(() => Steps(view, steps));
+        }
+
+        /// <summary>The question's view on its page, as the app shows it.</summary>
+        global::Views.Question.QuestionV Show(Question q)
+        {
+            window.Show(global::Model.Navigation.NavPage.NewQ(q, true));
+            return FormsHost.Host.Invoke(() => Tree(window.Shown).OfType<global::Views.Question.QuestionV>().Single());
+        }
+
+        static string Steps(global::Views.Question.QuestionV view, string steps)
+        {
             foreach (var step in steps.Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
             {
                 var w = step.Split(' ');
@@ -131,9 +145,8 @@ namespace Tests.Views
             Click(Shown<Button>(view).Single(b => b.Text == "Submit"));
             var verdict = Shown<Labels.StandardSizedBold>(view).SingleOrDefault()?.Text;
             var message = Shown<global::Views.XamarinHelpers.MsgLabel>(view).SingleOrDefault()?.Text;
-            ((IDisposable)view).Dispose();
             return message ?? verdict?.Substring(verdict.IndexOf(' ') + 1);
-        });
+        }
 
         /// <summary>
         /// A right answer is marked right; a wrong one wrong, and when the question is opened again
@@ -163,11 +176,45 @@ namespace Tests.Views
         [InlineData("Intervals", "p0 [; f0 1; f1 3; p1 )", "p0 [; f0 1; f1 3; p1 ]")]
         [InlineData("Inequalities", "p1 <; f1 1; f2 2; p2 ≤", "p1 ≤; f1 1; f2 2; p2 ≤")]
         [InlineData("Ratio", "f0 1; f1 2", "f0 1; f1 3")]
+        [InlineData("Vector", "f0 2 i + 3 j", "f0 3 i + 2 j")]
         public void EachKindIsAnsweredThroughItsOwnInput(string kind, string right, string wrong)
         {
             Assert.Equal("Right answer.", Answer(Open(++code, Kinds[kind]()), right));
             Assert.Equal("Wrong answer.", Answer(Open(++code, Kinds[kind]()), wrong));
             Assert.Equal("Wrong answer.", Answer(Open(code, Kinds[kind]()), ""));
+        }
+    
+        /// <summary>
+        /// An input that can't be read (empty, or not an integer where one is asked for) is refused
+        /// with a message and not evaluated; a wrong answer leaves the part open, a right one closes it.
+        /// </summary>
+        [Fact]
+        public void AnInputThatCannotBeReadIsRefusedAndAPartAnsweredRightIsClosed()
+        {
+            var q = Open(++code, Question2.NewѪInt(42, NamedVarCond.Default, Subs.Empty));
+            Assert.Equal("Your answer is empty. Please correct and try again.", Answer(q, ""));
+            Assert.Equal("Your answer has invalid syntax. Please correct and try again.", Answer(q, "f0 4 · 5"));
+            Assert.Equal("Wrong answer.", Answer(q, "f0 AC 4 1"));
+            Assert.Equal("Right answer after correction.", Answer(q, "f0 AC 4 2"));
+            var closed = Show(q);
+            Assert.DoesNotContain(FormsHost.Host.Invoke(() => Shown<Button>(closed)), b => b.Text == "Submit");
+        }
+
+        /// <summary>The hint button shows the hint, then gives the solution, which ends the part.</summary>
+        [Fact]
+        public void TheHintButtonShowsTheHintThenGivesTheSolution()
+        {
+            var view = Show(Open(++code, Question2.NewѪInt(42, NamedVarCond.Default, Subs.Empty), "Six sevens."));
+            FormsHost.Host.Invoke(() =>
+            {
+                var texs = Shown<SKCanvasView>(view).Count;
+                Click(Shown<Button>(view).Single(b => b.Text == "Hint"));
+                Assert.Equal(texs + 1, Shown<SKCanvasView>(view).Count);
+                Click(Shown<Button>(view).Single(b => b.Text == "Solution"));
+                Assert.DoesNotContain(Shown<Button>(view), b => b.Text == "Submit" || b.Text == "Solution" || b.Text == "Hint");
+                Assert.Single(Shown<global::Views.Question.SolView>(view));
+                Assert.EndsWith("Gave up", Shown<Labels.StandardSizedBold>(view).Single().Text);
+            });
         }
     }
 }

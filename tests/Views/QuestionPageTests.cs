@@ -44,32 +44,30 @@ namespace Tests.Views
         [Fact]
         public void AnAnswerTypedOnTheKeypadIsEvaluatedOnSubmit()
         {
-            using (var window = new Window(school.Ada.Comm))
-            {
-                window.GoTo(R.NewQ(1));
-                var formula = Find<FormulaInputV>(window);
-                Assert.Empty(FormsHost.Host.Invoke(() => Tree(window.Page).OfType<CalcButton>().ToList()));
-                FormsHost.Host.Invoke(() => ((ISKCanvasViewController)formula.canvasView).OnTouch(new SKTouchEventArgs(1, SKTouchAction.Pressed, new SKPoint(1, 1), true)));
-                var submit = Find<Button>(window, b => b.Text == "Submit");
+            var window = school.Window;
+            window.GoTo(R.NewQ(1));
+            var formula = Find<FormulaInputV>(window);
+            Assert.Empty(FormsHost.Host.Invoke(() => Tree(window.Page).OfType<CalcButton>().ToList()));
+            FormsHost.Host.Invoke(() => ((ISKCanvasViewController)formula.canvasView).OnTouch(new SKTouchEventArgs(1, SKTouchAction.Pressed, new SKPoint(1, 1), true)));
+            var submit = Find<Button>(window, b => b.Text == "Submit");
 
-                // An unfinished formula is not an answer: it is refused with a message, unevaluated.
-                Keys(window, "2", "+");
-                Click(submit);
-                var refused = Shown(window);
-                Assert.Null(refused.Verdict);
-                Assert.False(string.IsNullOrEmpty(refused.Message));
+            // An unfinished formula is not an answer: it is refused with a message, unevaluated.
+            Keys(window, "2", "+");
+            Click(submit);
+            var refused = Shown(window);
+            Assert.Null(refused.Verdict);
+            Assert.False(string.IsNullOrEmpty(refused.Message));
 
-                Keys(window, "AC", "2");
-                Click(submit);
-                Assert.Equal("Wrong answer.", Shown(window).Verdict);
+            Keys(window, "AC", "2");
+            Click(submit);
+            Assert.Equal("Wrong answer.", Shown(window).Verdict);
 
-                Keys(window, "x");
-                Assert.Equal("2x", FormsHost.Host.Invoke(() => formula.TeXString));
-                Click(submit);
-                Assert.Equal(("Right answer after correction.", (string)null), Shown(window));
-                window.Settle(0);
-                Assert.Empty(window.NewErrors);
-            }
+            Keys(window, "x");
+            Assert.Equal("2x", FormsHost.Host.Invoke(() => formula.TeXString));
+            Click(submit);
+            Assert.Equal(("Right answer after correction.", (string)null), Shown(window));
+            window.Settle(0);
+            Assert.Empty(window.NewErrors);
         }
     }
 }

@@ -5,13 +5,11 @@ using System.Threading;
 using Microsoft.FSharp.Core;
 using Xamarin.Forms;
 using Xunit;
-using FSUtils;
+using Gjallarhorn;
 using Model.Navigation;
 using Model.UsersAndInstitutions;
-using QuestionViews;
 using ReplacementBackend;
-using Views.MainWindow;
-using Tests.Server;
+using Tests.App;
 using static Model.ApiMessage;
 using static Tests.Server.Servers;
 using Nav = global::ViewModel.Navigation;
@@ -26,104 +24,84 @@ namespace Tests.Views
     public class ViewsCollection : ICollectionFixture<School> { }
 
     /// <summary>
-    /// A school on the replacement backend (Ada its admin, Bob a student, Ada's class 9Z with the
-    /// shipped quick test assigned to it), Ada signed in on this device.
+    /// The app as the start runs it, against a school on the replacement backend (Ada its admin,
+    /// Bob a student, Ada's class 9Z with the shipped quick test assigned to it), Ada signed in.
     /// </summary>
     public sealed class School : IDisposable
     {
         public static readonly Guid QuickTest = new Guid("3f1c2d4e-5a6b-4c7d-8e9f-0a1b2c3d4e5f");
-        readonly Backend backend;
-        internal readonly Tests.Server.Device Ada;
+        readonly RunningApp app;
+        internal readonly Window Window;
         public readonly int BobId, AssignmentId;
 
         public School()
         {
-            FormsHost.Host.Init();
-            // The views' helpers keep the context of the thread that first uses them as the UI
-            // context: as in the app, that is the main thread.
-            FormsHost.Host.Invoke(() => global::Views.XamarinHelpers.uiCtx);
             var state = new ServerState();
             var inst = state.AddInstitution("Hill School");
             state.AddMember(inst.Id, "ada@hill.test", Role.Admin, "Ada", "Hill");
             BobId = state.AddMember(inst.Id, "bob@hill.test", Role.Student, "Bob", "Hill").Id;
-            backend = Start(state);
-            Ada = new Tests.Server.Device("ada@hill.test", "Ada", "Hill");
-            Assert.True(Run(Ada.Comm.Login(AuthenticationProvider.Local)).IsOk);
-            Assert.True(Run(Ada.Comm.GetMyInstitutionsAndUserData()).IsOk);
-            Assert.True(Run(Ada.Comm.CreateClass("9Z", inst.Id)).IsOk);
-            var cls = ((Response.Classes)Run(Ada.Comm.PostToServer.Invoke(Message.GetMyClasses))).Item.Single();
+            app = new RunningApp(state, "ada@hill.test", "Ada", "Hill");
+            var sc = app.App.sc;
+            Assert.True(Run(sc.Login(AuthenticationProvider.Local)).IsOk);
+            app.WaitFor<global::Views.Home.HomeView>();
+            Assert.True(Run(sc.GetMyInstitutionsAndUserData()).IsOk);
+            Assert.True(Run(sc.CreateClass("9Z", inst.Id)).IsOk);
+            var cls = ((Response.Classes)Run(sc.PostToServer.Invoke(Message.GetMyClasses))).Item.Single();
             var settings = Questions.AssignmentSettings.NewAssignment(null);
-            Assert.True(Run(Ada.Comm.PostToServer.Invoke(Message.NewAssignQuestionSet(cls.Id, QuickTest, settings))).IsOk);
-            AssignmentId = 1;
+            Assert.True(Run(sc.PostToServer.Invoke(Message.NewAssignQuestionSet(cls.Id, QuickTest, settings))).IsOk);
+            AssignmentId = ((Response.TestAssignments)Run(sc.PostToServer.Invoke(Message.NewGetTestAssignmentsAtInstitution(inst.Id)))).Item.Single().Id;
+            Window = new Window(app.App);
         }
 
-        public void Dispose()
-        {
-            Ada.Dispose();
-            backend.Dispose();
-        }
+        public void Dispose() => app.Dispose();
     }
 
-    /// <summary>
-    /// The app's main window as the start puts it together: the window's view model routes each
-    /// record gone to, and the navigation handler builds the page's view on the main thread.
-    /// </summary>
-    sealed class Window : IDisposable
+    /// <summary>The app's main window: the page gone to, as the app's navigation handler builds its view.</summary>
+    sealed class Window
     {
-        readonly global::ViewModel.MainWindow.MainWindowVM vm;
-        readonly MainWindowV mainWindow;
-        readonly SerialDisposable pageCD = new SerialDisposable();
-        readonly IDisposable binding;
-        readonly List<(NavPage Page, Exception Error)> built = new List<(NavPage, Exception)>();
-        public readonly ContentPage Page;
+        readonly global::Views.App app;
         int errorsBefore;
 
-        public Window(ServerComm.ServerComm sc)
-        {
-            // A new window starts blank, as the app does.
-            Nav.currentNavPage.Value = NavPage.Blank;
-            vm = new global::ViewModel.MainWindow.MainWindowVM(sc);
-            var mainV = new NonRefreshingView();
-            Page = FormsHost.Host.Invoke(() => new ContentPage { Content = ((IMainView)mainV).View });
-            FormsHost.Host.Run(new Application { MainPage = Page });
-            mainWindow = new MainWindowV(mainV);
-            var handler = new ViewFactory.NavPageHandler(mainWindow, sc, global::Views.XamarinHelpers.CreateDisplayAlert(Page), null, pageCD);
-            binding = FormsHost.Host.Invoke(() => global::Views.XamarinHelpers.bindUi(FuncConvert.FromAction<NavPage>(np =>
-            {
-                Exception error = null;
-                try { handler.Invoke(np); }
-                catch (Exception e) { error = e; }
-                lock (built) built.Add((np, error));
-            }), vm.NavPage));
-        }
+        public Window(global::Views.App app) { this.app = app; }
+
+        public Page Page => FormsHost.Host.Invoke(() => app.MainPage);
 
         /// <summary>Goes to the record and returns the page it was routed to, once its view is built.</summary>
-        public NavPage GoTo(NavPageRecord record)
+        public NavPage GoTo(NavPageRecord record) => Show(() => Nav.goToNewPage(record));
+
+        /// <summary>Shows the page (content not in the shipped data), as the router shows a page it found.</summary>
+        public NavPage Show(NavPage page) => Show(() =>
         {
-            lock (built) built.Clear();
+            Nav.currentNavPage.Value = NavPage.Blank;
+            Nav.currentNavPage.Value = page;
+        });
+
+        NavPage Show(Action go)
+        {
             errorsBefore = FormsHost.Host.Errors.Count;
-            Nav.goToNewPage(record);
-            var until = DateTime.UtcNow.AddSeconds(20);
-            while (DateTime.UtcNow < until)
+            var pages = new List<NavPage>();
+            using (SignalModule.Subscription.create(FuncConvert.FromAction<NavPage>(p => { lock (pages) pages.Add(p); }), Nav.currentNavPage))
             {
-                lock (built)
+                go();
+                var until = DateTime.UtcNow.AddSeconds(20);
+                while (DateTime.UtcNow < until)
                 {
-                    var done = built.FirstOrDefault(b => !b.Page.IsBlank);
-                    if (done.Page != null)
+                    NavPage shown;
+                    lock (pages) shown = pages.FirstOrDefault(p => !p.IsBlank);
+                    if (shown != null)
                     {
-                        if (done.Error != null) throw new Exception("Building the view of " + done.Page.Abbreviation + " failed.", done.Error);
-                        return done.Page;
+                        // The app builds the page's view on the main thread, in the order the pages came.
+                        FormsHost.Host.Invoke(() => { });
+                        return shown;
                     }
+                    Thread.Sleep(10);
                 }
-                Thread.Sleep(10);
             }
-            throw new TimeoutException("No page was built for " + record);
+            throw new TimeoutException("No page was shown");
         }
 
         /// <summary>What the window shows: the built view of the current page.</summary>
-        public View Shown => FormsHost.Host.Invoke(() => ((ContentView)((ContentPage)Page).Content).Content);
-
-        public ViewType ShownType => mainWindow.viewType.Value;
+        public View Shown => FormsHost.Host.Invoke(() => ((ScrollView)Tree(app.MainPage).OfType<RefreshView>().Single().Content).Content);
 
         /// <summary>Errors the main thread met since the last page was gone to.</summary>
         public IEnumerable<Exception> NewErrors => FormsHost.Host.Errors.Skip(errorsBefore);
@@ -132,7 +110,7 @@ namespace Tests.Views
             new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Tree));
 
         /// <summary>The texts of the labels and buttons ([text]) on the screen.</summary>
-        public string[] Texts => FormsHost.Host.Invoke(() => Tree(Page)
+        public string[] Texts => FormsHost.Host.Invoke(() => Tree(app.MainPage)
             .Select(e => e is Label l ? l.Text : e is Button b ? "[" + b.Text + "]" : null).Where(t => !string.IsNullOrEmpty(t)).ToArray());
 
         /// <summary>The texts on the screen once they hold this one (pages filled in from the server), or at the time limit.</summary>
@@ -153,17 +131,6 @@ namespace Tests.Views
         {
             Thread.Sleep(ms);
             FormsHost.Host.Invoke(() => { });
-        }
-
-        public void Dispose()
-        {
-            binding.Dispose();
-            ((IDisposable)vm).Dispose();
-            FormsHost.Host.Invoke(() =>
-            {
-                pageCD.Dispose();
-                ((IDisposable)mainWindow).Dispose();
-            });
         }
     }
 }

@@ -133,11 +133,6 @@ namespace ViewModel.Question
         /// The part's current evaluation (None before any answer is submitted).
         /// </summary>
         public ISignal<FSharpValueOption<QPEval>> CurrQPEval => currQPEval;
-
-        /// <summary>
-        /// The submitted answers with their evaluations, oldest first.
-        /// </summary>
-        public ISignal<ImmutableArray<Tuple<QPAns, QPAttemptEval>>> SubmittedAnsWithEvals => submittedAnsWithEvals;
     }
 
     public partial class QuestionInteractionVM
