@@ -32,11 +32,11 @@ namespace Tests.Jobs
     [Collection("General realm")]
     public class InstitutionTests
     {
-        static readonly Guid quickTest = new Guid("3f1c2d4e-5a6b-4c7d-8e9f-0a1b2c3d4e5f");
+        internal static readonly Guid QuickTest = new Guid("3f1c2d4e-5a6b-4c7d-8e9f-0a1b2c3d4e5f");
 
         public InstitutionTests(GeneralRealm realm) { }
 
-        static ServerState School(out Institution inst)
+        internal static ServerState School(out Institution inst)
         {
             var state = new ServerState();
             inst = state.AddInstitution("Hill School");
@@ -46,7 +46,7 @@ namespace Tests.Jobs
             return state;
         }
 
-        static Device SignedIn(string email, string first)
+        internal static Device SignedIn(string email, string first)
         {
             var d = new Device(email, first, "Hill");
             Assert.True(Run(d.Comm.Login(AuthenticationProvider.Local)).IsOk);
@@ -54,10 +54,10 @@ namespace Tests.Jobs
             return d;
         }
 
-        static int Me => ServerCommData.UserData.Value.Value.Id;
+        internal static int Me => ServerCommData.UserData.Value.Value.Id;
 
         /// <summary>Ada's class 9Z, with Bob in it.</summary>
-        static Class ClassWithBob(Device ada, Institution inst)
+        internal static Class ClassWithBob(Device ada, Institution inst)
         {
             Assert.True(Run(ada.Comm.CreateClass("9Z", inst.Id)).IsOk);
             var cls = ServerCommData.InstClasses.Value.ResultValue.Single();
@@ -66,7 +66,7 @@ namespace Tests.Jobs
             return cls;
         }
 
-        static void Until(Func<bool> done, int ms = 5000)
+        internal static void Until(Func<bool> done, int ms = 5000)
         {
             var until = DateTime.UtcNow.AddMilliseconds(ms);
             while (!done() && DateTime.UtcNow < until) Thread.Sleep(10);
@@ -141,7 +141,7 @@ namespace Tests.Jobs
         [Fact]
         public void AnAssignmentIsListedSeenByItsStudentUpdatedAndDeleted()
         {
-            var test = LocalDbTypesQueries.ContentLookup.TestByGuid(quickTest).Item;
+            var test = LocalDbTypesQueries.ContentLookup.TestByGuid(QuickTest).Item;
             var state = School(out var inst);
             AssignmentSettings Due(double days) =>
                 AssignmentSettings.NewAssignment(FSharpOption<AssignmentDueSettings>.Some(new AssignmentDueSettings(Instant.Now + TimeSpan.FromDays(days), false)));
@@ -196,54 +196,6 @@ namespace Tests.Jobs
                 }
                 using (var bob = SignedIn("bob@hill.test", "Bob"))
                     Assert.Empty(BobsAssignments(bob).Active);
-            }
-        }
-
-        /// <summary>
-        /// The markbook of an assignment counts what its student answered on the assignment page
-        /// once synced, and its CSV export holds the same marks.
-        /// </summary>
-        [Fact]
-        public void TheMarkbookCountsAStudentsSyncedAnswersAndExportsThem()
-        {
-            var test = LocalDbTypesQueries.ContentLookup.TestByGuid(quickTest).Item;
-            var state = School(out var inst);
-            using (Start(state))
-            {
-                using (var ada = SignedIn("ada@hill.test", "Ada"))
-                {
-                    var cls = ClassWithBob(ada, inst);
-                    Assert.True(Run(new TestCreatorVM(test, Me, inst.Id, ada.Comm).AssignQuestionSet(AssignmentSettings.NewAssignment(null), cls.Id)).IsOk);
-                }
-                using (var bob = SignedIn("bob@hill.test", "Bob"))
-                {
-                    Assert.True(Run(bob.Comm.GetAssignments()).IsOk);
-                    var settings = new AssignmentSettingsVM(ServerCommData.CurrAssignments.Value.Single(), bob.Comm);
-                    void Answer(int item, QPAns ans) =>
-                        new QuestionVM(QuestionVMDU.NewInteraction(new QuestionInteractionVM(QorSampledRQL.FromQuestion(((TestItem.QuestionItem)test.Items[item]).Item),
-                            true, FSharpOption<AssignmentSettingsVM>.Some(settings), FuncConvert.FromAction(() => { }))), null, null)
-                            .QPVMs[0].QPInteractionVM.Value.Submit.Invoke(ans);
-                    Answer(0, QPAns.NewFa(TeX.Parse.parseFormula(TeX.ParsingContext.Default, "2x").ResultValue));
-                    Answer(2, QPAns.NewInt(55));
-                    Run(bob.Comm.SyncAll());
-                }
-                using (var ada = SignedIn("ada@hill.test", "Ada"))
-                {
-                    var list = new InstAssignmentsVM(inst.Id, ada.Comm);
-                    Assert.True(Run(list.GetData()).IsOk);
-                    var results = new Results.ResultsVM(Results.ResultsViewType.NewTestAssignment(list.AssignedByMe.Value.Value.Single(), test), ada.Comm);
-                    Until(() => results.StaticResultsVM.Value != null);
-                    var markbook = results.StaticResultsVM.Value.Value;
-                    var row = markbook.UserAttemptsAndVMs.Single();
-                    Assert.Equal("bob@hill.test", row.Item1.Email);
-                    Assert.Equal(new[] { QuestionStatus.Correct, QuestionStatus.NotStarted, QuestionStatus.StartedNotOK, QuestionStatus.NotStarted },
-                        row.Item2.Select(i => i.Item2.Status));
-                    Assert.Equal(new[] { 1.0, 0, 0, 0 }, row.Item2.Select(i => i.Item2.Score.Marks));
-
-                    var csv = markbook.CsvFileSaveData().Content.Split('\n');
-                    Assert.Equal(new[] { ",Q1,Q2,Q3,Q4,Overall", ",1,1,1,1,4", "Bob Hill,100%,,0%,,25%", "", "Class:,9Z", "Assigned by:,Ada Hill" }, csv.Take(6));
-                    Assert.StartsWith("Report date:,", csv[6]);
-                }
             }
         }
 
@@ -352,6 +304,67 @@ namespace Tests.Jobs
                 }
                 using (var eve = SignedIn("eve@else.test", "Eve"))
                     Assert.True(Run(eve.Comm.JoinInstitutionUsingCode(code)).IsError);
+            }
+        }
+    }
+
+    /// <summary>A student's answers on the assignment page of the app, and the markbook of the assignment.</summary>
+    [Collection("App")]
+    public class MarkbookTests
+    {
+        /// <summary>
+        /// The markbook of an assignment counts what its student answered on the assignment page
+        /// (the app started as the student's, the answers synced), and its CSV export holds the same marks.
+        /// </summary>
+        [Fact]
+        public void TheMarkbookCountsAStudentsSyncedAnswersAndExportsThem()
+        {
+            var test = LocalDbTypesQueries.ContentLookup.TestByGuid(InstitutionTests.QuickTest).Item;
+            var state = InstitutionTests.School(out var inst);
+            using (var app = new Tests.App.RunningApp(state, "bob@hill.test", "Bob", "Hill"))
+            {
+                int taId;
+                using (var ada = InstitutionTests.SignedIn("ada@hill.test", "Ada"))
+                {
+                    var cls = InstitutionTests.ClassWithBob(ada, inst);
+                    Assert.True(Run(new TestCreatorVM(test, InstitutionTests.Me, inst.Id, ada.Comm).AssignQuestionSet(AssignmentSettings.NewAssignment(null), cls.Id)).IsOk);
+                    taId = ((Response.TestAssignments)Run(ada.Comm.PostToServer.Invoke(Message.NewGetTestAssignmentsAtInstitution(inst.Id)))).Item.Single().Id;
+                }
+
+                var sc = app.App.sc;
+                Assert.True(Run(sc.Login(AuthenticationProvider.Local)).IsOk);
+                app.WaitFor<global::Views.Home.HomeView>();
+                var window = new Tests.Views.Window(app.App);
+                // As the student goes: the home page lists the assignment once signed in, and it is opened from there.
+                Assert.Contains("No due date", window.TextsShownWithin(10000, "No due date"));
+                window.GoTo(global::Model.Navigation.NavPageRecord.NewAssignedTest(taId));
+                int Code(int item) => ((TestItem.QuestionItem)test.Items[item]).Item.Code;
+                window.Click("Start");
+                Assert.Equal("Right answer.", window.Answer(Code(0), "f0 2 x"));
+                window.Click("›");
+                window.Question(Code(1));
+                window.Click("›");
+                Assert.Equal("Wrong answer.", window.Answer(Code(2), "f0 5 5"));
+                InstitutionTests.Until(() => LocalDbTypesQueries.Attempts.GetAllUnsyncedAttempts().IsEmpty, 20000);
+                Run(sc.Logout());
+
+                using (var ada = InstitutionTests.SignedIn("ada@hill.test", "Ada"))
+                {
+                    var list = new InstAssignmentsVM(inst.Id, ada.Comm);
+                    Assert.True(Run(list.GetData()).IsOk);
+                    var results = new Results.ResultsVM(Results.ResultsViewType.NewTestAssignment(list.AssignedByMe.Value.Value.Single(), test), ada.Comm);
+                    InstitutionTests.Until(() => results.StaticResultsVM.Value != null);
+                    var markbook = results.StaticResultsVM.Value.Value;
+                    var row = markbook.UserAttemptsAndVMs.Single();
+                    Assert.Equal("bob@hill.test", row.Item1.Email);
+                    Assert.Equal(new[] { QuestionStatus.Correct, QuestionStatus.NotStarted, QuestionStatus.StartedNotOK, QuestionStatus.NotStarted },
+                        row.Item2.Select(i => i.Item2.Status));
+                    Assert.Equal(new[] { 1.0, 0, 0, 0 }, row.Item2.Select(i => i.Item2.Score.Marks));
+
+                    var csv = markbook.CsvFileSaveData().Content.Split('\n');
+                    Assert.Equal(new[] { ",Q1,Q2,Q3,Q4,Overall", ",1,1,1,1,4", "Bob Hill,100%,,0%,,25%", "", "Class:,9Z", "Assigned by:,Ada Hill" }, csv.Take(6));
+                    Assert.StartsWith("Report date:,", csv[6]);
+                }
             }
         }
     }

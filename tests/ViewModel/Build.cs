@@ -24,7 +24,7 @@ namespace Tests.ViewModels
             new QPart(text, Question2.NewѪInt(answer, NamedVarCond.Default, Subs.Empty), null, null, null);
 
         internal static Question Question(int code, params QPart[] parts) =>
-            new Question(code, new QuestionData("Q" + code, ImmutableArray.Create(parts), ImmutableArray<Tag>.Empty, default, null, null, ImmutableArray<Link>.Empty));
+            new Question(code, new QuestionData("Q" + code, ImmutableArray.Create(parts), ImmutableArray<Tag>.Empty, DifficultyModule.Default, null, null, ImmutableArray<Link>.Empty));
 
         /// <summary>A random list of one question: add a and b, drawn from 1..to with a ≠ b.</summary>
         internal static RandomQuestionList SumList(int code, int to, CompletionCondition cc)

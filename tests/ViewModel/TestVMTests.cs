@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Immutable;
+using System.Linq;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Xunit;
@@ -28,9 +29,9 @@ namespace Tests.ViewModels
 
         static TestVM Open(Test t) => new TestVM(t, true, FSharpOption<int>.Some(0), null, null, null);
 
-        static QPInteractionVM Part(Question q, int n) =>
-            new QuestionVM(QuestionVMDU.NewInteraction(new QuestionInteractionVM(QorSampledRQL.FromQuestion(q), true, null, FuncConvert.FromAction(() => { }))), null, null)
-                .QPVMs[n].QPInteractionVM.Value;
+        /// <summary>An answer to a part as the question stores it on Submit (or a sync brings it).</summary>
+        static void Answered(QorSampledRQLId id, int part, QPAns ans) =>
+            LocalDbTypesQueries.Attempts.AddAttempt(new QorSampledRQLAttempt(id, (short)part, Instant.Now, ans, false));
 
         [Fact]
         public void TheTestMovesThroughItsItemsToTheSummary()
@@ -72,11 +73,11 @@ namespace Tests.ViewModels
             Assert.Equal((0.0, 4.0), (fresh.TestScore.Value.Marks, fresh.TestScore.Value.MarksAvailable));
             Assert.Equal(Tuple.Create("-", "0/2", "0%"), row(0));
 
-            Part(q1, 0).Submit.Invoke(QPAns.NewFa(F("2x+2")));
-            var integer = Part(q1, 1);
-            integer.Submit.Invoke(QPAns.NewInt(41));
+            Answered(QorSampledRQLId.NewQ(q1.Code), 0, QPAns.NewFa(F("2x+2")));
+            Answered(QorSampledRQLId.NewQ(q1.Code), 1, QPAns.NewInt(41));
             Assert.Equal(Tuple.Create("…", "1/2", "50%"), row(0));
-            integer.Submit.Invoke(QPAns.NewInt(42));
+            System.Threading.Thread.Sleep(5);
+            Answered(QorSampledRQLId.NewQ(q1.Code), 1, QPAns.NewInt(42));
 
             var vm = Open(test);
             Assert.Equal((1.5, 4.0), (vm.TestScore.Value.Marks, vm.TestScore.Value.MarksAvailable));
@@ -84,45 +85,50 @@ namespace Tests.ViewModels
             Assert.Equal(Tuple.Create("done", "1.5/2", "75%"), row(0));
             Assert.Equal(Tuple.Create("-", "0/1", "0%"), row(1));
 
-            Part(q2, 0).Submit.Invoke(QPAns.NewInt(4));
-            var sample = new RandomQuestionVM(rql, null, true, null, FuncConvert.FromAction(() => { })).QuestionVMs[0];
-            var subs = ((QorSampledRQLId.RQL)sample.QVM.Q.QorSampledRqlId).Item.Replacements.Subs.Formulas;
+            Answered(QorSampledRQLId.NewQ(q2.Code), 0, QPAns.NewInt(4));
+            var sample = QorSampledRQL.TryGenerateSampledRQL(rql, System.Collections.Immutable.ImmutableArray<Replacements>.Empty).Value;
+            var subs = ((QorSampledRQLId.RQL)sample.QorSampledRqlId).Item.Replacements.Subs.Formulas;
             double sum = 0;
             foreach (var s in subs) sum += Mathematics.SymbolicAlgebra.Evaluation.Formula.tryToFl(s.Item2).Value;
-            sample.QVM.QPVMs[0].QPInteractionVM.Value.Submit.Invoke(QPAns.NewInt((int)sum));
+            Answered(sample.QorSampledRqlId, 0, QPAns.NewInt((int)sum));
 
             var done = Open(test);
             Assert.Equal((3.5, 4.0), (done.TestScore.Value.Marks, done.TestScore.Value.MarksAvailable));
             Assert.Null(done.FirstUnfinished.Value);
             Assert.Equal(Tuple.Create("done", "1/1", "100%"), row(2));
         }
+    }
+
+    /// <summary>A test page as the app shows it: its item answered, the summary counts it, the attempt is synced.</summary>
+    [Collection("Views")]
+    public class TestPageTests
+    {
+        readonly Tests.Views.Window window;
+
+        public TestPageTests(Tests.Views.School school) { window = school.Window; }
 
         [Fact]
-        public void EachAnswerInTheTestCountsAtOnceAndItsAttemptIsSynced()
+        public void AnAnswerOnTheTestPageCountsInItsSummaryAndIsSynced()
         {
-            var q = Question(7321, IntPart("6*7?", 42), IntPart("2+2?", 4));
-            using (Tests.Server.Servers.Start(new ReplacementBackend.ServerState()))
-            using (var bob = new Tests.Server.Device("bob@hill.test", "Bob", "Hill"))
-            {
-                Assert.True(Tests.Server.Servers.Run(bob.Comm.Login(global::Model.UsersAndInstitutions.AuthenticationProvider.Local)).IsOk);
-                var vm = new TestVM(MakeTest(TestItem.NewQ(q)), true, FSharpOption<int>.Some(0), bob.Comm, null, null);
-                // The item's question tells the test of each submission, as the test page sets it up.
-                var item = new QuestionVM(QuestionVMDU.NewInteraction(new QuestionInteractionVM(QorSampledRQL.FromQuestion(q), true, null, FuncConvert.FromAction(vm.NotifySubmission))), null, null);
+            var test = new Test(Guid.NewGuid(), "Two sums", ImmutableArray.Create(TestItem.NewQ(Question(7321, IntPart("6*7?", 42))), TestItem.NewQ(Question(7322, IntPart("2+2?", 4)))),
+                FSharpList<EduTypes.Tag>.Empty, "", null, null);
+            window.Show(global::Model.Navigation.NavPage.NewTest(test, true));
+            // A test opened for the first time opens on its summary, its Start button leading to the first item.
+            window.Click("Start");
+            Assert.Equal("Wrong answer.", window.Answer(7321, "f0 4 1"));
+            Assert.Equal("Right answer after correction.", window.Answer(7321, "f0 AC 4 2"));
+            window.Click("Summary");
+            Assert.Contains("0.5/1", window.TextsShownWithin(5000, "0.5/1"));
+            Assert.Contains("[Continue]", window.Texts);
 
-                item.QPVMs[0].QPInteractionVM.Value.Submit.Invoke(QPAns.NewInt(42));
-                Assert.Equal((1.0, 2.0), (vm.TestScore.Value.Marks, vm.TestScore.Value.MarksAvailable));
-                Assert.Equal(0, vm.FirstUnfinished.Value.Value);
-                item.QPVMs[1].QPInteractionVM.Value.Submit.Invoke(QPAns.NewInt(4));
-                Assert.Equal((2.0, 2.0), (vm.TestScore.Value.Marks, vm.TestScore.Value.MarksAvailable));
-                Assert.Null(vm.FirstUnfinished.Value);
-
-                // Each submission starts a sync of the answers and of the activity it logged.
-                bool synced() => LocalDbTypesQueries.Attempts.GetAllUnsyncedAttempts().IsEmpty && LocalDbTypesQueries.Activities.GetAllUnsyncedActivities().IsEmpty;
-                var until = DateTime.UtcNow.AddSeconds(20);
-                while (!synced() && DateTime.UtcNow < until)
-                    System.Threading.Thread.Sleep(50);
-                Assert.True(synced());
-            }
+            // Each submission starts a sync of the answers and of the activity it logged.
+            bool synced() => LocalDbTypesQueries.Attempts.GetAllUnsyncedAttempts().IsEmpty && LocalDbTypesQueries.Activities.GetAllUnsyncedActivities().IsEmpty;
+            var until = DateTime.UtcNow.AddSeconds(20);
+            while (!synced() && DateTime.UtcNow < until)
+                System.Threading.Thread.Sleep(50);
+            Assert.True(synced());
+            window.Settle(0);
+            Assert.Empty(window.NewErrors);
         }
     }
 }

@@ -113,7 +113,7 @@ namespace Tests.Views
             return FormsHost.Host.Invoke(() => Tree(window.Shown).OfType<global::Views.Question.QuestionV>().Single());
         }
 
-        static string Steps(global::Views.Question.QuestionV view, string steps)
+        internal static string Steps(global::Views.Question.QuestionV view, string steps)
         {
             foreach (var step in steps.Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
             {

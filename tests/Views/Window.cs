@@ -103,6 +103,35 @@ namespace Tests.Views
         /// <summary>What the window shows: the built view of the current page.</summary>
         public View Shown => FormsHost.Host.Invoke(() => ((ScrollView)Tree(app.MainPage).OfType<RefreshView>().Single().Content).Content);
 
+        /// <summary>Clicks the button shown with this text, once it is shown and enabled.</summary>
+        public void Click(string text)
+        {
+            var button = Once(() => Tree(Shown).OfType<Button>().SingleOrDefault(b => b.IsVisible && b.IsEnabled && b.Text == text), text);
+            FormsHost.Host.Invoke(() => ((IButtonController)button).SendClicked());
+        }
+
+        /// <summary>The view of the question with this code, once it is shown.</summary>
+        public global::Views.Question.QuestionV Question(int code) =>
+            Once(() => Tree(Shown).OfType<global::Views.Question.QuestionV>().SingleOrDefault(v => v.viewModel.Q.QorSampledRqlId.Code == code), "question " + code);
+
+        T Once<T>(Func<T> find, string what) where T : class
+        {
+            var until = DateTime.UtcNow.AddSeconds(20);
+            for (var found = FormsHost.Host.Invoke(find); ; found = FormsHost.Host.Invoke(find))
+            {
+                if (found != null) return found;
+                if (DateTime.UtcNow > until) throw new TimeoutException("No " + what + " was shown: " + string.Join(" | ", Texts));
+                Thread.Sleep(10);
+            }
+        }
+
+        /// <summary>Answers the question with this code, once shown, as AnswerKindTests' steps say, and gives the verdict or message.</summary>
+        public string Answer(int code, string steps)
+        {
+            var q = Question(code);
+            return FormsHost.Host.Invoke(() => AnswerKindTests.Steps(q, steps));
+        }
+
         /// <summary>Errors the main thread met since the last page was gone to.</summary>
         public IEnumerable<Exception> NewErrors => FormsHost.Host.Errors.Skip(errorsBefore);
 
