@@ -32,6 +32,10 @@ namespace Tests.Jobs
     {
         public ContentSearchTests(GeneralRealm realm) { }
 
+        /// <summary>The titles in the shipped content's folder, in its order.</summary>
+        internal static readonly string[] Shipped = { "Getting started", "Quick test", "The graph of y = x^2", "Differentiate a square", "A third as a decimal",
+            "Times table", "Solve a linear equation", "Add two matrices", "Sums" };
+
         [Fact]
         public void AQueryFindsTheShippedItemsOfTheKindPicked()
         {
@@ -44,8 +48,9 @@ namespace Tests.Jobs
                 Assert.Equal(Filter.All, SearchToggleVM.fromSearchFor(vm.SearchFor.Value));
                 Assert.Equal("Sample Content", vm.MyCourses.Value[vm.SelectedCourseIndexOpt.Value.Value].Name);
                 void pick(Filter f) => vm.SearchFor.Value = SearchToggleVM.toSearchFor(f);
+                // Content added to the data may be found too: only the shipped items are compared.
                 (string, string) shown(params string[] expected) => Eventually.Wait(
-                    () => (string.Join(" | ", results.SearchResults.Value.Select(r => r.Title)), results.SearchResultText.Value?.Value),
+                    () => (string.Join(" | ", results.SearchResults.Value.Select(r => r.Title).Where(Shipped.Contains)), results.SearchResultText.Value?.Value),
                     s => s.Item1 == string.Join(" | ", expected));
 
                 vm.SearchString = "";
@@ -84,8 +89,7 @@ namespace Tests.Jobs
             var results = folder.SearchResultsVM;
             folder.getSearchResults();
             // Content added to the data may stand among these; the shipped items keep their order.
-            var shipped = new[] { "Getting started", "Quick test", "The graph of y = x^2", "Differentiate a square", "A third as a decimal",
-                "Times table", "Solve a linear equation", "Add two matrices", "Sums" };
+            var shipped = ContentSearchTests.Shipped;
             var listed = Eventually.Wait(() => results.SearchResults.Value, r => r.Length >= shipped.Length);
             Assert.Equal(shipped, listed.Select(r => r.Title).Where(shipped.Contains));
             Assert.Null(Eventually.Wait(() => results.SearchResultText.Value, t => t == null));

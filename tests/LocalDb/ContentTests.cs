@@ -14,7 +14,6 @@ namespace Tests.LocalDb
     public class ContentTests
     {
         static readonly Guid library = AnswerStore.LibraryInfo.LibraryGuid;
-        static readonly Guid quickTest = new Guid("3f1c2d4e-5a6b-4c7d-8e9f-0a1b2c3d4e5f");
         static CourseRecord LibraryCourse => CourseRecord.SingleSyllabus("Sample Content", "", library);
         static readonly SearchRestriction inLibrary = SearchRestriction.NewInCourses(new[] { LibraryCourse });
 
@@ -28,11 +27,13 @@ namespace Tests.LocalDb
         [Fact]
         public void SearchFindsEachKindInTheCoursesGiven()
         {
-            Assert.Equal(new[] { 5 }, ContentSearch.QuestionSearch(new[] { "MATRIX" }, inLibrary).Select(q => q.Code));
+            // Content added to the data may be found beside the shipped items.
+            Assert.Contains(5, ContentSearch.QuestionSearch(new[] { "MATRIX" }, inLibrary).Select(q => q.Code));
             // Questions inside the test are found once; every term must match.
-            Assert.Equal(new[] { 1 }, ContentSearch.QuestionSearch(new[] { "differentiate", "x^2" }, inLibrary).Select(q => q.Code));
-            Assert.Equal(new[] { 1 }, ContentSearch.RQLSearch(new[] { "sum" }, inLibrary).Select(r => r.Code));
-            Assert.Equal(new[] { library }, ContentSearch.FolderSearchLite(new[] { "sample" }, inLibrary).Select(f => f.Guid));
+            Assert.Single(ContentSearch.QuestionSearch(new[] { "differentiate", "x^2" }, inLibrary).Select(q => q.Code), 1);
+            Assert.Empty(ContentSearch.QuestionSearch(new[] { "differentiate", "matrix" }, inLibrary));
+            Assert.Contains(1, ContentSearch.RQLSearch(new[] { "sum" }, inLibrary).Select(r => r.Code));
+            Assert.Contains(library, ContentSearch.FolderSearchLite(new[] { "sample" }, inLibrary).Select(f => f.Guid));
             var elsewhere = SearchRestriction.NewInCourses(new[] { CourseRecord.SingleSyllabus("Other", "", Guid.NewGuid()) });
             Assert.Empty(ContentSearch.QuestionSearch(new[] { "matrix" }, elsewhere));
         }

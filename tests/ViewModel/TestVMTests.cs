@@ -29,9 +29,11 @@ namespace Tests.ViewModels
 
         static TestVM Open(Test t) => new TestVM(t, true, FSharpOption<int>.Some(0), null, null, null);
 
-        /// <summary>An answer to a part as the question stores it on Submit (or a sync brings it).</summary>
+        static Instant answeredAt = Instant.Now + TimeSpan.FromHours(-1);
+
+        /// <summary>An answer to a part as the question stores it on Submit (or a sync brings it), each a second after the one before.</summary>
         static void Answered(QorSampledRQLId id, int part, QPAns ans) =>
-            LocalDbTypesQueries.Attempts.AddAttempt(new QorSampledRQLAttempt(id, (short)part, Instant.Now, ans, false));
+            LocalDbTypesQueries.Attempts.AddAttempt(new QorSampledRQLAttempt(id, (short)part, answeredAt += TimeSpan.FromSeconds(1), ans, false));
 
         [Fact]
         public void TheTestMovesThroughItsItemsToTheSummary()
@@ -76,7 +78,6 @@ namespace Tests.ViewModels
             Answered(QorSampledRQLId.NewQ(q1.Code), 0, QPAns.NewFa(F("2x+2")));
             Answered(QorSampledRQLId.NewQ(q1.Code), 1, QPAns.NewInt(41));
             Assert.Equal(Tuple.Create("…", "1/2", "50%"), row(0));
-            System.Threading.Thread.Sleep(5);
             Answered(QorSampledRQLId.NewQ(q1.Code), 1, QPAns.NewInt(42));
 
             var vm = Open(test);
