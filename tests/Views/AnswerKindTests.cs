@@ -94,11 +94,11 @@ namespace Tests.Views
 
         /// <summary>
         /// Opens the question's page in the app and runs the steps (split by ';') on the question's
-        /// view, Submit last, and gives the verdict
-        /// shown, or the message when the input was refused. "f1 2 x": touch formula box 1, press
-        /// keys 2 and x; "e0 1.5": type in entry 0; "t2": tap check box or radio button 2; "p0 [":
-        /// pick "[" in picker 0; "+": the add-row button; "o 1 0": tick items 1 and 0 of an
-        /// ordering (untick the rest) and move them up, in that order, with the swap buttons.
+        /// view, Submit last, and gives the verdict shown, or the message when the input was
+        /// refused. "f1 2 x": touch formula box 1, press keys 2 and x; "e0 1.5": type in entry 0;
+        /// "t2": tap check box or radio button 2; "p0 [": pick "[" in picker 0; "+": the add-row
+        /// button; "o 1 0": tick items 1 and 0 of an ordering (untick the rest) and move them up,
+        /// in that order, with the swap buttons.
         /// </summary>
         string Answer(Question q, string steps)
         {
@@ -110,7 +110,7 @@ namespace Tests.Views
         global::Views.Question.QuestionV Show(Question q)
         {
             window.Show(global::Model.Navigation.NavPage.NewQ(q, true));
-            return FormsHost.Host.Invoke(() => Tree(window.Shown).OfType<global::Views.Question.QuestionV>().Single());
+            return window.Question(q.Code);
         }
 
         internal static string Steps(global::Views.Question.QuestionV view, string steps)
@@ -183,7 +183,7 @@ namespace Tests.Views
             Assert.Equal("Wrong answer.", Answer(Open(++code, Kinds[kind]()), wrong));
             Assert.Equal("Wrong answer.", Answer(Open(code, Kinds[kind]()), ""));
         }
-    
+
         /// <summary>
         /// An input that can't be read (empty, or not an integer where one is asked for) is refused
         /// with a message and not evaluated; a wrong answer leaves the part open, a right one closes it.
