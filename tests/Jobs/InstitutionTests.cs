@@ -335,7 +335,7 @@ namespace Tests.Jobs
                 Assert.True(Run(sc.Login(AuthenticationProvider.Local)).IsOk);
                 app.WaitFor<global::Views.Home.HomeView>();
                 var window = new Tests.Views.Window(app.App);
-                // As the student goes: the home page lists the assignment once signed in, and it is opened from there.
+                // Once signed in, the app fetches the student's assignments (the home page lists it); then its page is gone to.
                 Assert.Contains("No due date", window.TextsShownWithin(10000, "No due date"));
                 window.GoTo(global::Model.Navigation.NavPageRecord.NewAssignedTest(taId));
                 int Code(int item) => ((TestItem.QuestionItem)test.Items[item]).Item.Code;
