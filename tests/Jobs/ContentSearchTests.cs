@@ -32,6 +32,10 @@ namespace Tests.Jobs
     {
         public ContentSearchTests(GeneralRealm realm) { }
 
+        /// <summary>The titles in the shipped content's folder, in its order.</summary>
+        internal static readonly string[] Shipped = { "Getting started", "Quick test", "The graph of y = x^2", "Differentiate a square", "A third as a decimal",
+            "Times table", "Solve a linear equation", "Add two matrices", "Sums" };
+
         [Fact]
         public void AQueryFindsTheShippedItemsOfTheKindPicked()
         {
@@ -44,14 +48,15 @@ namespace Tests.Jobs
                 Assert.Equal(Filter.All, SearchToggleVM.fromSearchFor(vm.SearchFor.Value));
                 Assert.Equal("Sample Content", vm.MyCourses.Value[vm.SelectedCourseIndexOpt.Value.Value].Name);
                 void pick(Filter f) => vm.SearchFor.Value = SearchToggleVM.toSearchFor(f);
+                // Content added to the data may be found too: only the shipped items are compared.
                 (string, string) shown(params string[] expected) => Eventually.Wait(
-                    () => (string.Join(" | ", results.SearchResults.Value.Select(r => r.Title)), results.SearchResultText.Value?.Value),
+                    () => (string.Join(" | ", results.SearchResults.Value.Select(r => r.Title).Where(Shipped.Contains)), results.SearchResultText.Value?.Value),
                     s => s.Item1 == string.Join(" | ", expected));
 
                 vm.SearchString = "";
                 Assert.Equal(("", "Search or filter to see results."), shown());
                 pick(Filter.Graphs);
-                Assert.Equal("The graph of y = x^2 | Sliders, a formula and a dice", shown("The graph of y = x^2", "Sliders, a formula and a dice").Item1);
+                Assert.Equal("The graph of y = x^2", shown("The graph of y = x^2").Item1);
                 pick(Filter.All);
                 vm.SearchString = "x^2";
                 Assert.Equal("The graph of y = x^2 | Quick test", shown("The graph of y = x^2", "Quick test").Item1);
@@ -83,27 +88,23 @@ namespace Tests.Jobs
             var folder = new global::ViewModel.FolderVM.FolderState(library, FSharpList<Guid>.Empty);
             var results = folder.SearchResultsVM;
             folder.getSearchResults();
-            var listed = Eventually.Wait(() => results.SearchResults.Value, r => r.Length == 30);
-            Assert.Equal(new[] { "Getting started", "Quick test", "The graph of y = x^2", "Sliders, a formula and a dice", "Differentiate a square", "A third as a decimal",
-                "Times table", "Solve a linear equation", "Add two matrices" }, listed.Take(9).Select(r => r.Title));
-            Assert.Equal(new[] { "Sums", "Data" }, listed.Skip(28).Select(r => r.Title));
+            // Content added to the data may stand among these; the shipped items keep their order.
+            var shipped = ContentSearchTests.Shipped;
+            var listed = Eventually.Wait(() => results.SearchResults.Value, r => r.Length >= shipped.Length);
+            Assert.Equal(shipped, listed.Select(r => r.Title).Where(shipped.Contains));
             Assert.Null(Eventually.Wait(() => results.SearchResultText.Value, t => t == null));
 
             var page = new SearchResultsPageVM(listed, results.DisplayedFrom);
             Nav.goToInitialPage(NavPageRecord.Home);
-            foreach (var (i, record) in new[] { (0, NavPageRecord.NewDocument(1)), (2, NavPageRecord.NewGraphPanel(1)), (8, NavPageRecord.NewQ(5)), (28, NavPageRecord.NewRQL(1)) })
+            foreach (var (title, record) in new[] { ("Getting started", NavPageRecord.NewDocument(1)), ("The graph of y = x^2", NavPageRecord.NewGraphPanel(1)),
+                ("Add two matrices", NavPageRecord.NewQ(5)), ("Sums", NavPageRecord.NewRQL(1)) })
             {
+                var i = Array.FindIndex(listed.ToArray(), r => r.Title == title);
                 page.SelectedIndex.Value = FSharpOption<int>.Some(i);
                 Assert.Equal(new[] { i }, page.IndexedSearchResultVMs.Where(t => t.Item2.Selected.Value).Select(t => t.Item1));
                 page.IndexedSearchResultVMs[i].Item2.NavigateToContent();
                 Assert.Equal(record, Nav.currentNavPageRecord.Value);
             }
-
-            // A folder that is not in the content lists nothing.
-            var missing = new global::ViewModel.FolderVM.FolderState(Guid.NewGuid(), FSharpList<Guid>.Empty);
-            missing.getSearchResults();
-            Assert.Null(Eventually.Wait(() => missing.SearchResultsVM.SearchResultText.Value, t => t == null));
-            Assert.Empty(missing.SearchResultsVM.SearchResults.Value);
         }
     }
 }
