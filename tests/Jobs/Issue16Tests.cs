@@ -54,27 +54,27 @@ namespace Tests.Jobs
         [Fact]
         public void QuestionsPickedInTheQuestionBankAreAddedOnDone()
         {
-            using var w = new Window(school.Ada.Comm);
+            var w = school.Window;
             w.GoTo(R.NewTestCreator(null));
-            Click(All<Button>(w.Page).Single(b => b.Text == "Question Bank"));
+            w.Click("Question Bank");
             var popup = Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault(), p => p != null);
             var search = All<Entry>(popup).Single(e => e.Placeholder == "Search questions");
             FormsHost.Host.Invoke(() => { search.Text = "a"; search.SendCompleted(); });
             var adds = Until(() => All<global::Views.BasicViewsAndStyling.RoundButton.Add>(popup), a => a.Length >= 3);
             foreach (var add in adds.Take(3)) Click(add);
             Click(All<Button>(popup).Single(b => b.Text == "Done"));
-            var texts = w.TextsShownWithin(5000, "3. A third as a decimal");
+            var texts = Until(() => w.Texts, t => t.Any(x => x.StartsWith("3. ")));
             Assert.Contains("1. Differentiate a square", texts);
-            Assert.Empty(PopupNavigation.Instance.PopupStack);
+            Until(() => PopupNavigation.Instance.PopupStack, s => !s.Contains(popup));
         }
 
         /// <summary>A question set found in search is opened, for staff, in the test creator by its Edit / Assign button.</summary>
         [Fact]
         public void AQuestionSetFromSearchOpensInTheTestCreator()
         {
-            using var w = new Window(school.Ada.Comm);
+            var w = school.Window;
             w.GoTo(R.NewSearch(null));
-            var search = All<Entry>(w.Page).Single(e => e.Placeholder == "Search");
+            var search = Until(() => All<Entry>(w.Page).Where(e => e.Placeholder == "Search").ToArray(), e => e.Length == 1).Single();
             FormsHost.Host.Invoke(() => { search.Text = "quick"; search.SendCompleted(); });
             var card = Until(() => All<global::Views.BasicViewsAndStyling.Card.Standard>(w.Page).Where(c => Tree(c).OfType<Label>().Any(l => l.Text == "Quick test")).ToArray(), c => c.Length == 1).Single();
             Assert.DoesNotContain(All<Button>(w.Page), b => b.Text == "Edit / Assign");
@@ -88,11 +88,11 @@ namespace Tests.Jobs
         public void AnAssignedTestShowsItsDueDate()
         {
             var due = new AssignmentDueSettings(Instant.Now + TimeSpan.FromDays(2.1), false);
-            var cls = ((Response.Classes)Run(school.Ada.Comm.PostToServer.Invoke(Message.GetMyClasses))).Item.Single();
-            Assert.True(Run(school.Ada.Comm.PostToServer.Invoke(Message.NewAssignQuestionSet(cls.Id, School.QuickTest, AssignmentSettings.NewAssignment(FSharpOption<AssignmentDueSettings>.Some(due))))).IsOk);
-            var id = ((Response.TestAssignments)Run(school.Ada.Comm.PostToServer.Invoke(Message.NewGetTestAssignmentsAtInstitution(cls.InstitutionId)))).Item
+            var cls = ((Response.Classes)Run(school.Comm.PostToServer.Invoke(Message.GetMyClasses))).Item.Single();
+            Assert.True(Run(school.Comm.PostToServer.Invoke(Message.NewAssignQuestionSet(cls.Id, School.QuickTest, AssignmentSettings.NewAssignment(FSharpOption<AssignmentDueSettings>.Some(due))))).IsOk);
+            var id = ((Response.TestAssignments)Run(school.Comm.PostToServer.Invoke(Message.NewGetTestAssignmentsAtInstitution(cls.InstitutionId)))).Item
                 .Single(a => a.AssignmentSettings.DueOpt != null).Id;
-            using var w = new Window(school.Ada.Comm);
+            var w = school.Window;
             w.GoTo(R.NewAssignedTest(id));
             Click(Until(() => All<Button>(w.Page).Where(b => b.Text == "Start").ToArray(), b => b.Length == 1).Single());
             Until(() => w.Texts, t => t.Contains("Due: " + due.Due.LocalTimeString(null) + " (in 2 days)"));

@@ -53,6 +53,9 @@ namespace Tests.Views
             Window = new Window(app.App);
         }
 
+        /// <summary>Ada's connection, as the app holds it.</summary>
+        internal global::ServerComm.ServerComm Comm => app.App.sc;
+
         public void Dispose() => app.Dispose();
     }
 
