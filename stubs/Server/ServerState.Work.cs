@@ -83,15 +83,6 @@ namespace ReplacementBackend
                 }
         }
 
-        /// <summary>
-        /// The app store's record of a purchase that really happened: only receipts recorded here
-        /// pass VerifyAppPurchase.
-        /// </summary>
-        public void RecordStorePurchase(InAppReceipt receipt)
-        {
-            lock (gate) storePurchases[receipt.TransactionId] = receipt;
-        }
-
         /// <summary>Issues the access code of a subscription paid for outside the app; TryConnectAccessCode takes it once.</summary>
         public string IssueAccessCode(AppAccessGrant grant, string billPayerId)
         {
@@ -439,7 +430,8 @@ namespace ReplacementBackend
 
         /// <summary>
         /// A receipt passes only when the store recorded that very purchase of a subscription on
-        /// offer; it then grants the subscription's bundle for its period, to one user only.
+        /// offer (no store records any here: every receipt is refused); it would then grant the
+        /// subscription's bundle for its period, to one user only.
         /// </summary>
         Response VerifyPurchase(UserRecord me, InAppReceipt r)
         {
