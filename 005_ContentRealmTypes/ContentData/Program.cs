@@ -202,7 +202,7 @@ static class Program
         var diceGraph = new Graph(ImmutableArray.Create(Tuple.Create(Graph2.NewDiscreteHistogram(UnivariateDataF.NewVar('d'), null, false), new GStyle(null, null, null), GAppear.Always)),
             new BoundingBox(axis("0", "7"), axis("0", "15"), null, null, null), null, null, null);
         var controls = ImmutableArray.Create(
-            GraphControl.NewѪSlider(new SliderData('a', -2, 2, 1, Some("a"), Some(Tuple.Create(5.0, true)), Some(0.1), 1, GAppear.Always, null)),
+            GraphControl.NewѪSlider(new SliderData('a', -2, 2, 1, Some("a"), Some(Tuple.Create(5.0, true)), null, 2, GAppear.Always, null)),
             GraphControl.NewѪSlider(new SliderData('c', -3, 3, 0, Some("c"), null, Some(0.5), 1, GAppear.Always, null)),
             GraphControl.NewѪEntry(new EntryData('k', 1, Some("k"), false, GAppear.Always, null)),
             GraphControl.NewѪFormula(new GCFormulaInput('f', F("x^2"), Some("f"), L('x'), GAppear.Always)),
