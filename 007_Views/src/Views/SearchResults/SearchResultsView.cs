@@ -30,8 +30,9 @@ namespace Views.SearchResults
         internal void tapped()
         {
             // Without an edit button, a tap opens the content, unless a preview is showing for an
-            // unselected item. Then, as in every other case, the tap selects.
-            if (editAssignBOpt is null && (isShowingPreview ? ItemViewModel.Selected.Value : true))
+            // unselected item; with one, a tap opens the selected item (its first tap shows the
+            // edit button). Then, as in every other case, the tap selects.
+            if ((editAssignBOpt is null || ItemViewModel.Selected.Value) && (isShowingPreview ? ItemViewModel.Selected.Value : true))
                 ItemViewModel.NavigateToContent();
             else
                 select.Invoke(null);
