@@ -1,17 +1,14 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using Microsoft.FSharp.Core;
 using Xamarin.Forms;
 using Xunit;
 using FSUtils;
-using GeneralRealmTypes;
 using Model.UsersAndInstitutions;
 using Questions;
-using Realms;
 using ReplacementBackend;
-using SignIn;
+using Tests.App;
 using Tests.Server;
 using static Model.ApiMessage;
 using static Tests.Server.Servers;
@@ -28,52 +25,30 @@ namespace Tests.Jobs
     {
         sealed class School : IDisposable
         {
-            readonly string dir = Path.Combine(Path.GetTempPath(), "issue15-" + Guid.NewGuid().ToString("N"));
-            readonly RealmConfiguration previous = GeneralConfig.Config;
-            readonly Backend backend;
-            public readonly global::Views.App App;
+            readonly RunningApp app;
             public readonly Institution Inst;
             public readonly User Bob;
 
             public School()
             {
-                FormsHost.Host.Init();
-                GeneralConfig.Config = new RealmConfiguration(Path.Combine(dir, "General.realm")) { SchemaVersion = previous.SchemaVersion, ObjectClasses = previous.ObjectClasses };
                 var state = new ServerState();
                 Inst = state.AddInstitution("Hill School");
                 state.AddMember(Inst.Id, "ada@hill.test", Role.Admin, "Ada", "Hill");
                 Bob = state.AddMember(Inst.Id, "bob@hill.test", Role.Student, "Bob", "Hill");
-                backend = Start(state);
-                App = FormsHost.Host.Invoke(() => new global::Views.App(new LocalAuthenticationService("ada@hill.test", "Ada", "Hill", Secret), true, null));
-                FormsHost.Host.Run(App);
+                app = new RunningApp(state, "ada@hill.test", "Ada", "Hill");
                 var card = WaitFor<global::Views.Login.LoginCard>();
                 FormsHost.Host.Invoke(() => card.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(card));
                 WaitFor<global::Views.Home.HomeView>();
                 for (int i = 0; i < 1000 && ServerComm.ServerCommData.CurrentInstitutionalStatus.Value == null; i++) Thread.Sleep(20);
             }
 
+            public global::Views.App App => app.App;
+
             public void GoTo(R page) => FormsHost.Host.Invoke(() => global::ViewModel.Navigation.goToNewPage(page));
 
-            public T WaitFor<T>(Func<T, bool> which = null) where T : Element
-            {
-                var until = DateTime.UtcNow.AddSeconds(20);
-                while (DateTime.UtcNow < until)
-                {
-                    var found = FormsHost.Host.Invoke(() => App.MainPage.Descendants().OfType<T>().FirstOrDefault(v => which == null || which(v)));
-                    if (found != null) return found;
-                    Thread.Sleep(20);
-                }
-                throw new TimeoutException("The app's main page never showed a " + typeof(T).Name);
-            }
+            public T WaitFor<T>(Func<T, bool> which = null) where T : Element => app.WaitFor(which);
 
-            public void Dispose()
-            {
-                FormsHost.Host.Invoke(() => ((IDisposable)App).Dispose());
-                Run(App.sc.Logout());
-                backend.Dispose();
-                GeneralConfig.Config = previous;
-                try { Directory.Delete(dir, true); } catch (IOException) { }
-            }
+            public void Dispose() => app.Dispose();
         }
 
         /// <summary>
