@@ -111,7 +111,8 @@ namespace AppLinking
             Delay(() =>
             {
                 var appIntentAction = Serialization.AppIntentAction.δAppIntentAction(cborAppIntentAction);
-                ViewModel.Navigation.goToNewPage(appIntentAction.Item);
+                // Posted to the main thread, so it comes after the Home page that signing in posts there.
+                Xamarin.Forms.Device.BeginInvokeOnMainThread(() => ViewModel.Navigation.goToNewPage(appIntentAction.Item));
                 return Done;
             });
 
