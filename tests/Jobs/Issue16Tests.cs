@@ -57,7 +57,7 @@ namespace Tests.Jobs
             var w = school.Window;
             w.GoTo(R.NewTestCreator(null));
             w.Click("Question Bank");
-            var popup = Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault(), p => p != null);
+            var popup = Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault(p => All<Entry>(p).Any(e => e.Placeholder == "Search questions")), p => p != null);
             var search = All<Entry>(popup).Single(e => e.Placeholder == "Search questions");
             FormsHost.Host.Invoke(() => { search.Text = "a"; search.SendCompleted(); });
             var adds = Until(() => All<global::Views.BasicViewsAndStyling.RoundButton.Add>(popup), a => a.Length >= 3);
@@ -76,10 +76,15 @@ namespace Tests.Jobs
             w.GoTo(R.NewSearch(null));
             var search = Until(() => All<Entry>(w.Page).Where(e => e.Placeholder == "Search").ToArray(), e => e.Length == 1).Single();
             FormsHost.Host.Invoke(() => { search.Text = "quick"; search.SendCompleted(); });
-            var card = Until(() => All<global::Views.BasicViewsAndStyling.Card.Standard>(w.Page).Where(c => Tree(c).OfType<Label>().Any(l => l.Text == "Quick test")).ToArray(), c => c.Length == 1).Single();
+            Func<global::Views.BasicViewsAndStyling.Card.Standard[]> cards = () => All<global::Views.BasicViewsAndStyling.Card.Standard>(w.Page).Where(c => Tree(c).OfType<Label>().Any(l => l.Text == "Quick test")).ToArray();
+            Until(cards, c => c.Length == 1);
             Assert.DoesNotContain(All<Button>(w.Page), b => b.Text == "Edit / Assign");
-            FormsHost.Host.Invoke(() => card.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(card));
-            Click(All<Button>(w.Page).Single(b => b.Text == "Edit / Assign"));
+            // The results may be listed anew after they first show: the card shown is tapped until its button shows.
+            Click(Until(() =>
+            {
+                foreach (var card in cards()) FormsHost.Host.Invoke(() => card.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(card));
+                return All<Button>(w.Page).Where(b => b.Text == "Edit / Assign").ToArray();
+            }, b => b.Length == 1).Single());
             Until(() => global::ViewModel.Navigation.currentNavPage.Value.ToNavPageRecord, r => r.Equals(R.NewTestCreator(FSharpOption<Guid>.Some(School.QuickTest))));
         }
 
