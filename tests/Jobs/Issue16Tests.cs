@@ -57,6 +57,7 @@ namespace Tests.Jobs
             var w = school.Window;
             w.GoTo(R.NewTestCreator(null));
             w.Click("Question Bank");
+            // The onboarding popups of the apps started before stay on the stack beneath it.
             var popup = Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault(p => All<Entry>(p).Any(e => e.Placeholder == "Search questions")), p => p != null);
             var search = All<Entry>(popup).Single(e => e.Placeholder == "Search questions");
             FormsHost.Host.Invoke(() => { search.Text = "a"; search.SendCompleted(); });
@@ -79,7 +80,7 @@ namespace Tests.Jobs
             Func<global::Views.BasicViewsAndStyling.Card.Standard[]> cards = () => All<global::Views.BasicViewsAndStyling.Card.Standard>(w.Page).Where(c => Tree(c).OfType<Label>().Any(l => l.Text == "Quick test")).ToArray();
             Until(cards, c => c.Length == 1);
             Assert.DoesNotContain(All<Button>(w.Page), b => b.Text == "Edit / Assign");
-            // The results may be listed anew after they first show: the card shown is tapped until its button shows.
+            // Until the search's results come, the page lists all content (Quick test among it): the card shown is tapped until its button shows.
             Click(Until(() =>
             {
                 foreach (var card in cards()) FormsHost.Host.Invoke(() => card.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(card));
