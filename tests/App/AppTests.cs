@@ -108,7 +108,8 @@ namespace Tests.App
             while (!FormsHost.Host.Alerts.Any(a => a.Message == "Please login to access this page.") && DateTime.UtcNow < until) Thread.Sleep(20);
             Assert.Contains(FormsHost.Host.Alerts, a => a.Message == "Please login to access this page.");
             Assert.True(global::ViewModel.Navigation.currentNavPage.Value.IsLogin);
-            FormsHost.Host.Invoke(() => card.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(card));
+            // The main thread stays busy while the sign-in runs, as on a slow device: the page still comes after Home.
+            FormsHost.Host.Invoke(() => { card.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(card); Thread.Sleep(500); });
             run.WaitFor<global::Views.Test.TestItemV>();
             Assert.Equal(R.NewQ(2), global::ViewModel.Navigation.currentNavPage.Value.ToNavPageRecord);
         }
