@@ -25,6 +25,8 @@ namespace Views
       this.performUpdateCheckOnStart = performUpdateCheckOnStart;
       this.openAppInStore = openAppInStore;
       cd = new SimpleCD();
+      // The app is created on the main thread: the helpers' UI context (uiCtx) is taken from it here.
+      _ = XamarinHelpers.uiCtx;
       GlobalStyles.applyGlobalStyles();
       sc = new ServerComm.ServerComm(new Authentication.AuthenticationStore(authService));
 
