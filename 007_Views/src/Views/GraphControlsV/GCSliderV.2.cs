@@ -52,8 +52,10 @@ namespace Views.GraphControlsV {
       if (entry == null) return;
       // Focusing this box clears the selected formula input.
       entry.Focused += (_, __) => FormulaInputV.SetSelected.Invoke(FSharpValueOption<FormulaInputV>.ValueNone);
-      ObservableModule.Add(FuncConvert.FromAction<double>(v =>
-        entry.Text = Math.Round(v, vm.SliderData.Dp).ToString(System.Globalization.CultureInfo.InvariantCulture)), vm.CurrentValue);
+      Action<double> showValue = v => entry.Text = Math.Round(v, vm.SliderData.Dp).ToString(System.Globalization.CultureInfo.InvariantCulture);
+      ObservableModule.Add(FuncConvert.FromAction(showValue), vm.CurrentValue);
+      // The box starts with the slider's starting value too.
+      showValue(vm.CurrentValue.Value);
       entry.Focused += (_, __) => {
         vm.IsEntryEditing.Value = true;
       };
@@ -109,8 +111,7 @@ namespace Views.GraphControlsV {
       play(vm.IsSetToPlay.Value);
 
       this.mv = vm.ShowVarTex != null ? FSharpOption<View>.Some(new MathViewSized(vm.ShowVarTex.Value)) : null;
-      this.entry = FSharpOption<MediumLarge>.Some(new MediumLarge { WidthRequest = 90.0 * DevicePlatform.Ϟ, Keyboard = Keyboard.Numeric,
-        Text = Math.Round(vm.CurrentValue.Value, vm.SliderData.Dp).ToString(System.Globalization.CultureInfo.InvariantCulture) });
+      this.entry = FSharpOption<MediumLarge>.Some(new MediumLarge { WidthRequest = 90.0 * DevicePlatform.Ϟ, Keyboard = Keyboard.Numeric });
 
       // Only an animated slider has something to play.
       if (vm.SliderData.Animate != null) playPauseButton(vm);
