@@ -240,6 +240,16 @@ static class Program
         var paidFolder = new R_Folder { Guid = paid, Name = "Algebra", Description = "Expanding brackets and factorising.",
             Icon = Z(Serialization.EduTypesRecords.σIcon(Icon.NewMathTeX("(x+1)^2"))) };
         foreach (var (_, r) in paidQuestions) paidFolder.Contents.Add(new R_Content { Question = r });
+        var shiftGraph = new Graph(ImmutableArray.Create(Tuple.Create(Graph2.NewѪPlot(F("(x+a)^2"), null, null), new GStyle(null, null, null), GAppear.Always)),
+            new BoundingBox(axis("-5", "5"), axis("-1", "9"), null, null, null), null, null, null);
+        var gpanel3 = new GPanel(4, "Shifting y = (x+a)^2", GSteps.None, L(Figure.NewG(shiftGraph)),
+            ImmutableArray.Create(GraphControl.NewѪSlider(new SliderData('a', -3, 3, 0, Some("a"), null, Some(0.5), 1, GAppear.Always, null))),
+            Some(L(Tag.Quadratic, Tag.Graphs)), null, null);
+        var r_gp3 = new R_GPanel { Code = 4, Title = gpanel3.Title, SearchString = "Shifting y = (x+a)^2 with a slider", ShowInSearch = true,
+            Serialization = Z(Serialization.GPanels.σGPanel(gpanel3)) };
+        r_gp3.Tags.Add(RTag(Tag.Quadratic));
+        r_gp3.Tags.Add(RTag(Tag.Graphs));
+        paidFolder.Contents.Add(new R_Content { GPanel = r_gp3 });
         var paidCourse = new R_Course { Guid = paid, Name = paidFolder.Name, Description = paidFolder.Description, DifficultyLevel = (int)easy.Level };
         paidCourse.Syllabi.Add(new R_Syllabus { Name = paidFolder.Name, RFolder = paidFolder });
 

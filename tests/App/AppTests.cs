@@ -82,15 +82,21 @@ namespace Tests.App
             Assert.True(global::ViewModel.Navigation.currentNavPage.Value.IsLogin);
         }
 
-        /// <summary>Tapping a sign-in card signs in (through the sign-in stand-in) and the app goes Home.</summary>
+        /// <summary>
+        /// Tapping a sign-in card signs in (through the sign-in stand-in) and the app goes Home,
+        /// which offers the courses on sale once the sign-in's sync has fetched them.
+        /// </summary>
         [Fact]
         public void SigningInShowsHome()
         {
-            using var run = new RunningApp();
+            var state = new ServerState();
+            state.OfferContentCourses();
+            using var run = new RunningApp(state);
             var card = run.WaitFor<global::Views.Login.LoginCard>();
             FormsHost.Host.Invoke(() => card.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(card));
             run.WaitFor<global::Views.Home.HomeView>();
             Assert.True(run.App.sc.AuthStore.IsAuthenticated.Value);
+            run.WaitFor<Label>(l => l.Text == "Purchase additional courses");
         }
 
         /// <summary>

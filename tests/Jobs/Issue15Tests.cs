@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading;
+using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Xamarin.Forms;
 using Xunit;
@@ -52,16 +53,29 @@ namespace Tests.Jobs
         }
 
         /// <summary>
-        /// The Classes page asks for the institution's classes (a class made elsewhere shows), and a
-        /// member card of the Members page opens that member's page.
+        /// The Admin, Members and Classes pages ask for the institution's classes (a class made
+        /// elsewhere shows), the Classes page for the user's own too, a class made there is one of
+        /// the user's own at once, and a member card of the Members page opens that member's page.
         /// </summary>
         [Fact]
         public void TheClassesPageLoadsTheClassesAndAMemberCardOpensTheMember()
         {
             using var school = new School();
-            Assert.True(Run(school.App.sc.PostToServer.Invoke(Message.NewCreateClass("Made elsewhere", school.Inst.Id))).IsOk);
+            static bool Has(FSharpSet<Class> cs, string name) => cs.Any(c => c.Name == name);
+            foreach (var (page, name) in new[] { (R.AdminPage, "Made elsewhere"), (R.Members, "Made for the members") })
+            {
+                Assert.True(Run(school.App.sc.PostToServer.Invoke(Message.NewCreateClass(name, school.Inst.Id))).IsOk);
+                school.GoTo(page);
+                Assert.True(Eventually.Wait(() => Has(ServerComm.ServerCommData.InstClassesSimple.Value, name), ok => ok));
+            }
+            Assert.True(Run(school.App.sc.PostToServer.Invoke(Message.NewCreateClass("Also mine", school.Inst.Id))).IsOk);
             school.GoTo(R.Classes);
-            school.WaitFor<Label>(l => l.Text == "Made elsewhere");
+            school.WaitFor<Label>(l => l.Text == "Also mine");
+            var classes = new global::ViewModel.Classes.ClassesVM(school.App.sc, school.Inst);
+            Assert.NotNull(Eventually.Wait(() => classes.ClassesMsgResult.Value, m => m != null));
+            Assert.True(Has(ServerComm.ServerCommData.MyClassesInInst.Value, "Also mine"));
+            Assert.True(Run(classes.CreateClass("Made here")).IsOk);
+            Assert.True(Has(ServerComm.ServerCommData.MyClassesInInst.Value, "Made here"));
 
             school.GoTo(R.Members);
             var card = school.WaitFor<global::Views.Members.MembersCard>(c => global::Tests.Views.Window.Tree(c).OfType<Label>().Any(l => l.Text == "bob@hill.test"));

@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using Xamarin.Forms;
 using Microsoft.FSharp.Collections;
 using Xunit;
 using FSUtils;
@@ -66,6 +68,26 @@ namespace Tests.Views
             if (shows != null) Assert.Contains(shows, window.TextsShownWithin(5000, shows));
             window.Settle();
             Assert.Empty(window.NewErrors);
+        }
+
+        /// <summary>
+        /// A graph panel of the paid course, opened without its subscription, says so with its
+        /// controls disabled, and its link goes to the Account page.
+        /// </summary>
+        [Fact]
+        public void ALockedGraphPanelDisablesItsControlsAndLinksToTheAccount()
+        {
+            var window = school.Window;
+            window.GoTo(R.NewGraphPanel(4));
+            Assert.Contains("Get a subscription", window.TextsShownWithin(5000, "Get a subscription"));
+            window.Settle();
+            FormsHost.Host.Invoke(() =>
+            {
+                Assert.False(Window.Tree(window.Shown).OfType<Slider>().Single().IsEnabled);
+                var link = Window.Tree(window.Shown).OfType<Label>().Single(l => l.Text == "Get a subscription");
+                link.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(link);
+            });
+            Assert.True(Tests.Jobs.Eventually.Wait(() => global::ViewModel.Navigation.currentNavPage.Value.IsAccount, ok => ok));
         }
     }
 }

@@ -59,8 +59,13 @@ namespace GraphRendering
             public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
                 // Invoking the sync service only builds the async computation; the refresh itself
-                // starts when this workflow is run and the bind step executes.
-                FSharpAsync<FSharpResult<string, string>> computation = this.@this.serverComm.UpdateClasses.Invoke(null);
+                // starts when this workflow is run and the bind step executes. The user's own
+                // classes are fetched after the institution's, before the message is stored.
+                global::ServerComm.ServerComm server = this.@this.serverComm;
+                FSharpAsync<FSharpResult<string, string>> computation = global::ServerComm.ServerComm.Deferred(async () => {
+                    FSharpResult<string, string> classes = await global::ServerComm.ServerComm.AsTask(server.UpdateClasses.Invoke(null));
+                    await global::ServerComm.ServerComm.AsTask(server.UpdateMyClasses.Invoke(null));
+                    return classes; });
 
                 FSharpFunc<FSharpResult<string, string>, FSharpAsync<Unit>> binder = new ClassUpdateClosures.StoreMessageResult(@this);
 

@@ -57,7 +57,7 @@ namespace ServerComm
         /// The task factory is called only when the returned async is started, and again on every
         /// start. Without Delay the request would be sent at construction time, once only.
         /// </summary>
-        private static FSharpAsync<T> Deferred<T>(Func<Task<T>> work)
+        internal static FSharpAsync<T> Deferred<T>(Func<Task<T>> work)
         {
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(
                 FSharpFunc<Unit, FSharpAsync<T>>.FromConverter(_ => FSharpAsync.AwaitTask(work())));
@@ -66,7 +66,7 @@ namespace ServerComm
         /// <summary>
         /// Starts the computation at once, with default task options and no cancellation token.
         /// </summary>
-        private static Task<T> AsTask<T>(FSharpAsync<T> computation)
+        internal static Task<T> AsTask<T>(FSharpAsync<T> computation)
         {
             return FSharpAsync.StartAsTask(computation, null, null);
         }

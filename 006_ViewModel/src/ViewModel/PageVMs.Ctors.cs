@@ -55,7 +55,7 @@ namespace ViewModel.Admin
     public partial class AdminVM
     {
         /// <summary>
-        /// The institution's administration: its pending invitations (fetched now) and classes.
+        /// The institution's administration: its pending invitations and classes (both fetched now).
         /// </summary>
         public AdminVM(ServerComm.ServerComm serverComm, Institution institution)
         {
@@ -64,6 +64,7 @@ namespace ViewModel.Admin
             invites = Mutable.create(FSharpList<Tuple<string, InstitutionalStatus>>.Empty);
             classes = SignalModule.map(MemberOperations.ClassSetToArray.Instance, ServerComm.ServerCommData.InstClassesSimple);
             FSharpAsync.Start(updateInvitations(), null);
+            FSharpAsync.Start(FSharpAsync.Ignore(serverComm.UpdateClasses.Invoke(null)), null);
         }
     }
 }
@@ -88,7 +89,7 @@ namespace ViewModel.Classes
 {
     public partial class ClassesVM
     {
-        /// <summary>The institution's classes, none selected, with its members for the class views; the classes are fetched now.</summary>
+        /// <summary>The institution's classes, none selected, with its members for the class views; the institution's classes and the user's own are fetched now.</summary>
         public ClassesVM(ServerComm.ServerComm serverComm, Institution inst)
         {
             this.serverComm = serverComm;

@@ -320,8 +320,8 @@ namespace QuestionViews
             public override Unit Invoke(Tuple<Tuple<EduTypes.CourseRecord, int>, FSharpList<Tuple<EduTypes.CourseRecord, int>>> casL)
             {
                 // The selector is rebuilt from scratch on every call. It reads
-                // AnyUnownedPurchasableSubs at that moment, so a later change to that value is
-                // only seen on the next call.
+                // AnyUnownedPurchasableSubs at that moment; HomeView calls it again when that
+                // value changes.
                 Container.Content = new Views.Home.CourseSelector(ViewModel, casL, ServerComm.ServerCommData.AnyUnownedPurchasableSubs.Value);
                 return null;
             }

@@ -58,13 +58,14 @@ namespace AppLinking
             });
 
         /// <summary>
-        /// The two calls run one after the other and their results are dropped. When shouldSync is
+        /// The calls run one after the other and their results are dropped. When shouldSync is
         /// false, nothing runs.
         /// </summary>
         internal static FSharpAsync<Unit> SyncAllIfRequired(Views.App app, bool shouldSync) =>
             Delay(() => shouldSync
                 ? Then(FSharpAsync.Ignore(app.sc.SyncAll()),
-                       _ => Then(FSharpAsync.Ignore(app.sc.GetMyInstitutionsAndUserData()), __ => Done))
+                       _ => Then(FSharpAsync.Ignore(app.sc.UpdateSubscriptions()),
+                           __ => Then(FSharpAsync.Ignore(app.sc.GetMyInstitutionsAndUserData()), ___ => Done)))
                 : Done);
 
         // Stores the operation to run after login and asks the user to log in.

@@ -33,8 +33,12 @@ namespace ViewModel.Classes
         public FSharpAsync<FSharpResult<string,string>> CreateClass(string className) {
             // Names failing isValidWordString never reach the server. An already-finished async
             // holding an Error is returned instead, so callers handle both paths the same way.
+            // A class made is one of the user's own, so those are fetched again after it.
             if(Validation.isValidWordString(className))
-                return serverComm.CreateClass(className,inst.Id);
+                return ServerComm.ServerComm.Deferred(async () => {
+                    FSharpResult<string, string> created = await ServerComm.ServerComm.AsTask(serverComm.CreateClass(className, inst.Id));
+                    if (created.IsOk) await ServerComm.ServerComm.AsTask(serverComm.UpdateMyClasses.Invoke(null));
+                    return created; });
             FSharpResult<string, string> res = FSharpResult<string, string>.NewError("Invalid class name");
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Return(res);
         }

@@ -31,7 +31,7 @@ namespace ViewModel.Members
     {
         /// <summary>
         /// The admin's view of the members: all of them, or those of one class of the institution,
-        /// with a selection for removing several at once.
+        /// with a selection for removing several at once; the institution's classes are fetched now.
         /// </summary>
         public MembersAdminVM(ServerComm.ServerComm serverComm, Institution institution)
         {
@@ -42,6 +42,7 @@ namespace ViewModel.Members
             selectedMembers = Mutable.create(SetModule.Empty<User>());
             allClasses = SignalModule.map(MemberOperations.ClassSetToArray.Instance, ServerComm.ServerCommData.InstClassesSimple);
             filteredUsersByClass = SignalModule.map2(new MemberOperations.FilterMembersByUsers { viewModel = this }, membersVM.filteredMembers, classUsers);
+            FSharpAsync.Start(FSharpAsync.Ignore(serverComm.UpdateClasses.Invoke(null)), null);
         }
 
         public Institution Institution => institution;

@@ -110,7 +110,8 @@ namespace Views.GraphPanel
       }
       FSharpList<Views.GraphControlsV.IGCView> gcVs = SeqModule.ToList(new GraphPanelHelpers.GraphControlViewSequence(this, null, 0, null));
       foreach (var gcv in gcVs) this.ContentLayout.Children.Add(GraphPanelHelpers.GraphControlViewConverter.Instance.Invoke(gcv));
-      this.Disposables.Add(XamarinHelpers.bindUi(new GraphPanelHelpers.FigureAppearanceUpdater(figureVs, gcVs), this.PanelModel.CurrentAppear));
+      // The controls of a panel the viewer is not authorized for stay disabled at every step.
+      this.Disposables.Add(XamarinHelpers.bindUi(new GraphPanelHelpers.FigureAppearanceUpdater(figureVs, authorized ? gcVs : FSharpList<Views.GraphControlsV.IGCView>.Empty), this.PanelModel.CurrentAppear));
     }
   }
 }

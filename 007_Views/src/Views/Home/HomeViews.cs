@@ -24,7 +24,10 @@ namespace Views.Home
       var vm = new CourseSelectionVM();
       this.disposables.Add(vm);
       var courseCV = new ContentView();
-      this.disposables.Add(bindUi(new HomeCardFactories.CourseSelectorBinder(courseCV, vm), vm.CoursesAndInitialSelectedSyllabusNumbers));
+      var courseSelector = new HomeCardFactories.CourseSelectorBinder(courseCV, vm);
+      this.disposables.Add(bindUi(courseSelector, vm.CoursesAndInitialSelectedSyllabusNumbers));
+      // The subscriptions on offer arrive with the sign-in's sync, after Home is built.
+      this.disposables.Add(bindUi(FSharpFunc<bool, Unit>.FromConverter(_ => courseSelector.Invoke(vm.CoursesAndInitialSelectedSyllabusNumbers.Value)), ServerComm.ServerCommData.AnyUnownedPurchasableSubs));
       var assignments = new Views.Assignments.MyAssignmentsV(sc);
       this.disposables.Add(assignments);
       var recent = new RecentItemsV(LocalDb.Dictionary.loadRecentItems());
