@@ -20,8 +20,6 @@ namespace Tests.Jobs
     /// <summary>A graph panel as its view builds it: controls, steps and a draggable point move what is plotted.</summary>
     public class ContentGraphPanelTests
     {
-        static FSharpOption<T> Some<T>(T v) => FSharpOption<T>.Some(v);
-
         static T WaitFor<T>(Func<T> f, Func<T, bool> ok)
         {
             var until = DateTime.UtcNow.AddSeconds(5);

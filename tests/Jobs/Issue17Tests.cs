@@ -21,8 +21,6 @@ namespace Tests.Jobs
     /// <summary>A graph panel's animated slider, its value box, the formula keypad's variables and a sampled dice.</summary>
     public class Issue17Tests
     {
-        static FSharpOption<T> Some<T>(T v) => FSharpOption<T>.Some(v);
-
         static GPanel Panel()
         {
             var axis = new AxisSettings(F("-4"), F("4"), null, null, null, null, null, null);

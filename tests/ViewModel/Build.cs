@@ -17,6 +17,8 @@ namespace Tests.ViewModels
     {
         internal static Formula F(string tex) => TeX.Parse.parseFormula(TeX.ParsingContext.Default, tex).ResultValue;
 
+        internal static FSharpOption<T> Some<T>(T v) => FSharpOption<T>.Some(v);
+
         internal static QPart FormulaPart(string text, string answer) =>
             new QPart(text, Question2.NewѪFaEqualPlusCond(F(answer), FormulaProperty.True, null, NamedVarCond.Default, Subs.Empty), null, null, null);
 
