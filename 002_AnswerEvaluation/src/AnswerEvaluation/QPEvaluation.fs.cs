@@ -261,8 +261,8 @@ namespace AnswerEvaluation
         }
 
         /// <summary>
-        /// Both grids are flattened with toSeq and paired position by position. The only size check
-        /// compares the total number of elements.
+        /// Both grids are flattened with toSeq and paired position by position. The size check
+        /// compares the number of rows and the number of columns.
         /// </summary>
         internal static global::Questions.QPAttemptEval EvaluateMatrixPairs<TFirst, TSecond>(
           TFirst[,] tupledArg0,
@@ -271,7 +271,7 @@ namespace AnswerEvaluation
         {
             ImmutableArray<TFirst> immutableArray1 = ImmutableArray.CreateRange<TFirst>(global::FSUtils.Array2D.toSeq<TFirst>(tupledArg0));
             ImmutableArray<TSecond> immutableArray2 = ImmutableArray.CreateRange<TSecond>(global::FSUtils.Array2D.toSeq<TSecond>(tupledArg1));
-            return immutableArray1.Length != immutableArray2.Length ? global::Questions.QPAttemptEval.NewWrong(global::Mathematics.QPWrongReason.WrongSizeMatrix) : EvaluateImmutablePairs<TFirst, TSecond>(immutableArray1, immutableArray2, tupledArg2);
+            return immutableArray1.Length != immutableArray2.Length || tupledArg0.GetLength(0) != tupledArg1.GetLength(0) || tupledArg0.GetLength(1) != tupledArg1.GetLength(1) ? global::Questions.QPAttemptEval.NewWrong(global::Mathematics.QPWrongReason.WrongSizeMatrix) : EvaluateImmutablePairs<TFirst, TSecond>(immutableArray1, immutableArray2, tupledArg2);
         }
 
         internal static global::Questions.QPAttemptEval EvaluateFloatMatrices(
