@@ -73,7 +73,7 @@ namespace Document
                 Document that = (Document)yObj;
                 return this.code == that.code;
             }
-            throw new Exception("incompatible types");
+            return false;
         }
 
         /// <summary>
