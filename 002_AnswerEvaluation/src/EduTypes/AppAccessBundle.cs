@@ -27,7 +27,7 @@ namespace EduTypes
 
 		/// <summary>
 		/// Equality looks only at guid; name, description and course list are ignored. A non-bundle
-		/// argument, including null, throws instead of returning false.
+		/// argument, including null, returns false.
 		/// </summary>
 		public override bool Equals(object yObj)
 		{
@@ -39,7 +39,7 @@ namespace EduTypes
 			}
 			else
 			{
-				throw new Exception("incompatible types");
+				return false;
 			}
 		}
 
