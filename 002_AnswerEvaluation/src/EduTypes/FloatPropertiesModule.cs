@@ -99,7 +99,7 @@ namespace EduTypes
                         var maxSf = _arg1.Item3;
                         var minSf = _arg1.Item2;
                         var f = _arg1.Item1;
-                        return s[candidateSize + 1] == '{'
+                        return s[index + candidateSize] == '{'
                                ? Microsoft.FSharp.Core.ValueOption.Bind(FSharpFunc<int, FSharpValueOption<FloatProperties>>.FromConverter(_arg2 =>
                                {
                                    // The mantissa must lie in [1, 10). A mantissa of 0.5 or 12
@@ -111,9 +111,9 @@ namespace EduTypes
                                            maxSf));
                                    }
                                    return FSharpValueOption<FloatProperties>.ValueNone;
-                               }), FSUtils.Parse.toInt(s.Length - candidateSize - 3 <= 0
+                               }), FSUtils.Parse.toInt(s.Length - index - candidateSize - 2 <= 0
                                    ? string.Empty
-                                   : s.Substring(candidateSize + 2, s.Length - candidateSize - 3)))
+                                   : s.Substring(index + candidateSize + 1, s.Length - index - candidateSize - 2)))
                                : Microsoft.FSharp.Core.ValueOption.Bind(FSharpFunc<int, FSharpValueOption<FloatProperties>>.FromConverter(_arg3 =>
                                {
                                    double value = f * Math.Pow(10, _arg3);
@@ -123,7 +123,7 @@ namespace EduTypes
                                            maxSf));
                                    }
                                    return FSharpValueOption<FloatProperties>.ValueNone;
-                               }), FSUtils.Parse.toInt(s.Substring(candidateSize + 1)));
+                               }), FSUtils.Parse.toInt(s.Substring(index + candidateSize)));
                     }), parseNonScientific(s.Substring(0, index)));
                 }
             }
@@ -145,7 +145,7 @@ namespace EduTypes
                     // Turns sf into decimal places from the power of ten of the leading digit. For
                     // 0.01234 at 2 sf, floor(log10) is -2, so 2 - 1 + 2 = 3 places, giving
                     // "0.012".
-                    stringRep = FloatDisplayModule.displayDecimalPlaces(sf.item - 1 - (int)Math.Floor(Math.Log10(Math.Abs(f))),
+                    stringRep = FloatDisplayModule.displayDecimalPlaces(sf.item - 1 - (f == 0 ? 0 : (int)Math.Floor(Math.Log10(Math.Abs(f)))),
                         f);
                     break;
                 case FloatPrecision.StandardForm standardForm:
