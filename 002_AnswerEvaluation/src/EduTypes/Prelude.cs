@@ -386,7 +386,7 @@ namespace EduTypes
                 case 2:
                     // The magnitude is taken from the absolute value, so negative inputs get the
                     // same number of digits as their positive counterparts.
-                    var lgf = System.Math.Floor (Math.Log10(Math.Abs(f)));
+                    var lgf = f == 0.0 ? 0.0 : System.Math.Floor (Math.Log10(Math.Abs(f)));
                     var sf = ((FloatDisplay.SF)this).item;
                     // Decimal places come from the magnitude. With sf = 3 and f = 1234.5, lgf = 3,
                     // so dp = 3 - 1 - 3 = -1 and rounding is to the nearest ten. With f = 0.01234,
