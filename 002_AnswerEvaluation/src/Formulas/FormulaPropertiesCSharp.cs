@@ -871,7 +871,8 @@ namespace Formulas
                     Polynomial.Divide(b, p.Value,
                         FuncConvert.FromFunc<Polynomial, FSharpValueOption<Polynomial>>(
                             poly => Simplification.Polynomial.simplify(SimplificationLevel.Light, poly)))
-                        .Value.Item2.coefficients.Length - 1 == -1)
+                        is { IsSome: true } division &&
+                    division.Value.Item2.coefficients.Length - 1 == -1)
                 {
                     return FSharpResult<Unit, FPNotSatisfiedReason>.NewOk(null);
                 }
