@@ -109,9 +109,8 @@ namespace GraphTypes
             var GPanel_ = yObj as GPanel;
             if (GPanel_ == null)
             {
-                // A null or non-GPanel argument throws instead of returning false. Any equality
-                // check against other types fails this way.
-                throw new Exception("incompatible types");
+                // A null or non-GPanel argument is never equal.
+                return false;
             }
             else
             {
