@@ -694,7 +694,7 @@ namespace GraphTypes
                 case 21:
                     {
                         GraphTypes.Graph2.RightAngle rightAngle = (GraphTypes.Graph2.RightAngle)this;
-                        return GraphTypes.Graph2.NewRightAngle(AnswerEvaluation.GraphComparers.MapPointCopy(replaceFormula, rightAngle.o), AnswerEvaluation.GraphComparers.MapPointCopy(replaceFormula, rightAngle.p), rightAngle._length);
+                        return GraphTypes.Graph2.NewRightAngle(AnswerEvaluation.GraphComparers.MapPointCopy(replaceFormula, rightAngle.o), AnswerEvaluation.GraphComparers.MapPointCopy(replaceFormula, rightAngle.p), Mathematics.SymbolicAlgebra.Substitution.Formula.replace(subs, rightAngle._length));
                     }
                 case 22:
                     {
