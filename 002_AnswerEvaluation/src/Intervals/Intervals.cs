@@ -444,8 +444,8 @@ namespace Intervals
             case IntervalBound.OpenBounded _:
               IntervalBound.OpenBounded openBounded = (IntervalBound.OpenBounded) startBound2;
               // A mixed pair is chosen by the generic structural order on Formula, not by numeric
-              // value. On a tie the closed start is kept.
-              intervalBound1 = !LanguagePrimitives.HashCompare.GenericLessThanIntrinsic<global::Formulas.Formula>(closed1.item, openBounded.item) ? IntervalBound.NewClosed(closed1.item) : IntervalBound.NewOpenBounded(openBounded.item);
+              // value. On a tie the open start is kept.
+              intervalBound1 = !LanguagePrimitives.HashCompare.GenericLessThanIntrinsic<global::Formulas.Formula>(openBounded.item, closed1.item) ? IntervalBound.NewOpenBounded(openBounded.item) : IntervalBound.NewClosed(closed1.item);
               break;
             default:
               intervalBound1 = startBound1;
@@ -510,9 +510,9 @@ namespace Intervals
               break;
             case IntervalBound.Closed _:
               IntervalBound.Closed closed = (IntervalBound.Closed) endBound2;
-              // Keeps the closed end only when the open formula is not less than it under the
-              // generic order. On a tie the closed end is kept here, unlike the case above.
-              intervalBound3 = !LanguagePrimitives.HashCompare.GenericLessThanIntrinsic<global::Formulas.Formula>(openBounded1.item, closed.item) ? IntervalBound.NewClosed(closed.item) : IntervalBound.NewOpenBounded(openBounded1.item);
+              // Keeps the open end unless the closed formula is strictly less under the generic
+              // order, so on a tie the open end wins, as in the case above.
+              intervalBound3 = !LanguagePrimitives.HashCompare.GenericLessThanIntrinsic<global::Formulas.Formula>(closed.item, openBounded1.item) ? IntervalBound.NewOpenBounded(openBounded1.item) : IntervalBound.NewClosed(closed.item);
               break;
             default:
               intervalBound3 = endBound1;
