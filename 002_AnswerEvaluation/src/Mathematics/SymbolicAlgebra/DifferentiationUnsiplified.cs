@@ -343,8 +343,8 @@ namespace Mathematics.SymbolicAlgebra
                     // Leibniz rule: integral of the integrand's x-derivative, plus the upper
                     // bound's derivative times the integrand at the upper bound, minus the same
                     // for the lower bound.
-                    large = x == y ? Formula.NewResult( Result.NewRA(new Rational(0, 1))) 
-                            : Formula.NewIntegral(y, FSharpFunc<char, Formula>.InvokeFast<Formula>(bArg,x,diffterm), lcheck, ucheck) +
+                    large = x == y && !lcheck.Variables.Contains(x) && !ucheck.Variables.Contains(x) ? Formula.NewResult( Result.NewRA(new Rational(0, 1))) 
+                            : (x == y ? Formula.NewResult( Result.NewRA(new Rational(0, 1))) : Formula.NewIntegral(y, FSharpFunc<char, Formula>.InvokeFast<Formula>(bArg,x,diffterm), lcheck, ucheck)) +
                                 DwithSimpUnsafe(simplifier, x, ucheck) * Substitution.Formula.substitute(y, ucheck, diffterm) -
                               (DwithSimpUnsafe(simplifier, x, lcheck) * Substitution.Formula.substitute(y, lcheck, diffterm));
                     break;
