@@ -543,11 +543,12 @@ namespace Mathematics.SymbolicAlgebra.Evaluation
       }
 
       /// <summary>
-      /// Name notwithstanding, the count comes from CountEqual applied to the float value of a.
+      /// Counts the data values at or below the float value of a.
       /// </summary>
       public override R Invoke(R a)
       {
-        int r = Statistics.UnivariateData.CountEqual(a.ToFloat, data);
+        double xv = a.ToFloat;
+        int r = data.Count(d => d <= xv);
         return NewRA(new Rational(r, 1));
       }
     }
