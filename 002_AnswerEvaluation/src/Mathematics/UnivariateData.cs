@@ -45,7 +45,7 @@ namespace Mathematics
                         bool assign;
                         // The index may equal count here, which is why the end cases are handled
                         // separately.
-                        if (0 <= n)
+                        if (0 < count && 0 <= n)
                         {
                             assign = n <= count;
                         }
