@@ -56,7 +56,7 @@ namespace Questions
             {
                 case QPIncompleteness.Tags.AnswerMustBeSimplified: return "it needs to be simplified.";
                 case QPIncompleteness.Tags.AnswerMustSatisfyRequirement: return "it needs to satisfy the requirement.";
-                case QPIncompleteness.Tags.AnswerMustBeInteger: return "the final answer should be written as a decimal number.";
+                case QPIncompleteness.Tags.AnswerMustBeInteger: return "the final answer should be an integer.";
                 case QPIncompleteness.Tags.AnswerMustBeDecimal: return "the final answer should be a real number.";
                 case QPIncompleteness.Tags.AnswerRequiresCorrectForm: return "not in the required form.";
                 case QPIncompleteness.Tags.AnswerRequiresCorrectPrecision: return "not expressed to the right precision.";
