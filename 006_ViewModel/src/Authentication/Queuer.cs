@@ -38,7 +38,7 @@ namespace Authentication
                 if (accessAuthServiceEvent.WaitOne(timeout))
                 {
                     queuerDetails.Authorized = true;
-                    return builder.Bind(authOperation, FSharpFunc<T, FSharpAsync<T>>.FromConverter(result =>
+                    return builder.TryFinally(authOperation, FSharpFunc<Unit, Unit>.FromConverter(u =>
                     {
                         // Releases the next waiter once authOperation completes. Without it, later
                         // callers wait out the full timeout.
@@ -47,7 +47,7 @@ namespace Authentication
                         {
                             Log.Error("Queue error removing item: " + queueString(queuers));
                         }
-                        return builder.Return(result);
+                        return null;
                     }));
                 }
 
