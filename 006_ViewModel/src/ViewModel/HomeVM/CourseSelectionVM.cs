@@ -86,8 +86,9 @@ namespace ViewModel.HomeVM
             var savedCurrent = CourseLookup.FindCourseWithSyllabus(coursesAccessible, selectionStatus.CurrentCourseAndSyllabusId);
             // If the saved current course is no longer accessible, fall back to the demo course
             // with syllabus 0. The demo course must then be accessible.
-            var currCs_SyIndex = OptionModule.DefaultValue(
-                new Tuple<CourseRecord, int>(CourseLookup.FindCourse(coursesAccessible, Dictionary.demoGuid).Value, 0), savedCurrent);
+            var currCs_SyIndex = OptionModule.IsSome(savedCurrent)
+                ? savedCurrent.Value
+                : new Tuple<CourseRecord, int>(CourseLookup.FindCourse(coursesAccessible, Dictionary.demoGuid).Value, 0);
             // Saved alternatives that are no longer accessible are dropped.
             var savedOthers = ListModule.Choose(findAccessible, selectionStatus.OtherCoursesAndSyllabi);
             var remainingCourses = ListModule.Map(
