@@ -23,8 +23,8 @@ namespace Views.BasicViewsAndStyling
 
     /// <summary>
     /// The same width of 500 times DevicePlatform.Ϟ is set on both the stack and the scroll view,
-    /// so the white card keeps that width inside the scroll. Children are added as contents first,
-    /// then the header, then the footer.
+    /// so the white card keeps that width inside the scroll. Children are added as the header first,
+    /// then the contents, then the footer.
     /// </summary>
     public static View StandardPopup(string header,
                                      FSharpList<View> contents,
@@ -48,7 +48,7 @@ namespace Views.BasicViewsAndStyling
       XamarinHelpers.AddChildren(footerL, SeqModule.ToList<View>(footerButtons.Cast<View>()));
 
       XamarinHelpers.AddChildren(popup, SeqModule.ToList<View>(
-        contents.Concat(new View[] { headerL, footerL })));
+        new View[] { headerL }.Concat(contents).Concat(new View[] { footerL })));
 
       var scroll = new ScrollView();
       scroll.HorizontalOptions = LayoutOptions.Center;
@@ -66,6 +66,8 @@ namespace Views.BasicViewsAndStyling
     {
       var popup = new StackLayout();
       XamarinHelpers.AddChildren(popup, SeqModule.ToList<View>(contents));
+      if (showCloseButton)
+        popup.Children.Add(PopupCancelB());
       popup.Padding = new Thickness(20.0 * DevicePlatform.Ϟ);
 
       var scroll = new ScrollView();
