@@ -421,7 +421,7 @@ namespace Views.DocumentV
                 elementView = new ContentView();
             }
 
-            var result = elementView;
+            var result = elementView ?? new ContentView();
             // Visibility is bound after the view is chosen, so the binding targets the final view
             // returned for this element.
             disposables.Add(bindUi(FSharpFunc<bool, Microsoft.FSharp.Core.Unit>.FromConverter(visible => { result.IsVisible = visible; return null; }), isVisible));
