@@ -84,7 +84,9 @@ namespace Views.MainWindow {
         var mis = tupledArg.Item1;
         var backEnabled = tupledArg.Item2;
         // The grid is rebuilt from scratch on every update; without clearing, tabs from the
-        // previous list would stay.
+        // previous list would stay. Old tabs release their bindings before they go.
+        foreach (var child in this.@this.grid.Children)
+          if (child is IconDescription) ((IDisposable)child).Dispose ();
         this.@this.grid.Children.Clear ();
         // The first column is fixed at 50 × scaling for the back button, then there is one equal
         // star column per item. For example, 4 items at scaling 2 give a 100-unit back column and
