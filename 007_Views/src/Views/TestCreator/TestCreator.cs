@@ -232,14 +232,14 @@ namespace Views.TestCreator
                             break;
                         case TestCreatorMode.TryTest:
                             var _arg10 = await TestCreatorViewModel.CurrentTest();
-                            // When no test can be built, the mode is still TryTest, so the title
-                            // stays hidden and the question list stays visible until the mode
-                            // changes again.
+                            // When no test can be built, the mode is set back to SelectQs, so the
+                            // title shows again and Run Test can be pressed again.
                             if (_arg10.IsNone)
                             {
                                 Log.Error("Error attempting to try the test");
                                 await switchToUiCtx;
                                 displayAlert.simple.Invoke(Tuple.Create("Attempt Error", "Unable to try the test"));
+                                mode.Value = TestCreatorMode.SelectQs;
                             }
                             else
                             {
