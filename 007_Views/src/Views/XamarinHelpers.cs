@@ -364,6 +364,7 @@ namespace Views
             {
                 this.renderingEvent = renderingEvent;
                 this.Handler = (sender, args) => f.Invoke(null);
+                renderingEvent.subscribe.Invoke(this.Handler);
             }
 
             /// <summary>
