@@ -407,8 +407,7 @@ namespace EduTypes
         internal bool IncludeDeleted;
 
         /// <summary>
-        /// All six flags must match. Any non-SearchFor argument, null included, throws
-        /// System.Exception instead of returning false.
+        /// All six flags must match. Any non-SearchFor argument, null included, is never equal.
         /// </summary>
         public override bool Equals(object yObj)
         {
@@ -419,7 +418,7 @@ namespace EduTypes
                 return (((obj.IncludeQueued == this.IncludeQueued) && (obj.IncludeRelated == this.IncludeRelated)) && (obj.IncludeDeleted == this.IncludeDeleted)) && (obj.IncludeGroups == this.IncludeGroups) && (obj.test == this.test) && (obj.folder == this.folder);
             }
             else
-                throw new global::System.Exception("incompatible types");
+                return false;
         }
     }
 }

@@ -271,10 +271,10 @@ namespace Questions
 
         /// <summary>
         /// Two lists are equal exactly when their codes match. Any other argument, null included,
-        /// throws instead of returning false.
+        /// is never equal.
         /// </summary>
         public override Boolean Equals(object yObj) =>
-            yObj is RandomQuestionList rql ? this.code == rql.code : throw new Exception("incompatible types");
+            yObj is RandomQuestionList rql && this.code == rql.code;
         /// <summary>
         /// Hashing the code alone matches Equals, which also compares only the code.
         /// </summary>

@@ -251,7 +251,7 @@ namespace Questions {
           Test y = yTest;
           return HashCompare.GenericEqualityIntrinsic<Guid>(this.guid, y.guid);
         } else {
-          throw new Exception("incompatible types");
+          return false;
         }
       }
       public override int GetHashCode() {
