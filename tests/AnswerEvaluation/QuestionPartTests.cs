@@ -24,7 +24,9 @@ namespace Tests.AnswerEvaluation
         static QPart FormulaPart(string expected, FormulaProperty cond) =>
             Part(Question2.NewѪFaEqualPlusCond(F(expected), cond, null, NamedVarCond.Default, Context('k', "2x")));
 
-        static QPAns Typed(string number) => QPAns.NewFl(FloatPropertiesModule.fromTex(number).Value);
+        static FloatProperties Fl(string number) => FloatPropertiesModule.fromTex(number).Value;
+
+        static QPAns Typed(string number) => QPAns.NewFl(Fl(number));
 
         static QPAttemptEval Eval(QPart part, QPAns ans)
         {
@@ -40,6 +42,7 @@ namespace Tests.AnswerEvaluation
             "WrongNum" => QPAttemptEval.NewWrong(QPWrongReason.WrongNum),
             "WrongOption" => QPAttemptEval.NewWrong(QPWrongReason.WrongOption),
             "Empty" => QPAttemptEval.NewWrong(QPWrongReason.Empty),
+            "WrongSizeMatrix" => QPAttemptEval.NewWrong(QPWrongReason.WrongSizeMatrix),
             "Unsimplified" => QPAttemptEval.NewRightButNotFinal(QPIncompleteness.Unsimplified),
             "WrongForm" => QPAttemptEval.NewRightButNotFinal(QPIncompleteness.WrongForm),
             "FloatNeeded" => QPAttemptEval.NewRightButNotFinal(QPIncompleteness.FloatNeeded),
@@ -119,6 +122,7 @@ namespace Tests.AnswerEvaluation
         [InlineData("3.1416", 2, 0, "TooPrecise")]
         [InlineData("3.14", 0, 3, "Right")]
         [InlineData("3.15", 0, 3, "WrongNum")]
+        [InlineData("3.14\\times10^{0}", 0, 3, "Right")]
         public void FloatAnswersToAPrecision(string typed, int dp, int sf, string outcome) =>
             Assert.Equal(Outcome(outcome), Eval(Part(Question2.NewѪFlPrec(Math.PI, sf > 0 ? FloatPrecision.NewSF(sf) : FloatPrecision.NewDP(dp), null, NamedVarCond.Default, Subs.Empty)), Typed(typed)));
 
@@ -127,6 +131,16 @@ namespace Tests.AnswerEvaluation
         [InlineData("\\frac{16}{5}", "WrongFormula")]
         public void FormulaAnswersToAFloatPart(string typed, string outcome) =>
             Assert.Equal(Outcome(outcome), Eval(Part(Question2.NewѪFlPrec(Math.PI, FloatPrecision.NewDP(2), null, NamedVarCond.Default, Subs.Empty)), QPAns.NewFa(F(typed))));
+
+        // The standard form the part asks for is worked out from the typed value.
+        [Fact]
+        public void FormulaAnswerToAStandardFormPart() =>
+            Assert.Equal(Outcome("FloatNeeded"), Eval(Part(Question2.NewѪFlPrec(31415.9, FloatPrecision.NewStandardForm(3), null, NamedVarCond.Default, Subs.Empty)), QPAns.NewFa(F("31400"))));
+
+        [Fact]
+        public void AMatrixOfAnotherShapeIsTheWrongSize() =>
+            Assert.Equal(Outcome("WrongSizeMatrix"), Eval(Part(Question2.NewѪMat(new double[,] { { 1, 2, 3 }, { 4, 5, 6 } }, 0, null)),
+                QPAns.NewMatFl(new[,] { { Fl("1"), Fl("2") }, { Fl("3"), Fl("4") }, { Fl("5"), Fl("6") } })));
 
         [Theory]
         [InlineData(12, "Right")]
