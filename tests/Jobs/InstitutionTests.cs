@@ -234,6 +234,8 @@ namespace Tests.Jobs
                     var invite = FormsHost.Host.Invoke(() => new global::Views.Admin.InviteUserToInstitutionV(admin.InviteUserVM));
                     FormsHost.Host.Invoke(() =>
                     {
+                        // The popup's header heads its card.
+                        Assert.Equal("Invite a user", global::Tests.Views.Window.Tree(invite).OfType<Label>().First().Text);
                         foreach (var (field, text) in new[] { ("First name", "Cy"), ("Last name", "Dale"), ("Email", "cy@hill.test") })
                             Find<Entry>(invite, e => e.Placeholder == field).Text = text;
                         Pick(invite, "Role", "Student");

@@ -48,7 +48,10 @@ namespace Tests.Jobs
             FormsHost.Host.Invoke(() => ((TapGestureRecognizer)icon.GestureRecognizers[0]).SendTapped(account));
             var updates = Eventually(() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.LastOrDefault(), p => p is global::Views.TitleAndVersion.UpdatesV);
             Assert.IsType<global::Views.TitleAndVersion.UpdatesV>(updates);
-            FormsHost.Host.Invoke(() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync());
+            // Its close button closes it.
+            FormsHost.Host.Invoke(() => ((IButtonController)updates.Descendants().OfType<Button>().Single(b => b.Text == "Cancel")).SendClicked());
+            Eventually(() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Contains(updates), open => !open);
+            Assert.DoesNotContain(updates, Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack);
         }
     }
 }
