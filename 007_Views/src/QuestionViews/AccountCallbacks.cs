@@ -457,7 +457,7 @@ namespace QuestionViews
             {
                 this.inststatusCV = inststatusCV;
                 this.deleteUserDataV = deleteUserDataV;
-                // The margin multiplies 10 by DevicePlatform.Ϟ, so the vertical gap scales with
+                // The margin multiplies 10 by DevicePlatform.scaleFactor, so the vertical gap scales with
                 // that platform factor; the same spacing is used for memberships and invitations
                 // so the sections line up.
                 this.experimentalV = experimentalV;
@@ -466,7 +466,7 @@ namespace QuestionViews
             public override Unit Invoke(FSharpOption<InstitutionalStatus> cio)
             {
                 var statusView = new Views.Account.CurrInstitutionalStatusV(cio);
-                statusView.Margin = new Thickness(0d, 10d * DevicePlatform.Ϟ);
+                statusView.Margin = new Thickness(0d, 10d * DevicePlatform.scaleFactor);
                 inststatusCV.Content = statusView;
                 // F# represents None as null, so the null check must come before reading Value;
                 // with no current status both the delete and internal views are hidden.
@@ -495,7 +495,7 @@ namespace QuestionViews
                 if (!iss.IsEmpty)
                 {
                     memberships = new Views.Account.MembershipsV("Other institutional memberships", iss, Comm);
-                    memberships.Margin = new Thickness(0d, 10d * DevicePlatform.Ϟ);
+                    memberships.Margin = new Thickness(0d, 10d * DevicePlatform.scaleFactor);
                 }
                 // With no other memberships the content is cleared, so a stale list from an
                 // earlier update does not stay visible.
@@ -516,7 +516,7 @@ namespace QuestionViews
                 if (!cis.IsEmpty)
                 {
                     invitations = new Views.Account.InvitationsV(cis, Account);
-                    invitations.Margin = new Thickness(0d, 10d * DevicePlatform.Ϟ);
+                    invitations.Margin = new Thickness(0d, 10d * DevicePlatform.scaleFactor);
                     // Each new invitations view is added to the owner's subscriptions so it is
                     // disposed with the owner; views replaced on the next update stay in that
                     // collection.

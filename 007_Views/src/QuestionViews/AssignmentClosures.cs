@@ -1120,7 +1120,7 @@ namespace QuestionViews {
                     System.Collections.Immutable.ImmutableArray<Xamarin.Forms.View> currentViews = FSUtils.ImmArray.map<Questions.TestAssignment, Xamarin.Forms.View>(new AssignmentCardFactory(this.@this, Comm), active);
                     System.Collections.Immutable.ImmutableArray<Xamarin.Forms.View> pastViews = FSUtils.ImmArray.map<Questions.TestAssignment, Xamarin.Forms.View>(new AssignmentCardFactory2(this.@this, Comm), past);
                     Xamarin.Forms.StackLayout stack = new Xamarin.Forms.StackLayout();
-                    stack.Spacing = 15d * DevicePlatform.Ϟ;
+                    stack.Spacing = 15d * DevicePlatform.scaleFactor;
                     // The sequence is materialised into a list once, so the headers and cards are
                     // placed in a single pass.
                     Views.XamarinHelpers.SetChildren(stack, Microsoft.FSharp.Collections.SeqModule.ToList<Xamarin.Forms.View>(new CurrentAndPastSequence(active, past, currentViews, pastViews, null, 0, null)));

@@ -105,7 +105,7 @@ namespace QuestionViews
                 var addClassCard = new AddClassCard(vm, displayAlert);
                 // The width is scaled by the platform factor so the add card keeps a consistent
                 // size across platforms.
-                addClassCard.WidthRequest = 350.0 * DevicePlatform.Ϟ;
+                addClassCard.WidthRequest = 350.0 * DevicePlatform.scaleFactor;
                 yield return addClassCard;
             }
 
@@ -223,13 +223,13 @@ namespace QuestionViews
                 {
                     line = new BoxView();
                     line.Color = Color.LightGray;
-                    line.WidthRequest = 2.0 * DevicePlatform.Ϟ;
+                    line.WidthRequest = 2.0 * DevicePlatform.scaleFactor;
                 }
                 else
                 {
                     line = new BoxView();
                     line.Color = Color.LightGray;
-                    line.HeightRequest = 2.0 * DevicePlatform.Ϟ;
+                    line.HeightRequest = 2.0 * DevicePlatform.scaleFactor;
                 }
                 lineCV.Content = line;
                 owner.StackContainer.Orientation = isW ? StackOrientation.Horizontal : StackOrientation.Vertical;

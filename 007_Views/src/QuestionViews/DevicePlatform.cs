@@ -302,7 +302,7 @@ public static class DevicePlatform
   
   /// <summary>Helper to be able to set size of lines</summary>
   [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-  public static double Ϟ
+  public static double scaleFactor
   {
     // Scale factor per device kind: 0.7 for phone, 1.0 for tablet, 0.75 for tv.
     get
@@ -315,7 +315,7 @@ public static class DevicePlatform
   /// Float copy of the same factor for SkiaSharp drawing code that takes float sizes.
   /// </summary>
   [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-  public static float Ϟf
+  public static float scaleFactorF
   {
     get
     {
@@ -566,7 +566,7 @@ namespace QuestionViews
       ScaleFactorValue = scaleFactor;
       float scaleFactorFloat;
       // Reads the factor just stored, so it has to come after that assignment.
-      scaleFactorFloat = (global::FSUtils.Measure.toFloat32(global::DevicePlatform.Ϟ));
+      scaleFactorFloat = (global::FSUtils.Measure.toFloat32(global::DevicePlatform.scaleFactor));
       ScaleFactorFloatValue = scaleFactorFloat;
     }
   }

@@ -91,7 +91,7 @@ namespace QuestionViews
                 contentView.Content = revealed ? innerView : null;
                 captionLabel.Text = revealed ? "Proof" : "Proof (click to show)";
                 contentView.Margin = revealed
-                    ? new Xamarin.Forms.Thickness(0d, 5d * DevicePlatform.Ϟ, 0d, 0d)
+                    ? new Xamarin.Forms.Thickness(0d, 5d * DevicePlatform.scaleFactor, 0d, 0d)
                     : new Xamarin.Forms.Thickness(0d);
                 return null;
             }
@@ -544,8 +544,8 @@ namespace QuestionViews
                     View right = pair.Item2;
                     // Both sides get the same scaled margin so that paired cells line up across
                     // the dividing line.
-                    left.Margin = new Xamarin.Forms.Thickness(5d * DevicePlatform.Ϟ, 10d * DevicePlatform.Ϟ);
-                    right.Margin = new Xamarin.Forms.Thickness(5d * DevicePlatform.Ϟ, 10d * DevicePlatform.Ϟ);
+                    left.Margin = new Xamarin.Forms.Thickness(5d * DevicePlatform.scaleFactor, 10d * DevicePlatform.scaleFactor);
+                    right.Margin = new Xamarin.Forms.Thickness(5d * DevicePlatform.scaleFactor, 10d * DevicePlatform.scaleFactor);
                     pc = 3;
                     current = FSharpList<View>.Cons(left, FSharpList<View>.Cons(null, FSharpList<View>.Cons(right, FSharpList<View>.Empty)));
                     return 1;
@@ -702,7 +702,7 @@ namespace QuestionViews
                             Xamarin.Forms.Thickness margin = itemView.Margin;
                             // Only the top margin grows, by 4 scaled units. The other sides keep
                             // what deV set.
-                            itemView.Margin = new Xamarin.Forms.Thickness(margin.Left, margin.Top + 4d * DevicePlatform.Ϟ, margin.Right, margin.Bottom);
+                            itemView.Margin = new Xamarin.Forms.Thickness(margin.Left, margin.Top + 4d * DevicePlatform.scaleFactor, margin.Right, margin.Bottom);
                             pc = 2;
                             current = itemView;
                             return 1;
@@ -732,9 +732,9 @@ namespace QuestionViews
                                 string icon = ViewModel.Document.DocumentVM.ListIcon(listType, listLevel, number.contents);
                                 marker = new Xamarin.Forms.Label();
                                 marker.Text = icon;
-                                marker.FontSize = 28d * DevicePlatform.Ϟ;
+                                marker.FontSize = 28d * DevicePlatform.scaleFactor;
                                 marker.TextColor = Xamarin.Forms.Color.Black;
-                                marker.Padding = new Xamarin.Forms.Thickness(25d * DevicePlatform.Ϟ, 2d * DevicePlatform.Ϟ, 0d, 0d);
+                                marker.Padding = new Xamarin.Forms.Thickness(25d * DevicePlatform.scaleFactor, 2d * DevicePlatform.scaleFactor, 0d, 0d);
                                 marker.HorizontalTextAlignment = Xamarin.Forms.TextAlignment.Start;
                                 marker.VerticalTextAlignment = Xamarin.Forms.TextAlignment.Start;
                             }

@@ -122,9 +122,9 @@ namespace QuestionViews
                 label.Text = title;
                 label.VerticalOptions = LayoutOptions.Center;
                 label.HorizontalOptions = LayoutOptions.CenterAndExpand;
-                // Sizes are multiplied by DevicePlatform.Ϟ as with the button sizes below, so all
+                // Sizes are multiplied by DevicePlatform.scaleFactor as with the button sizes below, so all
                 // spacing scales together.
-                label.Padding = new Thickness(10d * DevicePlatform.Ϟ, 0d);
+                label.Padding = new Thickness(10d * DevicePlatform.scaleFactor, 0d);
                 label.Margin = new Thickness(0d);
                 // Phones truncate a long title to one line so the buttons keep their room; other
                 // devices wrap it.
@@ -151,11 +151,11 @@ namespace QuestionViews
                 // Ties the tap to this action, the server connection and the alert helper captured
                 // for this button.
                 Views.XamarinHelpers.AddButtonClick(button, new ClickActionHandler(Server, displayAlert, action));
-                button.FontSize = 18d * DevicePlatform.Ϟ;
+                button.FontSize = 18d * DevicePlatform.scaleFactor;
                 button.HorizontalOptions = LayoutOptions.End;
                 button.BackgroundColor = Color.Transparent;
-                button.HeightRequest = 50d * DevicePlatform.Ϟ;
-                button.WidthRequest = 50d * DevicePlatform.Ϟ;
+                button.HeightRequest = 50d * DevicePlatform.scaleFactor;
+                button.WidthRequest = 50d * DevicePlatform.scaleFactor;
                 current = button;
                 return true;
             }

@@ -64,7 +64,7 @@ internal static partial class FunctionHelpers {
           );
           var gcInst = new ViewModel.GraphControls.GCEntryVM(entryData, new VariableSetter(mutables));
           var entry = new Views.GraphControlsV.GCEntryV(gcInst, true);
-          entry.view.Margin = new Thickness(1 * DevicePlatform.Ϟ);
+          entry.view.Margin = new Thickness(1 * DevicePlatform.scaleFactor);
           entry.view.VerticalOptions = LayoutOptions.Center;
           // Each created view is recorded in the table's Subscriptions, the same as the Image and
           // TeX cells.
@@ -75,7 +75,7 @@ internal static partial class FunctionHelpers {
           double width = imgTup.width;
           GraphTypes.Image img = imgTup.Item1;
           var imgV = new Views.BasicViewsAndStyling.ImageV(img, width * 1.0);
-          imgV.Margin = new Thickness(10 * DevicePlatform.Ϟ);
+          imgV.Margin = new Thickness(10 * DevicePlatform.scaleFactor);
           @this.Subscriptions.Add(imgV);
           return Views.TableV.Cell.NewImage(imgV);
         }
@@ -189,9 +189,9 @@ internal static partial class FunctionHelpers {
     public Views.TableV.TableV @this;
     public override Unit Invoke(EventArgs _arg1) {
       // Shrinks the table to fit the layout but never enlarges it, because the ratio is capped at
-      // 1.0. For example, a layout 300 wide with a table 400 wide and Ϟ of 1 gives a scale of
+      // 1.0. For example, a layout 300 wide with a table 400 wide and scaleFactor of 1 gives a scale of
       // 0.75.
-      @this.scaleTo(Math.Min(@this.Layout.Width / (@this.table.Width * DevicePlatform.Ϟ), 1.0));
+      @this.scaleTo(Math.Min(@this.Layout.Width / (@this.table.Width * DevicePlatform.scaleFactor), 1.0));
       return null;
     }
   }

@@ -40,13 +40,13 @@ namespace QuestionViews
         {
             // The margin scales by both the panel scale s and the device factor. For example,
             // margin 4, s 1.5 and a factor of 2 give 12.
-            double margin = @this.margin * s * DevicePlatform.Ϟ;
+            double margin = @this.margin * s * DevicePlatform.scaleFactor;
 
             var it = innerView;
 
             // The padding shows the grey frame background around the figure, so it acts as the
             // visible border width and scales like the margin.
-            it.Padding = new Xamarin.Forms.Thickness(@this.borderW * s * DevicePlatform.Ϟ);
+            it.Padding = new Xamarin.Forms.Thickness(@this.borderW * s * DevicePlatform.scaleFactor);
 
             var it1 = innerView;
 
@@ -236,10 +236,10 @@ namespace QuestionViews
                     ,
                     FontSize =
                     (DevicePlatform.deviceOS == PlatformType.OS.iOS ? 30.0 : 21.0) *
-                    DevicePlatform.Ϟ
+                    DevicePlatform.scaleFactor
                     ,
-                    Margin = new Xamarin.Forms.Thickness(7.0 * DevicePlatform.Ϟ, 7.0 * DevicePlatform.Ϟ, 3.0 * DevicePlatform.Ϟ,
-                                                         3.0 * DevicePlatform.Ϟ)
+                    Margin = new Xamarin.Forms.Thickness(7.0 * DevicePlatform.scaleFactor, 7.0 * DevicePlatform.scaleFactor, 3.0 * DevicePlatform.scaleFactor,
+                                                         3.0 * DevicePlatform.scaleFactor)
                 };
                 // Tapping the number selects the step, the same as tapping its text.
                 Views.XamarinHelpers.AddTapGesture(label, new StepClickCallback(this.@this, i));

@@ -248,7 +248,7 @@ namespace QuestionViews
                         // The record's int in each tuple is dropped here; only the CourseRecord is
                         // passed to the list view.
                         Views.Home.NonEmptyUnselectedCourses unselected = new Views.Home.NonEmptyUnselectedCourses(ListModule.Map(CourseFromTupleSelector.Instance, others), ViewModel);
-                        unselected.Margin = new Xamarin.Forms.Thickness(0d, 0d, 0d, 5d * DevicePlatform.Ϟ);
+                        unselected.Margin = new Xamarin.Forms.Thickness(0d, 0d, 0d, 5d * DevicePlatform.scaleFactor);
                         current = unselected;
                         return 1;
                     case 4:

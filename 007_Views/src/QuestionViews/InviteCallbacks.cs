@@ -1472,7 +1472,7 @@ namespace QuestionViews
 
                         var j2 = new Remove();
 
-                        j2.Margin = new Thickness(5 * DevicePlatform.Ϟ);
+                        j2.Margin = new Thickness(5 * DevicePlatform.scaleFactor);
 
                         i = j2;
                         // Each remove button is bound to the code of its own row, so pressing it
@@ -1627,7 +1627,7 @@ namespace QuestionViews
                     this.invitesCV.IsVisible = true;
                     var a = this.invitesCV;
                     var b = new InvitesV(invites, this.vm);
-                    b.Margin = new Thickness(0.0, 10 * DevicePlatform.Ϟ, 0.0, 0.0);
+                    b.Margin = new Thickness(0.0, 10 * DevicePlatform.scaleFactor, 0.0, 0.0);
                     a.Content = b;
                     return null;
                 }

@@ -26,7 +26,7 @@ namespace QuestionViews{
 
                 var loadLeft=view.items.Length - view.nLoaded;
                 if (loadLeft==0) view.spaceTaker.IsVisible=false;
-                else view.spaceTaker.HeightRequest = 100d * DevicePlatform.Ϟ * loadLeft;
+                else view.spaceTaker.HeightRequest = 100d * DevicePlatform.scaleFactor * loadLeft;
             }));
     }
 }

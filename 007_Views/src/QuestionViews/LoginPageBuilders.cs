@@ -14,8 +14,8 @@ namespace QuestionViews {
         a.Orientation = StackOrientation.Vertical;
         // All sizes scale with the device, e.g. at a scale of 2 the padding is 30 above and below
         // and the spacing is 60.
-        a.Padding = new Thickness(0.0, 15.0 * DevicePlatform.Ϟ);
-        a.Spacing = 30.0 * DevicePlatform.Ϟ;
+        a.Padding = new Thickness(0.0, 15.0 * DevicePlatform.scaleFactor);
+        a.Spacing = 30.0 * DevicePlatform.scaleFactor;
         a.HorizontalOptions = LayoutOptions.Center;
         XamarinHelpers.AddChildren(a, l);
         return a;

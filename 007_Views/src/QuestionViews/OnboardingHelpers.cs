@@ -88,7 +88,7 @@ namespace QuestionViews
             {
                 // Places the skip button's left edge so its right edge sits 20 scaled units in
                 // from the right of the layout; e.g. width 400, button 60, scale 1 gives 320.
-                return parent.Width - skipB.Width - 20d * DevicePlatform.Ϟ;
+                return parent.Width - skipB.Width - 20d * DevicePlatform.scaleFactor;
             }
         }
 
@@ -106,7 +106,7 @@ namespace QuestionViews
             {
                 // Same rule as the skip button with a 40-unit right margin, so the two buttons do
                 // not line up on the same edge.
-                return parent.Width - nextB.Width - 40d * DevicePlatform.Ϟ;
+                return parent.Width - nextB.Width - 40d * DevicePlatform.scaleFactor;
             }
         }
 
@@ -124,7 +124,7 @@ namespace QuestionViews
             {
                 // Keeps the next button 80 scaled units above the bottom; e.g. height 800, button
                 // 50, scale 1 gives 670.
-                return parent.Height - nextB.Height - 80d * DevicePlatform.Ϟ;
+                return parent.Height - nextB.Height - 80d * DevicePlatform.scaleFactor;
             }
         }
 

@@ -74,7 +74,7 @@ namespace QuestionViews
             EquationOrOtherTexInputQPV t = @this;
             if (eq)
             {
-                return FSharpList<Tuple<GridLength, View>>.Cons(new Tuple<GridLength, View>(new GridLength(40.0 * DevicePlatform.Ϟ), equalsL.Value), FSharpList<Tuple<GridLength, View>>.Cons(new Tuple<GridLength, View>(GridLength.Auto, t.SecondaryInput.Value), FSharpList<Tuple<GridLength, View>>.Empty));
+                return FSharpList<Tuple<GridLength, View>>.Cons(new Tuple<GridLength, View>(new GridLength(40.0 * DevicePlatform.scaleFactor), equalsL.Value), FSharpList<Tuple<GridLength, View>>.Cons(new Tuple<GridLength, View>(GridLength.Auto, t.SecondaryInput.Value), FSharpList<Tuple<GridLength, View>>.Empty));
             }
             return (!(units is null)) ? FSharpList<Tuple<GridLength, View>>.Cons(new Tuple<GridLength, View>(GridLength.Auto, new UnitsV(units.Value)), FSharpList<Tuple<GridLength, View>>.Empty) : FSharpList<Tuple<GridLength, View>>.Empty;
         }
@@ -102,9 +102,9 @@ namespace QuestionViews
             return new SizedButton.White()
             {
                 Text = "\uE84A",
-                FontSize = 30.0 * DevicePlatform.Ϟ,
+                FontSize = 30.0 * DevicePlatform.scaleFactor,
                 FontFamily = DevicePlatform.SymbolFont,
-                HeightRequest = DevicePlatform.Ϟ * 60.0
+                HeightRequest = DevicePlatform.scaleFactor * 60.0
             };
         }
 
@@ -288,7 +288,7 @@ namespace QuestionViews
                     @this.Disposables.Add(fik);
                     // Equals is disallowed here: a choice's formula is a single expression, unlike
                     // the equation inputs.
-                    FormulaInputV fiv = FormulaInputV.CreateDisallowingEquals(70.0 * DevicePlatform.Ϟ, tex, fik, null, null);
+                    FormulaInputV fiv = FormulaInputV.CreateDisallowingEquals(70.0 * DevicePlatform.scaleFactor, tex, fik, null, null);
                     @this.Disposables.Add(fiv);
                     FSharpFunc<FSharpOption<int>, Unit> visSetter = new SelectIndexWhenEqual(i, fiv);
                     return FSharpOption<KeypadEntry>.Some(new KeypadEntry(fik, fiv, visSetter, new FormulaLaTeXGetter(fiv)));
@@ -708,8 +708,8 @@ namespace QuestionViews
             /// </summary>
             public override FormulaInputV Invoke(string prevAns)
             {
-                FormulaInputV fiv = FormulaInputV.CreateDisallowingEquals(65.0 * DevicePlatform.Ϟ, prevAns, this.Keypad, null, null);
-                fiv.WidthRequest = 120.0 * DevicePlatform.Ϟ;
+                FormulaInputV fiv = FormulaInputV.CreateDisallowingEquals(65.0 * DevicePlatform.scaleFactor, prevAns, this.Keypad, null, null);
+                fiv.WidthRequest = 120.0 * DevicePlatform.scaleFactor;
                 this.@this.Disposables.Add(fiv);
                 return fiv;
             }
@@ -872,10 +872,10 @@ namespace QuestionViews
                     State = 1;
                     // Separator column is fixed at 40 device units; the inputs themselves size to
                     // their content.
-                    GridLength width = new GridLength(40.0 * DevicePlatform.Ϟ);
+                    GridLength width = new GridLength(40.0 * DevicePlatform.scaleFactor);
                     Labels.Centered separator = new Labels.Centered
                     {
-                        FontSize = 32.0 * DevicePlatform.Ϟ,
+                        FontSize = 32.0 * DevicePlatform.scaleFactor,
                         Text = "⇔"
                     };
                     this.current = new Tuple<GridLength, View>(width, separator);
@@ -883,7 +883,7 @@ namespace QuestionViews
                 }
 
                 State = 2;
-                next = FSharpList<Tuple<GridLength, View>>.Cons(new Tuple<GridLength, View>(GridLength.Auto, this.@this.LeftInput), FSharpList<Tuple<GridLength, View>>.Cons(new Tuple<GridLength, View>(new GridLength(40.0 * DevicePlatform.Ϟ), equalsL), FSharpList<Tuple<GridLength, View>>.Cons(new Tuple<GridLength, View>(GridLength.Auto, this.@this.RightInput), FSharpList<Tuple<GridLength, View>>.Empty)));
+                next = FSharpList<Tuple<GridLength, View>>.Cons(new Tuple<GridLength, View>(GridLength.Auto, this.@this.LeftInput), FSharpList<Tuple<GridLength, View>>.Cons(new Tuple<GridLength, View>(new GridLength(40.0 * DevicePlatform.scaleFactor), equalsL), FSharpList<Tuple<GridLength, View>>.Cons(new Tuple<GridLength, View>(GridLength.Auto, this.@this.RightInput), FSharpList<Tuple<GridLength, View>>.Empty)));
                 return 2;
             }
 
@@ -1077,8 +1077,8 @@ namespace QuestionViews
             /// </summary>
             public override FormulaInputV Invoke(Unit unitVar)
             {
-                // Taller minimum than the plain inputs (140 vs 70 device units); both scale by Ϟ.
-                FormulaInputV t = FormulaInputV.Create(DevicePlatform.Ϟ * 70.0, "", this.@this.Keypad, FSharpOption<double>.Some(DevicePlatform.Ϟ * 140.0), null);
+                // Taller minimum than the plain inputs (140 vs 70 device units); both scale by scaleFactor.
+                FormulaInputV t = FormulaInputV.Create(DevicePlatform.scaleFactor * 70.0, "", this.@this.Keypad, FSharpOption<double>.Some(DevicePlatform.scaleFactor * 140.0), null);
                 this.@this.Disposables.Add(t);
                 FSharpFunc<MathKeyboardInput, bool> f = new EquationOrOtherKeyHandler(this.@this, t);
                 t.viewModel.KeypressProcessor = FSharpOption<FSharpFunc<MathKeyboardInput, bool>>.Some(f);
@@ -1208,7 +1208,7 @@ namespace QuestionViews
                 }
 
                 // Column widths: the first column, then one per cell. Example: equation mode gives
-                // [Auto, 40Ϟ, Auto]; otherwise, with units, [Star, Auto].
+                // [Auto, 40scaleFactor, Auto]; otherwise, with units, [Star, Auto].
                 Views.XamarinHelpers.SetColumnDefinitions(grid, FSharpList<GridLength>.Cons(firstColumn, ListModule.Map<Tuple<GridLength, View>, GridLength>(GetGridLength.Instance, cells)));
                 return null;
             }
@@ -1920,7 +1920,7 @@ namespace QuestionViews
             {
                 // A missing formula starts the field empty.
                 string gLatex = OptionModule.DefaultValue<string>("", OptionModule.Map<Formula, string>(TeX.Display.formulaDefault, fOpt));
-                FormulaInputV fiv = FormulaInputV.CreateDisallowingEquals(DevicePlatform.Ϟ * 70.0, gLatex, this.Keypad, null, null);
+                FormulaInputV fiv = FormulaInputV.CreateDisallowingEquals(DevicePlatform.scaleFactor * 70.0, gLatex, this.Keypad, null, null);
                 fiv.HorizontalOptions = LayoutOptions.FillAndExpand;
                 return fiv;
             }

@@ -54,7 +54,7 @@ namespace QuestionViews
           default:
             StepIndex = 1;
             var pat = new Views.BasicViewsAndStyling.Labels.Standard();
-            pat.FontSize = 20 * DevicePlatform.Ϟ;
+            pat.FontSize = 20 * DevicePlatform.scaleFactor;
             pat.Text = description;
             current = pat;
             return 1;
@@ -62,12 +62,12 @@ namespace QuestionViews
         if (advance && @enum.MoveNext())
         {
           var b = @enum.Current;
-          // The font size of 17 here is not scaled by DevicePlatform.Ϟ, unlike the heading's 20
+          // The font size of 17 here is not scaled by DevicePlatform.scaleFactor, unlike the heading's 20
           // and the margins.
           var v = new Views.TexView.TexTitleV(17f, "• " + b, default(ViewModel.Typesetting.Style));
           @this.cd.Add(v);
           var v2 = v.skv;
-          v2.Margin = new Thickness(15 * DevicePlatform.Ϟ, 15 * DevicePlatform.Ϟ, 0, 0);
+          v2.Margin = new Thickness(15 * DevicePlatform.scaleFactor, 15 * DevicePlatform.scaleFactor, 0, 0);
           StepIndex = 3;
           current = v.skv;
           // Each bullet view goes into the owner's cd before it is yielded, so the owner holds it
@@ -434,7 +434,7 @@ namespace QuestionViews
           default:
             StepIndex = 1;
             var pat = new Views.BasicViewsAndStyling.Labels.Standard();
-            pat.FontSize = 20 * DevicePlatform.Ϟ;
+            pat.FontSize = 20 * DevicePlatform.scaleFactor;
             pat.Text = "Contents";
             current = pat;
             return 1;
@@ -448,15 +448,15 @@ namespace QuestionViews
           // in every locale.
           string i2 = StringModule.Concat(".", ListModule.Map<int, string>(SearchPreviewBuilders.IndexToLabel.Instance, i));
           // Deeper sections get smaller and more indented: a path of length 3 gives font 17 - 1.5
-          // = 15.5 and an extra indent of 20 * Ϟ on top of the base 15 * Ϟ.
+          // = 15.5 and an extra indent of 20 * scaleFactor on top of the base 15 * scaleFactor.
           float fontSize = 17f - (0.5f * i.Length);
           // A top-level path of length 1 gets no extra indent; an empty path would give a negative
           // indent.
-          double hSep = 10 * (i.Length - 1) * 1 * DevicePlatform.Ϟ;
+          double hSep = 10 * (i.Length - 1) * 1 * DevicePlatform.scaleFactor;
           var v = new Views.TexView.TexTitleV(fontSize, i2 + " " + s.Title, default(ViewModel.Typesetting.Style));
           @this.cd.Add(v);
           var v2 = v.skv;
-          v2.Margin = new Thickness(15 * DevicePlatform.Ϟ + hSep, 15 * DevicePlatform.Ϟ, 0, 0);
+          v2.Margin = new Thickness(15 * DevicePlatform.scaleFactor + hSep, 15 * DevicePlatform.scaleFactor, 0, 0);
           StepIndex = 3;
           current = v.skv;
           return 1;
@@ -673,7 +673,7 @@ namespace QuestionViews
               var v2 = previewGP.ContentLayout;
               // Only the single-figure preview gets this padding; panels listed inside a document
               // use the layout directly.
-              v2.Padding = new Thickness(8 * DevicePlatform.Ϟ);
+              v2.Padding = new Thickness(8 * DevicePlatform.scaleFactor);
               @this.cd.Add(previewGP);
               v = previewGP.ContentLayout;
             }
@@ -738,7 +738,7 @@ namespace QuestionViews
           var srv = new Views.SearchPreview.SearchResultView(sr, ServerClient);
           cd.Add(srv);
           var detailedSV = srv.sv;
-          var titleTV = new Views.TexView.TexView(sr.Title, false, FSharpOption<float>.Some(22f * DevicePlatform.Ϟf),
+          var titleTV = new Views.TexView.TexView(sr.Title, false, FSharpOption<float>.Some(22f * DevicePlatform.scaleFactorF),
                                                   FSharpOption<bool>.Some(true));
           ((View)titleTV.skv).HorizontalOptions = LayoutOptions.FillAndExpand;
           ((View)titleTV.skv).VerticalOptions = LayoutOptions.Center;

@@ -182,7 +182,7 @@ namespace QuestionViews
                         // Assigning pc = 6 before disposing means a throwing Dispose leaves the
                         // sequence finished, so Close will not try to dispose the same enumerator
                         // a second time.
-                        frame.Padding = new Xamarin.Forms.Thickness(8d * DevicePlatform.Ϟ);
+                        frame.Padding = new Xamarin.Forms.Thickness(8d * DevicePlatform.scaleFactor);
                         frame.HorizontalOptions = Xamarin.Forms.LayoutOptions.CenterAndExpand;
                         current = frame;
                         return 1;

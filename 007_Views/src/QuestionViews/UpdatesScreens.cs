@@ -58,7 +58,7 @@ namespace QuestionViews {
                 state = 3;
                 // Each update is indented by 20 scaled by the platform factor, so the left margin
                 // follows the device's scaling.
-                current = new StandardSized() { Text = "• " + u, Margin = new Thickness(20 * DevicePlatform.Ϟ, 0, 0, 0) };
+                current = new StandardSized() { Text = "• " + u, Margin = new Thickness(20 * DevicePlatform.scaleFactor, 0, 0, 0) };
                 return 1;
             }
 

@@ -438,9 +438,9 @@ namespace QuestionViews
             GraphTypes.GPanel gp = graphPanelPage.gp;
             ViewModel.Navigation.itemViewed(EduTypes.SearchResult.NewGPanel(gp.ToGPanelRecord));
             Views.GraphPanel.GraphPanelV localGPV = new Views.GraphPanel.GraphPanelV(gp, graphPanelPage.authorized, false, false, true, null, null);
-            // The padding is 8 multiplied by DevicePlatform.Ϟ. The stack layout, not GraphPanelV
+            // The padding is 8 multiplied by DevicePlatform.scaleFactor. The stack layout, not GraphPanelV
             // itself, is what gets placed in the panel.
-            localGPV.ContentLayout.Padding = new Thickness(8.0 * DevicePlatform.Ϟ);
+            localGPV.ContentLayout.Padding = new Thickness(8.0 * DevicePlatform.scaleFactor);
             cd.Add(localGPV);
             return WrapInNavPanel(np, localGPV.ContentLayout, gp.Title, true);
           }

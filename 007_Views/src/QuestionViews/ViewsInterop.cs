@@ -442,7 +442,7 @@ public override Microsoft.FSharp.Core.Unit Invoke(System.EventArgs args)
 if(width > 0) {
 // The threshold is scaled by the platform factor before comparison, and a width exactly at the
 // scaled threshold counts as wide.
-this.helper.isWide.Value = width >= this.threshold * DevicePlatform.Ϟ;
+this.helper.isWide.Value = width >= this.threshold * DevicePlatform.scaleFactor;
 return null;
 } else {
 return null;

@@ -47,8 +47,8 @@ namespace Views {
           TextColor = Xamarin.Forms.Color.FromRgb(150, 45, 62)
           , VerticalOptions = LayoutOptions.Start
           , FormattedText = XamarinHelpers.CreateFormattedString(new Span[] {
-              new Span () { Text = title, FontFamily = (string)DevicePlatform.FontOSBold, FontSize = 44 * DevicePlatform.Ϟ }
-              , new Span () { Text = text, FontSize = 36 * DevicePlatform.Ϟ }
+              new Span () { Text = title, FontFamily = (string)DevicePlatform.FontOSBold, FontSize = 44 * DevicePlatform.scaleFactor }
+              , new Span () { Text = text, FontSize = 36 * DevicePlatform.scaleFactor }
             })
         };
 
@@ -57,8 +57,8 @@ namespace Views {
         // disposables must be set before viewPage is called.
         disposables.Add(svgV);
         View image = svgV.CanvasView;
-        image.WidthRequest = 500 * DevicePlatform.Ϟ;
-        image.Margin = new Thickness(40 * DevicePlatform.Ϟ);
+        image.WidthRequest = 500 * DevicePlatform.scaleFactor;
+        image.Margin = new Thickness(40 * DevicePlatform.scaleFactor);
         image.VerticalOptions = LayoutOptions.Start;
         image.HorizontalOptions = LayoutOptions.Center;
 
@@ -67,7 +67,7 @@ namespace Views {
           VerticalOptions = LayoutOptions.Start
           , HorizontalOptions = LayoutOptions.Center,
           Text = subheader,
-          FontSize = 32 * DevicePlatform.Ϟ
+          FontSize = 32 * DevicePlatform.scaleFactor
         };
 
         StackLayout s = new StackLayout();
@@ -78,7 +78,7 @@ namespace Views {
         s.BackgroundColor = Xamarin.Forms.Color.White;
         // The top padding is four times the other sides and pushes the header down from the popup
         // edge.
-        s.Padding = new Thickness(20 * DevicePlatform.Ϟ, 80 * DevicePlatform.Ϟ, 20 * DevicePlatform.Ϟ, 20 * DevicePlatform.Ϟ);
+        s.Padding = new Thickness(20 * DevicePlatform.scaleFactor, 80 * DevicePlatform.scaleFactor, 20 * DevicePlatform.scaleFactor, 20 * DevicePlatform.scaleFactor);
         s.VerticalOptions = LayoutOptions.FillAndExpand;
 
         return s;
@@ -98,7 +98,7 @@ namespace Views {
       public WelviLinTheLearningPlatformV(bool showVersion) {
         svgV = new BasicViewsAndStyling.SkiaCanvasHolder(Svg.WelviLinLogo.WithText, null);
         View logo = svgV.CanvasView;
-        logo.WidthRequest = 200 * DevicePlatform.Ϟ;
+        logo.WidthRequest = 200 * DevicePlatform.scaleFactor;
         logo.HorizontalOptions = LayoutOptions.Center;
         var title = new BasicViewsAndStyling.Labels.Header1() { Text = "WelviLin", HorizontalOptions = LayoutOptions.Center };
         var subheader = new BasicViewsAndStyling.Labels.StandardSized() {

@@ -39,7 +39,7 @@ namespace Views {
           EduTypes.Icon i;
           // Every row gets the same icon whatever the report holds.
           i = ViewModel.IconVM.testIcon;
-          return new Views.IconV.IconV(i, 40 * DevicePlatform.Ϟ);
+          return new Views.IconV.IconV(i, 40 * DevicePlatform.scaleFactor);
         }
       }
 

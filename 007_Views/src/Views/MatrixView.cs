@@ -102,10 +102,10 @@ namespace Views
                 }
 
                 /// <summary>
-                /// Float rows are 50 * Ϟ high and Formula rows are 70 * Ϟ high. This height also
+                /// Float rows are 50 * scaleFactor high and Formula rows are 70 * scaleFactor high. This height also
                 /// drives the bracket width in createEditableView.
                 /// </summary>
-                internal double RowHeight {get=> this is Float ? DevicePlatform.Ϟ*50 : 70.0*DevicePlatform.Ϟ;}
+                internal double RowHeight {get=> this is Float ? DevicePlatform.scaleFactor*50 : 70.0*DevicePlatform.scaleFactor;}
                 [Serializable]
                 internal class Formula : CellType
                 {
@@ -191,8 +191,8 @@ namespace Views
                     int rows = cells.GetLength(0);
                     int cols = cells.GetLength(1);
                     // The bracket width grows with the matrix height. For 3 rows of Float cells it
-                    // is 3 * (50 * Ϟ) * 0.19 = 28.5 * Ϟ. For 3 rows of Formula cells it is 3 * (70
-                    // * Ϟ) * 0.19 = 39.9 * Ϟ.
+                    // is 3 * (50 * scaleFactor) * 0.19 = 28.5 * scaleFactor. For 3 rows of Formula cells it is 3 * (70
+                    // * scaleFactor) * 0.19 = 39.9 * scaleFactor.
                     var bracketWidth = new GridLength(rows * ct.RowHeight * 0.19);
                     var grid = new Grid();
                     // There is one Auto-height row per matrix row, and the brackets span all of

@@ -17,7 +17,7 @@ namespace Views.QPViews
             /// <summary>A number entry holding v; focusing it deselects the formula inputs.</summary>
             internal MatrixEntryCell(string v)
             {
-                this.entry = new Entries.MediumLarge { Text = v, WidthRequest = 80.0 * DevicePlatform.Ϟ, Keyboard = Keyboard.Numeric };
+                this.entry = new Entries.MediumLarge { Text = v, WidthRequest = 80.0 * DevicePlatform.scaleFactor, Keyboard = Keyboard.Numeric };
                 CommonExtensions.AddToObservable<FocusEventArgs>(
                     RuntimeHelpers.CreateEvent<EventHandler<FocusEventArgs>, FocusEventArgs>(
                         new FocusAddAdapter(this.entry), new FocusRemoveAdapter(this.entry), FocusHandlerFactory.Instance),
@@ -30,7 +30,7 @@ namespace Views.QPViews
             /// <summary>A formula input holding v, typed into with the matrix's keypad.</summary>
             internal MatrixFormulaCell(string v, ManagedFormulaInputKeypad keypad)
             {
-                this.FormulaInput = FormulaInputV.CreateDisallowingEquals(70.0 * DevicePlatform.Ϟ, v, keypad, FSharpOption<double>.Some(90.0 * DevicePlatform.Ϟ), null);
+                this.FormulaInput = FormulaInputV.CreateDisallowingEquals(70.0 * DevicePlatform.scaleFactor, v, keypad, FSharpOption<double>.Some(90.0 * DevicePlatform.scaleFactor), null);
             }
 
             string IMatrixCell.GetValue() => this.FormulaInput.GetLaTeX();

@@ -29,12 +29,12 @@ namespace Views.Onboarding
       var carouselV = new Views.TypedCardsView.TypedCardsView<Page>(ps, new OH.PageViewFactory(this));
       var skipB = new StyledButton.Borderless { Text = "Skip", TextColor = Color.Gray };
       XamarinHelpers.AddButtonClick(skipB, skip);
-      var nextB = new StyledButton.BorderlessIcon("\uE85F", Palette.Red) { FontFamily = DevicePlatform.SymbolFont, FontSize = 40.0 * DevicePlatform.Ϟ };
+      var nextB = new StyledButton.BorderlessIcon("\uE85F", Palette.Red) { FontFamily = DevicePlatform.SymbolFont, FontSize = 40.0 * DevicePlatform.scaleFactor };
       XamarinHelpers.AddButtonClick(nextB, new OH.CarouselAdvance(skip, ps, carouselV));
       this.BackgroundColor = Color.White;
       this.Children.Add(carouselV, Constraint.Constant(0.0), Constraint.Constant(0.0),
         Constraint.RelativeToParent(OH.RelativeWidth.Invoke), Constraint.RelativeToParent(OH.RelativeHeight.Invoke));
-      this.Children.Add(skipB, Constraint.RelativeToParent(new OH.SkipButtonOffset(skipB).Invoke), Constraint.Constant(20.0 * DevicePlatform.Ϟ));
+      this.Children.Add(skipB, Constraint.RelativeToParent(new OH.SkipButtonOffset(skipB).Invoke), Constraint.Constant(20.0 * DevicePlatform.scaleFactor));
       this.Children.Add(nextB, Constraint.RelativeToParent(new OH.NextButtonWidthOffset(nextB).Invoke), Constraint.RelativeToParent(new OH.NextButtonHeightOffset(nextB).Invoke));
     }
   }

@@ -63,7 +63,7 @@ namespace Views
         BackgroundColor = Color.White,
         HorizontalOptions = LayoutOptions.Center,
         VerticalOptions = LayoutOptions.Center,
-        WidthRequest = 500.0 * DevicePlatform.Ϟ
+        WidthRequest = 500.0 * DevicePlatform.scaleFactor
       };
       XamarinHelpers.AddChildren(panel, contents);
       return panel;
@@ -110,7 +110,7 @@ namespace Views
           var detailsB = new BasicViewsAndStyling.SizedButton.RoundedRed
           {
             Text = "Details",
-            Margin = new Thickness(5.0 * DevicePlatform.Ϟ)
+            Margin = new Thickness(5.0 * DevicePlatform.scaleFactor)
           };
           XamarinHelpers.AddButtonClick(detailsB, FuncConvert.FromAction(() => ShowDetailsPopup()));
           return detailsB;
@@ -170,7 +170,7 @@ namespace Views
           var purchaseB = new BasicViewsAndStyling.SizedButton.RoundedRed
           {
             Text = "Buy",
-            Margin = new Thickness(5.0 * DevicePlatform.Ϟ),
+            Margin = new Thickness(5.0 * DevicePlatform.scaleFactor),
             IsEnabled = ps.Enabled
           };
           Model.Subscriptions.PurchasableSubscription purchasable = ps.PS;

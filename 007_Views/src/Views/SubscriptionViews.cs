@@ -105,7 +105,7 @@ namespace Views.SubscribeMessage
       var text = new Labels.StandardSized { Text = "A subscription is needed to use this content." };
       var link = new Labels.LinkLabel("Get a subscription", FuncConvert.FromAction(() => ViewModel.Navigation.goToNewPage(NavPageRecord.Account)), null);
       AddChildren(this, new View[] { text, link });
-      this.Padding = new Thickness(10.0 * DevicePlatform.Ϟ);
+      this.Padding = new Thickness(10.0 * DevicePlatform.scaleFactor);
     }
   }
 }

@@ -10,7 +10,7 @@ namespace Views
     public static partial class XamarinHelpers
     {
         /// <summary>A size of n units of the device scale.</summary>
-        public static double scale(double n) => n * DevicePlatform.Ϟ;
+        public static double scale(double n) => n * DevicePlatform.scaleFactor;
 
         /// <summary>Runs f when the view is clicked: a button's Clicked, any other view's tap.</summary>
         public static void onClick(this XF.View v, Action f)

@@ -23,7 +23,7 @@ namespace Views {
             Property = Button.FontFamilyProperty, Value = DevicePlatform.FontOS
           },
           new Setter {
-            Property = Button.PaddingProperty, Value = new Thickness(10.0 * DevicePlatform.Ϟ, 0)
+            Property = Button.PaddingProperty, Value = new Thickness(10.0 * DevicePlatform.scaleFactor, 0)
           }
         }
       };

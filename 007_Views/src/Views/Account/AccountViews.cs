@@ -203,7 +203,7 @@ namespace Views.Login
       this.BackgroundColor = bgCol;
       this.svgV = new BasicViewsAndStyling.SkiaCanvasHolder("", null);
       this.title = new BasicViewsAndStyling.Labels.StandardSized { Text = titleText, TextColor = textCol, HorizontalTextAlignment = TextAlignment.Center };
-      this.contentGrid = new Grid { WidthRequest = 300.0 * DevicePlatform.Ϟ };
+      this.contentGrid = new Grid { WidthRequest = 300.0 * DevicePlatform.scaleFactor };
       this.contentGrid.Children.Add(this.title, 0, 0);
       this.Content = this.contentGrid;
       AddTapGesture(this, new LoginPageBuilders.LoginClickHandler(this, authProvider, vm));

@@ -28,16 +28,16 @@ namespace Views.AssignmentResults
         public StaticResultsV(Results.StaticResultsVM srvm, FSharpOption<ViewModel.FileLoaderSaver.FileLoaderSaver> fileSaverOpt)
         {
             int nItems = srvm.Test.Items.Length;
-            var namesG = new Grid { RowSpacing = 4.0 * DevicePlatform.Ϟ };
+            var namesG = new Grid { RowSpacing = 4.0 * DevicePlatform.scaleFactor };
             XamarinHelpers.AddColumnViews(namesG, 0, SeqModule.ToList(new RF.UserResultsSequence(srvm, null, 0, null)));
-            var mainG = new Grid { RowSpacing = 4.0 * DevicePlatform.Ϟ, ColumnSpacing = 12.0 * DevicePlatform.Ϟ };
+            var mainG = new Grid { RowSpacing = 4.0 * DevicePlatform.scaleFactor, ColumnSpacing = 12.0 * DevicePlatform.scaleFactor };
             XamarinHelpers.AddRowViews(mainG, 0, SeqModule.ToList(new RF.TestItemViewSequence(srvm, null, 0, null)));
             XamarinHelpers.AddRowViews(mainG, 1, SeqModule.ToList(new RF.ItemViewSequence(srvm, null, 0, null)));
             var scores = Enumerable.Repeat(FSharpList<Score>.Empty, nItems + 1).ToArray();
             SeqModule.IterateIndexed(new RF.ResultsRowBuilder(nItems, mainG, scores), srvm.UserAttemptsAndVMs);
             int averageRow = srvm.UserAttemptsAndVMs.Length + 2;
             for (int c = 0; c <= nItems; c++) mainG.Children.Add(RF.BuildPercentageHeader(scores[c]), c, averageRow);
-            var row = new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 12.0 * DevicePlatform.Ϟ };
+            var row = new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 12.0 * DevicePlatform.scaleFactor };
             XamarinHelpers.AddChildren(row, new View[] { namesG, new ScrollView { Orientation = ScrollOrientation.Horizontal, Content = mainG } });
             this.ayl = new ScrollView { Content = row };
             this.aym = OptionModule.Map(new RF.CsvSaverFactory(srvm), fileSaverOpt);
@@ -74,7 +74,7 @@ namespace Views.AssignmentResults
             var resultsCV = new ContentView { VerticalOptions = LayoutOptions.FillAndExpand };
             var downloadCV = new ContentView();
             cd.Add(XamarinHelpers.bindUi(new RF.ShowResultsSelection(fileSaverOpt, resultsCV, downloadCV), vm.StaticResultsVM));
-            this.Padding = new Thickness(10.0 * DevicePlatform.Ϟ);
+            this.Padding = new Thickness(10.0 * DevicePlatform.scaleFactor);
             XamarinHelpers.AddChildren(this, new View[] { new Labels.Header1 { Text = rvt.Title }, msgLbl, downloadCV, resultsCV });
         }
 
@@ -91,7 +91,7 @@ namespace Views.AssignmentResults
         {
             this.compositeDisposable = new SimpleCD();
             this.BackgroundColor = Color.White;
-            this.Padding = new Thickness(15.0 * DevicePlatform.Ϟ);
+            this.Padding = new Thickness(15.0 * DevicePlatform.scaleFactor);
             var closeB = new SizedButton.White { Text = "Close", HorizontalOptions = LayoutOptions.End };
             XamarinHelpers.AddButtonClick(closeB, close);
             View body;

@@ -34,7 +34,7 @@ namespace Views.Assignments
         var lb = new BasicViewsAndStyling.Labels.LinkLabel(this.TestAssignment.TestRecord.Title
                                                               , new AssignmentClosures.OpenAssignedTestAction(this)
                                                               , null);
-        lb.FontSize = 18.0 * DevicePlatform.Ϟ;
+        lb.FontSize = 18.0 * DevicePlatform.scaleFactor;
         lb.VerticalTextAlignment = TextAlignment.Center;
         lb.Padding = new Thickness(10.0, 0.0, 0.0, 0.0);
         return lb;
@@ -75,7 +75,7 @@ namespace Views.Assignments
         b.FontFamily = DevicePlatform.SymbolFont;
         b.Padding = new Thickness(0.0);
         b.BorderWidth = 0.0;
-        b.WidthRequest = 30.0 * DevicePlatform.Ϟ;
+        b.WidthRequest = 30.0 * DevicePlatform.scaleFactor;
         XamarinHelpers.AddButtonClick(b, new AssignmentClosures.OpenResultsAction(this));
         return b;
       }

@@ -176,7 +176,7 @@ namespace Views.Assignments
       AddButtonClick(newB, new AssignmentClosures.OpenNewTestCreatorAction());
       var refreshB = new StyledButton.Borderless { Text = "\uE80D", HorizontalOptions = LayoutOptions.End };
       AddButtonClick(refreshB, new AssignmentClosures.RefreshAction(this));
-      this.Padding = new Thickness(10.0 * DevicePlatform.Ϟ);
+      this.Padding = new Thickness(10.0 * DevicePlatform.scaleFactor);
       AddChildren(this, new View[] {
         refreshB, this.msgLabel,
         new Labels.Header2 { Text = "Assigned by me" }, assignmentsListSsg,

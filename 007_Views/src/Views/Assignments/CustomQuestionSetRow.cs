@@ -33,7 +33,7 @@ namespace Views.Assignments
       {
         var f = new AssignmentClosures.OpenTestAction(this);
         var s = new BasicViewsAndStyling.Labels.LinkLabel(this.TestRecord.Title, f, null);
-        s.FontSize = 18.0 * DevicePlatform.Ϟ;
+        s.FontSize = 18.0 * DevicePlatform.scaleFactor;
         s.Padding = new Thickness(10.0, 0.0, 0.0, 0.0);
         return s;
       }
@@ -53,7 +53,7 @@ namespace Views.Assignments
         XamarinHelpers.AddButtonClick(b, f);
 
         b.Padding = new Thickness(0.0);
-        b.WidthRequest = 30.0 * DevicePlatform.Ϟ;
+        b.WidthRequest = 30.0 * DevicePlatform.scaleFactor;
         return b;
       }
     }

@@ -20,7 +20,7 @@ namespace Views.BasicViewsAndStyling
       this.BackgroundColor = Color.FromRgba(0, 0, 0, 0.5);
       this.Padding = padding != null
         ? padding.Value
-        : new Thickness(20.0 * DevicePlatform.Ϟ, 20.0 * DevicePlatform.Ϟ + PaddedPopupPage.UWPTitlebarHeight, 20.0 * DevicePlatform.Ϟ, 20.0 * DevicePlatform.Ϟ);
+        : new Thickness(20.0 * DevicePlatform.scaleFactor, 20.0 * DevicePlatform.scaleFactor + PaddedPopupPage.UWPTitlebarHeight, 20.0 * DevicePlatform.scaleFactor, 20.0 * DevicePlatform.scaleFactor);
     }
   }
 
@@ -98,7 +98,7 @@ namespace Views.BasicViewsAndStyling
     public SearchResultCard(EduTypes.SearchResult sr)
     {
       this.Disposables = new SimpleCD();
-      var icon = new Views.IconV.IconV(ViewModel.IconVM.iconFromSearchResult(sr), 30.0 * DevicePlatform.Ϟ);
+      var icon = new Views.IconV.IconV(ViewModel.IconVM.iconFromSearchResult(sr), 30.0 * DevicePlatform.scaleFactor);
       this.Disposables.Add(icon);
       var title = new Labels.StandardSized { Text = sr.Title };
       var row = new StackLayout { Orientation = StackOrientation.Horizontal };

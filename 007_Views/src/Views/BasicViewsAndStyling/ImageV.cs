@@ -12,11 +12,11 @@ namespace Views.BasicViewsAndStyling
 
     /// <summary>
     /// Sets only the width of Content, so Content must be set first. With maxWidth 200, scale 0.5
-    /// and DevicePlatform.Ϟ 2, the width becomes 200.
+    /// and DevicePlatform.scaleFactor 2, the width becomes 200.
     /// </summary>
     public void ScaleTo(double scale)
     {
-      this.Content.WidthRequest = this.maxWidth * scale * DevicePlatform.Ϟ;
+      this.Content.WidthRequest = this.maxWidth * scale * DevicePlatform.scaleFactor;
     }
 
     /// <summary>

@@ -22,7 +22,7 @@ namespace Views.BasicViewsAndStyling
     }
 
     /// <summary>
-    /// The same width of 500 times DevicePlatform.Ϟ is set on both the stack and the scroll view,
+    /// The same width of 500 times DevicePlatform.scaleFactor is set on both the stack and the scroll view,
     /// so the white card keeps that width inside the scroll. Children are added as the header first,
     /// then the contents, then the footer.
     /// </summary>
@@ -31,11 +31,11 @@ namespace Views.BasicViewsAndStyling
                                      FSharpList<Button> footerButtons)
     {
       var popup = new StackLayout();
-      popup.Padding = new Thickness(20.0 * DevicePlatform.Ϟ);
+      popup.Padding = new Thickness(20.0 * DevicePlatform.scaleFactor);
       popup.BackgroundColor = Color.White;
       popup.HorizontalOptions = LayoutOptions.Center;
       popup.VerticalOptions = LayoutOptions.Center;
-      popup.WidthRequest = 500.0 * DevicePlatform.Ϟ;
+      popup.WidthRequest = 500.0 * DevicePlatform.scaleFactor;
 
       var headerL = new Labels.Header1();
       headerL.Text = header;
@@ -53,7 +53,7 @@ namespace Views.BasicViewsAndStyling
       var scroll = new ScrollView();
       scroll.HorizontalOptions = LayoutOptions.Center;
       scroll.VerticalOptions = LayoutOptions.Center;
-      scroll.WidthRequest = 500.0 * DevicePlatform.Ϟ;
+      scroll.WidthRequest = 500.0 * DevicePlatform.scaleFactor;
       scroll.BackgroundColor = Color.White;
       scroll.Content = popup;
       return scroll;
@@ -68,7 +68,7 @@ namespace Views.BasicViewsAndStyling
       XamarinHelpers.AddChildren(popup, SeqModule.ToList<View>(contents));
       if (showCloseButton)
         popup.Children.Add(PopupCancelB());
-      popup.Padding = new Thickness(20.0 * DevicePlatform.Ϟ);
+      popup.Padding = new Thickness(20.0 * DevicePlatform.scaleFactor);
 
       var scroll = new ScrollView();
       scroll.HorizontalOptions = LayoutOptions.Center;

@@ -30,7 +30,7 @@ namespace Views.BasicViewsAndStyling
     {
       public Standard()
       {
-        this.FontSize = 14.0 * DevicePlatform.Ϟ;
+        this.FontSize = 14.0 * DevicePlatform.scaleFactor;
         this.TextColor = Color.Black;
       }
     }
@@ -40,7 +40,7 @@ namespace Views.BasicViewsAndStyling
     {
       public StandardSized()
       {
-        this.FontSize = 16.0 * DevicePlatform.Ϟ;
+        this.FontSize = 16.0 * DevicePlatform.scaleFactor;
         this.TextColor = Color.Black;
         this.VerticalTextAlignment = TextAlignment.Center;
       }
@@ -81,7 +81,7 @@ namespace Views.BasicViewsAndStyling
     {
       public MediumLarge()
       {
-        this.FontSize = 20.0 * DevicePlatform.Ϟ;
+        this.FontSize = 20.0 * DevicePlatform.scaleFactor;
         this.TextColor = Color.Black;
         this.VerticalTextAlignment = TextAlignment.Center;
       }
@@ -103,11 +103,11 @@ namespace Views.BasicViewsAndStyling
     {
       public Header0()
       {
-        this.FontSize = 30.0 * DevicePlatform.Ϟ;
+        this.FontSize = 30.0 * DevicePlatform.scaleFactor;
         this.TextColor = Palette.Red;
         this.FontAttributes = FontAttributes.Bold;
         this.FontFamily = DevicePlatform.FontOSBold;
-        this.Padding = new Thickness(0.0, 0.0, 0.0, 10.0 * DevicePlatform.Ϟ);
+        this.Padding = new Thickness(0.0, 0.0, 0.0, 10.0 * DevicePlatform.scaleFactor);
       }
     }
 
@@ -116,11 +116,11 @@ namespace Views.BasicViewsAndStyling
     {
       public Header1()
       {
-        this.FontSize = 24.0 * DevicePlatform.Ϟ;
+        this.FontSize = 24.0 * DevicePlatform.scaleFactor;
         this.TextColor = Palette.Red;
         this.FontAttributes = FontAttributes.Bold;
         this.FontFamily = DevicePlatform.FontOSBold;
-        this.Padding = new Thickness(0.0, 0.0, 0.0, 8.0 * DevicePlatform.Ϟ);
+        this.Padding = new Thickness(0.0, 0.0, 0.0, 8.0 * DevicePlatform.scaleFactor);
       }
     }
 
@@ -129,11 +129,11 @@ namespace Views.BasicViewsAndStyling
     {
       public Header2()
       {
-        this.FontSize = 20.0 * DevicePlatform.Ϟ;
+        this.FontSize = 20.0 * DevicePlatform.scaleFactor;
         this.TextColor = Palette.Red;
         this.FontAttributes = FontAttributes.Bold;
         this.FontFamily = DevicePlatform.FontOSBold;
-        this.Padding = new Thickness(0.0, 5.0 * DevicePlatform.Ϟ);
+        this.Padding = new Thickness(0.0, 5.0 * DevicePlatform.scaleFactor);
       }
     }
 
@@ -142,11 +142,11 @@ namespace Views.BasicViewsAndStyling
     {
       public HomeHeader1()
       {
-        this.FontSize = 22.0 * DevicePlatform.Ϟ;
+        this.FontSize = 22.0 * DevicePlatform.scaleFactor;
         this.TextColor = Palette.Blue;
         this.FontAttributes = FontAttributes.Bold;
         this.FontFamily = DevicePlatform.FontOSBold;
-        this.Padding = new Thickness(0.0, 10.0 * DevicePlatform.Ϟ, 0.0, 5.0 * DevicePlatform.Ϟ);
+        this.Padding = new Thickness(0.0, 10.0 * DevicePlatform.scaleFactor, 0.0, 5.0 * DevicePlatform.scaleFactor);
       }
     }
 
@@ -155,7 +155,7 @@ namespace Views.BasicViewsAndStyling
     {
       public BoldHeader()
       {
-        this.FontSize = 18.0 * DevicePlatform.Ϟ;
+        this.FontSize = 18.0 * DevicePlatform.scaleFactor;
       }
     }
 
@@ -165,7 +165,7 @@ namespace Views.BasicViewsAndStyling
       public StandardListHeader()
       {
         this.TextColor = Palette.Red;
-        this.Padding = new Thickness(0.0, 10.0 * DevicePlatform.Ϟ, 0.0, 5.0 * DevicePlatform.Ϟ);
+        this.Padding = new Thickness(0.0, 10.0 * DevicePlatform.scaleFactor, 0.0, 5.0 * DevicePlatform.scaleFactor);
       }
     }
 
@@ -194,7 +194,7 @@ namespace Views.BasicViewsAndStyling
     {
       public Standard()
       {
-        this.FontSize = 16.0 * DevicePlatform.Ϟ;
+        this.FontSize = 16.0 * DevicePlatform.scaleFactor;
         this.TextColor = Color.Black;
       }
     }
@@ -204,7 +204,7 @@ namespace Views.BasicViewsAndStyling
     {
       public Medium()
       {
-        this.FontSize = 18.0 * DevicePlatform.Ϟ;
+        this.FontSize = 18.0 * DevicePlatform.scaleFactor;
         this.TextColor = Color.Black;
       }
     }
@@ -214,7 +214,7 @@ namespace Views.BasicViewsAndStyling
     {
       public MediumLarge()
       {
-        this.FontSize = 20.0 * DevicePlatform.Ϟ;
+        this.FontSize = 20.0 * DevicePlatform.scaleFactor;
         this.TextColor = Color.Black;
         this.HorizontalTextAlignment = TextAlignment.Center;
       }
@@ -229,7 +229,7 @@ namespace Views.BasicViewsAndStyling
     {
       public Standard()
       {
-        this.FontSize = 16.0 * DevicePlatform.Ϟ;
+        this.FontSize = 16.0 * DevicePlatform.scaleFactor;
         this.TextColor = Color.Black;
       }
     }
@@ -245,12 +245,12 @@ namespace Views.BasicViewsAndStyling
       public Sized(Color background, Color text, bool rounded)
       {
         this.HeightRequest = Sizes.ButtonSet.Height;
-        this.FontSize = 16.0 * DevicePlatform.Ϟ;
+        this.FontSize = 16.0 * DevicePlatform.scaleFactor;
         this.BackgroundColor = background;
         this.TextColor = text;
         this.BorderColor = background == Color.White ? Palette.Red : background;
-        this.BorderWidth = DevicePlatform.Ϟ;
-        this.CornerRadius = rounded ? (int)(Sizes.ButtonSet.Height / 2.0) : (int)(3.0 * DevicePlatform.Ϟ);
+        this.BorderWidth = DevicePlatform.scaleFactor;
+        this.CornerRadius = rounded ? (int)(Sizes.ButtonSet.Height / 2.0) : (int)(3.0 * DevicePlatform.scaleFactor);
       }
     }
 
@@ -285,8 +285,8 @@ namespace Views.BasicViewsAndStyling
         this.BackgroundColor = Color.White;
         this.TextColor = Palette.Red;
         this.BorderColor = Palette.Red;
-        this.BorderWidth = DevicePlatform.Ϟ;
-        this.CornerRadius = (int)(3.0 * DevicePlatform.Ϟ);
+        this.BorderWidth = DevicePlatform.scaleFactor;
+        this.CornerRadius = (int)(3.0 * DevicePlatform.scaleFactor);
       }
     }
 
@@ -300,7 +300,7 @@ namespace Views.BasicViewsAndStyling
         this.BorderWidth = 0.0;
         this.TextColor = Palette.Red;
         this.FontFamily = DevicePlatform.SymbolFont;
-        this.FontSize = 20.0 * DevicePlatform.Ϟ;
+        this.FontSize = 20.0 * DevicePlatform.scaleFactor;
         this.Padding = new Thickness(0.0);
       }
     }
@@ -340,13 +340,13 @@ namespace Views.BasicViewsAndStyling
     }
 
     [Serializable]
-    public class Add : Round { public Add() : base("\uE83B", Palette.Red, 40.0 * DevicePlatform.Ϟ) { } }
+    public class Add : Round { public Add() : base("\uE83B", Palette.Red, 40.0 * DevicePlatform.scaleFactor) { } }
 
     [Serializable]
-    public class Remove : Round { public Remove() : base("\uE835", Palette.Red, 30.0 * DevicePlatform.Ϟ) { } }
+    public class Remove : Round { public Remove() : base("\uE835", Palette.Red, 30.0 * DevicePlatform.scaleFactor) { } }
 
     [Serializable]
-    public class SymbolSmallerBlue : Round { public SymbolSmallerBlue() : base("", Palette.Blue, 30.0 * DevicePlatform.Ϟ) { } }
+    public class SymbolSmallerBlue : Round { public SymbolSmallerBlue() : base("", Palette.Blue, 30.0 * DevicePlatform.scaleFactor) { } }
   }
 
   /// <summary>Framed cards.</summary>
@@ -360,9 +360,9 @@ namespace Views.BasicViewsAndStyling
       {
         this.BackgroundColor = Color.White;
         this.BorderColor = Color.Transparent;
-        this.CornerRadius = (float)(5.0 * DevicePlatform.Ϟ);
-        this.Padding = new Thickness(10.0 * DevicePlatform.Ϟ);
-        this.Margin = new Thickness(5.0 * DevicePlatform.Ϟ);
+        this.CornerRadius = (float)(5.0 * DevicePlatform.scaleFactor);
+        this.Padding = new Thickness(10.0 * DevicePlatform.scaleFactor);
+        this.Margin = new Thickness(5.0 * DevicePlatform.scaleFactor);
         this.HasShadow = false;
       }
     }
@@ -372,8 +372,8 @@ namespace Views.BasicViewsAndStyling
     {
       public Thin()
       {
-        this.Padding = new Thickness(5.0 * DevicePlatform.Ϟ);
-        this.Margin = new Thickness(2.0 * DevicePlatform.Ϟ);
+        this.Padding = new Thickness(5.0 * DevicePlatform.scaleFactor);
+        this.Margin = new Thickness(2.0 * DevicePlatform.scaleFactor);
       }
     }
   }
@@ -416,7 +416,7 @@ namespace Views.BasicViewsAndStyling
         foreach (string h in header)
         {
           this.grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
-          var l = new Labels.StandardSizedBold { Text = h, Padding = new Thickness(5.0 * DevicePlatform.Ϟ) };
+          var l = new Labels.StandardSizedBold { Text = h, Padding = new Thickness(5.0 * DevicePlatform.scaleFactor) };
           this.grid.Children.Add(l, c, 0);
           c++;
         }
@@ -438,7 +438,7 @@ namespace Views.BasicViewsAndStyling
         {
           if (v != null)
           {
-            v.Margin = new Thickness(5.0 * DevicePlatform.Ϟ, 2.0 * DevicePlatform.Ϟ);
+            v.Margin = new Thickness(5.0 * DevicePlatform.scaleFactor, 2.0 * DevicePlatform.scaleFactor);
             this.grid.Children.Add(v, c, r);
           }
           c++;
@@ -484,7 +484,7 @@ namespace Views.BasicViewsAndStyling
     {
       this.Text = "\uE835";
       this.FontFamily = DevicePlatform.SymbolFont;
-      this.FontSize = 22.0 * DevicePlatform.Ϟ;
+      this.FontSize = 22.0 * DevicePlatform.scaleFactor;
       this.TextColor = Palette.Red;
       this.VerticalOptions = LayoutOptions.Center;
     }
@@ -509,7 +509,7 @@ namespace Views.BasicViewsAndStyling
     {
       this.Spacing = 0.0;
       this.Children.Add(main);
-      this.Children.Add(new Labels.StandardSizedItalic { Text = annotation, TextColor = Color.Gray, FontSize = 12.0 * DevicePlatform.Ϟ });
+      this.Children.Add(new Labels.StandardSizedItalic { Text = annotation, TextColor = Color.Gray, FontSize = 12.0 * DevicePlatform.scaleFactor });
     }
   }
 
@@ -520,7 +520,7 @@ namespace Views.BasicViewsAndStyling
     public TitleHomeButton(FSharpFunc<Unit, Unit> goHome)
     {
       this.Text = "\uE800";
-      this.FontSize = 26.0 * DevicePlatform.Ϟ;
+      this.FontSize = 26.0 * DevicePlatform.scaleFactor;
       this.VerticalOptions = LayoutOptions.Center;
       XamarinHelpers.AddButtonClick(this, goHome);
     }
@@ -537,7 +537,7 @@ namespace Views
 
     public MathViewSized(string tex)
     {
-      this.painter = new CSharpMath.SkiaSharp.MathPainter((float)(20.0 * DevicePlatform.Ϟ));
+      this.painter = new CSharpMath.SkiaSharp.MathPainter((float)(20.0 * DevicePlatform.scaleFactor));
       this.painter.LaTeX = tex;
       System.Drawing.RectangleF m = this.painter.Measure(float.PositiveInfinity);
       this.WidthRequest = m.Width + 4.0;

@@ -143,7 +143,7 @@ namespace Views.BasicViewsAndStyling
       this.tapRecognizer = new TapGestureRecognizer();
       this.selectedColor = selectedColor;
       this.unselColor = unselColor;
-      this.size = (large ? 30.0 : 22.0) * DevicePlatform.Ϟ;
+      this.size = (large ? 30.0 : 22.0) * DevicePlatform.scaleFactor;
       this.isEnabled = isEnabled;
       this.selected = selected;
       if (boxType == SelectionBoxType.RadioButton)

@@ -86,15 +86,15 @@ namespace QuestionViews
       // iOS gets a wider navigation pane than every other platform.
       if (global::DevicePlatform.deviceOS == global::PlatformType.OS.iOS)
       {
-        paneWidth = 100.0 * global::DevicePlatform.Ϟ;
+        paneWidth = 100.0 * global::DevicePlatform.scaleFactor;
       }
       else
       {
-        paneWidth = 80.0 * global::DevicePlatform.Ϟ;
+        paneWidth = 80.0 * global::DevicePlatform.scaleFactor;
       }
       MasterDetailPaneWidth = paneWidth;
-      ButtonSetHeight = 40.0 * global::DevicePlatform.Ϟ;
-      HorizontalLineHeight = 2.0 * global::DevicePlatform.Ϟ;
+      ButtonSetHeight = 40.0 * global::DevicePlatform.scaleFactor;
+      HorizontalLineHeight = 2.0 * global::DevicePlatform.scaleFactor;
     }
   }
 }

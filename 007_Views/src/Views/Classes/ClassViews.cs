@@ -90,7 +90,7 @@ namespace Views.Classes
     internal ClassCard(Class cls)
     {
       this.Class = cls;
-      this.WidthRequest = 350.0 * DevicePlatform.Ϟ;
+      this.WidthRequest = 350.0 * DevicePlatform.scaleFactor;
       this.Content = new Labels.MediumLarge { Text = cls.Name };
       this.Selected = false;
     }

@@ -195,7 +195,7 @@ namespace Views.SearchResults
       this.isShowingPreview = isShowingPreview;
       this.Disposables = new SimpleCD();
       this.editAssignBOpt = null;
-      var icon = new Views.IconV.IconV(ViewModel.IconVM.iconFromSearchResult(vm.SearchResult), 30.0 * DevicePlatform.Ϟ);
+      var icon = new Views.IconV.IconV(ViewModel.IconVM.iconFromSearchResult(vm.SearchResult), 30.0 * DevicePlatform.scaleFactor);
       this.Disposables.Add(icon);
       var title = new Labels.StandardSized { Text = vm.Title, HorizontalOptions = LayoutOptions.FillAndExpand };
       var row = new StackLayout { Orientation = StackOrientation.Horizontal };
@@ -225,7 +225,7 @@ namespace Views.SearchPreview
     public SearchResultPreview(ISignal<FSharpOption<SearchResult>> selected, ServerComm.ServerComm sc)
     {
       this.cd = new SimpleCD();
-      this.sl = new StackLayout { Padding = new Thickness(10.0 * DevicePlatform.Ϟ) };
+      this.sl = new StackLayout { Padding = new Thickness(10.0 * DevicePlatform.scaleFactor) };
       var previewL = new Labels.Header2 { Text = "Preview" };
       var serialDisp = new SerialDisposable();
       this.cd.Add(serialDisp);

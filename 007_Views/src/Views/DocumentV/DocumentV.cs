@@ -101,9 +101,9 @@ namespace Views.DocumentV
                 var x = (DocumentElement.TeX)de;
                 string t = x.tex;
                 var texView = new Views.TexView.TexView(t, true, null, null);
-                // Sizes in this file are multiplied by DevicePlatform.Ϟ. Here that gives a 10-unit
+                // Sizes in this file are multiplied by DevicePlatform.scaleFactor. Here that gives a 10-unit
                 // horizontal and 5-unit vertical margin.
-                texView.skv.Margin = new Thickness(10.0 * DevicePlatform.Ϟ, 5.0 * DevicePlatform.Ϟ);
+                texView.skv.Margin = new Thickness(10.0 * DevicePlatform.scaleFactor, 5.0 * DevicePlatform.scaleFactor);
                 // The TexView owner is registered for disposal, but only its skv canvas is placed
                 // in the layout.
                 disposables.Add(texView);
@@ -115,7 +115,7 @@ namespace Views.DocumentV
                 var ft = x.Item;
                 var ht = ft.GetHyperTexDefault();
                 var texView = new Views.TexView.TexView(ViewModel.Typesetting.Paragraph.FromHyperTex(ht, null, null), true, null, null);
-                texView.skv.Margin = new Thickness(10.0 * DevicePlatform.Ϟ, 5.0 * DevicePlatform.Ϟ);
+                texView.skv.Margin = new Thickness(10.0 * DevicePlatform.scaleFactor, 5.0 * DevicePlatform.scaleFactor);
                 disposables.Add(texView);
                 elementView = texView.skv;
             }
@@ -230,10 +230,10 @@ namespace Views.DocumentV
                 var graphView = GraphView.Create(machineGraph, new ViewModel.MutableVarHolder.MutableVarHolder(ImmutableArray.Create<ValueTuple<char, double>>(), Mathematics.SymbolicAlgebra.Substitution.Substitutions.Empty, Formulas.Statement.True), true, true);
                 graphView.HorizontalOptions = LayoutOptions.Center;
                 // The requested size is the graph's own total size scaled to device units. For
-                // example, a width of 300 becomes 300 * Ϟ.
-                graphView.WidthRequest = machineGraph.TotalWidth * DevicePlatform.Ϟ;
-                graphView.HeightRequest = machineGraph.TotalHeight * DevicePlatform.Ϟ;
-                graphView.Margin = new Thickness(10.0 * DevicePlatform.Ϟ, 0.0);
+                // example, a width of 300 becomes 300 * scaleFactor.
+                graphView.WidthRequest = machineGraph.TotalWidth * DevicePlatform.scaleFactor;
+                graphView.HeightRequest = machineGraph.TotalHeight * DevicePlatform.scaleFactor;
+                graphView.Margin = new Thickness(10.0 * DevicePlatform.scaleFactor, 0.0);
                 disposables.Add(graphView);
                 // SizeChanged is wrapped as an observable so the HeightUpdater subscription can be
                 // added to disposables and removed with the section.
@@ -311,7 +311,7 @@ namespace Views.DocumentV
                 // even when empty.
                 var icon = string.Equals(p.Title, "") ? null : FSharpOption<string>.Some("\uF201");
                 var graphPanelView = new Views.GraphPanel.GraphPanelV(p, true, false, false, true, null, null);
-                graphPanelView.ContentLayout.Padding = new Thickness(8.0 * DevicePlatform.Ϟ);
+                graphPanelView.ContentLayout.Padding = new Thickness(8.0 * DevicePlatform.scaleFactor);
                 disposables.Add(graphPanelView);
                 var titledAndFramed = new TitledAndFramed(icon, FSharpOption<string>.Some(p.Title), graphPanelView.ContentLayout, System.Drawing.Color.FromArgb(76, 86, 160));
                 disposables.Add(titledAndFramed);
@@ -326,7 +326,7 @@ namespace Views.DocumentV
                 // value unchanged.
                 var v = Microsoft.FSharp.Core.Operators.DefaultArg(maxWidth, 1000.0) * 1.0;
                 var imgV = new Views.BasicViewsAndStyling.ImageV(image, v);
-                imgV.Margin = new Thickness(10.0 * DevicePlatform.Ϟ, 0.0);
+                imgV.Margin = new Thickness(10.0 * DevicePlatform.scaleFactor, 0.0);
                 disposables.Add(imgV);
                 elementView = imgV;
             }
@@ -368,7 +368,7 @@ namespace Views.DocumentV
                 var grid = new Grid();
                 // There is a fixed 50-unit marker column and a star-sized content column, with one
                 // Auto row per item.
-                SetColumnDefinitions(grid, FSharpList<GridLength>.Cons(new GridLength(50.0 * DevicePlatform.Ϟ), FSharpList<GridLength>.Cons(GridLength.Star, FSharpList<GridLength>.Empty)));
+                SetColumnDefinitions(grid, FSharpList<GridLength>.Cons(new GridLength(50.0 * DevicePlatform.scaleFactor), FSharpList<GridLength>.Cons(GridLength.Star, FSharpList<GridLength>.Empty)));
                 SetRowDefinitions(grid, ArrayModule.Create(items.Length, GridLength.Auto));
                 // rowCounter is shared by reference across AddElementRow calls. index is the
                 // item's position in the list.
@@ -404,7 +404,7 @@ namespace Views.DocumentV
             {
                 var x = (DocumentElement.ContentLink)de;
                 var link = x.Item;
-                var linkCard = new Views.BasicViewsAndStyling.LinkCard(link, FSharpOption<Thickness>.Some(new Thickness(10.0 * DevicePlatform.Ϟ, 5.0 * DevicePlatform.Ϟ)));
+                var linkCard = new Views.BasicViewsAndStyling.LinkCard(link, FSharpOption<Thickness>.Some(new Thickness(10.0 * DevicePlatform.scaleFactor, 5.0 * DevicePlatform.scaleFactor)));
                 disposables.Add(linkCard);
                 var linkView = linkCard.view;
                 if (linkView.IsNone)

@@ -18,7 +18,7 @@ namespace Views.DocumentV
         {
             this.Text = plural ? "Examples" : "Example";
             this.TextColor = Color.Teal;
-            this.Margin = new Thickness(5.0 * DevicePlatform.Ϟ, 0.0);
+            this.Margin = new Thickness(5.0 * DevicePlatform.scaleFactor, 0.0);
         }
     }
 
@@ -29,7 +29,7 @@ namespace Views.DocumentV
         internal ExampleLine()
         {
             this.Color = Color.Teal;
-            this.WidthRequest = 2.0 * DevicePlatform.Ϟ;
+            this.WidthRequest = 2.0 * DevicePlatform.scaleFactor;
             this.HorizontalOptions = LayoutOptions.Center;
             this.VerticalOptions = LayoutOptions.Fill;
         }
@@ -41,8 +41,8 @@ namespace Views.DocumentV
     {
         internal ExampleV(View inner, bool plural)
         {
-            this.ColumnSpacing = 6.0 * DevicePlatform.Ϟ;
-            this.Margin = new Thickness(10.0 * DevicePlatform.Ϟ, 5.0 * DevicePlatform.Ϟ);
+            this.ColumnSpacing = 6.0 * DevicePlatform.scaleFactor;
+            this.Margin = new Thickness(10.0 * DevicePlatform.scaleFactor, 5.0 * DevicePlatform.scaleFactor);
             XamarinHelpers.SetColumnDefinitions(this, new[] { GridLength.Auto, GridLength.Star });
             XamarinHelpers.SetRowDefinitions(this, new[] { GridLength.Auto, GridLength.Auto });
             this.Children.Add(new ExampleLine(), 0, 1, 0, 2);
@@ -74,9 +74,9 @@ namespace Views.DocumentV
             var titleL = new Label
             {
                 Text = prefix + sectionViewModel.Section.Title, FontAttributes = FontAttributes.Bold, TextColor = Palette.Red,
-                FontSize = DocumentVM.SectionLevelFontSize(sectionViewModel.SectionLevel) * DevicePlatform.Ϟ, VerticalOptions = LayoutOptions.Center
+                FontSize = DocumentVM.SectionLevelFontSize(sectionViewModel.SectionLevel) * DevicePlatform.scaleFactor, VerticalOptions = LayoutOptions.Center
             };
-            var toggleB = new StyledButton.Borderless { FontFamily = DevicePlatform.SymbolFont, FontSize = 22.0 * DevicePlatform.Ϟ };
+            var toggleB = new StyledButton.Borderless { FontFamily = DevicePlatform.SymbolFont, FontSize = 22.0 * DevicePlatform.scaleFactor };
             var grid = new Grid();
             XamarinHelpers.SetColumnDefinitions(grid, new[] { GridLength.Star, GridLength.Auto });
             XamarinHelpers.SetRowDefinitions(grid, new[] { GridLength.Auto, GridLength.Auto });
@@ -105,7 +105,7 @@ namespace Views.DocumentV
             var titleV = new Labels.Header0 { Text = document.Title };
             var endInstrL = new Labels.MediumLarge { TextColor = Palette.Red };
             this.disposables.Add(XamarinHelpers.bindUi(new DSB.EndInstructionSetter(endInstrL), this.viewModel.EndInstruction));
-            this.Padding = new Thickness(10.0 * DevicePlatform.Ϟ);
+            this.Padding = new Thickness(10.0 * DevicePlatform.scaleFactor);
             XamarinHelpers.AddChildren(this, SeqModule.ToList(new DSB.SectionBlockSequence(titleV, endInstrL, sectionV.View, 0, null)));
         }
     }

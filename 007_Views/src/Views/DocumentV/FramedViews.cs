@@ -20,7 +20,7 @@ namespace Views.DocumentV
       {
         var titleRow = new StackLayout { Orientation = StackOrientation.Horizontal };
         if (icon != null)
-          titleRow.Children.Add(new Label { Text = icon.Value, FontFamily = DevicePlatform.SymbolFont, FontSize = 20.0 * DevicePlatform.Ϟ, TextColor = c, VerticalOptions = LayoutOptions.Center });
+          titleRow.Children.Add(new Label { Text = icon.Value, FontFamily = DevicePlatform.SymbolFont, FontSize = 20.0 * DevicePlatform.scaleFactor, TextColor = c, VerticalOptions = LayoutOptions.Center });
         titleRow.Children.Add(new Labels.StandardSizedBold { Text = title.Value, TextColor = c });
         stack.Children.Add(titleRow);
       }
@@ -28,9 +28,9 @@ namespace Views.DocumentV
       this.Content = new Frame
       {
         BorderColor = c, HasShadow = false, BackgroundColor = Color.White,
-        CornerRadius = (float)(5.0 * DevicePlatform.Ϟ), Padding = new Thickness(10.0 * DevicePlatform.Ϟ), Content = stack
+        CornerRadius = (float)(5.0 * DevicePlatform.scaleFactor), Padding = new Thickness(10.0 * DevicePlatform.scaleFactor), Content = stack
       };
-      this.Margin = new Thickness(0.0, 5.0 * DevicePlatform.Ϟ);
+      this.Margin = new Thickness(0.0, 5.0 * DevicePlatform.scaleFactor);
     }
   }
 
@@ -40,7 +40,7 @@ namespace Views.DocumentV
     internal ProofDEV(View inner, bool initShown)
     {
       this.revealed = Mutable.create(initShown);
-      var toggleB = new StyledButton.Borderless { FontFamily = DevicePlatform.FontOS, FontSize = 16.0 * DevicePlatform.Ϟ, HorizontalOptions = LayoutOptions.Start };
+      var toggleB = new StyledButton.Borderless { FontFamily = DevicePlatform.FontOS, FontSize = 16.0 * DevicePlatform.scaleFactor, HorizontalOptions = LayoutOptions.Start };
       AddButtonClick(toggleB, FuncConvert.FromAction(this.toggle));
       var stack = new StackLayout();
       AddChildren(stack, new View[] { toggleB, inner });
@@ -52,7 +52,7 @@ namespace Views.DocumentV
       this.Content = stack;
       this.HasShadow = false;
       this.BorderColor = Color.LightGray;
-      this.Padding = new Thickness(5.0 * DevicePlatform.Ϟ);
+      this.Padding = new Thickness(5.0 * DevicePlatform.scaleFactor);
     }
   }
 
@@ -96,7 +96,7 @@ namespace Views.Feedback
     public FeedbackV(Model.ApiMessage.FeedbackType feedbackType, ServerComm.ServerComm sc, DisplayAlert displayAlert, FSharpFunc<Unit, Unit> close)
     {
       this.feedbackKind = feedbackType;
-      this.editorV = new MinSizeEditor(FSharpOption<double>.Some(400.0 * DevicePlatform.Ϟ), FSharpOption<double>.Some(200.0 * DevicePlatform.Ϟ))
+      this.editorV = new MinSizeEditor(FSharpOption<double>.Some(400.0 * DevicePlatform.scaleFactor), FSharpOption<double>.Some(200.0 * DevicePlatform.scaleFactor))
       {
         Placeholder = "Your feedback", AutoSize = EditorAutoSizeOption.TextChanges
       };
@@ -108,8 +108,8 @@ namespace Views.Feedback
       var buttons = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.End };
       AddChildren(buttons, new View[] { cancelB, submitB });
       this.BackgroundColor = Color.White;
-      this.Padding = new Thickness(20.0 * DevicePlatform.Ϟ);
-      this.RowSpacing = 10.0 * DevicePlatform.Ϟ;
+      this.Padding = new Thickness(20.0 * DevicePlatform.scaleFactor);
+      this.RowSpacing = 10.0 * DevicePlatform.scaleFactor;
       AddRowsOfViews(this, new[] {
         new View[] { new Labels.Header1 { Text = "Feedback" } },
         new View[] { this.editorV },

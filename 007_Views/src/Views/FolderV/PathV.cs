@@ -19,7 +19,7 @@ namespace Views.FolderV
     {
       var f_1 = new FolderViewFactory.NavigateToFolderAction(f, path);
       var b = new Views.BasicViewsAndStyling.Labels.LinkLabel(f.Name, f_1, null);
-      b.FontSize = (18.0 * DevicePlatform.Ϟ);
+      b.FontSize = (18.0 * DevicePlatform.scaleFactor);
       return b;
     }
 

@@ -14,9 +14,9 @@ namespace Views.FormulaInput
     {
       this.keyData = d;
       this.Text = d.DisplayString;
-      this.FontSize = d.Size * DevicePlatform.Ϟ;
+      this.FontSize = d.Size * DevicePlatform.scaleFactor;
       this.Padding = new Thickness(0.0);
-      this.CornerRadius = (int)(3.0 * DevicePlatform.Ϟ);
+      this.CornerRadius = (int)(3.0 * DevicePlatform.scaleFactor);
       this.BackgroundColor = BasicViewsAndStyling.Palette.Stripe;
       this.TextColor = Color.Black;
       XamarinHelpers.AddButtonClick(this, onPress);

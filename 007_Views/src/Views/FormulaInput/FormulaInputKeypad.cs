@@ -24,7 +24,7 @@ namespace Views.FormulaInput
             // The first dimension of dArr gives the columns, each 50 pt wide. The second gives
             // rows that split the height evenly. For example, a [4,5] array gives 4 columns and 5
             // equal rows.
-            XamarinHelpers.SetColumnDefinitions(grid, ArrayModule.Create(dArr.GetLength(0), new GridLength(DevicePlatform.Ϟ * 50)));
+            XamarinHelpers.SetColumnDefinitions(grid, ArrayModule.Create(dArr.GetLength(0), new GridLength(DevicePlatform.scaleFactor * 50)));
             XamarinHelpers.SetRowDefinitions(grid, ArrayModule.Create(dArr.GetLength(1), GridLength.Star));
 
             // Visits every cell with its indices. Cells holding None get no button.

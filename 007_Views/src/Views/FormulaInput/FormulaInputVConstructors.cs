@@ -31,7 +31,7 @@ namespace Views.FormulaInput
             XamarinHelpers.AddButtonClick(normalB, new FormulaInputState.ShowNormalInput(keypad, normalInput));
             var switchRow = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.End };
             XamarinHelpers.AddChildren(switchRow, new View[] { normalB, fnB });
-            var stack = new StackLayout { Spacing = 2.0 * DevicePlatform.Ϟ, Padding = new Thickness(0.0, 4.0 * DevicePlatform.Ϟ) };
+            var stack = new StackLayout { Spacing = 2.0 * DevicePlatform.scaleFactor, Padding = new Thickness(0.0, 4.0 * DevicePlatform.scaleFactor) };
             XamarinHelpers.AddChildren(stack, new View[] { switchRow, keypad.contentView });
             this.formulaView = stack;
         }

@@ -32,8 +32,8 @@ namespace Views.Graph
     /// <summary>Requests the graph's own size times scale (and the device factor).</summary>
     public void ScaleTo(double scale)
     {
-      this.WidthRequest = this.graphDef.TotalWidth * scale * DevicePlatform.Ϟ;
-      this.HeightRequest = this.graphDef.TotalHeight * scale * DevicePlatform.Ϟ;
+      this.WidthRequest = this.graphDef.TotalWidth * scale * DevicePlatform.scaleFactor;
+      this.HeightRequest = this.graphDef.TotalHeight * scale * DevicePlatform.scaleFactor;
     }
 
     void IDisposable.Dispose() => this.disposables.Dispose();
@@ -60,7 +60,7 @@ namespace Views.GraphPanel
       this.margin = 5.0;
       this.borderW = 1.0;
       this.scaleFactor = 1.0;
-      this.ContentLayout = new StackLayout { Spacing = 5.0 * DevicePlatform.Ϟ };
+      this.ContentLayout = new StackLayout { Spacing = 5.0 * DevicePlatform.scaleFactor };
       FSharpList<MachineFigure> mfs = this.PanelModel.MachineFigures;
       FSharpList<double> widths = ListModule.Map(new GraphPanelHelpers.FigureWidthSelector(this), mfs);
       bool vertical = panel.VerticallyOriented;
@@ -134,7 +134,7 @@ namespace Views.TableV
       this.Layout = new Xamarin.Forms.Grid
       {
         ColumnSpacing = 0.0, RowSpacing = 0.0, HorizontalOptions = LayoutOptions.Start,
-        WidthRequest = table.Width * DevicePlatform.Ϟ
+        WidthRequest = table.Width * DevicePlatform.scaleFactor
       };
       XamarinHelpers.SetColumnDefinitions(this.Layout, ListModule.Map(FunctionHelpers.DoubleToGridLength.Instance, table.ColumnWidths));
       XamarinHelpers.SetRowDefinitions(this.Layout, Enumerable.Repeat(GridLength.Auto, table.NRows));
@@ -208,7 +208,7 @@ namespace Views.GraphControlsV
     {
       this.sampleDataSource = data;
       this.variableHolder = mutables;
-      this.entryInput = new Entries.MediumLarge { Text = data.InitN.ToString(), Keyboard = Keyboard.Numeric, WidthRequest = 80.0 * DevicePlatform.Ϟ };
+      this.entryInput = new Entries.MediumLarge { Text = data.InitN.ToString(), Keyboard = Keyboard.Numeric, WidthRequest = 80.0 * DevicePlatform.scaleFactor };
       this.redButton = new SizedButton.Red { Text = "Sample" };
       XamarinHelpers.AddButtonClick(this.redButton, FuncConvert.FromAction(sampleData));
       this.container = new StackLayout { Orientation = StackOrientation.Horizontal };

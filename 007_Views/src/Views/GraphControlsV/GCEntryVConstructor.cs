@@ -14,7 +14,7 @@ namespace Views.GraphControlsV
     public GCEntryV(GCEntryVM vm, bool inTable)
     {
       this.ed = vm.EntryData;
-      this.e = new BasicViewsAndStyling.Entries.MediumLarge { WidthRequest = 90.0 * DevicePlatform.Ϟ, Keyboard = Keyboard.Numeric };
+      this.e = new BasicViewsAndStyling.Entries.MediumLarge { WidthRequest = 90.0 * DevicePlatform.scaleFactor, Keyboard = Keyboard.Numeric };
       this.e.Text = vm.CV.Value.ToString(System.Globalization.CultureInfo.InvariantCulture);
       this.setVFromEntryToFocused(vm);
       FSharpOption<MathViewSized> label = !inTable && vm.ShowVarTex != null ? FSharpOption<MathViewSized>.Some(new MathViewSized(vm.ShowVarTex.Value)) : null;

@@ -14,7 +14,7 @@ namespace Views.GraphControlsV {
 
     private void bindModel() {
       //Create the Formula Input
-      fc = FormulaInputV.Create(40.0 * DevicePlatform.Ϟ, "", keypad, null, FSharpOption<bool>.Some(true));
+      fc = FormulaInputV.Create(40.0 * DevicePlatform.scaleFactor, "", keypad, null, FSharpOption<bool>.Some(true));
       initFCUpdate();
     }
 

@@ -111,7 +111,7 @@ namespace Views.GraphControlsV {
       play(vm.IsSetToPlay.Value);
 
       this.mv = vm.ShowVarTex != null ? FSharpOption<View>.Some(new MathViewSized(vm.ShowVarTex.Value)) : null;
-      this.entry = FSharpOption<MediumLarge>.Some(new MediumLarge { WidthRequest = 90.0 * DevicePlatform.Ϟ, Keyboard = Keyboard.Numeric });
+      this.entry = FSharpOption<MediumLarge>.Some(new MediumLarge { WidthRequest = 90.0 * DevicePlatform.scaleFactor, Keyboard = Keyboard.Numeric });
 
       // Only an animated slider has something to play.
       if (vm.SliderData.Animate != null) playPauseButton(vm);

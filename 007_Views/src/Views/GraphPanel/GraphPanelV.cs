@@ -37,7 +37,7 @@ public partial class GraphPanelV : global::System.IDisposable {
   /// </summary>
   internal double getScaleFactor() {
     return global::System.Math.Min((((this.ContentLayout.Width) - (this.ContentLayout.Padding.Left)) - (this.ContentLayout.Padding.Right)) / ((this.totalTargetWidths) * (
-      DevicePlatform.Ϟ
+      DevicePlatform.scaleFactor
     )),1.0);
   }
 }

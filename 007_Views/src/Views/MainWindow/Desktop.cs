@@ -41,19 +41,19 @@ namespace Views.MainWindow {
       internal Grid navPanel () {
         var backL = new Label {
           Text = "\xe82f",
-          FontFamily = DevicePlatform.SymbolFont, FontSize = 22.0*DevicePlatform.Ϟ,
+          FontFamily = DevicePlatform.SymbolFont, FontSize = 22.0*DevicePlatform.scaleFactor,
           HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center };
         // Back and forward always keep their tap handler; their colour only shows whether the move
         // is available. Refresh gets its handler from RefreshLabelColorizer instead.
         XamarinHelpers.AddTapGesture (backL, BackPressedHandler.Instance);
         var forwardL = new Label {
           Text = "\xE837",
-          FontFamily = DevicePlatform.SymbolFont, FontSize = 22.0*DevicePlatform.Ϟ,
+          FontFamily = DevicePlatform.SymbolFont, FontSize = 22.0*DevicePlatform.scaleFactor,
           HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center };
         XamarinHelpers.AddTapGesture (forwardL, ForwardHandler.Instance);
         var refreshL = new Label {
           Text = "\xE84b",
-          FontFamily = DevicePlatform.SymbolFont, FontSize = 22.0*DevicePlatform.Ϟ,
+          FontFamily = DevicePlatform.SymbolFont, FontSize = 22.0*DevicePlatform.scaleFactor,
           HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center,
           TextColor = Color.White };
         // Bindings are kept in subscriptions so disposing the menu detaches them.
@@ -62,7 +62,7 @@ namespace Views.MainWindow {
         this.subscriptions.Add (XamarinHelpers.bindUi<bool> (new RefreshLabelColorizer (refreshL), ViewModel.Navigation.refreshEnabled));
         var g = new Grid ();
         XamarinHelpers.SetColumnDefinitions (g, ListModule.OfArray (new[] { GridLength.Star, GridLength.Star }));
-        g.Margin = new Thickness (5.0*DevicePlatform.Ϟ);
+        g.Margin = new Thickness (5.0*DevicePlatform.scaleFactor);
         XamarinHelpers.AddRowViews (g, 0, ListModule.OfArray (new Xamarin.Forms.View[] { backL, forwardL }));
         // Columns 0 to 2 and rows 1 to 2, so refresh spans both columns of the second row.
         g.Children.Add (refreshL, 0, 2, 1, 2);

@@ -91,13 +91,13 @@ namespace Views.MainWindow
       {
         this.iconL = new Label
         {
-          Text = mi.Icon, FontFamily = DevicePlatform.SymbolFont, FontSize = 26.0 * DevicePlatform.Ϟ, TextColor = Color.White,
-          HorizontalTextAlignment = TextAlignment.Center, Padding = new Thickness(0.0, 8.0 * DevicePlatform.Ϟ, 0.0, 0.0)
+          Text = mi.Icon, FontFamily = DevicePlatform.SymbolFont, FontSize = 26.0 * DevicePlatform.scaleFactor, TextColor = Color.White,
+          HorizontalTextAlignment = TextAlignment.Center, Padding = new Thickness(0.0, 8.0 * DevicePlatform.scaleFactor, 0.0, 0.0)
         };
         this.descL = new Label
         {
-          Text = mi.Description, FontSize = 11.0 * DevicePlatform.Ϟ, HorizontalTextAlignment = TextAlignment.Center,
-          Padding = new Thickness(0.0, 0.0, 0.0, 8.0 * DevicePlatform.Ϟ)
+          Text = mi.Description, FontSize = 11.0 * DevicePlatform.scaleFactor, HorizontalTextAlignment = TextAlignment.Center,
+          Padding = new Thickness(0.0, 0.0, 0.0, 8.0 * DevicePlatform.scaleFactor)
         };
         this.line = new BoxView { HeightRequest = Sizes.Border.HorizontalLine };
         this.Spacing = 0.0;
@@ -115,8 +115,8 @@ namespace Views.MainWindow
       internal IconDescription(ViewModel.MainWindow.MasterItem mi)
       {
         this.subscriptions = new SimpleCD();
-        var iconL = new Label { Text = mi.Icon, FontFamily = DevicePlatform.SymbolFont, FontSize = 22.0 * DevicePlatform.Ϟ, HorizontalTextAlignment = TextAlignment.Center };
-        var descL = new Label { Text = mi.Description, FontSize = 10.0 * DevicePlatform.Ϟ, HorizontalTextAlignment = TextAlignment.Center };
+        var iconL = new Label { Text = mi.Icon, FontFamily = DevicePlatform.SymbolFont, FontSize = 22.0 * DevicePlatform.scaleFactor, HorizontalTextAlignment = TextAlignment.Center };
+        var descL = new Label { Text = mi.Description, FontSize = 10.0 * DevicePlatform.scaleFactor, HorizontalTextAlignment = TextAlignment.Center };
         this.Spacing = 0.0;
         this.VerticalOptions = LayoutOptions.Center;
         AddChildren(this, new View[] { iconL, descL });
@@ -139,7 +139,7 @@ namespace Views.MainWindow
       internal TabBar(ISignal<FSharpList<ViewModel.MainWindow.MasterItem>> items)
       {
         this.subscriptions = new SimpleCD();
-        this.grid = new Grid { ColumnSpacing = 0.0, BackgroundColor = Color.White, HeightRequest = 56.0 * DevicePlatform.Ϟ };
+        this.grid = new Grid { ColumnSpacing = 0.0, BackgroundColor = Color.White, HeightRequest = 56.0 * DevicePlatform.scaleFactor };
         var backB = new StyledButton.BorderlessIcon("\xe82f", Palette.Red);
         AddButtonClick(backB, PhoneBackPressedHandler.Instance);
         ISignal<Tuple<FSharpList<ViewModel.MainWindow.MasterItem>, bool>> itemsAndBack = SignalModule.map2(PairBuilder.Instance, items, ViewModel.Navigation.backEnabled);

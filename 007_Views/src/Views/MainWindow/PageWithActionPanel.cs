@@ -16,7 +16,7 @@ namespace Views.MainWindow
   {
     public PageWithActionPanel(View content, string title, FSharpList<ContentAction> actions, ServerComm.ServerComm sc, XamarinHelpers.DisplayAlert displayAlert)
     {
-      var bar = new StackLayout { Orientation = StackOrientation.Horizontal, Padding = new Thickness(10.0 * DevicePlatform.Ϟ, 5.0 * DevicePlatform.Ϟ) };
+      var bar = new StackLayout { Orientation = StackOrientation.Horizontal, Padding = new Thickness(10.0 * DevicePlatform.scaleFactor, 5.0 * DevicePlatform.scaleFactor) };
       bar.Children.Add(new Labels.MediumLarge { Text = title, HorizontalOptions = LayoutOptions.FillAndExpand, LineBreakMode = LineBreakMode.TailTruncation });
       foreach (ContentAction action in actions)
       {

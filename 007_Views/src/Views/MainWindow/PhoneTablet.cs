@@ -92,7 +92,7 @@ namespace Views.MainWindow {
         // star column per item. For example, 4 items at scaling 2 give a 100-unit back column and
         // four equal tabs. An empty list leaves only the back column.
         XamarinHelpers.SetColumnDefinitions (this.@this.grid,
-          FSharpList<GridLength>.Cons (new GridLength (50d * DevicePlatform.Ϟ), FSUtils.List.create<GridLength> (mis.Length, GridLength.Star)));
+          FSharpList<GridLength>.Cons (new GridLength (50d * DevicePlatform.scaleFactor), FSUtils.List.create<GridLength> (mis.Length, GridLength.Star)));
         backB.IsEnabled = backEnabled;
         // The back button goes in column 0 and the tabs follow in list order, matching the column
         // list above.

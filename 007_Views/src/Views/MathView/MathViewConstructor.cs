@@ -19,8 +19,8 @@ namespace Views.MathView {
       this.verticalLayout = textAlignmenty;
       this.bgColor = background;
       this.isCrossedOut = isCrossedOut;
-      this.scale = DevicePlatform.Ϟ;
-      this.margin = 2.0 * DevicePlatform.Ϟ;
+      this.scale = DevicePlatform.scaleFactor;
+      this.margin = 2.0 * DevicePlatform.scaleFactor;
       this.mathPainter = new MathPainter((float)(fontSize * this.scale)) { LaTeX = text ?? "" };
       if (fgColor != null) this.mathPainter.TextColor = fgColor.Value;
       this.measure = this.mathPainter.Measure(float.PositiveInfinity);
@@ -55,7 +55,7 @@ namespace Views.MathView {
         y = (h - b.Height) / 2f - b.Y;
       this.mathPainter.Draw(canvas, x, y);
       if (this.isCrossedOut != null && this.isCrossedOut.Value) {
-        using (var paint = new SKPaint { Color = this.mathPainter.TextColor, StrokeWidth = (float)(1.5 * DevicePlatform.Ϟ), IsAntialias = true }) {
+        using (var paint = new SKPaint { Color = this.mathPainter.TextColor, StrokeWidth = (float)(1.5 * DevicePlatform.scaleFactor), IsAntialias = true }) {
           float mid = y + b.Y + b.Height / 2f;
           canvas.DrawLine(x + b.X, mid, x + b.X + b.Width, mid, paint);
         }

@@ -47,7 +47,7 @@ namespace Views.Members
                     this.usersActivitySsg.SetRow(i, ListModule.OfArray(new View[] { row.DateV, icon.view, row.TitleV, row.ProgressV, row.ScoreV, row.viewActivityB }));
                 }
             }), vm.TimedActivityReports));
-            this.Padding = new Thickness(10.0 * DevicePlatform.Ϟ);
+            this.Padding = new Thickness(10.0 * DevicePlatform.scaleFactor);
             XamarinHelpers.AddChildren(this, new View[] { titleL, sinceRow, this.usersActivitySsg });
         }
     }
@@ -59,13 +59,13 @@ namespace Views.Members
             FSharpOption<ViewModel.FileLoaderSaver.FileLoaderSaver> fileSaverOpt)
         {
             this.Subscriptions = new SimpleCD();
-            var grid = new Grid { ColumnSpacing = 15.0 * DevicePlatform.Ϟ, RowSpacing = 5.0 * DevicePlatform.Ϟ };
+            var grid = new Grid { ColumnSpacing = 15.0 * DevicePlatform.scaleFactor, RowSpacing = 5.0 * DevicePlatform.scaleFactor };
             XamarinHelpers.SetColumnDefinitions(grid, new[] { GridLength.Auto, GridLength.Star });
             XamarinHelpers.AddRowsOfViews(grid, new[] {
                 new View[] { new Labels.StandardSizedBold { Text = "Date" }, new Labels.StandardSized { Text = tar.Time.LocalTimeString(null) } },
                 new View[] { new Labels.StandardSizedBold { Text = "Progress" }, new Labels.StandardSized { Text = tar.ActivityProgress.PercentageStr } },
                 new View[] { new Labels.StandardSizedBold { Text = "Score" }, new Labels.StandardSized { Text = tar.Score.PercentageStr } } });
-            var stack = new StackLayout { Padding = new Thickness(10.0 * DevicePlatform.Ϟ) };
+            var stack = new StackLayout { Padding = new Thickness(10.0 * DevicePlatform.scaleFactor) };
             var report = tar.ActivityReport;
             StackLayout activityV = report.IsAssignmentActive
                 ? new AssignmentActiveV(report.taId, sc, fileSaverOpt)

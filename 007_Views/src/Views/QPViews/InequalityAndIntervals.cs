@@ -56,7 +56,7 @@ namespace Views.InequalityAndIntervals
             bool inequality = displayType is RangeDisplayType.Inequality;
             Picker picker(bool isStart, IntervalBound b)
             {
-                var p = new Pickers.Standard { WidthRequest = 70.0 * DevicePlatform.Ϟ };
+                var p = new Pickers.Standard { WidthRequest = 70.0 * DevicePlatform.scaleFactor };
                 p.ItemsSource = inequality ? IntervalsAndInequalitiesVM.inequalityItems : IntervalsAndInequalitiesVM.intervalItems(isStart);
                 p.SelectedIndex = Array.IndexOf(IntervalsAndInequalitiesVM.allIntervalBoundEnums, b.ToEnum);
                 return p;
@@ -64,7 +64,7 @@ namespace Views.InequalityAndIntervals
             FormulaInputV input(IntervalBound b)
             {
                 string tex = b.Formula != null ? TeX.Display.formulaDefault.Invoke(b.Formula.Value) : "";
-                var fiv = FormulaInputV.CreateDisallowingEquals(60.0 * DevicePlatform.Ϟ, tex, Keypad, FSharpOption<double>.Some(90.0 * DevicePlatform.Ϟ), null);
+                var fiv = FormulaInputV.CreateDisallowingEquals(60.0 * DevicePlatform.scaleFactor, tex, Keypad, FSharpOption<double>.Some(90.0 * DevicePlatform.scaleFactor), null);
                 Disposables.Add(fiv);
                 return fiv;
             }

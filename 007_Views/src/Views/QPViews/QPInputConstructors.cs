@@ -61,7 +61,7 @@ namespace Views.QPViews
             this.TexPreview = new Views.TexView.TexView(tex, false, null, null);
             this.TexPreview.skv.BackgroundColor = Color.White;
             this.TexPreview.skv.HorizontalOptions = LayoutOptions.FillAndExpand;
-            this.Padding = new Thickness(2.0 * DevicePlatform.Ϟ);
+            this.Padding = new Thickness(2.0 * DevicePlatform.scaleFactor);
             this.HorizontalOptions = LayoutOptions.FillAndExpand;
             this.Content = this.TexPreview.skv;
         }
@@ -84,7 +84,7 @@ namespace Views.QPViews
                 fik = ManagedFormulaInputKeypad.Create(settings);
                 this.Disposables.Add(fik);
             }
-            this.Input = FormulaInputV.CreateDisallowingEquals(70.0 * DevicePlatform.Ϟ, dat, fik, null, null);
+            this.Input = FormulaInputV.CreateDisallowingEquals(70.0 * DevicePlatform.scaleFactor, dat, fik, null, null);
             this.Input.HorizontalOptions = LayoutOptions.FillAndExpand;
             this.Disposables.Add(this.Input);
             var row = new FormulaVWithExtras(this.Input, FSharpOption<Tuple<string, bool>>.Some(Tuple.Create("⇔", showSeparator)), units);
@@ -114,14 +114,14 @@ namespace Views.QPViews
             this.Keypad = ManagedFormulaInputKeypad.Create(settings);
             this.Disposables.Add(this.Keypad);
             this.eqMode = Mutable.create(false);
-            this.lOrMainFiv = FormulaInputV.Create(70.0 * DevicePlatform.Ϟ, initTex, this.Keypad, null, null);
+            this.lOrMainFiv = FormulaInputV.Create(70.0 * DevicePlatform.scaleFactor, initTex, this.Keypad, null, null);
             this.lOrMainFiv.HorizontalOptions = LayoutOptions.FillAndExpand;
             this.Disposables.Add(this.lOrMainFiv);
             this.lOrMainFiv.viewModel.KeypressProcessor = FSharpOption<FSharpFunc<CSharpMath.Editor.MathKeyboardInput, bool>>.Some(
                 allowEq ? (FSharpFunc<CSharpMath.Editor.MathKeyboardInput, bool>)new QVB.EquationEnterHandler(this) : FormulaInputState.IsEqualsKeyPredicate.Instance);
             var createSecondary = new QVB.CreateEquationInput(this);
             this.SecondaryInput = new Lazy<FormulaInputV>(() => createSecondary.Invoke(null));
-            this.SupplementGrid = new Grid { ColumnSpacing = 2.0 * DevicePlatform.Ϟ };
+            this.SupplementGrid = new Grid { ColumnSpacing = 2.0 * DevicePlatform.scaleFactor };
             var equalsL = new Lazy<Labels.Centered>(() => QVB.EqualsLabelFactory.Instance.Invoke(null));
             this.Disposables.Add(XamarinHelpers.bindUi(new QVB.EquationLayoutAction(this, units, equalsL), this.eqMode));
         }
@@ -139,15 +139,15 @@ namespace Views.QPViews
             this.Disposables = new SimpleCD();
             var keypad = ManagedFormulaInputKeypad.Create(settings);
             this.Disposables.Add(keypad);
-            this.LeftInput = FormulaInputV.Create(70.0 * DevicePlatform.Ϟ, lLaTeX, keypad, FSharpOption<double>.Some(140.0 * DevicePlatform.Ϟ), null);
-            this.RightInput = FormulaInputV.Create(70.0 * DevicePlatform.Ϟ, rLaTeX, keypad, FSharpOption<double>.Some(140.0 * DevicePlatform.Ϟ), null);
+            this.LeftInput = FormulaInputV.Create(70.0 * DevicePlatform.scaleFactor, lLaTeX, keypad, FSharpOption<double>.Some(140.0 * DevicePlatform.scaleFactor), null);
+            this.RightInput = FormulaInputV.Create(70.0 * DevicePlatform.scaleFactor, rLaTeX, keypad, FSharpOption<double>.Some(140.0 * DevicePlatform.scaleFactor), null);
             this.Disposables.Add(this.LeftInput);
             this.Disposables.Add(this.RightInput);
             this.LeftInput.viewModel.KeypressProcessor = FSharpOption<FSharpFunc<CSharpMath.Editor.MathKeyboardInput, bool>>.Some(new QVB.EquationKeyHandler(this));
             this.RightInput.viewModel.KeypressProcessor = FSharpOption<FSharpFunc<CSharpMath.Editor.MathKeyboardInput, bool>>.Some(new QVB.EquationBackspaceHandler(this));
-            var equalsL = new Labels.Centered { FontSize = 32.0 * DevicePlatform.Ϟ, Text = "=" };
+            var equalsL = new Labels.Centered { FontSize = 32.0 * DevicePlatform.scaleFactor, Text = "=" };
             FSharpList<Tuple<GridLength, View>> cells = SeqModule.ToList(new QVB.EquationRowSequence(this, showSeparator, equalsL, 0, null));
-            var grid = new Grid { ColumnSpacing = 2.0 * DevicePlatform.Ϟ };
+            var grid = new Grid { ColumnSpacing = 2.0 * DevicePlatform.scaleFactor };
             XamarinHelpers.SetColumnDefinitions(grid, ListModule.Map(QVB.GetFirstGridLength.Instance, cells));
             int column = 0;
             foreach (var cell in cells) grid.Children.Add(QVB.GetSecondView.Instance.Invoke(cell), column++, 0);
@@ -165,7 +165,7 @@ namespace Views.QPViews
             this.Disposables.Add(this.Keypad);
             this.FirstInput = getFiv(first);
             this.SecondInput = getFiv(second);
-            var colon = new Labels.Centered { FontSize = 32.0 * DevicePlatform.Ϟ, Text = ":" };
+            var colon = new Labels.Centered { FontSize = 32.0 * DevicePlatform.scaleFactor, Text = ":" };
             XamarinHelpers.AddChildren(this, new View[] { QPInputHelpers.Row(this.FirstInput, colon, this.SecondInput), this.Keypad.contentHost });
         }
     }
@@ -182,7 +182,7 @@ namespace Views.QPViews
             foreach (var e in this.entries)
             {
                 if (i++ > 0) views.Add(new Labels.MediumLarge { Text = "," });
-                e.WidthRequest = 80.0 * DevicePlatform.Ϟ;
+                e.WidthRequest = 80.0 * DevicePlatform.scaleFactor;
                 e.Keyboard = Keyboard.Numeric;
                 QPInputHelpers.ClearFormulaSelectionOnFocus(e);
                 views.Add(e);
@@ -266,8 +266,8 @@ namespace Views.QPViews
             this.radioBs = ListModule.Initialize(n, new QVB.CreateRadioButton(this));
             this.BorderedTexts = SeqModule.ToList(new QVB.BorderedTexSequence(this, items, null, 0, null));
             this.selectedIndex = null;
-            this.ColumnSpacing = 6.0 * DevicePlatform.Ϟ;
-            this.RowSpacing = 4.0 * DevicePlatform.Ϟ;
+            this.ColumnSpacing = 6.0 * DevicePlatform.scaleFactor;
+            this.RowSpacing = 4.0 * DevicePlatform.scaleFactor;
             XamarinHelpers.SetColumnDefinitions(this, new[] { GridLength.Auto, GridLength.Star });
             for (int i = 0; i < n; i++)
             {
@@ -295,8 +295,8 @@ namespace Views.QPViews
         {
             this.Disposables = new SimpleCD();
             this.Selections = items.Select(it => Mutable.create(it.Item2)).ToArray();
-            this.ColumnSpacing = 6.0 * DevicePlatform.Ϟ;
-            this.RowSpacing = 4.0 * DevicePlatform.Ϟ;
+            this.ColumnSpacing = 6.0 * DevicePlatform.scaleFactor;
+            this.RowSpacing = 4.0 * DevicePlatform.scaleFactor;
             XamarinHelpers.SetColumnDefinitions(this, new[] { GridLength.Auto, GridLength.Star });
             var rowFactory = new QVB.BorderedTexRowFactory(this);
             int i = 0;
@@ -326,7 +326,7 @@ namespace Views.QPViews
             this.Disposables.Add(this.SelectionBox);
             CommonExtensions.AddToObservable<EventArgs>(this.SelectionBox.Clicked, new QVB.ToggleSelectedAction(this));
             this.QuestionPartOption = subAnswerAllowed ? OptionModule.Map(new QVB.CreateQPView(this, prevSubAns, initSelected, context), qp) : null;
-            var stack = new StackLayout { Spacing = 2.0 * DevicePlatform.Ϟ };
+            var stack = new StackLayout { Spacing = 2.0 * DevicePlatform.scaleFactor };
             stack.Children.Add(QPInputHelpers.Row(this.SelectionBox, this.TexView.skv));
             if (this.QuestionPartOption != null) stack.Children.Add(this.QuestionPartOption.Value);
             this.Root = stack;

@@ -77,7 +77,7 @@ namespace Views.Question {
 				// Each editable refresh builds a new part and adds it to disposables. Earlier
 				// parts stay there until this view is disposed.
 				QuestionPart part = new QuestionPart(viewModel.PrevAnsWithEvals.Value, null, question, context, null);
-				part.Margin = new Thickness(0, 6 * DevicePlatform.Ϟ, 0, 0);
+				part.Margin = new Thickness(0, 6 * DevicePlatform.scaleFactor, 0, 0);
 				disposables.Add(part);
 				uiqpOpt = FSharpOption<QuestionPart>.Some(part);
 			} else {

@@ -123,7 +123,7 @@ namespace Views.QPViews
                 {
                     var keypad = add(ManagedFormulaInputKeypad.Create(context));
                     string tex = prevAns != null && prevAns.Value is QPAns.Fa pf ? TeX.Display.formulaDefault.Invoke(pf.Item) : "";
-                    var fiv = add(FormulaInputV.CreateDisallowingEquals(70.0 * DevicePlatform.Ϟ, tex, keypad, null, null));
+                    var fiv = add(FormulaInputV.CreateDisallowingEquals(70.0 * DevicePlatform.scaleFactor, tex, keypad, null, null));
                     fiv.HorizontalOptions = LayoutOptions.FillAndExpand;
                     getAns = new QVB.FormulaConditionAnswer(context, fiv);
                     view = column(new FormulaVWithExtras(fiv, null, q.Item3), keypad.contentHost);
@@ -259,7 +259,7 @@ namespace Views.QPViews
             FSharpOption<QPAns>[] prevSub = vm.PrevSubAns;
             bool[] initSel = vm.InitSelected;
             OrderItemV[] itemVs = Enumerable.Range(0, n).Select(i => makeItem.Invoke(vm.L[i]).Invoke(prevSub[i]).Invoke(initSel[i])).ToArray();
-            var grid = new Grid { RowSpacing = 2.0 * DevicePlatform.Ϟ };
+            var grid = new Grid { RowSpacing = 2.0 * DevicePlatform.scaleFactor };
             XamarinHelpers.SetColumnDefinitions(grid, new[] { GridLength.Auto, GridLength.Star });
             for (int pos = 0; pos < n; pos++)
             {

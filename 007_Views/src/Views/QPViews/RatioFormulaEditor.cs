@@ -27,12 +27,12 @@ internal partial class RatioFormulaEditor : global::Xamarin.Forms.StackLayout, S
   /// <summary>
   /// The input starts empty when there is no previous answer; otherwise the previous answer is
   /// shown as LaTeX. Each input is added to Disposables so it is disposed with the editor. Both
-  /// sizes scale with DevicePlatform.Ϟ.
+  /// sizes scale with DevicePlatform.scaleFactor.
   /// </summary>
   internal FormulaInputV getFiv(FSharpOption<global::Formulas.Formula> prevAns) {
     var latexPrevAns = prevAns != null ? (TeX.Display.formulaDefault.Invoke(prevAns.Value)) : ("");
-    var fiv = FormulaInputV.CreateDisallowingEquals(65.0 * DevicePlatform.Ϟ,latexPrevAns, this.Keypad, null, null);
-    fiv.WidthRequest = 120.0 * DevicePlatform.Ϟ;
+    var fiv = FormulaInputV.CreateDisallowingEquals(65.0 * DevicePlatform.scaleFactor,latexPrevAns, this.Keypad, null, null);
+    fiv.WidthRequest = 120.0 * DevicePlatform.scaleFactor;
     var fiv_res = fiv;
     this.Disposables.Add(fiv_res);
     return fiv_res;

@@ -28,9 +28,9 @@ namespace Views.Question
                 // Any tag other than Figure or Seq is typeset from its SolTex in SolutionColor.
                 default:{
                     var tv=new TexView.TexView(Paragraph.FromTex(ss.SolTex,null,Microsoft.FSharp.Core.FSharpOption<System.Drawing.Color>.Some(SolutionColor)),true,null,null);
-                    // The margin is scaled by DevicePlatform.Ϟ, so it grows with that factor
+                    // The margin is scaled by DevicePlatform.scaleFactor, so it grows with that factor
                     // rather than being a fixed 5.
-                    tv.skv.Margin=new Thickness(5*DevicePlatform.Ϟ,5*DevicePlatform.Ϟ,0,0);
+                    tv.skv.Margin=new Thickness(5*DevicePlatform.scaleFactor,5*DevicePlatform.scaleFactor,0,0);
                     tv.skv.HorizontalOptions=LayoutOptions.FillAndExpand;
                     Disposables.Add(tv);
                     return ListModule.OfSeq(new View[] {tv.skv});

@@ -28,7 +28,7 @@ namespace Views.Question
             this.BorderColor = Color.Transparent;
             this.CornerRadius = 0f;
             this.HasShadow = false;
-            this.Padding = new Thickness(8.0 * DevicePlatform.Ϟ, 4.0 * DevicePlatform.Ϟ);
+            this.Padding = new Thickness(8.0 * DevicePlatform.scaleFactor, 4.0 * DevicePlatform.scaleFactor);
             var title = new Views.TexView.TexView(Paragraph.FromTex(titleTex, null, FSharpOption<System.Drawing.Color>.Some(System.Drawing.Color.White)), false, null, null);
             this.Disposables.Add(title);
             title.skv.HorizontalOptions = LayoutOptions.FillAndExpand;
@@ -40,7 +40,7 @@ namespace Views.Question
             XamarinHelpers.AddChildren(row, new View[] { title.skv, scoreL });
             if (showToggle && onToggle != null)
             {
-                var arrow = new Label { FontFamily = DevicePlatform.SymbolFont, FontSize = 22.0 * DevicePlatform.Ϟ, TextColor = Color.White, VerticalOptions = LayoutOptions.Center, Text = "\uE85F" };
+                var arrow = new Label { FontFamily = DevicePlatform.SymbolFont, FontSize = 22.0 * DevicePlatform.scaleFactor, TextColor = Color.White, VerticalOptions = LayoutOptions.Center, Text = "\uE85F" };
                 row.Children.Add(arrow);
                 XamarinHelpers.AddTapGesture(this, onToggle.Value);
                 if (isExpanded != null)
@@ -57,7 +57,7 @@ namespace Views.Question
         {
             this.Disposables = new SimpleCD();
             this.SolutionColor = System.Drawing.Color.FromArgb(0, 110, 110);
-            var stack = new StackLayout { Spacing = 2.0 * DevicePlatform.Ϟ };
+            var stack = new StackLayout { Spacing = 2.0 * DevicePlatform.scaleFactor };
             XamarinHelpers.AddChildren(stack, ListModule.Concat(ListModule.Map(FuncConvert.FromFunc<SS, FSharpList<View>>(ssViews), ssList)));
             this.Content = stack;
         }
@@ -81,7 +81,7 @@ namespace Views.Question
         internal FixedAnswersViewWithEvaluations(QPart qpart, ImmutableArray<Tuple<QPAns, QPAttemptEval>> ansAndEvals)
         {
             this.Disposables = new SimpleCD();
-            this.Spacing = 2.0 * DevicePlatform.Ϟ;
+            this.Spacing = 2.0 * DevicePlatform.scaleFactor;
             for (int i = 0; i < ansAndEvals.Length; i++)
             {
                 var a = ansAndEvals[i];
@@ -109,7 +109,7 @@ namespace Views.Question
             this.disposables = new SimpleCD();
             QPart qpart = viewModel.QPart;
             this.question = qpart.QP;
-            this.Spacing = 4.0 * DevicePlatform.Ϟ;
+            this.Spacing = 4.0 * DevicePlatform.scaleFactor;
             if (!string.IsNullOrEmpty(qpart.TeX))
             {
                 var tv = new Views.TexView.TexView(qpart.TeX, false, null, null);
@@ -207,8 +207,8 @@ namespace Views.Question
         public QuestionV(ViewModel.Question.QuestionVM viewModel)
         {
             this.viewModel = viewModel;
-            this.Spacing = 6.0 * DevicePlatform.Ϟ;
-            this.Padding = new Thickness(6.0 * DevicePlatform.Ϟ, 0.0);
+            this.Spacing = 6.0 * DevicePlatform.scaleFactor;
+            this.Padding = new Thickness(6.0 * DevicePlatform.scaleFactor, 0.0);
             var main = new Views.TexView.TexView(viewModel.QuestionTex, false, null, null);
             this.disposables.Add(main);
             this.Children.Add(main.skv);

@@ -29,7 +29,7 @@ namespace Views.Test
             foreach (var t in tags)
                 this.Children.Add(new Frame
                 {
-                    Padding = new Thickness(6.0 * DevicePlatform.Ϟ, 2.0 * DevicePlatform.Ϟ),
+                    Padding = new Thickness(6.0 * DevicePlatform.scaleFactor, 2.0 * DevicePlatform.scaleFactor),
                     BackgroundColor = Palette.Stripe, HasShadow = false, CornerRadius = 8f,
                     Content = new Labels.Standard { Text = TPH.TagNameFunc.Instance.Invoke(t) }
                 });
@@ -80,10 +80,10 @@ namespace Views.Test
             this.TestViewModel = vm;
             this.AssignmentSettingsOption = asvmo;
             this.displayAlert = displayAlert;
-            this.Spacing = 10.0 * DevicePlatform.Ϟ;
-            this.Padding = new Thickness(10.0 * DevicePlatform.Ϟ);
+            this.Spacing = 10.0 * DevicePlatform.scaleFactor;
+            this.Padding = new Thickness(10.0 * DevicePlatform.scaleFactor);
             Tuple<Instant, Instant> range = AssignmentSettingsVM.UpdatedDateRangeFromVMOpt(asvmo);
-            var tableInfo = new Grid { ColumnSpacing = 15.0 * DevicePlatform.Ϟ };
+            var tableInfo = new Grid { ColumnSpacing = 15.0 * DevicePlatform.scaleFactor };
             XamarinHelpers.SetColumnDefinitions(tableInfo, ListModule.Initialize(4, TPH.AutoGridLengthFunc.Instance));
             XamarinHelpers.AddRowViews(tableInfo, 0, new View[] {
                 new Labels.StandardSizedBold { Text = "" }, new Labels.StandardSizedBold { Text = "Status" },
@@ -126,10 +126,10 @@ namespace Views.Test
             XamarinHelpers.AddButtonClick(summaryB, new TPH.GoToSummaryHandler(vm));
             var titleCV = new ContentView { HorizontalOptions = LayoutOptions.FillAndExpand };
             var itemV = new ContentView();
-            var qBarG = new Grid { ColumnSpacing = 4.0 * DevicePlatform.Ϟ };
+            var qBarG = new Grid { ColumnSpacing = 4.0 * DevicePlatform.scaleFactor };
             XamarinHelpers.SetColumnDefinitions(qBarG, new[] { GridLength.Auto, GridLength.Star, GridLength.Auto, GridLength.Auto });
             XamarinHelpers.AddRowViews(qBarG, 0, new View[] { prevB, titleCV, nextB, summaryB });
-            var assignmentInfoBar = new ContentView { IsVisible = false, BackgroundColor = Palette.Blue, Padding = new Thickness(10.0 * DevicePlatform.Ϟ, 4.0 * DevicePlatform.Ϟ) };
+            var assignmentInfoBar = new ContentView { IsVisible = false, BackgroundColor = Palette.Blue, Padding = new Thickness(10.0 * DevicePlatform.scaleFactor, 4.0 * DevicePlatform.scaleFactor) };
             // An assignment with a due date shows it over its items (and past due, once it is).
             bool hasDue = vm.ASVMo != null && vm.ASVMo.Value.DVMOpt != null;
             if (hasDue)
@@ -166,7 +166,7 @@ namespace Views.RandomQuestion
                 case QuestionStatus.StartedOK: c = Color.FromRgb(230, 200, 60); break;
                 default: c = Color.LightGray; break;
             }
-            this.ProgressView = new BoxView { Color = c, WidthRequest = 16.0 * DevicePlatform.Ϟ, HeightRequest = 16.0 * DevicePlatform.Ϟ, VerticalOptions = LayoutOptions.Center };
+            this.ProgressView = new BoxView { Color = c, WidthRequest = 16.0 * DevicePlatform.scaleFactor, HeightRequest = 16.0 * DevicePlatform.scaleFactor, VerticalOptions = LayoutOptions.Center };
         }
     }
 
@@ -189,9 +189,9 @@ namespace Views.RandomQuestion
             this.Disposables = new SimpleCD();
             var condition = new RQLConditionL(vm.RqlEval, vm.RQL.CompletionCondition);
             this.Disposables.Add(condition);
-            var grid = new XamarinHelpers.SingleRowGrid { ColumnSpacing = 3.0 * DevicePlatform.Ϟ, HorizontalOptions = LayoutOptions.Start };
-            this.Disposables.Add(XamarinHelpers.bindUi(new RQC.ProgressRowUpdater(this, new GridLength(18.0 * DevicePlatform.Ϟ), grid), vm.RqlEval));
-            var explainB = new StyledButton.Borderless { Text = "?", FontSize = 20.0 * DevicePlatform.Ϟ, TextColor = Palette.Blue };
+            var grid = new XamarinHelpers.SingleRowGrid { ColumnSpacing = 3.0 * DevicePlatform.scaleFactor, HorizontalOptions = LayoutOptions.Start };
+            this.Disposables.Add(XamarinHelpers.bindUi(new RQC.ProgressRowUpdater(this, new GridLength(18.0 * DevicePlatform.scaleFactor), grid), vm.RqlEval));
+            var explainB = new StyledButton.Borderless { Text = "?", FontSize = 20.0 * DevicePlatform.scaleFactor, TextColor = Palette.Blue };
             XamarinHelpers.AddButtonClick(explainB, new RQC.HintPopupPresenter(vm.RqlEval));
             var row = new StackLayout { Orientation = StackOrientation.Horizontal };
             XamarinHelpers.AddChildren(row, new View[] { grid, explainB });
@@ -212,7 +212,7 @@ namespace Views.RandomQuestion
             this.Disposables.Add(title);
             var progBoxCV = new ContentView { VerticalOptions = LayoutOptions.Center };
             this.Disposables.Add(XamarinHelpers.bindUi(new RQC.ProgressBoxUpdater(this, progBoxCV), vm.QVM.QEval));
-            var toggleB = new StyledButton.Borderless { FontFamily = DevicePlatform.SymbolFont, FontSize = 22.0 * DevicePlatform.Ϟ };
+            var toggleB = new StyledButton.Borderless { FontFamily = DevicePlatform.SymbolFont, FontSize = 22.0 * DevicePlatform.scaleFactor };
             XamarinHelpers.AddButtonClick(toggleB, new RQC.ToggleInvoker(this));
             this.Disposables.Add(XamarinHelpers.bindUi(new RQC.ToggleIconUpdater(toggleB, qv), vm.IsExpanded));
             var header = new StackLayout { Orientation = StackOrientation.Horizontal };

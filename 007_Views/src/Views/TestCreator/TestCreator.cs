@@ -36,8 +36,8 @@ namespace Views.TestCreator
         void Initialize()
         {
             //Things to do with the title
-            var titleL = new Xamarin.Forms.Label() { Text = TestCreatorViewModel.InitTest.Title, VerticalOptions = LayoutOptions.Center, VerticalTextAlignment = TextAlignment.Center, FontSize= 26 * DevicePlatform.Ϟ };
-            var titleC = new Xamarin.Forms.ContentView() { Content = titleL, VerticalOptions = LayoutOptions.Center, WidthRequest=200 * DevicePlatform.Ϟ };
+            var titleL = new Xamarin.Forms.Label() { Text = TestCreatorViewModel.InitTest.Title, VerticalOptions = LayoutOptions.Center, VerticalTextAlignment = TextAlignment.Center, FontSize= 26 * DevicePlatform.scaleFactor };
+            var titleC = new Xamarin.Forms.ContentView() { Content = titleL, VerticalOptions = LayoutOptions.Center, WidthRequest=200 * DevicePlatform.scaleFactor };
             void setTitle(bool isW)
             {
                 if (isW)
@@ -53,7 +53,7 @@ namespace Views.TestCreator
             //Button Box
             //Shared Buttons
             saveMsg = new MsgLabel();
-            var assignB = new SizedButton.Red() { Text = "Assign to class", FontSize = 14 * DevicePlatform.Ϟ };
+            var assignB = new SizedButton.Red() { Text = "Assign to class", FontSize = 14 * DevicePlatform.scaleFactor };
             void assignToClass(Unit _)
             {
                 var c = new AssignQuestionSetToSelectableClassV(TestCreatorViewModel, displayAlert);
@@ -61,7 +61,7 @@ namespace Views.TestCreator
             }
             assignB.Clicked += fEvent(assignToClass);
             //For Saving
-            var saveB = new StyledButton.White() { Text = "Save", FontSize = 14 * DevicePlatform.Ϟ };
+            var saveB = new StyledButton.White() { Text = "Save", FontSize = 14 * DevicePlatform.scaleFactor };
             saveB.Clicked += fEvent(saveTest);
             // The save runs on the thread pool and the click returns at once; its result is shown
             // later through saveMsg.
@@ -80,7 +80,7 @@ namespace Views.TestCreator
             IMutatable<TestCreatorMode> mode = Mutable.create(TestCreatorMode.SelectQs);
 
             //RunTest can only operate if there are actually qs
-            var runTestB = new StyledButton.White() { Text = "Run Test", FontSize = 14 * DevicePlatform.Ϟ };
+            var runTestB = new StyledButton.White() { Text = "Run Test", FontSize = 14 * DevicePlatform.scaleFactor };
             runTestB.Clicked += enterTestMode;
             void enterTestMode(object sender, EventArgs args)
             {
@@ -92,7 +92,7 @@ namespace Views.TestCreator
             }
             TestCreatorViewModel.QuestionResults.Subscribe(qrs => runTestB.IsEnabled = qrs.Length > 0);//Run only with questions
             
-            var questionBankB = new StyledButton.White() { Text = "Question Bank", FontSize = 14 * DevicePlatform.Ϟ };
+            var questionBankB = new StyledButton.White() { Text = "Question Bank", FontSize = 14 * DevicePlatform.scaleFactor };
 
             //The list of questions
             var testQuestionsListV = new TestQuestionsListV(TestCreatorViewModel.QuestionResults, TestCreatorViewModel.QueryString);
@@ -106,7 +106,7 @@ namespace Views.TestCreator
 
             //Delete and SaveAs 
             //Delete can only operate on saved user-defined tests
-            var deleteB = new SizedButton.Red() { Text = "Delete", FontSize = 14 * DevicePlatform.Ϟ };
+            var deleteB = new SizedButton.Red() { Text = "Delete", FontSize = 14 * DevicePlatform.scaleFactor };
             deleteB.Clicked += fEvent(deleteTest);
             void deleteTest(Unit _u)
             {
@@ -144,7 +144,7 @@ namespace Views.TestCreator
             }
             //Only enabled for saved tests
             deleteB.IsEnabled = TestCreatorViewModel.QueryString != TestCreatorVM.defQueryString;
-            var saveAsB = new StyledButton.White() { Text = "Save As", FontSize = 14 * DevicePlatform.Ϟ };
+            var saveAsB = new StyledButton.White() { Text = "Save As", FontSize = 14 * DevicePlatform.scaleFactor };
             saveAsB.Clicked += fEvent(saveAs);
             void saveAs(Unit _)
             {
@@ -199,8 +199,8 @@ namespace Views.TestCreator
                     }});
             }
 
-            var bottomRow = new StackLayout() { Padding = new Thickness(5 * DevicePlatform.Ϟ), Orientation = StackOrientation.Horizontal,
-                Children = { new Labels.Standard() {Text="Warning: Doesn't save in real-time", Padding = new Thickness(0,0,0, 5 * DevicePlatform.Ϟ) }, questionBankB, saveB, saveAsB, deleteB, assignB, runTestB }, HorizontalOptions = LayoutOptions.FillAndExpand };
+            var bottomRow = new StackLayout() { Padding = new Thickness(5 * DevicePlatform.scaleFactor), Orientation = StackOrientation.Horizontal,
+                Children = { new Labels.Standard() {Text="Warning: Doesn't save in real-time", Padding = new Thickness(0,0,0, 5 * DevicePlatform.scaleFactor) }, questionBankB, saveB, saveAsB, deleteB, assignB, runTestB }, HorizontalOptions = LayoutOptions.FillAndExpand };
             // The title is shown only in SelectQs mode; in TryTest mode its container is emptied
             // but keeps its width.
             mode.Subscribe((TestCreatorMode m) => setTitle(m == TestCreatorMode.SelectQs));
@@ -228,7 +228,7 @@ namespace Views.TestCreator
                             {
                                 Children = { titleRowS, saveMsg,
                                 new HorizontalLine(), new ScrollView(){Content = testQuestionsListV.ContentStack}, new HorizontalLine(), bottomRow},
-                                Margin = new Thickness(5 * DevicePlatform.Ϟ)});
+                                Margin = new Thickness(5 * DevicePlatform.scaleFactor)});
                             break;
                         case TestCreatorMode.TryTest:
                             var _arg10 = await TestCreatorViewModel.CurrentTest();
@@ -254,7 +254,7 @@ namespace Views.TestCreator
                                 // Setting the mode back to SelectQs makes the subscription rebuild
                                 // the question list view and dispose this test's objects.
                                 back.Clicked += fEvent(m0 => mode.Value = TestCreatorMode.SelectQs);
-                                back.FontSize = 18 * DevicePlatform.Ϟ;
+                                back.FontSize = 18 * DevicePlatform.scaleFactor;
                                 var testContent = new StackLayout() { Children = { back, testV }, Spacing = 0 };
                                 content = FSharpOption<View>.Some(testContent);
                             }

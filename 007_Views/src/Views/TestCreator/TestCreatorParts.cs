@@ -78,7 +78,7 @@ namespace Views.TestCreator
     [Serializable]
     internal class TestQuestionsListV : IDisposable
     {
-        internal StackLayout ContentStack = new StackLayout { Spacing = 2.0 * DevicePlatform.Ϟ };
+        internal StackLayout ContentStack = new StackLayout { Spacing = 2.0 * DevicePlatform.scaleFactor };
         internal IMutatable<ImmutableArray<SearchResult>> questionResults;
         internal SimpleCD disposables = new SimpleCD();
         /// <summary>Runs whenever the user changes the list here (the editor marks its edits unsaved).</summary>
@@ -164,7 +164,7 @@ namespace Views.TestCreator
             XamarinHelpers.AddButtonClick(closeB, FuncConvert.FromAction(() => { results.Commit(); XamarinHelpers.PopUp.close(); }));
             var row = new StackLayout { Orientation = StackOrientation.Horizontal };
             XamarinHelpers.AddChildren(row, new View[] { searchE, searchB });
-            var stack = new StackLayout { Padding = new Thickness(15.0 * DevicePlatform.Ϟ), BackgroundColor = Color.White };
+            var stack = new StackLayout { Padding = new Thickness(15.0 * DevicePlatform.scaleFactor), BackgroundColor = Color.White };
             XamarinHelpers.AddChildren(stack, new View[] { new Labels.Header1 { Text = "Question Bank" }, row, filter, new ScrollView { Content = results, VerticalOptions = LayoutOptions.FillAndExpand }, closeB });
             this.Content = stack;
         }

@@ -49,10 +49,10 @@ namespace Views.TexView {
     internal SimpleCD cd;
     internal TexView tv;
     /// <summary>
-    /// The margin grows with both DevicePlatform.Ϟ and the scale, e.g. a uniform margin of 4 at
-    /// scale 1.5 becomes 6 times DevicePlatform.Ϟ.
+    /// The margin grows with both DevicePlatform.scaleFactor and the scale, e.g. a uniform margin of 4 at
+    /// scale 1.5 becomes 6 times DevicePlatform.scaleFactor.
     /// </summary>
-    public void ScaleTo(Double scale) { var view = this.tv; view.vm.ScaleTo((float)scale); view = this.tv; view.skv.Margin = new Xamarin.Forms.Thickness(this.uniformMargin * DevicePlatform.Ϟ * scale); }
+    public void ScaleTo(Double scale) { var view = this.tv; view.vm.ScaleTo((float)scale); view = this.tv; view.skv.Margin = new Xamarin.Forms.Thickness(this.uniformMargin * DevicePlatform.scaleFactor * scale); }
     void IDisposable.Dispose() { cd.Dispose(); }
   }
 }

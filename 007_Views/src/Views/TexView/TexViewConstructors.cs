@@ -24,7 +24,7 @@ namespace Views.TexView
       this.cd = new SimpleCD();
       this.skv = new SKCanvasView();
       SKCanvasView canvas = this.skv;
-      float size = fontSize != null ? fontSize.Value : 16f * DevicePlatform.Ϟf;
+      float size = fontSize != null ? fontSize.Value : 16f * DevicePlatform.scaleFactorF;
       bool shrink = shrinkToFit != null && shrinkToFit.Value;
       this.vm = new ParagraphRendererVM(para, DevicePlatform.skiaTypefaces.Value, size, center,
         FuncConvert.FromAction(() => Device.BeginInvokeOnMainThread(canvas.InvalidateSurface)));
@@ -58,7 +58,7 @@ namespace Views.TexView
   public class TexTitleV : TexView
   {
     public TexTitleV(float fontSize, string tex, Style style)
-      : base(Paragraph.FromTex(tex, FSharpOption<Style>.Some(style), null), false, FSharpOption<float>.Some(fontSize * DevicePlatform.Ϟf), FSharpOption<bool>.Some(true))
+      : base(Paragraph.FromTex(tex, FSharpOption<Style>.Some(style), null), false, FSharpOption<float>.Some(fontSize * DevicePlatform.scaleFactorF), FSharpOption<bool>.Some(true))
     {
     }
   }
@@ -79,7 +79,7 @@ namespace Views.TexView
       Func<Substitutions, Paragraph> paragraph = subs => Paragraph.FromHyperTex(ft.ReplaceAndGetHyperTeXDefault(subs), style, colour);
       this.tv = new TexView(paragraph(substitutions.Value), center, null, null);
       this.cd.Add(this.tv);
-      this.tv.skv.Margin = new Thickness(uniformMargin * DevicePlatform.Ϟ);
+      this.tv.skv.Margin = new Thickness(uniformMargin * DevicePlatform.scaleFactor);
       TexView view = this.tv;
       this.cd.Add(bindUi(FuncConvert.FromAction<Substitutions>(subs => view.Para = paragraph(subs)), substitutions));
     }
@@ -96,9 +96,9 @@ namespace Views.TexViews
       this.TexControl = new TexView.TexView(Paragraph.FromTex(tex, null, FSharpOption<System.Drawing.Color>.Some(texColor)), center != null && center.Value, null, null);
       this.BackgroundColor = Color.FromRgba(backgroundColor.R, backgroundColor.G, backgroundColor.B, backgroundColor.A);
       this.BorderColor = Color.FromRgba(texColor.R, texColor.G, texColor.B, texColor.A);
-      this.CornerRadius = (float)(5.0 * DevicePlatform.Ϟ);
-      this.Padding = new Thickness(10.0 * DevicePlatform.Ϟ);
-      this.Margin = new Thickness(5.0 * DevicePlatform.Ϟ);
+      this.CornerRadius = (float)(5.0 * DevicePlatform.scaleFactor);
+      this.Padding = new Thickness(10.0 * DevicePlatform.scaleFactor);
+      this.Margin = new Thickness(5.0 * DevicePlatform.scaleFactor);
       this.HasShadow = false;
       this.Content = this.TexControl.skv;
     }
@@ -113,15 +113,15 @@ namespace Views.TexViews
     internal ColouredIconedBoxView(View content, string title, Color color, string icon)
     {
       this.Disposables = new SimpleCD();
-      double badge = 36.0 * DevicePlatform.Ϟ;
+      double badge = 36.0 * DevicePlatform.scaleFactor;
       var titleL = new BasicViewsAndStyling.Labels.StandardSizedBold { Text = title, TextColor = color };
       var inner = new StackLayout();
       AddChildren(inner, new View[] { titleL, content });
       var frame = new Frame
       {
         BorderColor = color, BackgroundColor = Color.White, HasShadow = false,
-        CornerRadius = (float)(5.0 * DevicePlatform.Ϟ),
-        Padding = new Thickness(badge * 0.75, 10.0 * DevicePlatform.Ϟ, 10.0 * DevicePlatform.Ϟ, 10.0 * DevicePlatform.Ϟ),
+        CornerRadius = (float)(5.0 * DevicePlatform.scaleFactor),
+        Padding = new Thickness(badge * 0.75, 10.0 * DevicePlatform.scaleFactor, 10.0 * DevicePlatform.scaleFactor, 10.0 * DevicePlatform.scaleFactor),
         Content = inner
       };
       var iconL = new Label
@@ -136,7 +136,7 @@ namespace Views.TexViews
       this.Children.Add(frame);
       this.Children.Add(badgeFrame);
       this.Padding = new Thickness(0.0, 0.0, badge / 2.0, 0.0);
-      this.Margin = new Thickness(0.0, 5.0 * DevicePlatform.Ϟ);
+      this.Margin = new Thickness(0.0, 5.0 * DevicePlatform.scaleFactor);
     }
   }
 
