@@ -425,11 +425,10 @@ namespace Intervals
     {
       IntervalBound startBound1 = i1.startBound;
       IntervalBound startBound2 = i2.startBound;
-      IntervalBound fsharpValueOption1 = (IntervalBound) startBound1;
       IntervalBound intervalBound1;
       // An Infinite start in i1 yields i2's start, which may itself be Infinite. An Infinite start
       // in i2 keeps i1's start.
-      switch (fsharpValueOption1)
+      switch (startBound1)
       {
         case IntervalBound.Closed _:
           IntervalBound.Closed closed1 = (IntervalBound.Closed) startBound1;
@@ -474,7 +473,6 @@ namespace Intervals
           intervalBound1 = startBound2;
           break;
       }
-      IntervalBound intervalBound2 = intervalBound1;
       IntervalBound endBound1 = i1.endBound;
       IntervalBound endBound2 = i2.endBound;
       IntervalBound intervalBound3;
@@ -523,7 +521,6 @@ namespace Intervals
           intervalBound3 = endBound2;
           break;
       }
-      IntervalBound intervalBound4 = intervalBound3;
 
       // True only when both formulas evaluate to doubles and lower < upper. A formula that fails
       // to evaluate counts as no overlap.
@@ -536,26 +533,26 @@ namespace Intervals
 
       // Closed start and closed end need start <= end, so [1, 3] and [3, 5] give Max(1, 3) = 3 and
       // Min(3, 5) = 3, and 3 <= 3 overlaps.
-      if (intervalBound2 is IntervalBound.Closed closedStart)
+      if (intervalBound1 is IntervalBound.Closed closedStart)
       {
-        if (intervalBound4 is IntervalBound.Closed closedEnd)
+        if (intervalBound3 is IntervalBound.Closed closedEnd)
         {
           FSharpValueOption<double> startValue = global::Mathematics.SymbolicAlgebra.Evaluation.Formula.tryToFl(closedStart.item);
           FSharpValueOption<double> endValue = global::Mathematics.SymbolicAlgebra.Evaluation.Formula.tryToFl(closedEnd.item);
           return startValue.Tag == 1 && endValue.Tag == 1 && startValue.Item <= endValue.Item;
         }
         // With an open end a shared point is excluded, so the comparison is strict.
-        if (intervalBound4 is IntervalBound.OpenBounded openEnd)
+        if (intervalBound3 is IntervalBound.OpenBounded openEnd)
           return StrictlyBefore(closedStart.item, openEnd.item);
         // An unbounded end cannot lie before a bounded start.
         return true;
       }
       // An open start always needs a strict comparison, whatever the end kind.
-      if (intervalBound2 is IntervalBound.OpenBounded openStart)
+      if (intervalBound1 is IntervalBound.OpenBounded openStart)
       {
-        if (intervalBound4 is IntervalBound.OpenBounded openEndOfOpen)
+        if (intervalBound3 is IntervalBound.OpenBounded openEndOfOpen)
           return StrictlyBefore(openStart.item, openEndOfOpen.item);
-        if (intervalBound4 is IntervalBound.Closed closedEndOfOpen)
+        if (intervalBound3 is IntervalBound.Closed closedEndOfOpen)
           return StrictlyBefore(openStart.item, closedEndOfOpen.item);
         return true;
       }
