@@ -300,6 +300,8 @@ namespace QuestionViews {
                         this.current = null;
                         return 0;
                     default:
+                        // The first element is null: AddColumnViews skips it but counts its row,
+                        // so the column's row 0, beside the question headers, stays empty.
                         this.ProgressState = 1;
                         this.current = null;
                         return 1;
