@@ -1,4 +1,4 @@
-// Constructors of the closure classes of ClassWorkflows.2.cs: each stores the values its caller passes, in field order.
+// Constructors of the closure classes of ClassWorkflows.ClassList.cs: each stores the values its caller passes, in field order.
 using System;
 using System.Collections;
 using System.Collections.Generic;
