@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Text;
 using Microsoft.FSharp.Core;
-using Tables = w.aa.Numeric;
+using Tables = Mathematics.NumericTables.Numeric;
 
 namespace Mathematics {
     /// <summary>
     /// Number-theoretic helpers, float comparison, root finding, integration and special
     /// functions. The constant tables (primes, variable letters, the erf and gamma coefficients)
-    /// live in w.aa.Numeric.
+    /// live in Mathematics.NumericTables.Numeric.
     /// </summary>
     [CompilationMapping(SourceConstructFlags.Module)]
     public static class Numeric {
@@ -220,7 +220,7 @@ namespace Mathematics {
 
         [CompilationMapping(SourceConstructFlags.Module)]
         public static class SpecialFunctions {
-            /// <summary>Lanczos approximation, g = 10.900511, with the eleven coefficients of w.aa.Numeric.</summary>
+            /// <summary>Lanczos approximation, g = 10.900511, with the eleven coefficients of Mathematics.NumericTables.Numeric.</summary>
             const double lanczosG = 10.900511;
             // log(2 * sqrt(e / pi))
             static readonly double logTwoSqrtEOverPi = Math.Log(2.0 * Math.Sqrt(Math.E / Math.PI));
@@ -290,7 +290,7 @@ namespace Mathematics {
             }
 
             /// <summary>
-            /// The error function, from the fourteen rational approximations of w.aa.Numeric: one
+            /// The error function, from the fourteen rational approximations of Mathematics.NumericTables.Numeric: one
             /// for |x| below 0.5, and for erfc one on each of thirteen intervals from 0.5 up to 110.
             /// </summary>
             [CompilationMapping(SourceConstructFlags.Module)]

@@ -1,7 +1,7 @@
 using System.Collections.Immutable;
 using System.Diagnostics;
 
-namespace w.aa {
+namespace Mathematics.NumericTables {
 
 /// <summary>
 /// Static lookup tables used across the library. Every field is hidden from debugger variable
