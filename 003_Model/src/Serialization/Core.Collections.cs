@@ -10,7 +10,7 @@ using System.Numerics;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
-namespace e.j
+namespace Serialization.ModuleValues
 {
     internal static class Mathematics
     {
@@ -29,7 +29,7 @@ namespace Serialization
         {
             get
             {
-                return e.j.Core.TimeSpanFromCbor;
+                return ModuleValues.Core.TimeSpanFromCbor;
             }
         }
 
@@ -620,7 +620,7 @@ namespace Serialization
     }
 }
 
-namespace e.j
+namespace Serialization.ModuleValues
 {
     internal static class Core
     {
