@@ -15,26 +15,26 @@ namespace ViewModel
     public static partial class Navigation
     {
         /// <summary>
-        /// These members forward to ab.ad.Navigation; the history tuple is (current page, past
+        /// These members forward to NavigationState.Navigation; the history tuple is (current page, past
         /// pages, future pages).
         /// </summary>
-        internal static IMutatable<Tuple<NavPageRecord, FSharpList<NavPageRecord>, FSharpList<NavPageRecord>>> currentHistoryFuture => ab.ad.Navigation.HistoryMutable;
-        internal static FSharpList<NavPageRecord> PastPages => ab.ad.Navigation.BackStack;
-        internal static FSharpList<NavPageRecord> FuturePages => ab.ad.Navigation.ForwardStack;
-        internal static Tuple<NavPageRecord, FSharpList<NavPageRecord>, FSharpList<NavPageRecord>> CurrentHistory => ab.ad.Navigation.InitialHistory;
-        internal static object Gate => ab.ad.Navigation.SyncRoot;
-        internal static IMutatable<bool> BackEnabledState => ab.ad.Navigation.IsBusy;
-        internal static IMutatable<bool> ForwardEnabledState => ab.ad.Navigation.CanGoBack;
-        public static IMutatable<bool> refreshEnabled => ab.ad.Navigation.CanGoForward;
-        internal static IMutatable<RefreshType> refreshType => ab.ad.Navigation.RefreshMode;
-        internal static RefreshType RefreshKind => ab.ad.Navigation.DefaultRefresh;
-        public static ISignal<bool> backEnabled => ab.ad.Navigation.CanGoBackSignal;
-        public static ISignal<bool> forwardEnabled => ab.ad.Navigation.CanGoForwardSignal;
-        public static ISignal<NavPageRecord> currentNavPageRecord => ab.ad.Navigation.CurrentPageSignal;
-        internal static FSharpFunc<Tuple<NavPageRecord, FSharpList<NavPageRecord>, FSharpList<NavPageRecord>>, NavPageRecord> ExtractCurrentRecord => ab.ad.Navigation.HistoryToPage;
-        internal static IMutatable<Tuple<NavPageRecord, FSharpList<NavPageRecord>, FSharpList<NavPageRecord>>> HistoryState => ab.ad.Navigation.CurrentHistory;
-        public static IMutatable<NavPage> currentNavPage => ab.ad.Navigation.PageMutable;
-        internal static NavPage CurrentPageValue => ab.ad.Navigation.BlankPage;
+        internal static IMutatable<Tuple<NavPageRecord, FSharpList<NavPageRecord>, FSharpList<NavPageRecord>>> currentHistoryFuture => NavigationState.Navigation.HistoryMutable;
+        internal static FSharpList<NavPageRecord> PastPages => NavigationState.Navigation.BackStack;
+        internal static FSharpList<NavPageRecord> FuturePages => NavigationState.Navigation.ForwardStack;
+        internal static Tuple<NavPageRecord, FSharpList<NavPageRecord>, FSharpList<NavPageRecord>> CurrentHistory => NavigationState.Navigation.InitialHistory;
+        internal static object Gate => NavigationState.Navigation.SyncRoot;
+        internal static IMutatable<bool> BackEnabledState => NavigationState.Navigation.IsBusy;
+        internal static IMutatable<bool> ForwardEnabledState => NavigationState.Navigation.CanGoBack;
+        public static IMutatable<bool> refreshEnabled => NavigationState.Navigation.CanGoForward;
+        internal static IMutatable<RefreshType> refreshType => NavigationState.Navigation.RefreshMode;
+        internal static RefreshType RefreshKind => NavigationState.Navigation.DefaultRefresh;
+        public static ISignal<bool> backEnabled => NavigationState.Navigation.CanGoBackSignal;
+        public static ISignal<bool> forwardEnabled => NavigationState.Navigation.CanGoForwardSignal;
+        public static ISignal<NavPageRecord> currentNavPageRecord => NavigationState.Navigation.CurrentPageSignal;
+        internal static FSharpFunc<Tuple<NavPageRecord, FSharpList<NavPageRecord>, FSharpList<NavPageRecord>>, NavPageRecord> ExtractCurrentRecord => NavigationState.Navigation.HistoryToPage;
+        internal static IMutatable<Tuple<NavPageRecord, FSharpList<NavPageRecord>, FSharpList<NavPageRecord>>> HistoryState => NavigationState.Navigation.CurrentHistory;
+        public static IMutatable<NavPage> currentNavPage => NavigationState.Navigation.PageMutable;
+        internal static NavPage CurrentPageValue => NavigationState.Navigation.BlankPage;
 
         public static void refreshCurrentPage()
         {

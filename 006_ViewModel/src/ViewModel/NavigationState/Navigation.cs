@@ -4,7 +4,7 @@ using Microsoft.FSharp.Core;
 using Model.Navigation;
 using Microsoft.FSharp.Collections;
 
-namespace ab.ad
+namespace ViewModel.NavigationState
 {
     /// <summary>
     /// Every field is read once, when the type is first used, so each one holds whatever the
