@@ -13,7 +13,7 @@ using System.Linq;
 
 namespace ServerComm {
     /// <summary>
-    /// Every property reads through to the matching member of ab.ac.ServerCommData on
+    /// Every property reads through to the matching member of DataSignals.ServerCommData on
     /// each get. This class holds no state of its own, so callers always see the same live signal
     /// or mutable that the rest of the app updates.
     /// </summary>
@@ -23,7 +23,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.CurrentUser;
+                return DataSignals.ServerCommData.CurrentUser;
             }
         }
 
@@ -31,7 +31,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.IsInstitutionStatusActive;
+                return DataSignals.ServerCommData.IsInstitutionStatusActive;
             }
         }
 
@@ -39,7 +39,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.StatusPredicate;
+                return DataSignals.ServerCommData.StatusPredicate;
             }
         }
 
@@ -47,7 +47,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.InstitutionStatus;
+                return DataSignals.ServerCommData.InstitutionStatus;
             }
         }
 
@@ -55,7 +55,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.HasInstitutionStatus;
+                return DataSignals.ServerCommData.HasInstitutionStatus;
             }
         }
 
@@ -63,7 +63,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.StatusCheck;
+                return DataSignals.ServerCommData.StatusCheck;
             }
         }
 
@@ -71,7 +71,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.MutableInstitutionStatus;
+                return DataSignals.ServerCommData.MutableInstitutionStatus;
             }
         }
 
@@ -79,7 +79,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.InstitutionClassesSignal;
+                return DataSignals.ServerCommData.InstitutionClassesSignal;
             }
         }
 
@@ -90,7 +90,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.InstitutionClassesSet;
+                return DataSignals.ServerCommData.InstitutionClassesSet;
             }
         }
 
@@ -98,7 +98,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.ClassesResultToSet;
+                return DataSignals.ServerCommData.ClassesResultToSet;
             }
         }
 
@@ -106,7 +106,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.MutableInstitutionClasses;
+                return DataSignals.ServerCommData.MutableInstitutionClasses;
             }
         }
 
@@ -117,7 +117,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.CombinedInstitutionClasses;
+                return DataSignals.ServerCommData.CombinedInstitutionClasses;
             }
         }
 
@@ -129,7 +129,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.ClassesMerge;
+                return DataSignals.ServerCommData.ClassesMerge;
             }
         }
 
@@ -137,7 +137,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.MutableUserClasses;
+                return DataSignals.ServerCommData.MutableUserClasses;
             }
         }
 
@@ -145,7 +145,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.InstClassesSimple;
+                return DataSignals.ServerCommData.InstClassesSimple;
             }
         }
 
@@ -153,7 +153,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.InstitutionStatusSignal;
+                return DataSignals.ServerCommData.InstitutionStatusSignal;
             }
         }
 
@@ -161,7 +161,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.InstitutionsSignal;
+                return DataSignals.ServerCommData.InstitutionsSignal;
             }
         }
 
@@ -169,7 +169,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.InvitationsSignal;
+                return DataSignals.ServerCommData.InvitationsSignal;
             }
         }
 
@@ -177,7 +177,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.AssignmentsSignal;
+                return DataSignals.ServerCommData.AssignmentsSignal;
             }
         }
 
@@ -185,7 +185,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.SplitAssignmentsSignal;
+                return DataSignals.ServerCommData.SplitAssignmentsSignal;
             }
         }
 
@@ -198,7 +198,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.SplitAssignments;
+                return DataSignals.ServerCommData.SplitAssignments;
             }
         }
 
@@ -206,7 +206,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.MutableAssignments;
+                return DataSignals.ServerCommData.MutableAssignments;
             }
         }
 
@@ -214,7 +214,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.OwnedAccesses;
+                return DataSignals.ServerCommData.OwnedAccesses;
             }
         }
 
@@ -222,7 +222,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.PurchasableSubscriptionsSignal;
+                return DataSignals.ServerCommData.PurchasableSubscriptionsSignal;
             }
         }
 
@@ -233,7 +233,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.CoursesFromAccess;
+                return DataSignals.ServerCommData.CoursesFromAccess;
             }
         }
 
@@ -245,7 +245,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.CanAccessCourses;
+                return DataSignals.ServerCommData.CanAccessCourses;
             }
         }
 
@@ -257,7 +257,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.CourseAccessCheck;
+                return DataSignals.ServerCommData.CourseAccessCheck;
             }
         }
 
@@ -265,7 +265,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.MutablePurchasableSubscriptions;
+                return DataSignals.ServerCommData.MutablePurchasableSubscriptions;
             }
         }
 
@@ -273,7 +273,7 @@ namespace ServerComm {
         {
             get
             {
-                return ab.ac.ServerCommData.CoursesAccessible;
+                return DataSignals.ServerCommData.CoursesAccessible;
             }
         }
 

@@ -10,7 +10,7 @@ using Model.UsersAndInstitutions;
 using ServerComm;
 using ServerComm.Helpers;
 
-namespace ab.ac
+namespace ServerComm.DataSignals
 {
     /// <summary>
     /// Static facade over ServerCommDataStore: each field is either a store cell re-exposed under
@@ -53,12 +53,12 @@ namespace ab.ac
         {
             CurrentUser = ServerCommDataStore.currUser;
             // A missing status (None, which is null on the C# side) counts as not an admin.
-            StatusPredicate = ServerComm.ServerCommData.AdminStatusFilter.AdminStatusFilterInstance;
+            StatusPredicate = global::ServerComm.ServerCommData.AdminStatusFilter.AdminStatusFilterInstance;
             InstitutionStatus = ServerCommDataStore.currInstStatus;
             // True only while the current institutional role is an admin role.
             IsInstitutionStatusActive = SignalModule.map(StatusPredicate, InstitutionStatus);
             // Same shape as StatusPredicate but matches the staff roles.
-            StatusCheck = ServerComm.ServerCommData.StaffStatusFilter.StaffStatusFilterInstance;
+            StatusCheck = global::ServerComm.ServerCommData.StaffStatusFilter.StaffStatusFilterInstance;
             // The same cell as InstitutionStatus, so both role signals follow a single source and
             // switch together.
             MutableInstitutionStatus = ServerCommDataStore.currInstStatus;
@@ -71,9 +71,9 @@ namespace ab.ac
             InstitutionClassesSet = SignalModule.map(ClassesResultToSet, MutableInstitutionClasses);
             // The user's own classes intersected with the institution's classes; a failed fetch of
             // the user's classes gives the empty set.
-            ClassesMerge = ServerComm.ServerCommData.IntersectClassSets.IntersectClassSetsInstance;
+            ClassesMerge = global::ServerComm.ServerCommData.IntersectClassSets.IntersectClassSetsInstance;
             MutableUserClasses = ServerCommDataStore.currUserClasses;
-            InstClassesSimple = ServerComm.ServerCommData.InstClassesSimple;
+            InstClassesSimple = global::ServerComm.ServerCommData.InstClassesSimple;
             // Recomputes when either the user's classes or the institution's classes change.
             CombinedInstitutionClasses = SignalModule.map2(ClassesMerge, MutableUserClasses, InstClassesSimple);
             InstitutionStatusSignal = ServerCommDataStore.currInstStatus.AsSignal;
@@ -81,7 +81,7 @@ namespace ab.ac
             InvitationsSignal = ServerCommDataStore.currInvitations.AsSignal;
             AssignmentsSignal = ServerCommDataStore.currAssignments.AsSignal;
             // Splits assignments into active and past ones by their start times.
-            SplitAssignments = ServerComm.ServerCommData.AssignmentPartitioner.AssignmentPartitionerInstance;
+            SplitAssignments = global::ServerComm.ServerCommData.AssignmentPartitioner.AssignmentPartitionerInstance;
             MutableAssignments = ServerCommDataStore.currAssignments;
             SplitAssignmentsSignal = SignalModule.map(SplitAssignments, MutableAssignments);
             OwnedAccesses = ServerCommDataStore.ownedAccesses;
@@ -93,7 +93,7 @@ namespace ab.ac
             // passes its arguments in that order.
             CourseAccessCheck = FuncConvert.FromFunc<FSharpList<PurchasableSubscription>, EduTypes.CourseRecord[], bool>(UserCommData.TimeHasExtension);
             MutablePurchasableSubscriptions = ServerCommDataStore.purchasableSubscriptions;
-            CoursesAccessible = ServerComm.ServerCommData.CoursesAccessible;
+            CoursesAccessible = global::ServerComm.ServerCommData.CoursesAccessible;
             // Recomputes when either the purchasable subscriptions or the accessible courses
             // change.
             CanAccessCourses = SignalModule.map2(CourseAccessCheck, MutablePurchasableSubscriptions, CoursesAccessible);
