@@ -14,9 +14,9 @@ namespace Views
 {
     public static partial class XamarinHelpers
     {
-        public static SynchronizationContext uiCtx => global::o.z.XamarinHelpers.SyncContext;
+        public static SynchronizationContext uiCtx => global::Views.UiThread.XamarinHelpers.SyncContext;
 
-        public static FSharpAsync<Unit> switchToUiCtx => global::o.z.XamarinHelpers.SwitchToUiContext;
+        public static FSharpAsync<Unit> switchToUiCtx => global::Views.UiThread.XamarinHelpers.SwitchToUiContext;
 
         /// <summary>
         /// Signal updates may arrive on any thread. The wrapper posts f to the main thread in that
@@ -466,7 +466,7 @@ namespace Views
         [RequireQualifiedAccess]
         public static class DisposableTimer
         {
-            public static global::FSUtils.DisposableTimer XamarinFormsTimer => global::o.z.XamarinHelpers.UiTimer;
+            public static global::FSUtils.DisposableTimer XamarinFormsTimer => global::Views.UiThread.XamarinHelpers.UiTimer;
 
             internal sealed class DisposableTimerFactory : FSharpFunc<FSharpFunc<Unit, Unit>, IDisposable>
             {

@@ -1,4 +1,4 @@
-namespace o.z
+namespace Views.UiThread
 {
   internal static class XamarinHelpers
   {
