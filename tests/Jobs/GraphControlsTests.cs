@@ -19,7 +19,7 @@ using static Tests.Views.Window;
 namespace Tests.Jobs
 {
     /// <summary>A graph panel's animated slider, its value box, the formula keypad's variables and a sampled dice.</summary>
-    public class Issue17Tests
+    public class GraphControlsTests
     {
         static GPanel Panel()
         {

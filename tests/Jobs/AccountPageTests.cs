@@ -9,7 +9,7 @@ namespace Tests.Jobs
 {
     /// <summary>The signed-in Account page of the running app: courses owned, access code, version line.</summary>
     [Collection("App")]
-    public class Issue14Tests
+    public class AccountPageTests
     {
         static T Eventually<T>(Func<T> read, Func<T, bool> done)
         {

@@ -22,11 +22,11 @@ namespace Tests.Jobs
     /// through the app's pages.
     /// </summary>
     [Collection("Views")]
-    public class Issue16Tests
+    public class QuestionSetTests
     {
         readonly School school;
 
-        public Issue16Tests(School school) { this.school = school; }
+        public QuestionSetTests(School school) { this.school = school; }
 
         static T[] All<T>(Element root) where T : Element => FormsHost.Host.Invoke(() => Tree(root).OfType<T>().Where(Shown).ToArray());
 
@@ -107,9 +107,9 @@ namespace Tests.Jobs
 
     /// <summary>A random list's streak as its label reports it.</summary>
     [Collection("General realm")]
-    public class Issue16StreakTests
+    public class RandomListStreakTests
     {
-        public Issue16StreakTests(GeneralRealm realm) { }
+        public RandomListStreakTests(GeneralRealm realm) { }
 
         /// <summary>A first right answer starts the streak, though a new variant is drawn and waits unanswered.</summary>
         [Fact]

@@ -22,7 +22,7 @@ namespace Tests.Jobs
     /// the admin of Hill School, with Bob a student there.
     /// </summary>
     [Collection("App")]
-    public class Issue15Tests
+    public class SchoolPagesTests
     {
         sealed class School : IDisposable
         {
