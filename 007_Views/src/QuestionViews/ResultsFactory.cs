@@ -725,9 +725,9 @@ namespace QuestionViews {
                     // The results view is rebuilt for each selection. fileSaverOpt decides whether
                     // it offers a saver.
                     var staticResV = new Views.AssignmentResults.StaticResultsV(srvm, fileSaverOpt);
-                    ResultsContainer.Content = staticResV.ayl;
+                    ResultsContainer.Content = staticResV.markbook;
                     Xamarin.Forms.ContentView downloadView = DownloadContainer;
-                    var saverOpt = staticResV.aym;
+                    var saverOpt = staticResV.csvSaverOpt;
                     // With no saver, the download area gets null content, which leaves it empty.
                     Views.AssignmentResults.CSVSaverV saver = (saverOpt == null) ? null : saverOpt.Value;
                     downloadView.Content = saver;

@@ -370,7 +370,7 @@ internal static partial class WideOrNarrowModule
         throw new Microsoft.FSharp.Core.MatchFailureException("D:\\a\\1\\s\\XFViews\\BasicComponents\\WideOrNarrow.fs", 13, 14);
     }
 Views.WideOrNarrowHelper.defaultIsWideValue = isWideByDefault;
-Views.WideOrNarrowHelper.ayh = 2;
+Views.WideOrNarrowHelper.initState = 2;
   }
 [global::System.Serializable]
 internal sealed class SizeChangedSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.EventHandler,Microsoft.FSharp.Core.Unit> {

@@ -10,7 +10,7 @@ namespace Views {
   public partial class WideOrNarrowHelper : IDisposable {
     internal static Boolean defaultIsWideValue;
     /// <summary>Set (to 2) when the module's start-up values are in place.</summary>
-    internal static int ayh;
+    internal static int initState;
     internal IMutatable<Boolean> isWide;
     internal IDisposable disp;
     void IDisposable.Dispose() { this.disp.Dispose(); }

@@ -21,9 +21,9 @@ namespace Views.AssignmentResults
     {
         internal SimpleCD cd = new SimpleCD();
         /// <summary>The markbook itself.</summary>
-        internal View ayl;
+        internal View markbook;
         /// <summary>The CSV download, when files can be saved.</summary>
-        internal FSharpOption<CSVSaverV> aym;
+        internal FSharpOption<CSVSaverV> csvSaverOpt;
 
         public StaticResultsV(Results.StaticResultsVM srvm, FSharpOption<ViewModel.FileLoaderSaver.FileLoaderSaver> fileSaverOpt)
         {
@@ -39,8 +39,8 @@ namespace Views.AssignmentResults
             for (int c = 0; c <= nItems; c++) mainG.Children.Add(RF.BuildPercentageHeader(scores[c]), c, averageRow);
             var row = new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 12.0 * DevicePlatform.scaleFactor };
             XamarinHelpers.AddChildren(row, new View[] { namesG, new ScrollView { Orientation = ScrollOrientation.Horizontal, Content = mainG } });
-            this.ayl = new ScrollView { Content = row };
-            this.aym = OptionModule.Map(new RF.CsvSaverFactory(srvm), fileSaverOpt);
+            this.markbook = new ScrollView { Content = row };
+            this.csvSaverOpt = OptionModule.Map(new RF.CsvSaverFactory(srvm), fileSaverOpt);
         }
 
         void IDisposable.Dispose() => cd.Dispose();
