@@ -14,8 +14,8 @@ namespace Serialization.ModuleValues
 {
     internal static class Mathematics
     {
-        internal static readonly FSharpFunc<ImmutableArray<double>, CBORObject> ToCbor = Serialization.Mathematics.vj.atq;
-        internal static readonly FSharpFunc<CBORObject, ImmutableArray<double>> FromCbor = new Serialization.Mathematics.vl(Serialization.Mathematics.vk.atr);
+        internal static readonly FSharpFunc<ImmutableArray<double>, CBORObject> ToCbor = Serialization.Mathematics.vj.DataSetToCbor;
+        internal static readonly FSharpFunc<CBORObject, ImmutableArray<double>> FromCbor = new Serialization.Mathematics.vl(Serialization.Mathematics.vk.DoubleFromCbor);
     }
 }
 

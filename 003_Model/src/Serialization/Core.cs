@@ -34,7 +34,7 @@ namespace Serialization
         }
 
         /// <summary>Item i of the array, or None when the array is shorter (fields added later).</summary>
-        internal static FSharpOption<CBORObject> auw(CBORObject a, int i) =>
+        internal static FSharpOption<CBORObject> TryItem(CBORObject a, int i) =>
             a.Type == CBORType.Array && a.Count > i ? FSharpOption<CBORObject>.Some(a[i]) : null;
 
         /// <summary>Encodes each item of a sequence, in order, into one CBOR array.</summary>

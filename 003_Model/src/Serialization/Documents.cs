@@ -101,14 +101,14 @@ namespace Serialization {
             4 => Document.DocumentElement.NewColoredTexBox(a[1].AsString(), Color.FromArgb(a[2].AsInt32()), Color.FromArgb(a[3].AsInt32())),
             5 => Document.DocumentElement.NewѪResult(a[1].AsString(), Core.δOpt(Fn((CBORObject x) => x.AsString()), a[2])),
             6 => Document.DocumentElement.NewѪProofDE(Document.DocumentElement.NewTeX(a[1].AsString()), false),
-            7 => Document.DocumentElement.NewѪProofDE(δDE(a[1]), Microsoft.FSharp.Core.Operators.DefaultArg(Microsoft.FSharp.Core.OptionModule.Map(Fn((CBORObject cb) => cb.AsBoolean()), Core.auw(a, 2)), false)),
+            7 => Document.DocumentElement.NewѪProofDE(δDE(a[1]), Microsoft.FSharp.Core.Operators.DefaultArg(Microsoft.FSharp.Core.OptionModule.Map(Fn((CBORObject cb) => cb.AsBoolean()), Core.TryItem(a, 2)), false)),
             8 => Document.DocumentElement.NewTable(Tables.δTable(a[1])),
             9 => Document.DocumentElement.NewGraph(Graphs.δGraph(a[1])),
             10 => Document.DocumentElement.NewQuestionByCodeInternal(a[1].AsInt32(), a[2].AsBoolean()),
             11 => Document.DocumentElement.NewRQLByCodeInternal(a[1].AsInt32(), a[2].AsBoolean()),
             12 => Document.DocumentElement.NewGPanel(GPanels.δGPanel(a[1])),
             13 => Document.DocumentElement.NewImage(Images.δImage(a[1]), Core.δOpt(Fn((CBORObject cb) => cb.AsDouble()), a[2])),
-            14 => Document.DocumentElement.NewѪExample(δDE(a[1]), Core.auw(a, 2)?.Value.AsBoolean() ?? false),
+            14 => Document.DocumentElement.NewѪExample(δDE(a[1]), Core.TryItem(a, 2)?.Value.AsBoolean() ?? false),
             15 => Document.DocumentElement.NewSeq(Core.δToList(Fn((CBORObject x) => δDE(x)), a[1])),
             16 => Document.DocumentElement.NewSizedColumns(Core.δToList(Fn((CBORObject ar) => new Tuple<Document.ColumnWidth, Document.DocumentElement>(δCW(ar[0]), δDE(ar[1]))), a[1])),
             17 => Document.DocumentElement.NewList((Document.ListType)a[1].AsInt32(), Core.δToList(Fn((CBORObject ar) => δDE(ar)), a[2])),
@@ -154,14 +154,14 @@ namespace Serialization {
     /// <summary>
     /// Indexes mirror σSection: 0 title, 1 content, 2 subsections, 3 display mode. Subsections are
     /// always wrapped in Some, even when the list is empty, so None never comes back here. The
-    /// display mode is read through Core.auw, so a record without index 3 yields None rather than
+    /// display mode is read through Core.TryItem, so a record without index 3 yields None rather than
     /// failing.
     /// </summary>
     internal static Document.Section δSection(CBORObject a) => 
         new Document.Section(   a[0].AsString(), 
                                 δDE(a[1]), 
                                 Microsoft.FSharp.Core.FSharpOption<Microsoft.FSharp.Collections.FSharpList<Document.Section>>.Some(Core.δToList(Fn((CBORObject ar) => δSection(ar)), a[2])),
-                                Microsoft.FSharp.Core.OptionModule.Map(Fn((CBORObject cb) => (Document.InitSubsectionDisplay)cb.AsInt32()), Core.auw(a, 3)));
+                                Microsoft.FSharp.Core.OptionModule.Map(Fn((CBORObject cb) => (Document.InitSubsectionDisplay)cb.AsInt32()), Core.TryItem(a, 3)));
 
     // DOCUMENT -------------------------------------------------------------------------------------
     public static CBORObject σDoc(bool storeQuestionsByCode, Document.Document doc) => 

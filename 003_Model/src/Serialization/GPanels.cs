@@ -161,10 +161,10 @@ namespace Serialization
                     FSharpOption<double> stp = Core.δOpt(Fn((CBORObject cb) => cb.AsDouble()), a[7]);
                     var dp = a[8].AsInt32();
                     var au = Serialization.Graphs.δGAppear(a[9]);
-                    // Units sit at index 10, reached through Core.auw, which yields an option;
+                    // Units sit at index 10, reached through Core.TryItem, which yields an option;
                     // Bind gives None when that option is None, and otherwise δOpt decodes the
                     // stored optional units.
-                    var un = OptionModule.Bind(Fn((CBORObject cb) => Core.δOpt(Fn<CBORObject, Units>(Mathematics.δUnits), cb)), Core.auw(a, 10));
+                    var un = OptionModule.Bind(Fn((CBORObject cb) => Core.δOpt(Fn<CBORObject, Units>(Mathematics.δUnits), cb)), Core.TryItem(a, 10));
 
 
                     return GraphTypes.GraphControl.NewѪSlider(new SliderData(variable: vr, min: m, max: mx, initial: iv, showVar: svar, animate: a1, step: stp, dp: dp, appear: au, units: un));
@@ -177,7 +177,7 @@ namespace Serialization
                     au = Serialization.Graphs.δGAppear(a[5]);
                     // Same optional units lookup as the slider, but entry boxes keep units at
                     // index 6.
-                    un = OptionModule.Bind(Fn((CBORObject cb) => Core.δOpt(Fn<CBORObject, Units>(Mathematics.δUnits), cb)), Core.auw(a, 6));
+                    un = OptionModule.Bind(Fn((CBORObject cb) => Core.δOpt(Fn<CBORObject, Units>(Mathematics.δUnits), cb)), Core.TryItem(a, 6));
 
                     return GraphTypes.GraphControl.NewѪEntry(new EntryData(variable: vr, initial: iv, showVar: svar, integersOnly: integerOnly, appear: au, units: un));
                 case 2:

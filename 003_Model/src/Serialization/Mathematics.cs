@@ -45,13 +45,13 @@ namespace Serialization
         /// <summary>A data set of numbers is the array of its values.</summary>
         public static class vj
         {
-            internal static readonly FSharpFunc<ImmutableArray<double>, CBORObject> atq =
+            internal static readonly FSharpFunc<ImmutableArray<double>, CBORObject> DataSetToCbor =
                 FSharpFunc<ImmutableArray<double>, CBORObject>.FromConverter(xs => Core.σFromSeq(FSharpFunc<double, CBORObject>.FromConverter(x => CBORObject.FromObject(x)), xs));
         }
 
         public static class vk
         {
-            internal static readonly FSharpFunc<CBORObject, double> atr = FSharpFunc<CBORObject, double>.FromConverter(cb => cb.AsDouble());
+            internal static readonly FSharpFunc<CBORObject, double> DoubleFromCbor = FSharpFunc<CBORObject, double>.FromConverter(cb => cb.AsDouble());
         }
 
         /// <summary>Reads a data set, each value with the given reader.</summary>

@@ -701,7 +701,7 @@ bool storeQuestionsByCodeInDocs, EduTypes.Content c)
         internal static readonly CborToContentConverter Instance = new CborToContentConverter();
     }
     /// <summary>
-    /// Element converter for pairs of Guids. It delegates to aez.
+    /// Element converter for pairs of Guids. It delegates to σCourseAndSyllabus.
     /// </summary>
     [Serializable]
     internal sealed class GuidPairToCborConverter:FSharpFunc<Tuple<Guid, Guid>, CBORObject>
@@ -711,14 +711,14 @@ bool storeQuestionsByCodeInDocs, EduTypes.Content c)
         }
         public override CBORObject Invoke(Tuple<Guid, Guid> tupledArg)
         {
-            return Model.aez(tupledArg);
+            return Model.σCourseAndSyllabus(tupledArg);
         }
         
         internal static readonly GuidPairToCborConverter Instance = new GuidPairToCborConverter();
     }
     /// <summary>
     /// Expects a two-element array and reads it as (first Guid, second Guid). The order must match
-    /// whatever aez writes.
+    /// whatever σCourseAndSyllabus writes.
     /// </summary>
     [Serializable]
     internal sealed class CborToGuidPairConverter:FSharpFunc<CBORObject, Tuple<Guid, Guid>>

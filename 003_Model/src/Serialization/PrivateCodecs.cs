@@ -155,11 +155,11 @@ namespace Serialization
         public static TimedActivity δTimedActivity(CBORObject a) => new TimedActivity(δActivity(a[0]), Core.δInstant(a[1]));
 
         /// <summary>A (course, syllabus) pair of Guids.</summary>
-        internal static CBORObject aez(Tuple<Guid, Guid> t) => CBORObject.FromObject(new[] { CBORObject.FromObject(t.Item1), CBORObject.FromObject(t.Item2) });
+        internal static CBORObject σCourseAndSyllabus(Tuple<Guid, Guid> t) => CBORObject.FromObject(new[] { CBORObject.FromObject(t.Item1), CBORObject.FromObject(t.Item2) });
 
         /// <summary>[current (course, syllabus), the other (course, syllabus) pairs].</summary>
         public static CBORObject σCourseSelectionStatus(global::Model.CourseSelectionStatus css) =>
-            CBORObject.FromObject(new[] { aez(css.CurrentCourseAndSyllabusId), Core.σFromList(GuidPairToCborConverter.Instance, css.OtherCoursesAndSyllabi) });
+            CBORObject.FromObject(new[] { σCourseAndSyllabus(css.CurrentCourseAndSyllabusId), Core.σFromList(GuidPairToCborConverter.Instance, css.OtherCoursesAndSyllabi) });
 
         public static global::Model.CourseSelectionStatus δCourseSelectionStatus(CBORObject a) =>
             new global::Model.CourseSelectionStatus(CborToGuidPairConverter.Instance.Invoke(a[0]), Core.δToList(CborToGuidPairConverter.Instance, a[1]));

@@ -67,8 +67,8 @@ namespace Serialization
     /// </summary>
     internal static Institution δInstitution(CBORObject a)
     {
-      var cbor = Core.auw(a, 2);
-      var cbor2 = Core.auw(a, 3);
+      var cbor = Core.TryItem(a, 2);
+      var cbor2 = Core.TryItem(a, 3);
       Institution result;
       if (cbor != null)
       {
