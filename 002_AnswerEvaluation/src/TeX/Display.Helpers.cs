@@ -9,14 +9,14 @@ namespace TeX
         /// \cdot between them to be read as a product: a number, or a power, product or
         /// factorial whose leftmost part is a number.
         /// </summary>
-        internal static bool bjq(Formula x)
+        internal static bool BeginsWithNumber(Formula x)
         {
             switch (x)
             {
                 case Formula.Result _: return true;
-                case Formula.BinaryFormula b when b.item1 == Mathematics.Results.Bivariate.Power: return bjq(b.item2);
-                case Formula.Product p: return !p.item.IsEmpty && bjq(p.item.Head);
-                case Formula.UnaryFormula u when u.item1 == Mathematics.Results.Univariate.Fact: return bjq(u.item2);
+                case Formula.BinaryFormula b when b.item1 == Mathematics.Results.Bivariate.Power: return BeginsWithNumber(b.item2);
+                case Formula.Product p: return !p.item.IsEmpty && BeginsWithNumber(p.item.Head);
+                case Formula.UnaryFormula u when u.item1 == Mathematics.Results.Univariate.Fact: return BeginsWithNumber(u.item2);
                 default: return false;
             }
         }

@@ -542,8 +542,8 @@ namespace TeX
                         {
                             // Every factor is rendered at ProductsPowersAndNegs, so sums and
                             // leading signs inside a product are bracketed. A \cdot is placed only
-                            // before factors after the first, and only where bjq returns true.
-                            return $@"{((i > 0) && (Display.bjq(x)) ? @"\cdot " : "")}{recall(ProtectFrom.ProductsPowersAndNegs)(x)}";
+                            // before factors after the first, and only where BeginsWithNumber returns true.
+                            return $@"{((i > 0) && (Display.BeginsWithNumber(x)) ? @"\cdot " : "")}{recall(ProtectFrom.ProductsPowersAndNegs)(x)}";
                         };
                         var l2 = ListModule.MapIndexed(FuncConvert.FromFunc(displayIndexdElement), l1);
                         cs = string.Join("", l2);

@@ -30,7 +30,7 @@ namespace GraphRendering
         }
 
         /// <summary>The drawings of one graphic, ready to paint.</summary>
-        internal static RetainedPaintable[] bdl(GraphVM t, float skW, SKRect rect, float Ax, float Ay, FSharpFunc<double, float> toSKCoordX, FSharpFunc<double, float> toSKCoordY, FSharpFunc<V2D, SKPoint> toSKPoint, FSharpFunc<NativeGProperties, FSharpFunc<SKPaintStyle, SKPaint>> getPaintWithNgps, FastGraph fg, NativeGProperties ngps, ConcurrentCD cd) =>
+        internal static RetainedPaintable[] paintablesFromFG(GraphVM t, float skW, SKRect rect, float Ax, float Ay, FSharpFunc<double, float> toSKCoordX, FSharpFunc<double, float> toSKCoordY, FSharpFunc<V2D, SKPoint> toSKPoint, FSharpFunc<NativeGProperties, FSharpFunc<SKPaintStyle, SKPaint>> getPaintWithNgps, FastGraph fg, NativeGProperties ngps, ConcurrentCD cd) =>
             updateFromFG(t, skW, rect, Ax, Ay, toSKCoordX, toSKCoordY, toSKPoint, getPaintWithNgps, fg, ngps, cd).ToArray();
 
         /// <summary>

@@ -58,11 +58,11 @@ namespace GraphRendering {
             }
 
             /// <summary>
-            /// Hands the stored values to bdl; fg is passed ahead of properties and concurrentCd,
+            /// Hands the stored values to paintablesFromFG; fg is passed ahead of properties and concurrentCd,
             /// which is a different order from the constructor.
             /// </summary>
             public override IEnumerable<RetainedPaintable> Invoke(Unit unitVar) {
-                return bdl(Graph, SkWidth, rect, OriginX, OriginY, toSKCoordX, toSKCoordY, toSKPoint, getPaintWithNgps, fg, properties, concurrentCd);
+                return paintablesFromFG(Graph, SkWidth, rect, OriginX, OriginY, toSKCoordX, toSKCoordY, toSKPoint, getPaintWithNgps, fg, properties, concurrentCd);
             }
         }
 

@@ -270,17 +270,17 @@ namespace GraphRendering
             var graphPaths = t.graphPaths;
             int j = i;
             // Item1 is the graph to draw and Item2 its properties; both are passed unchanged to
-            // bdl.
+            // paintablesFromFG.
             var r = t.graphics[i];
             ViewModel.FastGraphs.FastGraph fg = r.Item1;
             ViewModel.FastGraphs.NativeGProperties gP = r.Item2;
-            // The same cd is handed to bdl and stored with the new collection, so the built paths
+            // The same cd is handed to paintablesFromFG and stored with the new collection, so the built paths
             // and the stored collection share one instance.
             var cd = new FSUtils.ConcurrentCD(Microsoft.FSharp.Core.FSharpOption<string>.Some("D:\\a\\1\\s\\ViewModels\\GraphVM.fs"), Microsoft.FSharp.Core.FSharpOption<int>.Some(1191));
 
-            // The new collection is fully built before the old one is touched. If bdl throws, the
+            // The new collection is fully built before the old one is touched. If paintablesFromFG throws, the
             // existing entry stays in place and is not disposed.
-            var res = new ViewModel.Graph.RetainedPaintableCollection(GraphRendering.GraphDrawing.bdl(t, skW, rect, Ax, Ay, toSKCoordX, toSKCoordY, toSKPoint, getPaintWithNgps, fg, gP, cd), Microsoft.FSharp.Core.FSharpValueOption<FSUtils.ConcurrentCD>.NewValueSome(cd));
+            var res = new ViewModel.Graph.RetainedPaintableCollection(GraphRendering.GraphDrawing.paintablesFromFG(t, skW, rect, Ax, Ay, toSKCoordX, toSKCoordY, toSKPoint, getPaintWithNgps, fg, gP, cd), Microsoft.FSharp.Core.FSharpValueOption<FSUtils.ConcurrentCD>.NewValueSome(cd));
             // The old entry is disposed before the slot is overwritten. Between these two lines
             // the slot briefly still refers to the disposed collection.
             ViewModel.Graph.GraphVM.disposeRPCollection(t.graphPaths[i]);
