@@ -1726,7 +1726,7 @@ internal static partial class ClosureHelpers
 
     /// <summary>
     /// Wraps a simplified answer field as a question part. It renders the part's text with subs
-    /// applied and maps subs over aqg. aqi is always wrapped in Some.
+    /// applied and maps subs over Part.solutions. Part.partMarks is always wrapped in Some.
     /// </summary>
     [Serializable]
     internal sealed class BuildQPart : FSharpFunc<Question2, QPart> {
@@ -1765,7 +1765,7 @@ internal static partial class ClosureHelpers
         }
 
         /// <summary>
-        /// If simplification with aqh fails, no part is produced.
+        /// If simplification with Part.simplification fails, no part is produced.
         /// </summary>
         public override FSharpValueOption<QPart> Invoke(Question2 qp) {
             return ValueOption.Map<Question2, QPart>(new BuildQPart(Part, subs, Auxiliary), qp.Simplify(Part.simplification));

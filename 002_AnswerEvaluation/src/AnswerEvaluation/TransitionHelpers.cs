@@ -117,9 +117,9 @@ internal static class TransitionHelpers {
                   this.steps = steps;
             }
             /// <summary>
-            /// Example: steps are [a:1→2 with apz, None, b:0→5] and gStep is 1. For a, step 1 holds
+            /// Example: steps are [a:1→2 with AppliesToEnd, None, b:0→5] and gStep is 1. For a, step 1 holds
             /// None, the latest earlier a transition ends at 2, so the result is (a, 2). For b
-            /// nothing earlier exists, so the next b transition gives 0, provided its apy flag is
+            /// nothing earlier exists, so the next b transition gives 0, provided its AppliesToStart flag is
             /// set.
             /// </summary>
             public  override ValueTuple<char, FSharpValueOption<double>> Invoke (char @var) {

@@ -389,14 +389,14 @@ namespace GraphRendering
 
         /// <summary>
         /// Adds the step from the last sampled point to nextPoint, keeping the path inside rect.
-        /// The state flag auz tells whether the previous point was inside and auy holds that point.
+        /// The state flag Inside tells whether the previous point was inside and CurrentPoint holds that point.
         /// Outside points are pinned to the nearest spot on rect, so the path keeps running along
         /// the border and fill shapes stay closed.
         /// </summary>
         internal static void AppendSegmentToPath(SKRect rect, bool shortLines, SKPath path, SKPoint nextPoint,
           DrawingState drawState, bool nextInside, Unit unitVar)
         {
-            // A path that is not yet open (ava false) needs a MoveTo to the previous inside point
+            // A path that is not yet open (CurrDrawnTo false) needs a MoveTo to the previous inside point
             // before any LineTo. Otherwise the first segment would start from the path origin.
             if (drawState.Inside && !drawState.CurrDrawnTo)
             {

@@ -573,7 +573,7 @@ this.tupledArg2=tupledArg2;
 public override Unit Invoke(Tuple<SKPoint,SKPoint> tupledArg) {
 var s=tupledArg.Item1;
 var e=tupledArg.Item2;
-// When tupledArg2.auz is set, the segment continues from the current path end without a MoveTo, so
+// When tupledArg2.Inside is set, the segment continues from the current path end without a MoveTo, so
 // consecutive segments join into one contour.
 if(!( tupledArg2.Inside)){
 tupledArg0.MoveTo(s);
