@@ -72,12 +72,12 @@ namespace Questions
 
                     // Only choices whose second element is present add a context. Choices without
                     // one add nothing to the combined result.
-                    var kkkk1 = ListModule.Choose(QuizHelpers.TupleSecondOption.Instance, mcs9);
-                    var lll = ListModule.Map(QuizHelpers.QPParsingContext.Instance, kkkk1);
-                    return ParsingContext.Combine(lll);
+                    var choiceQPs = ListModule.Choose(QuizHelpers.TupleSecondOption.Instance, mcs9);
+                    var choiceContexts = ListModule.Map(QuizHelpers.QPParsingContext.Instance, choiceQPs);
+                    return ParsingContext.Combine(choiceContexts);
                 case Tags.Equation:
-                    var ttt = (Question2.Equation)qp;
-                    var eq__ = ttt.item;
+                    var equation = (Question2.Equation)qp;
+                    var eq__ = equation.item;
                     var frs30 = FSharpList<Formula>.Cons(eq__.lhs, FSharpList<Formula>.Cons(eq__.rhs, FSharpList<Formula>.Empty));
                     // An equation question always accepts equations, whether or not the call is
                     // top level, unlike the condition-based cases.
@@ -117,11 +117,11 @@ namespace Questions
                     return ParsingContext.FromFormulas(frs2);
                 case Tags.ѪFaEqualPlusCond:
 
-                    var ull = (Question2.ѪFaEqualPlusCond)qp;
-                    var fc = ull.item4;
-                    var fp = ull.item2;
-                    var ff = ull.item1;
-                    var c_ = ull._context;
+                    var eqPlusCond = (Question2.ѪFaEqualPlusCond)qp;
+                    var fc = eqPlusCond.item4;
+                    var fp = eqPlusCond.item2;
+                    var ff = eqPlusCond.item1;
+                    var c_ = eqPlusCond._context;
 
                     // This condition context serves two purposes. It is one of the three parts
                     // combined below, and on its own it decides whether equations are allowed.

@@ -63,13 +63,13 @@ namespace ViewModel.Question
                 case QPEval.Tags.RightButNotFinal:
                     // The cast relies on Tag matching the case type. The feedback text comes from
                     // the incompleteness detail, not a fixed string.
-                    var rrr = (QPEval.RightButNotFinal)ev;
-                    types_txt = new SS("Unsimplified", QPIncompletenessModule.rightButIncompleteStr(rrr.Item));
+                    var rightButNotFinal = (QPEval.RightButNotFinal)ev;
+                    types_txt = new SS("Unsimplified", QPIncompletenessModule.rightButIncompleteStr(rightButNotFinal.Item));
                     break;
                 case QPEval.Tags.CorrectedButNotFinal:
                     var cck = (QPEval.CorrectedButNotFinal)ev;
-                    var kkx = cck.Item;
-                    types_txt = new SS("Unsimplified", QPIncompletenessModule.correctedStr( kkx));
+                    var incompleteness = cck.Item;
+                    types_txt = new SS("Unsimplified", QPIncompletenessModule.correctedStr( incompleteness));
                     break;
             }
 

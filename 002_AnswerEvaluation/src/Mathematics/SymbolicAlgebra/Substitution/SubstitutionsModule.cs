@@ -20,11 +20,11 @@ namespace  Mathematics.SymbolicAlgebra.Substitution
     public static Substitutions replace(Substitutions replacementSubs, Substitutions originalSubs)
     {
       var item = originalSubs.formulaEntries;
-      var qqq = ImmArray.map(new ReplacementMapper(replacementSubs), item);
+      var replacedEntries = ImmArray.map(new ReplacementMapper(replacementSubs), item);
 
       // The second part of originalSubs is carried over unchanged; replacementSubs contributes
       // only through the rewritten formulas.
-      return new Substitutions(qqq, FSharpOption<IReadOnlyCollection<Tuple<char, UnivariateDataF>>>.Some(originalSubs.dataEntries));
+      return new Substitutions(replacedEntries, FSharpOption<IReadOnlyCollection<Tuple<char, UnivariateDataF>>>.Some(originalSubs.dataEntries));
     }
 
     [Serializable]
