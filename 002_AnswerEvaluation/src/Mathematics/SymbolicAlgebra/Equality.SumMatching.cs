@@ -16,7 +16,7 @@ namespace Mathematics.SymbolicAlgebra
         /// y + z against w. When no summand is shared the structural test cannot go further and
         /// the answer is Unknown on the two sums.
         /// </summary>
-        internal static SymEqResult ben(Formula f1, Formula f2, FSharpList<Formula> summands1, FSharpList<Formula> summands2, Unit _unit)
+        internal static SymEqResult MatchSums(Formula f1, Formula f2, FSharpList<Formula> summands1, FSharpList<Formula> summands2, Unit _unit)
         {
             var pair = FindFirstMatchingPair(summands1, summands2);
 

@@ -267,8 +267,8 @@ namespace Mathematics.SymbolicAlgebra
                 {
                     if (f2 is Formula.Sum s2)
                     {
-                        // Two sums are handed to ben with the operands in swapped order, f2 first.
-                        return ben(f2, f1, s2.item, s1.item, null);
+                        // Two sums are handed to MatchSums with the operands in swapped order, f2 first.
+                        return MatchSums(f2, f1, s2.item, s1.item, null);
                     }
 
                     // A sum against a non-sum: f2 is cancelled as one summand of f1.
