@@ -635,7 +635,7 @@ namespace Serialization
                 }
                 case GraphTypes.Graph2.PieChart pie:
                 {
-                    var (ratisie, origin, radius) = (pie.Item1, pie.origin, pie.radius);
+                    var (slices, origin, radius) = (pie.Item1, pie.origin, pie.radius);
                     // Each slice is [formula, ARGB integer], the same colour encoding as σColor.
                     return CBORObject.FromObject(new CBORObject[]
                                                      {
@@ -646,7 +646,7 @@ namespace Serialization
                                                                                                       σFormula(t.Item1),
                                                                                                       CBORObject.FromObject(t.Item2.ToArgb())
                                                                                                   })),
-                                                             ratisie), σP(origin), σFormula(radius)
+                                                             slices), σP(origin), σFormula(radius)
                                                      });
                 }
                 case GraphTypes.Graph2.Seq s:

@@ -155,8 +155,8 @@ namespace ViewModel.Document {
     /// </summary>
     internal ImmutableArray<bool> getUnfinishedStatuses () {
       var fltd = fullTest;
-      var fromcasp = ImmArray.map (GraphRendering.Closures.IsUnfinishedTestItem.Instance, fltd);
-      return fromcasp;
+      var unfinished = ImmArray.map (GraphRendering.Closures.IsUnfinishedTestItem.Instance, fltd);
+      return unfinished;
     }
 
     /// <summary>

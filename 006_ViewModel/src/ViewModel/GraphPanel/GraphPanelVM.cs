@@ -107,8 +107,8 @@ namespace ViewModel.GraphPanel
                 {
                     var tNonNull = t.Value;
                     // The start time lets the animator measure progress through the transition.
-                    var thneed = DateTime.UtcNow;
-                    FSharpFunc<Unit, Unit> a = new GraphRendering.GraphBindingHelpers.TransitionAnimator(this, gStep, tNonNull, thneed);
+                    var startTime = DateTime.UtcNow;
+                    FSharpFunc<Unit, Unit> a = new GraphRendering.GraphBindingHelpers.TransitionAnimator(this, gStep, tNonNull, startTime);
                     this.currentTimerOpt = FSharpOption<IDisposable>.Some(this.timer.StartTimer.Invoke(a));
                 }
             }
