@@ -14,8 +14,8 @@ namespace Serialization.ModuleValues
 {
     internal static class Mathematics
     {
-        internal static readonly FSharpFunc<ImmutableArray<double>, CBORObject> ToCbor = Serialization.Mathematics.vj.DataSetToCbor;
-        internal static readonly FSharpFunc<CBORObject, ImmutableArray<double>> FromCbor = new Serialization.Mathematics.vl(Serialization.Mathematics.vk.DoubleFromCbor);
+        internal static readonly FSharpFunc<ImmutableArray<double>, CBORObject> ToCbor = Serialization.Mathematics.DataSetEncoder.DataSetToCbor;
+        internal static readonly FSharpFunc<CBORObject, ImmutableArray<double>> FromCbor = new Serialization.Mathematics.DataSetDecoder(Serialization.Mathematics.DoubleDecoder.DoubleFromCbor);
     }
 }
 

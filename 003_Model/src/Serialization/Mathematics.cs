@@ -43,23 +43,23 @@ namespace Serialization
         public static Formulas.UnivariateDataF δUnivariateDataF(CBORObject a) => Structural.δ<Formulas.UnivariateDataF>(a);
 
         /// <summary>A data set of numbers is the array of its values.</summary>
-        public static class vj
+        public static class DataSetEncoder
         {
             internal static readonly FSharpFunc<ImmutableArray<double>, CBORObject> DataSetToCbor =
                 FSharpFunc<ImmutableArray<double>, CBORObject>.FromConverter(xs => Core.σFromSeq(FSharpFunc<double, CBORObject>.FromConverter(x => CBORObject.FromObject(x)), xs));
         }
 
-        public static class vk
+        public static class DoubleDecoder
         {
             internal static readonly FSharpFunc<CBORObject, double> DoubleFromCbor = FSharpFunc<CBORObject, double>.FromConverter(cb => cb.AsDouble());
         }
 
         /// <summary>Reads a data set, each value with the given reader.</summary>
         [Serializable]
-        public sealed class vl : FSharpFunc<CBORObject, ImmutableArray<double>>
+        public sealed class DataSetDecoder : FSharpFunc<CBORObject, ImmutableArray<double>>
         {
             internal readonly FSharpFunc<CBORObject, double> δ;
-            internal vl(FSharpFunc<CBORObject, double> δ) { this.δ = δ; }
+            internal DataSetDecoder(FSharpFunc<CBORObject, double> δ) { this.δ = δ; }
             public override ImmutableArray<double> Invoke(CBORObject a) => Core.δToImmArray(δ, a);
         }
     }
