@@ -1,4 +1,4 @@
-// Constructors of the closure classes of GraphPanelV.fs.cs: each stores the values its caller passes, in field order.
+// Constructors of the closure classes of GraphPanelHelpers.cs: each stores the values its caller passes, in field order.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
