@@ -35,13 +35,13 @@ public static class UnsubmittedAnswers {
         }
         public int GetHashCode(global::System.Collections.IEqualityComparer comp) {
             // The null check mirrors F# record semantics, and a null receiver hashes to zero.
-            if ((object)this == null) {
+            if (this == null) {
                 return 0;
             } else {
                 int num = 0;
                 // The 16-bit part number is spread over both halves of the int before mixing. For
                 // example, part 3 contributes 3 | 3 << 16 = 196611.
-                num = -1640531527 + (((ushort)this.PartNumber | (int)this.PartNumber << 16) + (((num << 6) + (num >> 2))));
+                num = -1640531527 + (((ushort)this.PartNumber | PartNumber << 16) + (((num << 6) + (num >> 2))));
                 FSharpValueOption<Replacements> option = this.Replacements;
                 // Fields are mixed in reverse declaration order, each step adding the constant and
                 // a shifted copy of the running hash. The arithmetic wraps on overflow instead of
@@ -55,8 +55,8 @@ public static class UnsubmittedAnswers {
             return this.GetHashCode(global::Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer);
         }
         public bool Equals(object obj, global::System.Collections.IEqualityComparer comp) {
-            if ((object)this == null) {
-                return (object)obj == null;
+            if (this == null) {
+                return obj == null;
             } else {
                 var second = obj as UnsubmittedAnswers.QOrSampledRQlPart;
                 if (second != null) {
@@ -88,8 +88,8 @@ public static class UnsubmittedAnswers {
             }
         }
         public bool Equals(UnsubmittedAnswers.QOrSampledRQlPart obj) {
-            if ((object)this == null) {
-                return (object)obj == null;
+            if (this == null) {
+                return obj == null;
             } else if (obj != null) {
                 if (this.Code == obj.Code) {
                     // Uses F# structural equality, so two replacement sets that hold equal

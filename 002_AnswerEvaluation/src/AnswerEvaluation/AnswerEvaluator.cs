@@ -110,7 +110,7 @@ namespace AnswerEvaluation
           FSharpValueOption<global::Questions.QPAttemptEval> result)
         {
             if (result.Tag == 0)
-                global::Log.Error("Invalid qpAns. qp: " + ((object) qp).ToString() + "; qpAns: " + ((object) qpAns).ToString());
+                global::Log.Error("Invalid qpAns. qp: " + qp.ToString() + "; qpAns: " + qpAns.ToString());
             return result;
         }
 
@@ -196,7 +196,7 @@ namespace AnswerEvaluation
                 // Otherwise the expected value is put in for the free variable with no univariate
                 // data. If both sides then agree, the equation holds for the right answer, though
                 // it was not solved.
-                global::Formulas.Equation equation = global::Mathematics.SymbolicAlgebra.Substitution.Equation.replace(new global::Mathematics.SymbolicAlgebra.Substitution.Substitutions((IReadOnlyCollection<global::System.Tuple<char, global::Formulas.Formula>>) ImmutableArray.Create<global::System.Tuple<char, global::Formulas.Formula>>(new global::System.Tuple<char, global::Formulas.Formula>(head, tupledArg3)), FSharpOption<IReadOnlyCollection<global::System.Tuple<char, global::Formulas.UnivariateDataF>>>.Some((IReadOnlyCollection<global::System.Tuple<char, global::Formulas.UnivariateDataF>>) ImmutableArray.Create<global::System.Tuple<char, global::Formulas.UnivariateDataF>>())), x);
+                global::Formulas.Equation equation = global::Mathematics.SymbolicAlgebra.Substitution.Equation.replace(new global::Mathematics.SymbolicAlgebra.Substitution.Substitutions(ImmutableArray.Create<global::System.Tuple<char, global::Formulas.Formula>>(new global::System.Tuple<char, global::Formulas.Formula>(head, tupledArg3)), FSharpOption<IReadOnlyCollection<global::System.Tuple<char, global::Formulas.UnivariateDataF>>>.Some(ImmutableArray.Create<global::System.Tuple<char, global::Formulas.UnivariateDataF>>())), x);
                 global::Formulas.Formula lhs = equation.lhs;
                 global::Formulas.Formula rhs = equation.rhs;
                 // An inconclusive equality test (ValueNone) counts as false here, so it gives
@@ -226,7 +226,7 @@ namespace AnswerEvaluation
             if (firstList.Length != secondList.Length)
                 return global::Questions.QPAttemptEval.NewWrong(global::Mathematics.QPWrongReason.WrongNumAnswers);
             int count = firstList.Length;
-            ImmutableArray<TSecond> immutableArray = ((IEnumerable<TSecond>) secondList).ToImmutableArray<TSecond>();
+            ImmutableArray<TSecond> immutableArray = secondList.ToImmutableArray<TSecond>();
             return EvaluateMatchedEvals(Array2DModule.InitializeBased<global::Questions.QPAttemptEval>(0, 0, count, count, new IndexedPairAttemptEval<TFirst, TSecond>(firstList, tupledArg2, immutableArray)));
         }
 
@@ -249,7 +249,7 @@ namespace AnswerEvaluation
           global::Formulas.FormulaProperty tupledArg1,
           ImmutableArray<global::Formulas.Formula> tupledArg2)
         {
-            return EvaluateImmutablePairs<global::Formulas.Formula, global::Formulas.Formula>(tupledArg0, tupledArg2, (FSharpFunc<global::System.Tuple<global::Formulas.Formula, global::Formulas.Formula>, global::Questions.QPAttemptEval>) new FormulaPairAttemptEval(tupledArg1));
+            return EvaluateImmutablePairs<global::Formulas.Formula, global::Formulas.Formula>(tupledArg0, tupledArg2, new FormulaPairAttemptEval(tupledArg1));
         }
 
         internal static global::Questions.QPAttemptEval EvaluateFloatLists(
@@ -257,7 +257,7 @@ namespace AnswerEvaluation
           global::EduTypes.FloatPrecision tupledArg1,
           ImmutableArray<global::EduTypes.FloatProperties> tupledArg2)
         {
-            return EvaluateImmutablePairs<double, global::EduTypes.FloatProperties>(tupledArg0, tupledArg2, (FSharpFunc<global::System.Tuple<double, global::EduTypes.FloatProperties>, global::Questions.QPAttemptEval>) new FloatPairAttemptEval(tupledArg1));
+            return EvaluateImmutablePairs<double, global::EduTypes.FloatProperties>(tupledArg0, tupledArg2, new FloatPairAttemptEval(tupledArg1));
         }
 
         /// <summary>
@@ -279,7 +279,7 @@ namespace AnswerEvaluation
           global::EduTypes.FloatPrecision tupledArg1,
           global::EduTypes.FloatProperties[,] tupledArg2)
         {
-            return EvaluateMatrixPairs<double, global::EduTypes.FloatProperties>(tupledArg0, tupledArg2, (FSharpFunc<global::System.Tuple<double, global::EduTypes.FloatProperties>, global::Questions.QPAttemptEval>) new FloatPairEvaluator(tupledArg1));
+            return EvaluateMatrixPairs<double, global::EduTypes.FloatProperties>(tupledArg0, tupledArg2, new FloatPairEvaluator(tupledArg1));
         }
 
         internal static global::Questions.QPAttemptEval EvaluateFormulaMatrices(
@@ -287,7 +287,7 @@ namespace AnswerEvaluation
           global::Formulas.FormulaProperty tupledArg1,
           global::Formulas.Formula[,] tupledArg2)
         {
-            return EvaluateMatrixPairs<global::Formulas.Formula, global::Formulas.Formula>(tupledArg0, tupledArg2, (FSharpFunc<global::System.Tuple<global::Formulas.Formula, global::Formulas.Formula>, global::Questions.QPAttemptEval>) new FormulaPairEvaluator(tupledArg1));
+            return EvaluateMatrixPairs<global::Formulas.Formula, global::Formulas.Formula>(tupledArg0, tupledArg2, new FormulaPairEvaluator(tupledArg1));
         }
 
         /// <summary>
@@ -360,7 +360,7 @@ namespace AnswerEvaluation
                 }
             }
             // In the general case each part must be simplest on its own.
-            if (global::Mathematics.SymbolicAlgebra.Simplification.Complexity.IsNotSimplest(fInput, (FSharpOption<global::Formulas.Formula>) null) || global::Mathematics.SymbolicAlgebra.Simplification.Complexity.IsNotSimplest(gInput, (FSharpOption<global::Formulas.Formula>) null))
+            if (global::Mathematics.SymbolicAlgebra.Simplification.Complexity.IsNotSimplest(fInput, null) || global::Mathematics.SymbolicAlgebra.Simplification.Complexity.IsNotSimplest(gInput, null))
                 return global::Questions.QPAttemptEval.NewRightButNotFinal(global::Questions.QPIncompleteness.Unsimplified);
             // The quotient is judged in both orientations, and it is Unsimplified only when both
             // input/expected and its reciprocal are less simple.
@@ -386,8 +386,8 @@ namespace AnswerEvaluation
             ImmutableArray<global::System.ValueTuple<int, FSharpValueOption<int>>> source = global::FSUtils.ImmArray.indexed<FSharpValueOption<int>>(matching);
             // Rows the matching left unpaired are ValueNone and are dropped here. After this step,
             // seq.Length counts only the matched rows.
-            ImmutableArray<global::System.ValueTuple<int, int>> matchedPairs = global::FSUtils.ImmArray.chooseV<global::System.ValueTuple<int, FSharpValueOption<int>>, global::System.ValueTuple<int, int>>(ChooseMatchedPair.Instance, (IReadOnlyCollection<global::System.ValueTuple<int, FSharpValueOption<int>>>) source);
-            ImmutableArray<global::Questions.QPAttemptEval> seq = global::FSUtils.ImmArray.map<global::System.ValueTuple<int, int>, global::Questions.QPAttemptEval>(new MatrixCellLookup(evals2D), (IReadOnlyCollection<global::System.ValueTuple<int, int>>) matchedPairs);
+            ImmutableArray<global::System.ValueTuple<int, int>> matchedPairs = global::FSUtils.ImmArray.chooseV<global::System.ValueTuple<int, FSharpValueOption<int>>, global::System.ValueTuple<int, int>>(ChooseMatchedPair.Instance, source);
+            ImmutableArray<global::Questions.QPAttemptEval> seq = global::FSUtils.ImmArray.map<global::System.ValueTuple<int, int>, global::Questions.QPAttemptEval>(new MatrixCellLookup(evals2D), matchedPairs);
             // The check is against the row count, so an answer counts as right only when every
             // expected item is matched. The matching picks which cells are used, so the
             // incompleteness reported can depend on that choice.
@@ -395,7 +395,7 @@ namespace AnswerEvaluation
                 return global::Questions.QPAttemptEval.NewWrong(global::Mathematics.QPWrongReason.NewNanswersAreRight(seq.Length));
             // When every row is matched, the first RightButNotFinal among the matched cells
             // decides the result, and only if there is none is the answer plain Right.
-            FSharpOption<global::Questions.QPAttemptEval> fsharpOption = SeqModule.TryFind<global::Questions.QPAttemptEval>(IsRightButNotFinalPredicate.Instance, (IEnumerable<global::Questions.QPAttemptEval>) seq);
+            FSharpOption<global::Questions.QPAttemptEval> fsharpOption = SeqModule.TryFind<global::Questions.QPAttemptEval>(IsRightButNotFinalPredicate.Instance, seq);
             return fsharpOption == null ? global::Questions.QPAttemptEval.Right : fsharpOption.Value;
         }
 
@@ -408,7 +408,7 @@ namespace AnswerEvaluation
             [DebuggerNonUserCode]
             internal AttemptEqualityTest(global::Questions.QPAttemptEval x) => this.x = x;
 
-            public override bool Invoke(global::Questions.QPAttemptEval y) => this.x.Equals((object) y, LanguagePrimitives.GenericEqualityComparer);
+            public override bool Invoke(global::Questions.QPAttemptEval y) => this.x.Equals(y, LanguagePrimitives.GenericEqualityComparer);
         }
 
         [Serializable]
@@ -460,7 +460,7 @@ namespace AnswerEvaluation
             /// <summary>
             /// The stored int is used as the target value.
             /// </summary>
-            public override bool Invoke(global::Formulas.Formula b) => AnswerEvaluator.IsFloatFormulaCorrect((double) this.Index, this.Precision, b);
+            public override bool Invoke(global::Formulas.Formula b) => AnswerEvaluator.IsFloatFormulaCorrect(Index, this.Precision, b);
         }
 
         [Serializable]
@@ -543,7 +543,7 @@ namespace AnswerEvaluation
                     // later finds state 3 and does nothing.
                     this.State = 3;
                     LanguagePrimitives.IntrinsicFunctions.Dispose<IEnumerator<Tuple<string, bool>>>(this.@enum);
-                    this.@enum = (IEnumerator<Tuple<string, bool>>) null;
+                    this.@enum = null;
                 }
                 this.current = false;
                 return 0;
@@ -551,7 +551,7 @@ namespace AnswerEvaluation
 
             public override void Close()
             {
-                Exception exception = (Exception) null;
+                Exception exception = null;
                 // The loop sets state 3 before disposing, so it runs at most once even if disposal
                 // throws. Any exception is rethrown after cleanup.
                 while (this.State != 3)
@@ -568,7 +568,7 @@ namespace AnswerEvaluation
                     }
                     catch (Exception ex)
                     {
-                        object obj = ex is RuntimeWrappedException ? ((RuntimeWrappedException) ex).WrappedException : (object) ex;
+                        object obj = ex is RuntimeWrappedException ? ((RuntimeWrappedException) ex).WrappedException : ex;
                         exception = (Exception) obj;
                     }
                 }
@@ -598,7 +598,7 @@ namespace AnswerEvaluation
             public override bool LastGenerated => this.current;
 
             [DebuggerNonUserCode]
-            public override IEnumerator<bool> GetFreshEnumerator() => (IEnumerator<bool>) new SatisfiedFlagsSequence(this.Pairs, (IEnumerator<Tuple<string, bool>>) null, 0, false);
+            public override IEnumerator<bool> GetFreshEnumerator() => new SatisfiedFlagsSequence(this.Pairs, null, 0, false);
         }
 
         [Serializable]
@@ -671,7 +671,7 @@ namespace AnswerEvaluation
             [DebuggerNonUserCode]
             internal AttemptEquals(global::Questions.QPAttemptEval x) => this.x = x;
 
-            public override bool Invoke(global::Questions.QPAttemptEval y) => this.x.Equals((object) y, LanguagePrimitives.GenericEqualityComparer);
+            public override bool Invoke(global::Questions.QPAttemptEval y) => this.x.Equals(y, LanguagePrimitives.GenericEqualityComparer);
         }
 
         [Serializable]
@@ -712,7 +712,7 @@ namespace AnswerEvaluation
               global::Questions.QPAttemptEval _arg5)
             {
                 if (_arg5.Tag != 3)
-                    return (FSharpOption<global::Questions.QPIncompleteness>) null;
+                    return null;
                 return FSharpOption<global::Questions.QPIncompleteness>.Some(((global::Questions.QPAttemptEval.RightButNotFinal) _arg5).item);
             }
 
@@ -728,7 +728,7 @@ namespace AnswerEvaluation
             [DebuggerNonUserCode]
             internal IncompletenessEquals(global::Questions.QPIncompleteness x) => this.x = x;
 
-            public override bool Invoke(global::Questions.QPIncompleteness y) => this.x.Equals((object) y, LanguagePrimitives.GenericEqualityComparer);
+            public override bool Invoke(global::Questions.QPIncompleteness y) => this.x.Equals(y, LanguagePrimitives.GenericEqualityComparer);
         }
 
         [Serializable]
@@ -770,7 +770,7 @@ namespace AnswerEvaluation
             {
                 FSharpList<double> values = tupledArg.Item1;
                 FSharpList<global::EduTypes.FloatProperties> properties = tupledArg.Item2;
-                return AnswerEvaluator.EvaluateFloatLists(((IEnumerable<double>) values).ToImmutableArray<double>(), this.Precision, ((IEnumerable<global::EduTypes.FloatProperties>) properties).ToImmutableArray<global::EduTypes.FloatProperties>());
+                return AnswerEvaluator.EvaluateFloatLists(values.ToImmutableArray<double>(), this.Precision, properties.ToImmutableArray<global::EduTypes.FloatProperties>());
             }
         }
 
@@ -789,7 +789,7 @@ namespace AnswerEvaluation
                 FSharpList<global::Formulas.Formula> actualInput = tupledArg.Item2;
                 global::Formulas.FormulaProperty formulaProperty = tuple.Item2;
                 FSharpList<global::Formulas.Formula> requested = tuple.Item1;
-                return AnswerEvaluator.EvaluateFormulaLists(((IEnumerable<global::Formulas.Formula>) requested).ToImmutableArray<global::Formulas.Formula>(), formulaProperty, ((IEnumerable<global::Formulas.Formula>) actualInput).ToImmutableArray<global::Formulas.Formula>());
+                return AnswerEvaluator.EvaluateFormulaLists(requested.ToImmutableArray<global::Formulas.Formula>(), formulaProperty, actualInput.ToImmutableArray<global::Formulas.Formula>());
             }
 
             internal static readonly FormulaListAttemptEval Instance = new FormulaListAttemptEval();

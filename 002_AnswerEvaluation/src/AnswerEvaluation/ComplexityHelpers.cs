@@ -10,7 +10,7 @@ namespace AnswerEvaluation {
 internal static class ComplexityHelpers {
 internal static bool IsMoreComplexThanSimplified(FSharpOption<Formulas.Formula> official, Formulas.Formula f, bool treatSurdsAsSimple) {
   // A supplied official form is used as-is instead of simplifying f.
-  FSharpValueOption<Formulas.Formula> simplified = ((object)official == null)
+  FSharpValueOption<Formulas.Formula> simplified = (official == null)
     ? Simplify.simplify(SimplificationLevel.Full, f)
     : FSharpValueOption<Formulas.Formula>.NewValueSome(official.Value);
   // If no simplified form is available, f counts as more complex.

@@ -2037,7 +2037,7 @@ internal static partial class QuizHelpers {
       bool tryMove = State == 2;
       if (State == 0) {
         // The doubles are boxed through Seq.cast, so the items come out as objects.
-        enumerator = SeqModule.Cast<object>((IEnumerable)Values).GetEnumerator();
+        enumerator = SeqModule.Cast<object>(Values).GetEnumerator();
         State = 1;
         tryMove = true;
       }
@@ -2115,7 +2115,7 @@ internal static partial class QuizHelpers {
     public override int GenerateNext(ref IEnumerable<object> next) {
       bool tryMove = State == 2;
       if (State == 0) {
-        enumerator = SeqModule.Cast<object>((IEnumerable)Formulas).GetEnumerator();
+        enumerator = SeqModule.Cast<object>(Formulas).GetEnumerator();
         State = 1;
         tryMove = true;
       }
@@ -2194,7 +2194,7 @@ internal static partial class QuizHelpers {
       bool tryMove = State == 2;
       switch (State) {
         case 0:
-          enumerator = SeqModule.Cast<object>((IEnumerable)Pairs).GetEnumerator();
+          enumerator = SeqModule.Cast<object>(Pairs).GetEnumerator();
           State = 1;
           tryMove = true;
           break;

@@ -144,7 +144,7 @@ namespace Document
             ColumnWidth _this = this;
             if (_this != null)
             {
-                var this2 = (ColumnWidth)_this;
+                var this2 = _this;
                 if (this2 is ColumnWidth.Absolute)
                 {
                     var tag0 = (ColumnWidth.Absolute)this2;
@@ -242,7 +242,7 @@ namespace Document
                 {
                     if ((_this is ColumnWidth.Relative ? 1 : 0) == (tmp0 is ColumnWidth.Relative ? 1 : 0))
                     {
-                        var this2 = (ColumnWidth)_this;
+                        var this2 = _this;
                         if (this2 is ColumnWidth.Absolute)
                         {
                             var tag1 = (ColumnWidth.Absolute)this2;

@@ -167,7 +167,7 @@ namespace EduTypes
         /// </summary>
         public new int GetHashCode(IEqualityComparer comp)
         {
-            if (this == (Content)null)
+            if (this == null)
             {
                 return 0;
             }
@@ -190,7 +190,7 @@ namespace EduTypes
         /// </summary>
         public new bool Equals(object obj, IEqualityComparer comp)
         {
-            if (this == (Content)null)
+            if (this == null)
             {
                 return obj == null;
             }
@@ -316,7 +316,7 @@ namespace EduTypes
 
         public bool Equals(Content obj)
         {
-            if (this == (Content)null)
+            if (this == null)
             {
                 return obj == null;
             }

@@ -313,7 +313,7 @@ using System.Runtime.CompilerServices;
             // identifier. A null title contributes 0. String hash codes are not guaranteed to be
             // the same across processes, so these values should not be stored or sent elsewhere.
             hash = -1640531527 + (this.dispDiff.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
-            hash = -1640531527 + ((this.title == null ? 0 : ((object)(this.title)).GetHashCode()) + ((hash << 6) + (hash >> 2)));
+            hash = -1640531527 + ((this.title == null ? 0 : this.title.GetHashCode()) + ((hash << 6) + (hash >> 2)));
             hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<Guid>(comp, this.testGuid) + ((hash << 6) + (hash >> 2)));
             return hash;
         }
@@ -487,7 +487,7 @@ using System.Runtime.CompilerServices;
             // Title first, then code. This is the reverse of the comparison order, and swapping
             // the steps changes every hash value. A null title contributes 0, so
             // default(DocumentRecord) hashes to a fixed value.
-            hash = -1640531527 + ((this.title == null ? 0 : ((object)(this.title)).GetHashCode()) + ((hash << 6) + (hash >> 2)));
+            hash = -1640531527 + ((this.title == null ? 0 : this.title.GetHashCode()) + ((hash << 6) + (hash >> 2)));
             hash = -1640531527 + (this.code + ((hash << 6) + (hash >> 2)));
             return hash;
         }

@@ -88,7 +88,7 @@ namespace EduTypes {
             string item = tex.item;
             int texItemHash;
             if (item != null) {
-              texItemHash = ((object)item).GetHashCode();
+              texItemHash = item.GetHashCode();
             }
             else {
               texItemHash = 0;
@@ -104,7 +104,7 @@ namespace EduTypes {
             item = footnote.item;
             int footnoteItemHash;
             if (item != null) {
-              footnoteItemHash = ((object)item).GetHashCode();
+              footnoteItemHash = item.GetHashCode();
             }
             else {
               footnoteItemHash = 0;
@@ -267,7 +267,7 @@ namespace EduTypes {
         }
         case 5: {
             FormulaTerm.ѪList rePat2 = (FormulaTerm.ѪList)((object)this);
-            return FormulaTerm.NewѪList(FSUtils.ImmArray.map<FormulaTerm, FormulaTerm>(new FunctionClosures.SubstitutionApplier(subs), (IReadOnlyCollection<FormulaTerm>)rePat2.item));
+            return FormulaTerm.NewѪList(FSUtils.ImmArray.map<FormulaTerm, FormulaTerm>(new FunctionClosures.SubstitutionApplier(subs), rePat2.item));
         }
         case 4: {
             FormulaTerm.Conditional rePat3 = (FormulaTerm.Conditional)((object)this);
@@ -325,7 +325,7 @@ namespace EduTypes {
           case 5: {
               FormulaTerm.ѪList rePat3 = (FormulaTerm.ѪList)((object)this);
               // An empty list yields the empty set.
-              return SetModule.UnionMany<char>(FSUtils.ImmArray.map<FormulaTerm, FSharpSet<char>>(FunctionClosures.FtVariablesSelector.Instance, (IReadOnlyCollection<FormulaTerm>)rePat3.item));
+              return SetModule.UnionMany<char>(FSUtils.ImmArray.map<FormulaTerm, FSharpSet<char>>(FunctionClosures.FtVariablesSelector.Instance, rePat3.item));
             }
           default:
             return SetModule.Empty<char>();

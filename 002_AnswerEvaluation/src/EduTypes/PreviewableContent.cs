@@ -279,7 +279,7 @@ namespace EduTypes
         {
             if (this == null)
             {
-                if ((object)obj == null)
+                if (obj == null)
                 {
                     return true;
                 }
@@ -288,7 +288,7 @@ namespace EduTypes
             }
 
             // A null argument is never equal to an existing instance.
-            if ((object)obj == null)
+            if (obj == null)
             {
                 return false;
             }

@@ -74,7 +74,7 @@ namespace EduTypes
             {
                 return result;
             }
-            result = icon.CompareTo((object)that.icon, comp);
+            result = icon.CompareTo(that.icon, comp);
             if (result != 0)
             {
                 return result;
@@ -127,7 +127,7 @@ namespace EduTypes
             PreviewableFolderRecord that = (PreviewableFolderRecord)obj;
             return string.Equals(name, that.name)
                 && string.Equals(description, that.description)
-                && icon.Equals((object)that.icon, comp)
+                && icon.Equals(that.icon, comp)
                 && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Guid>(comp, guid, that.guid)
                 && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<ImmutableArray<SearchResult>>(comp, contentsRecords, that.contentsRecords);
         }

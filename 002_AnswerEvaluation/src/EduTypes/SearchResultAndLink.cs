@@ -337,7 +337,7 @@ namespace EduTypes
             return obj==null;
           }else {
             SearchResult _unionEqualityThis = this;
-            return ((object)obj!=null) && _unionEqualityThis._tag==obj._tag &&       
+            return (obj != null) && _unionEqualityThis._tag==obj._tag &&       
           ((_unionEqualityThis is SearchResult.Question)?
               (((SearchResult.Question)_unionEqualityThis).item.Equals(((SearchResult.Question)obj).item))
           :(_unionEqualityThis is SearchResult.RandomQuestionList)?
@@ -571,7 +571,7 @@ namespace EduTypes
             Link _unionEqualityThis = this;
             // The typed overload applies the same case test as the comparer overload, but then
             // uses each item's own Equals.
-            return ((object)obj!=null) && ((((_unionEqualityThis is Link.SearchResult)?1:0))==(((obj is Link.SearchResult)?1:0))) &&       
+            return (obj != null) && ((((_unionEqualityThis is Link.SearchResult)?1:0))==(((obj is Link.SearchResult)?1:0))) &&       
           ((_unionEqualityThis is Link.ContentByCode)?
               (((Link.ContentByCode)_unionEqualityThis).item.Equals(((Link.ContentByCode)obj).item))
           :       (((Link.SearchResult)_unionEqualityThis).item.Equals(((Link.SearchResult)obj).item)));

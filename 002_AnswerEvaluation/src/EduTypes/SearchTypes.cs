@@ -70,7 +70,7 @@ namespace EduTypes
         public int CompareTo(ContentResult<Content> obj)
         {
             if (this == null) return obj == null ? 0 : -1;
-            if ((object)obj == null) return 1;
+            if (obj == null) return 1;
             // FoundContent takes tag 0 and UnknownContent tag 1, so any found result sorts before
             // UnknownContent, and thisTag - objTag is -1 or 1.
             int thisTag = this is ContentResult<Content>._UnknownContent ? 1 : 0;
@@ -103,7 +103,7 @@ namespace EduTypes
         {
             ContentResult<Content> tobj = (ContentResult<Content>)obj;
             if (this == null) return tobj == null ? 0 : -1;
-            if ((object)tobj == null) return 1;
+            if (tobj == null) return 1;
             int thisTag = this is ContentResult<Content>._UnknownContent ? 1 : 0;
             int objTag = tobj is ContentResult<Content>._UnknownContent ? 1 : 0;
             if (thisTag != objTag) return thisTag - objTag;
@@ -159,7 +159,7 @@ namespace EduTypes
             if (this == null) return obj == null;
             {
                 var tobj = obj as ContentResult<Content>;
-                if ((object)tobj != null)
+                if (tobj != null)
                 {
                     int thisTag = this is ContentResult<Content>._UnknownContent ? 1 : 0;
                     int objTag = tobj is ContentResult<Content>._UnknownContent ? 1 : 0;
@@ -182,7 +182,7 @@ namespace EduTypes
         public bool Equals(ContentResult<Content> obj)
         {
             if (this == null) return obj == null;
-            if ((object)obj == null) return false;
+            if (obj == null) return false;
             int thisTag = this is ContentResult<Content>._UnknownContent ? 1 : 0;
             int objTag = obj is ContentResult<Content>._UnknownContent ? 1 : 0;
             if (thisTag != objTag) return false;
@@ -204,7 +204,7 @@ namespace EduTypes
         public sealed override bool Equals(object obj)
         {
             var tobj = obj as ContentResult<Content>;
-            return (object)tobj != null && Equals(tobj);
+            return tobj != null && Equals(tobj);
         }
     }
 
@@ -345,7 +345,7 @@ namespace EduTypes
             if (this == null) return obj == null;
             {
                 var tobj = obj as SearchRestriction;
-                if ((object)tobj != null)
+                if (tobj != null)
                 {
                     // Only InCourses is tested for the tag, so every instance that is not
                     // InCourses is treated as SingleSyllabus in the casts that follow.
@@ -373,8 +373,8 @@ namespace EduTypes
         public bool Equals(SearchRestriction obj)
         {
             if (this == null) return obj == null;
-            return 
-                    (object)obj != null &&
+            return
+                    obj != null &&
                    (this is SearchRestriction.InCourses ? 1 : 0) == (obj is SearchRestriction.InCourses ? 1 : 0) ?
                    this is SearchRestriction.SingleSyllabus ?
                            global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<SyllabusRecord>(((global::EduTypes.SearchRestriction.SingleSyllabus)this).Item, ((global::EduTypes.SearchRestriction.SingleSyllabus)obj).Item) :
@@ -386,7 +386,7 @@ namespace EduTypes
         public sealed override bool Equals(object obj)
         {
             var tobj = obj as SearchRestriction;
-            return (object)tobj != null && Equals(tobj);
+            return tobj != null && Equals(tobj);
         }
     }
 

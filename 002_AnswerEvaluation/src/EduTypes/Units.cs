@@ -82,7 +82,7 @@ namespace EduTypes
         return false;
       }
       Units units = (Units)obj;
-      return this.Equals((Units)units);
+      return this.Equals(units);
     }
   }
 }

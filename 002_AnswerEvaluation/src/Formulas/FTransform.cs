@@ -35,7 +35,7 @@ namespace Formulas {
         public static FSharpValueOption<Formula> transform(FSharpList<FTran> l, Formula f) {
             // Folds left to right from ValueSome(f), so steps run in list order. An empty list
             // returns f unchanged, and once a step yields ValueNone every later step is skipped.
-            return ListModule.Fold<FTran, FSharpValueOption<Formula>>((FSharpFunc<FSharpValueOption<Formula>, FSharpFunc<FTran, FSharpValueOption<Formula>>>) FTransform.BindTransform.Instance, 
+            return ListModule.Fold<FTran, FSharpValueOption<Formula>>(BindTransform.Instance, 
                 FSharpValueOption<Formula>.NewValueSome(f), l);
         }
 

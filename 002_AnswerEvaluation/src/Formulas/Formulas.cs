@@ -106,7 +106,7 @@ namespace Formulas
           var c = (Var)this;
           var d = (Var)obj;
           // Vars order by character code, so 'B' sorts before 'a'.
-          return ((int)c.item).CompareTo((int)d.item);
+          return ((int)c.item).CompareTo(d.item);
         }
         else
           if (this is UnaryFormula)
@@ -119,7 +119,7 @@ namespace Formulas
               if (c_cmp < 0) return c_cmp;
               else
               if (c_cmp > 0) return c_cmp; }
-            return c.item2.CompareTo((object)d.item2, comp);
+            return c.item2.CompareTo(d.item2, comp);
           }
           else
             if (this is BinaryFormula)
@@ -130,11 +130,11 @@ namespace Formulas
                 if (c_cmp < 0) return c_cmp;
                 else
                 if (c_cmp > 0) return c_cmp; }
-              { var c_cmp = c.item2.CompareTo((object)d.item2, comp);
+              { var c_cmp = c.item2.CompareTo(d.item2, comp);
                 if (c_cmp < 0) return c_cmp;
                 else
                 if (c_cmp > 0) return c_cmp; }
-              return c.item3.CompareTo((object)d.item3, comp);
+              return c.item3.CompareTo(d.item3, comp);
             }
             else
               if (this is Sum)
@@ -143,44 +143,44 @@ namespace Formulas
                 var d = (Sum)obj;
                 // Lists compare element by element, so term order matters. a+b and b+a are
                 // different sums, and a sum that is a prefix of another sorts first.
-                return c.item.CompareTo((object)d.item, comp);
+                return c.item.CompareTo(d.item, comp);
               }
               else
                 if (this is Product)
                 {
                   var c = (Product)this;
                   var d = (Product)obj;
-                  return c.item.CompareTo((object)d.item, comp);
+                  return c.item.CompareTo(d.item, comp);
                 }
                 else
                   if (this is Let)
                   {
                     var c = (Let)this;
                     var d = (Let)obj;
-                    { var c_cmp = ((int)c.item1).CompareTo((int)d.item1);
+                    { var c_cmp = ((int)c.item1).CompareTo(d.item1);
                       if (c_cmp < 0) return c_cmp;
                       else
                       if (c_cmp > 0) return c_cmp; }
-                    { var c_cmp = c.item2.CompareTo((object)d.item2, comp);
+                    { var c_cmp = c.item2.CompareTo(d.item2, comp);
                       if (c_cmp < 0) return c_cmp;
                       else
                       if (c_cmp > 0) return c_cmp; }
-                    return c.item3.CompareTo((object)d.item3, comp);
+                    return c.item3.CompareTo(d.item3, comp);
                   }
                   else
                     if (this is FixedPoint)
                     {
                       var c = (FixedPoint)this;
                       var d = (FixedPoint)obj;
-                      { var c_cmp = ((int)c.item1).CompareTo((int)d.item1);
+                      { var c_cmp = ((int)c.item1).CompareTo(d.item1);
                         if (c_cmp < 0) return c_cmp;
                         else
                         if (c_cmp > 0) return c_cmp; }
-                      { var c_cmp = c.item2.CompareTo((object)d.item2, comp);
+                      { var c_cmp = c.item2.CompareTo(d.item2, comp);
                         if (c_cmp < 0) return c_cmp;
                         else
                         if (c_cmp > 0) return c_cmp; }
-                      return c._initial.CompareTo((object)d._initial, comp);
+                      return c._initial.CompareTo(d._initial, comp);
                     }
                     else
                       if (this is Root)
@@ -208,29 +208,29 @@ namespace Formulas
                                 if (c_cmp < 0) return c_cmp;
                                 else
                                 if (c_cmp > 0) return c_cmp; }
-                              return c._argument.CompareTo((object)d._argument, comp);
+                              return c._argument.CompareTo(d._argument, comp);
                             }
                             else
                               if (this is Derivative)
                               {
                                 var c = (Derivative)this;
                                 var d = (Derivative)obj;
-                                { var c_cmp = ((int)c.item1).CompareTo((int)d.item1);
+                                { var c_cmp = ((int)c.item1).CompareTo(d.item1);
                                   if (c_cmp < 0) return c_cmp;
                                   else
                                   if (c_cmp > 0) return c_cmp; }
-                                return c.item2.CompareTo((object)d.item2, comp);
+                                return c.item2.CompareTo(d.item2, comp);
                               }
                               else
                                 if (this is Statistical)
                                 {
                                   var c = (Statistical)this;
                                   var d = (Statistical)obj;
-                                  { var c_cmp = c.item1.CompareTo((object)d.item1, comp);
+                                  { var c_cmp = c.item1.CompareTo(d.item1, comp);
                                     if (c_cmp < 0) return c_cmp;
                                     else
                                     if (c_cmp > 0) return c_cmp; }
-                                  return c._dataset.CompareTo((object)d._dataset, comp);
+                                  return c._dataset.CompareTo(d._dataset, comp);
                                 }
       // Pi and E have no branch, so two formulas with tag 2, or two with tag 3, reach this line
       // and compare equal.
@@ -377,7 +377,7 @@ namespace Formulas
                                 // hashed with its own string hash rather than comp, and strings
                                 // that are ordinally equal hash alike, which matches the ordinal
                                 // comparison in CompareTo.
-                                return (((seed + (((name) != null) ? ((int)name.GetHashCode()) : 0)) + ((num) << 6) + ((num) >> 2)));
+                                return (((seed + (((name) != null) ? name.GetHashCode() : 0)) + ((num) << 6) + ((num) >> 2)));
                               }
                               else
                                 if (this is Derivative)

@@ -91,9 +91,9 @@ namespace Formulas {
             return FSharpValueOption<int>.ValueNone;
         }
 
-        static IEnumerable<Formula> summands(Formula f) => f is Formula.Sum s ? (IEnumerable<Formula>)s.item : new[] { f };
+        static IEnumerable<Formula> summands(Formula f) => f is Formula.Sum s ? s.item : new[] { f };
 
-        static IEnumerable<Formula> factors(Formula f) => f is Formula.Product p ? (IEnumerable<Formula>)p.item : new[] { f };
+        static IEnumerable<Formula> factors(Formula f) => f is Formula.Product p ? p.item : new[] { f };
 
         static Formula makeSum(List<Formula> terms) => terms.Count == 1 ? terms[0] : Formula.NewSum(ListModule.OfSeq(terms));
 

@@ -66,7 +66,7 @@ namespace Formulas {
             // Mixes the seed with the character packed into both 16-bit halves. For 'a' (97), (97
             // << 16 | 97) is 6357089. With seed 1, (1 << 6) + (1 >> 2) is 64, so the constant is
             // added to 6357153.
-            hash = -1640531527 + (((int) ch << 16 | (int) ch) + ((hash << 6) + (hash >> 2)));
+            hash = -1640531527 + ((ch << 16 | ch) + ((hash << 6) + (hash >> 2)));
           } break;
           case 2: {
             var mode = (UnivariateDataF.Mode) (Object) this;

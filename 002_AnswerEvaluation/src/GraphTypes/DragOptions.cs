@@ -197,10 +197,10 @@ namespace GraphTypes
                     tag = -1640531527 + (tmp2._initial.GetHashCode(comp) + ((tag << 6) + (tag >> 2)));
                     // A char is spread over both halves of the int before mixing. For example, 'x'
                     // (120) becomes 120 << 16 | 120 = 7864440.
-                    tag = -1640531527 + (((int)(tmp2._parameter) << 16 | (int)tmp2._parameter) + ((tag << 6) + (tag >> 2)));
+                    tag = -1640531527 + ((tmp2._parameter << 16 | tmp2._parameter) + ((tag << 6) + (tag >> 2)));
                     tag = -1640531527 + (tmp2._parametric.GetHashCode(comp) + ((tag << 6) + (tag >> 2)));
-                    tag = -1640531527 + (((int)(tmp2._yVar) << 16 | (int)tmp2._yVar) + ((tag << 6) + (tag >> 2)));
-                    tag = -1640531527 + (((int)(tmp2._xVar) << 16 | (int)tmp2._xVar) + ((tag << 6) + (tag >> 2)));
+                    tag = -1640531527 + ((tmp2._yVar << 16 | tmp2._yVar) + ((tag << 6) + (tag >> 2)));
+                    tag = -1640531527 + ((tmp2._xVar << 16 | tmp2._xVar) + ((tag << 6) + (tag >> 2)));
                     return tag;
                 }
                 else {
@@ -209,8 +209,8 @@ namespace GraphTypes
                   tag = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpOption<double>>(comp, tmp3._xSnap) + ((tag << 6) + (tag >> 2)));
                   // The formula hash uses the comparer, so structurally equal formulas hash alike.
                   tag = -1640531527 + (tmp3.item3.GetHashCode(comp) + ((tag << 6) + (tag >> 2)));
-                  tag = -1640531527 + (((int)(tmp3._yVar) << 16 | (int)tmp3._yVar) + ((tag << 6) + (tag >> 2)));
-                  tag = -1640531527 + (((int)(tmp3._xVar) << 16 | (int)tmp3._xVar) + ((tag << 6) + (tag >> 2)));
+                  tag = -1640531527 + ((tmp3._yVar << 16 | tmp3._yVar) + ((tag << 6) + (tag >> 2)));
+                  tag = -1640531527 + ((tmp3._xVar << 16 | tmp3._xVar) + ((tag << 6) + (tag >> 2)));
                   return tag;
                 }
             }
@@ -223,13 +223,13 @@ namespace GraphTypes
         }
         public bool Equals(object obj, IEqualityComparer comp) {
             if (this  == null) {
-                return (object)obj == null;
+                return obj == null;
             }
             else {
                 // A non-DragOptions argument gives false here. CompareTo(object) throws on such an
                 // argument instead.
                 DragOptions tmp0x = obj as DragOptions;
-                if ((object)tmp0x != null) {
+                if (tmp0x != null) {
                   int tag1 = this is DragOptions.Function ? 2 : (this is DragOptions.Constraint ? 1 : 0);
                   int tag2 = tmp0x is DragOptions.Function ? 2 : (tmp0x is DragOptions.Constraint ? 1 : 0);
                   if (tag1 == tag2) {
@@ -287,7 +287,7 @@ namespace GraphTypes
                 return v;
             }
             else {
-                FSharpOption<double> o = (FSharpOption<double>)snap;
+                FSharpOption<double> o = snap;
                 double x = o.Value;
                 // Rounds to the nearest multiple of the step. With step 0.5, 1.3 gives Round(2.6)
                 // * 0.5 = 1.5. Math.Round sends midpoints to the even integer, so 0.25 gives
@@ -298,10 +298,10 @@ namespace GraphTypes
         }
         public bool Equals(DragOptions obj) {
             if (this  == null) {
-                return (object)obj == null;
+                return obj == null;
             }
             else {
-                if ((object)obj != null) {
+                if (obj != null) {
                   int tag1 = this is DragOptions.Function ? 2 : (this is DragOptions.Constraint ? 1 : 0);
                   int tag2 = obj is DragOptions.Function ? 2 : (obj is DragOptions.Constraint ? 1 : 0);
                   if (tag1 == tag2) {

@@ -225,7 +225,7 @@ namespace GraphTypes
                         && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, table.item, otherTable.item);
                 case ImageFigure image:
                     return other is ImageFigure otherImage
-                        && image.item1.Equals((object)otherImage.item1, comp)
+                        && image.item1.Equals(otherImage.item1, comp)
                         && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, image._targetWidth, otherImage._targetWidth)
                         && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, image._caption, otherImage._caption);
                 default:

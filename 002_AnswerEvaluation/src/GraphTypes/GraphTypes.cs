@@ -145,7 +145,7 @@ namespace GraphTypes
 			{
 				// F# lists compare element by element and then by length. For example, At [1; 5]
 				// sorts before At [2], and At [1] sorts before At [1; 2].
-				return at.item.CompareTo((object)((GAppear.At)obj).item, LanguagePrimitives.GenericComparer);
+				return at.item.CompareTo(((At)obj).item, LanguagePrimitives.GenericComparer);
 			}
 			return 0;
 		}
@@ -184,7 +184,7 @@ namespace GraphTypes
 			GAppear.At at = this as GAppear.At;
 			if (at != null)
 			{
-				return at.item.CompareTo((object)((GAppear.At)gAppear).item, comp);
+				return at.item.CompareTo(((At)gAppear).item, comp);
 			}
 			return 0;
 		}
@@ -728,7 +728,7 @@ namespace GraphTypes
 		{
 			global::GraphTypes.GraphControl control = obj as global::GraphTypes.GraphControl;
 			// Null and objects of other types give false without calling the typed Equals.
-			return (object)control != null && this.Equals(control);
+			return control != null && this.Equals(control);
 		}
 	}
 }

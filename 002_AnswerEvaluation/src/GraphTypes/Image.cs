@@ -151,7 +151,7 @@ namespace GraphTypes
     public int CompareTo(global::GraphTypes.Image obj)
     {
       // A null argument sorts before every image.
-      if ((object)obj != null)
+      if (obj != null)
       {
         int num = CaseTag();
         int num2 = obj.CaseTag();
@@ -180,7 +180,7 @@ namespace GraphTypes
     public int CompareTo(object obj, global::System.Collections.IComparer comp)
     {
       global::GraphTypes.Image image = (global::GraphTypes.Image)obj;
-      if ((object)image != null)
+      if (image != null)
       {
         int num = CaseTag();
         int num2 = image.CaseTag();
@@ -217,7 +217,7 @@ namespace GraphTypes
     public bool Equals(object obj, global::System.Collections.IEqualityComparer comp)
     {
       global::GraphTypes.Image image = obj as global::GraphTypes.Image;
-      if ((object)image != null)
+      if (image != null)
       {
         if (CaseTag() == image.CaseTag())
         {
@@ -230,7 +230,7 @@ namespace GraphTypes
 
     public bool Equals(global::GraphTypes.Image obj)
     {
-      if ((object)obj != null)
+      if (obj != null)
       {
         if (CaseTag() == obj.CaseTag())
         {
@@ -244,7 +244,7 @@ namespace GraphTypes
     public sealed override bool Equals(object obj)
     {
       global::GraphTypes.Image image = obj as global::GraphTypes.Image;
-      if ((object)image != null)
+      if (image != null)
       {
         return Equals(image);
       }

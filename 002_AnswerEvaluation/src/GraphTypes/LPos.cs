@@ -87,7 +87,7 @@ namespace GraphTypes {
 
     [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 6)]
     public static GraphTypes.LPos NewAtAngle(double _θ) {
-      return (GraphTypes.LPos)new GraphTypes.LPos.AtAngle(_θ);
+      return new GraphTypes.LPos.AtAngle(_θ);
     }
 
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
@@ -107,8 +107,8 @@ namespace GraphTypes {
 
     public int CompareTo(GraphTypes.LPos obj) {
       // A null reference sorts before every value, and two nulls compare equal.
-      if ((object)this != null) {
-        if ((object)obj != null) {
+      if (this != null) {
+        if (obj != null) {
           int thisTag = this._tag;
           int otherTag = obj._tag;
           if (thisTag == otherTag) {
@@ -116,8 +116,8 @@ namespace GraphTypes {
             // Only AtAngle carries data. Any other pair with equal tags is equal.
             if (tag == 6) {
               System.Collections.IComparer genericComparer = Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer;
-              GraphTypes.LPos.AtAngle thisCase = (GraphTypes.LPos.AtAngle)(object)(GraphTypes.LPos)this;
-              GraphTypes.LPos.AtAngle otherCase = (GraphTypes.LPos.AtAngle)(object)(GraphTypes.LPos)obj;
+              GraphTypes.LPos.AtAngle thisCase = (GraphTypes.LPos.AtAngle)(object)this;
+              GraphTypes.LPos.AtAngle otherCase = (GraphTypes.LPos.AtAngle)(object)obj;
               double thisAngle = thisCase._θ;
               double otherAngle = otherCase._θ;
               if (thisAngle < otherAngle) {
@@ -148,7 +148,7 @@ namespace GraphTypes {
         }
         return 1;
       }
-      if ((object)obj != null) {
+      if (obj != null) {
         return -1;
       }
       return 0;
@@ -161,8 +161,8 @@ namespace GraphTypes {
 
     public int CompareTo(object obj, System.Collections.IComparer comp) {
       GraphTypes.LPos lpos = (GraphTypes.LPos)obj;
-      if ((object)this != null) {
-        if ((object)(GraphTypes.LPos)obj != null) {
+      if (this != null) {
+        if ((GraphTypes.LPos)obj != null) {
           int thisTag = this._tag;
           int otherTag = lpos._tag;
           if (thisTag == otherTag) {
@@ -171,7 +171,7 @@ namespace GraphTypes {
               // Angles are ordered with GenericComparer, not comp, so the result matches
               // CompareTo(LPos).
               System.Collections.IComparer genericComparer = Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer;
-              GraphTypes.LPos.AtAngle thisCase = (GraphTypes.LPos.AtAngle)(object)(GraphTypes.LPos)this;
+              GraphTypes.LPos.AtAngle thisCase = (GraphTypes.LPos.AtAngle)(object)this;
               GraphTypes.LPos.AtAngle otherCase = (GraphTypes.LPos.AtAngle)(object)lpos;
               double thisAngle = thisCase._θ;
               double otherAngle = otherCase._θ;
@@ -197,18 +197,18 @@ namespace GraphTypes {
         }
         return 1;
       }
-      if ((object)(GraphTypes.LPos)obj != null) {
+      if ((GraphTypes.LPos)obj != null) {
         return -1;
       }
       return 0;
     }
 
     public int GetHashCode(System.Collections.IEqualityComparer comp) {
-      if ((object)this != null) {
+      if (this != null) {
         int hash = 0;
         int tag = this.Tag;
         if (tag == 6) {
-          GraphTypes.LPos.AtAngle thisCase = (GraphTypes.LPos.AtAngle)(object)(GraphTypes.LPos)this;
+          GraphTypes.LPos.AtAngle thisCase = (GraphTypes.LPos.AtAngle)(object)this;
           // AtAngle mixes its tag into the angle hash: (6 << 6) + (6 >> 2) = 384 + 1 = 385, added
           // to -1640531527 plus the angle's hash.
           hash = 6;
@@ -230,7 +230,7 @@ namespace GraphTypes {
     }
 
     public bool Equals(object obj, System.Collections.IEqualityComparer comp) {
-      if ((object)this != null) {
+      if (this != null) {
         GraphTypes.LPos lpos = obj as GraphTypes.LPos;
         if (lpos != null) {
           int thisTag = this._tag;
@@ -238,7 +238,7 @@ namespace GraphTypes {
           if (thisTag == otherTag) {
             int tag = this.Tag;
             if (tag == 6) {
-              GraphTypes.LPos.AtAngle thisCase = (GraphTypes.LPos.AtAngle)(object)(GraphTypes.LPos)this;
+              GraphTypes.LPos.AtAngle thisCase = (GraphTypes.LPos.AtAngle)(object)this;
               GraphTypes.LPos.AtAngle otherCase = (GraphTypes.LPos.AtAngle)(object)lpos;
               double thisAngle = thisCase._θ;
               double otherAngle = otherCase._θ;
@@ -253,19 +253,19 @@ namespace GraphTypes {
         return false;
       }
       // Equal only when both sides are null.
-      return (object)(GraphTypes.LPos)obj == null;
+      return (GraphTypes.LPos)obj == null;
     }
 
     public bool Equals(GraphTypes.LPos obj) {
-      if ((object)this != null) {
-        if ((object)obj != null) {
+      if (this != null) {
+        if (obj != null) {
           int thisTag = this._tag;
           int otherTag = obj._tag;
           if (thisTag == otherTag) {
             int tag = this.Tag;
             if (tag == 6) {
-              GraphTypes.LPos.AtAngle thisCase = (GraphTypes.LPos.AtAngle)(object)(GraphTypes.LPos)this;
-              GraphTypes.LPos.AtAngle otherCase = (GraphTypes.LPos.AtAngle)(object)(GraphTypes.LPos)obj;
+              GraphTypes.LPos.AtAngle thisCase = (GraphTypes.LPos.AtAngle)(object)this;
+              GraphTypes.LPos.AtAngle otherCase = (GraphTypes.LPos.AtAngle)(object)obj;
               double thisAngle = thisCase._θ;
               double otherAngle = otherCase._θ;
               // This uses == as well: NaN never equals NaN here, even though CompareTo returns 0
@@ -278,7 +278,7 @@ namespace GraphTypes {
         }
         return false;
       }
-      return (object)(GraphTypes.LPos)obj == null;
+      return obj == null;
     }
 
     [System.Diagnostics.DebuggerNonUserCode]

@@ -109,7 +109,7 @@ namespace GraphTypes
                                     System.Collections.IComparer comp = LanguagePrimitives.GenericComparer;
                                     // θ is compared first and the centre decides only on a tie, so
                                     // rotations sort by angle formula before centre.
-                                    num = other_1._θ.CompareTo((object)obj_1._θ, comp);
+                                    num = other_1._θ.CompareTo(obj_1._θ, comp);
                                     if (num < 0)
                                     {
                                         return num;
@@ -119,14 +119,14 @@ namespace GraphTypes
                                         return num;
                                     }
                                     comp = LanguagePrimitives.GenericComparer;
-                                    return other_1.center.CompareTo((object)obj_1.center, comp);
+                                    return other_1.center.CompareTo(obj_1.center, comp);
                                 }
                             case 1:
                                 {
                                     Transformation.Translate other_2 = this as Transformation.Translate;
                                     Transformation.Translate obj_2 = obj as Transformation.Translate;
                                     System.Collections.IComparer comp = LanguagePrimitives.GenericComparer;
-                                    return other_2.item.CompareTo((object)obj_2.item, comp);
+                                    return other_2.item.CompareTo(obj_2.item, comp);
                                 }
                             case 2:
                                 {
@@ -136,7 +136,7 @@ namespace GraphTypes
                                     // F# lists compare element by element. A list that is a prefix
                                     // of another sorts before it, and an empty Compose sorts
                                     // before any non-empty one.
-                                    return other_3.item.CompareTo((object)obj_3.item, comp);
+                                    return other_3.item.CompareTo(obj_3.item, comp);
                                 }
                             case 3:
                                 // Matrix ordering is handed to GraphComparers rather than compared
@@ -201,7 +201,7 @@ namespace GraphTypes
                                     Transformation.Rotate other_1 = this as Transformation.Rotate;
                                     Transformation.Rotate obj_1 = other as Transformation.Rotate;
                                     int num;
-                                    num = other_1._θ.CompareTo((object)obj_1._θ, comp);
+                                    num = other_1._θ.CompareTo(obj_1._θ, comp);
                                     if (num < 0)
                                     {
                                         return num;
@@ -210,19 +210,19 @@ namespace GraphTypes
                                     {
                                         return num;
                                     }
-                                    return other_1.center.CompareTo((object)obj_1.center, comp);
+                                    return other_1.center.CompareTo(obj_1.center, comp);
                                 }
                             case 1:
                                 {
                                     Transformation.Translate other_2 = this as Transformation.Translate;
                                     Transformation.Translate obj_2 = other as Transformation.Translate;
-                                    return other_2.item.CompareTo((object)obj_2.item, comp);
+                                    return other_2.item.CompareTo(obj_2.item, comp);
                                 }
                             case 2:
                                 {
                                     Transformation.Compose other_3 = this as Transformation.Compose;
                                     Transformation.Compose obj_3 = other as Transformation.Compose;
-                                    return other_3.item.CompareTo((object)obj_3.item, comp);
+                                    return other_3.item.CompareTo(obj_3.item, comp);
                                 }
                             case 3:
                                 // This is the comparer-taking form of the Matrix delegation above.
@@ -360,9 +360,9 @@ namespace GraphTypes
                                     // Each field is tested with the supplied comp, so the meaning
                                     // of equality for nested formulas and points is set by the
                                     // caller.
-                                    if (other_r._θ.Equals((object)obj_r._θ, comp))
+                                    if (other_r._θ.Equals(obj_r._θ, comp))
                                     {
-                                        return other_r.center.Equals((object)obj_r.center, comp);
+                                        return other_r.center.Equals(obj_r.center, comp);
                                     }
                                     else
                                     {
@@ -373,7 +373,7 @@ namespace GraphTypes
                                 {
                                     Transformation.Translate other_t = this as Transformation.Translate;
                                     Transformation.Translate obj_t = obj_1 as Transformation.Translate;
-                                    return other_t.item.Equals((object)obj_t.item, comp);
+                                    return other_t.item.Equals(obj_t.item, comp);
                                 }
                             case 2:
                                 {
@@ -385,13 +385,13 @@ namespace GraphTypes
                                 {
                                     Transformation.Matrix other_m = this as Transformation.Matrix;
                                     Transformation.Matrix obj_m = obj_1 as Transformation.Matrix;
-                                    if (other_m.entry00.Equals((object)obj_m.entry00, comp))
+                                    if (other_m.entry00.Equals(obj_m.entry00, comp))
                                     {
-                                        if (other_m.entry01.Equals((object)obj_m.entry01, comp))
+                                        if (other_m.entry01.Equals(obj_m.entry01, comp))
                                         {
-                                            if (other_m.entry10.Equals((object)obj_m.entry10, comp))
+                                            if (other_m.entry10.Equals(obj_m.entry10, comp))
                                             {
-                                                return other_m.entry11.Equals((object)obj_m.entry11, comp);
+                                                return other_m.entry11.Equals(obj_m.entry11, comp);
                                             }
                                             else
                                             {

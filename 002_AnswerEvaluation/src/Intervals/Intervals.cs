@@ -40,20 +40,20 @@ namespace Intervals
       [global::System.Diagnostics.DebuggerNonUserCode]
       get
       {
-        return (object)this is global::Intervals.IntervalBound._Infinite;
+        return this is global::Intervals.IntervalBound._Infinite;
       }
     }
 
     [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 1)]
     public static global::Intervals.IntervalBound NewOpenBounded(global::Formulas.Formula item)
     {
-      return (global::Intervals.IntervalBound)new global::Intervals.IntervalBound.OpenBounded(item);
+      return new global::Intervals.IntervalBound.OpenBounded(item);
     }
 
     [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 2)]
     public static global::Intervals.IntervalBound NewClosed(global::Formulas.Formula item)
     {
-      return (global::Intervals.IntervalBound)new global::Intervals.IntervalBound.Closed(item);
+      return new global::Intervals.IntervalBound.Closed(item);
     }
 
     public override string ToString()
@@ -68,7 +68,7 @@ namespace Intervals
     /// </summary>
     public int CompareTo(global::Intervals.IntervalBound obj)
     {
-      if ((object) obj == null)
+      if (obj == null)
         return 1;
       // Kind tags must stay in step with the matching tags in the other CompareTo, Equals and
       // GetHashCode.
@@ -78,9 +78,9 @@ namespace Intervals
         return thisTag - objTag;
       // Kinds are equal here, so the cast of obj to the same case cannot fail.
       if (this is IntervalBound.OpenBounded openBounded)
-        return openBounded.item.CompareTo((object) ((IntervalBound.OpenBounded) obj).item, LanguagePrimitives.GenericComparer);
+        return openBounded.item.CompareTo(((OpenBounded)obj).item, LanguagePrimitives.GenericComparer);
       if (this is IntervalBound.Closed closed)
-        return closed.item.CompareTo((object) ((IntervalBound.Closed) obj).item, LanguagePrimitives.GenericComparer);
+        return closed.item.CompareTo(((Closed)obj).item, LanguagePrimitives.GenericComparer);
       // Both ends are Infinite, so they compare equal.
       return 0;
     }
@@ -94,16 +94,16 @@ namespace Intervals
     public int CompareTo(object obj, global::System.Collections.IComparer comp)
     {
       global::Intervals.IntervalBound intervalBound = (global::Intervals.IntervalBound) obj;
-      if ((object) intervalBound == null)
+      if (intervalBound == null)
         return 1;
       int thisTag = this is IntervalBound.Closed ? 2 : (this is IntervalBound.OpenBounded ? 1 : 0);
       int otherTag = intervalBound is IntervalBound.Closed ? 2 : (intervalBound is IntervalBound.OpenBounded ? 1 : 0);
       if (thisTag != otherTag)
         return thisTag - otherTag;
       if (this is IntervalBound.OpenBounded openBounded)
-        return openBounded.item.CompareTo((object) ((IntervalBound.OpenBounded) intervalBound).item, comp);
+        return openBounded.item.CompareTo(((OpenBounded)intervalBound).item, comp);
       if (this is IntervalBound.Closed closed)
-        return closed.item.CompareTo((object) ((IntervalBound.Closed) intervalBound).item, comp);
+        return closed.item.CompareTo(((Closed)intervalBound).item, comp);
       return 0;
     }
 
@@ -129,7 +129,7 @@ namespace Intervals
 
     public sealed override int GetHashCode()
     {
-      return this.GetHashCode((global::System.Collections.IEqualityComparer) LanguagePrimitives.GenericEqualityComparer);
+      return this.GetHashCode(LanguagePrimitives.GenericEqualityComparer);
     }
 
     /// <summary>
@@ -139,16 +139,16 @@ namespace Intervals
     public bool Equals(object obj, global::System.Collections.IEqualityComparer comp)
     {
       global::Intervals.IntervalBound intervalBound = obj as global::Intervals.IntervalBound;
-      if ((object) intervalBound == null)
+      if (intervalBound == null)
         return false;
       int thisTag = this is IntervalBound.Closed ? 2 : (this is IntervalBound.OpenBounded ? 1 : 0);
       int otherTag = intervalBound is IntervalBound.Closed ? 2 : (intervalBound is IntervalBound.OpenBounded ? 1 : 0);
       if (thisTag != otherTag)
         return false;
       if (this is IntervalBound.OpenBounded openBounded)
-        return openBounded.item.Equals((object) ((IntervalBound.OpenBounded) intervalBound).item, comp);
+        return openBounded.item.Equals(((OpenBounded)intervalBound).item, comp);
       if (this is IntervalBound.Closed closed)
-        return closed.item.Equals((object) ((IntervalBound.Closed) intervalBound).item, comp);
+        return closed.item.Equals(((Closed)intervalBound).item, comp);
       // Two Infinite ends are always equal.
       return true;
     }
@@ -159,7 +159,7 @@ namespace Intervals
       {
         // Infinite has no formula and yields None, which is null at runtime. Callers must test for
         // it before reading Value.
-        return this is IntervalBound.OpenBounded openBounded ? FSharpOption<global::Formulas.Formula>.Some((global::Formulas.Formula) openBounded.item) : (!(this is IntervalBound.Closed closed) ? (FSharpOption<global::Formulas.Formula>) null : FSharpOption<global::Formulas.Formula>.Some((global::Formulas.Formula) closed.item));
+        return this is IntervalBound.OpenBounded openBounded ? FSharpOption<global::Formulas.Formula>.Some(openBounded.item) : (!(this is IntervalBound.Closed closed) ? null : FSharpOption<global::Formulas.Formula>.Some(closed.item));
       }
     }
 
@@ -186,7 +186,7 @@ namespace Intervals
     /// </summary>
     public FSharpValueOption<global::Intervals.IntervalBound> Simplify(global::Mathematics.SymbolicAlgebra.Simplification.SimplificationLevel sl)
     {
-      return this is IntervalBound.OpenBounded openBounded ? ValueOption.Map<global::Formulas.Formula, global::Intervals.IntervalBound>(FSharpFunc<global::Formulas.Formula, global::Intervals.IntervalBound>.FromConverter(global::Intervals.IntervalBound.NewOpenBounded), global::Mathematics.SymbolicAlgebra.Simplification.Simplify.simplify(sl, (global::Formulas.Formula) openBounded.item)) : (this is IntervalBound.Closed closed ? ValueOption.Map<global::Formulas.Formula, global::Intervals.IntervalBound>(FSharpFunc<global::Formulas.Formula, global::Intervals.IntervalBound>.FromConverter(global::Intervals.IntervalBound.NewClosed), global::Mathematics.SymbolicAlgebra.Simplification.Simplify.simplify(sl, (global::Formulas.Formula) closed.item)) : FSharpValueOption<global::Intervals.IntervalBound>.NewValueSome(global::Intervals.IntervalBound.Infinite));
+      return this is IntervalBound.OpenBounded openBounded ? ValueOption.Map<global::Formulas.Formula, global::Intervals.IntervalBound>(FSharpFunc<global::Formulas.Formula, global::Intervals.IntervalBound>.FromConverter(global::Intervals.IntervalBound.NewOpenBounded), global::Mathematics.SymbolicAlgebra.Simplification.Simplify.simplify(sl, openBounded.item)) : (this is IntervalBound.Closed closed ? ValueOption.Map<global::Formulas.Formula, global::Intervals.IntervalBound>(FSharpFunc<global::Formulas.Formula, global::Intervals.IntervalBound>.FromConverter(global::Intervals.IntervalBound.NewClosed), global::Mathematics.SymbolicAlgebra.Simplification.Simplify.simplify(sl, closed.item)) : FSharpValueOption<global::Intervals.IntervalBound>.NewValueSome(global::Intervals.IntervalBound.Infinite));
     }
 
     /// <summary>
@@ -194,12 +194,12 @@ namespace Intervals
     /// </summary>
     public global::Intervals.IntervalBound Replace(global::Mathematics.SymbolicAlgebra.Substitution.Substitutions subs)
     {
-      return this is IntervalBound.OpenBounded openBounded ? global::Intervals.IntervalBound.NewOpenBounded(global::Mathematics.SymbolicAlgebra.Substitution.Formula.replace(subs, (global::Formulas.Formula) openBounded.item)) : (this is IntervalBound.Closed closed ? global::Intervals.IntervalBound.NewClosed(global::Mathematics.SymbolicAlgebra.Substitution.Formula.replace(subs, (global::Formulas.Formula) closed.item)) : global::Intervals.IntervalBound.Infinite);
+      return this is IntervalBound.OpenBounded openBounded ? global::Intervals.IntervalBound.NewOpenBounded(global::Mathematics.SymbolicAlgebra.Substitution.Formula.replace(subs, openBounded.item)) : (this is IntervalBound.Closed closed ? global::Intervals.IntervalBound.NewClosed(global::Mathematics.SymbolicAlgebra.Substitution.Formula.replace(subs, closed.item)) : global::Intervals.IntervalBound.Infinite);
     }
 
     public bool Equals(global::Intervals.IntervalBound obj)
     {
-      if ((object) obj == null)
+      if (obj == null)
         return false;
       int thisTag = this is IntervalBound.Closed ? 2 : (this is IntervalBound.OpenBounded ? 1 : 0);
       int objTag = obj is IntervalBound.Closed ? 2 : (obj is IntervalBound.OpenBounded ? 1 : 0);
@@ -320,8 +320,8 @@ namespace Intervals
         RangeDisplayType.Inequality inequality = (RangeDisplayType.Inequality) rdt;
         char var = inequality._var;
         // With both ends unbounded there is no inequality to write, so only the variable is named.
-        if (this.startBound.Equals((object) IntervalBound.Infinite, LanguagePrimitives.GenericEqualityComparer) && this.endBound.Equals((object) IntervalBound.Infinite, LanguagePrimitives.GenericEqualityComparer))
-          return "any $" + ((object) var).ToString() + "$";
+        if (this.startBound.Equals(IntervalBound.Infinite, LanguagePrimitives.GenericEqualityComparer) && this.endBound.Equals(IntervalBound.Infinite, LanguagePrimitives.GenericEqualityComparer))
+          return "any $" + var.ToString() + "$";
         string str1;
         switch (this.startBound)
         {
@@ -357,7 +357,7 @@ namespace Intervals
             break;
         }
         string str4 = str3;
-        return $"${str2}{((object) var).ToString()}{str4}$";
+        return $"${str2}{var.ToString()}{str4}$";
       }
       string str5;
       switch (this.startBound)

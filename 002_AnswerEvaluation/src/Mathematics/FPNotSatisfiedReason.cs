@@ -290,7 +290,7 @@ public class FPNotSatisfiedReason : IEquatable<FPNotSatisfiedReason>, IStructura
           // Calls the symbols "constants of integration" when the flag is false and "parameters"
           // when it is true. It lists the chars comma-separated inside "$\{ ... \}$", a LaTeX set,
           // so the list is meant to be rendered as maths.
-          return "You have used several " + ((!tooManyParams._isMultiplicative) ? "constants of integration" : "parameters") + ": $\\{" + StringModule.Concat(",", (IEnumerable<string>)ListModule.Map((FSharpFunc<char, string>)FPReasonComparers.CharToStringConverter.Instance, tooManyParams._chars)) + "\\}$. It's best to use only one.";
+          return "You have used several " + ((!tooManyParams._isMultiplicative) ? "constants of integration" : "parameters") + ": $\\{" + StringModule.Concat(",", ListModule.Map(FPReasonComparers.CharToStringConverter.Instance, tooManyParams._chars)) + "\\}$. It's best to use only one.";
         }
         case 14:
           return "Formula could not be evaluated.";
@@ -308,7 +308,7 @@ public class FPNotSatisfiedReason : IEquatable<FPNotSatisfiedReason>, IStructura
           FPNotSatisfiedReason.Concat concat = (FPNotSatisfiedReason.Concat)(object)this;
           // Joins the text of each listed reason with single spaces, in list order. An empty list
           // gives an empty string.
-          return StringModule.Concat(" ", (IEnumerable<string>)ListModule.Map((FSharpFunc<FPNotSatisfiedReason, string>)
+          return StringModule.Concat(" ", ListModule.Map(
             FPReasonComparers.ReasonMessageSelector.Instance, concat._reasons));
         }
       }

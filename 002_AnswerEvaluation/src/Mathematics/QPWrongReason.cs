@@ -99,7 +99,7 @@ public class QPWrongReason : IEquatable<QPWrongReason>, IStructuralEquatable, IC
             // constructors pass 1, 8 and 13.
             case 1: return ((NumWrongItems) this)._num.CompareTo(((NumWrongItems) obj)._num);
             case 8: return ((NanswersAreRight) this)._num.CompareTo(((NanswersAreRight) obj)._num);
-            case 13: return ((FPNotSatisfied) this)._reason.CompareTo((object) ((FPNotSatisfied) obj)._reason, LanguagePrimitives.GenericComparer);
+            case 13: return ((FPNotSatisfied) this)._reason.CompareTo(((FPNotSatisfied)obj)._reason, LanguagePrimitives.GenericComparer);
             default: return 0;
         }
     }
@@ -117,7 +117,7 @@ public class QPWrongReason : IEquatable<QPWrongReason>, IStructuralEquatable, IC
             case 8: return ((NanswersAreRight) this)._num.CompareTo(((NanswersAreRight) obj_)._num);
             // The comparer reaches only the nested reason; the integer counts are compared
             // directly.
-            case 13: return ((FPNotSatisfied) this)._reason.CompareTo((object) ((FPNotSatisfied) obj_)._reason, comp);
+            case 13: return ((FPNotSatisfied) this)._reason.CompareTo(((FPNotSatisfied)obj_)._reason, comp);
             default: return 0;
         }
     }
@@ -155,7 +155,7 @@ public class QPWrongReason : IEquatable<QPWrongReason>, IStructuralEquatable, IC
             case 1: return ((NumWrongItems) this)._num == ((NumWrongItems) tmp)._num;
             case 8: return ((NanswersAreRight) this)._num == ((NanswersAreRight) tmp)._num;
             // Only the nested reason sees the supplied comparer.
-            case 13: return ((FPNotSatisfied) this)._reason.Equals((object) ((FPNotSatisfied) tmp)._reason, comp);
+            case 13: return ((FPNotSatisfied) this)._reason.Equals(((FPNotSatisfied)tmp)._reason, comp);
             default: return true;
         }
     }

@@ -117,7 +117,7 @@ namespace Mathematics
                         {
                             // Checking before rounding keeps the rounded index within bounds. For
                             // example, with 3 items, 2.4 is accepted and 2.6 is rejected.
-                            assign = n <= (double) (count - 1);
+                            assign = n <= count - 1;
                         }
                         else
                         {

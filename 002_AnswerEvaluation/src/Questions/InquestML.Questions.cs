@@ -360,7 +360,7 @@ namespace Questions
                     FSharpOption<FSharpValueOption<Formulas.Formula>> option1 = OptionModule.Map<Formulas.Formula, FSharpValueOption<Formulas.Formula>>(trySubstitute, anAns);
                     FSharpValueOption<FSharpOption<Formulas.Formula>> valueOption1;
                     // F# represents None as null, so this test detects an absent answer formula.
-                    if ((object)option1 == null)
+                    if (option1 == null)
                     {
                         // An absent answer is not a failure. It becomes ValueSome(None), and the
                         // factory still builds the case.

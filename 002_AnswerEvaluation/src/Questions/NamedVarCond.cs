@@ -259,7 +259,7 @@ namespace Questions
                     // tag feed in. Arithmetic wraps without checking. For 'x' (120): (120 << 16 |
                     // 120) = 7864440, plus (2 << 6) = 128, plus (2 >> 2) = 0, gives 7864568.
                     // Adding -1640531527 gives -1632666959.
-                    return -1640531527 + (((((int)x._character & 65535) << 16 | (int)x._character) + (num << 6)) + (num >> 2));
+                    return -1640531527 + ((((x._character & 65535) << 16 | x._character) + (num << 6)) + (num >> 2));
                 }
                 case 3: {
                     var x = (NamedVarCond.Disallowed)this;

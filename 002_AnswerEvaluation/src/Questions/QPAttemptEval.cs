@@ -98,9 +98,9 @@ namespace Questions
             // Equal tags mean other is the same subclass, because each subclass constructor fixes
             // its tag, so this cast cannot fail.
             if (this is Wrong wrong)
-                return wrong.item.CompareTo((object)((Wrong)other).item, comp);
+                return wrong.item.CompareTo(((Wrong)other).item, comp);
             if (this is RightButNotFinal rightButNotFinal)
-                return rightButNotFinal.item.CompareTo((object)((RightButNotFinal)other).item, comp);
+                return rightButNotFinal.item.CompareTo(((RightButNotFinal)other).item, comp);
             return 0;
         }
 
@@ -143,9 +143,9 @@ namespace Questions
             if (other == null || _tag != other._tag)
                 return false;
             if (this is Wrong wrong)
-                return wrong.item.Equals((object)((Wrong)other).item, comp);
+                return wrong.item.Equals(((Wrong)other).item, comp);
             if (this is RightButNotFinal rightButNotFinal)
-                return rightButNotFinal.item.Equals((object)((RightButNotFinal)other).item, comp);
+                return rightButNotFinal.item.Equals(((RightButNotFinal)other).item, comp);
             return true;
         }
 

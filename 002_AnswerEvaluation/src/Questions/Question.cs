@@ -240,12 +240,12 @@ namespace Questions {
         case 2: {
           var item1 = ((QPAnsError.NamedVarCondError)this).item;
           var item2 = ((QPAnsError.NamedVarCondError)obj).item;
-          return item1.CompareTo((object)item2, LanguagePrimitives.GenericComparer);
+          return item1.CompareTo(item2, LanguagePrimitives.GenericComparer);
         }
         case 3: {
           var disp1 = ((QPAnsError.IntervalsOverlap)this)._displayType;
           var disp2 = ((QPAnsError.IntervalsOverlap)obj)._displayType;
-          return disp1.CompareTo((object)disp2, LanguagePrimitives.GenericComparer);
+          return disp1.CompareTo(disp2, LanguagePrimitives.GenericComparer);
         }
         // Empty and CouldNotParse carry no data, so an equal tag means an equal value.
         default:
@@ -269,12 +269,12 @@ namespace Questions {
         case 2: {
           var item1 = ((QPAnsError.NamedVarCondError)this).item;
           var item2 = ((QPAnsError.NamedVarCondError)other).item;
-          return item1.CompareTo((object)item2, comp);
+          return item1.CompareTo(item2, comp);
         }
         case 3: {
           var disp1 = ((QPAnsError.IntervalsOverlap)this)._displayType;
           var disp2 = ((QPAnsError.IntervalsOverlap)other)._displayType;
-          return disp1.CompareTo((object)disp2, comp);
+          return disp1.CompareTo(disp2, comp);
         }
         default:
           return 0;
@@ -312,12 +312,12 @@ namespace Questions {
         case 2: {
           var item1 = ((QPAnsError.NamedVarCondError)this).item;
           var item2 = ((QPAnsError.NamedVarCondError)other).item;
-          return item1.Equals((object)item2, comp);
+          return item1.Equals(item2, comp);
         }
         case 3: {
           var disp1 = ((QPAnsError.IntervalsOverlap)this)._displayType;
           var disp2 = ((QPAnsError.IntervalsOverlap)other)._displayType;
-          return disp1.Equals((object)disp2, comp);
+          return disp1.Equals(disp2, comp);
         }
         default:
           return true;

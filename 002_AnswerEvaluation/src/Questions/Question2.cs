@@ -255,7 +255,7 @@ namespace Questions
             // A null string adds 0. This path uses the string's own GetHashCode and ignores comp.
             // String hashes can differ between processes on some runtimes, so these values should
             // not be stored.
-            a = -1640531527 + (((object)item_a != null ? ((object)item_a).GetHashCode() : 0)) + ((a << 6) + (a >> 2));
+            a = -1640531527 + (((object)item_a != null ? item_a.GetHashCode() : 0)) + ((a << 6) + (a >> 2));
             return a;
           }
           

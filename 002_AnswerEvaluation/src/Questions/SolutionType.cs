@@ -107,7 +107,7 @@ namespace Questions
                             IComparer genericComparer = LanguagePrimitives.GenericComparer;
                             // Two Real answers order by their FloatPrecision, using
                             // FloatPrecision's own structural comparison.
-                            return real.item.CompareTo((object)other.item, genericComparer);
+                            return real.item.CompareTo(other.item, genericComparer);
                         }
                     }
                     else
@@ -176,7 +176,7 @@ namespace Questions
                         {
                             SolutionType.Real real = (SolutionType.Real)this;
                             SolutionType.Real other = (SolutionType.Real)solutionType;
-                            return real.item.CompareTo((object)other.item, comp);
+                            return real.item.CompareTo(other.item, comp);
                         }
                     }
                     else
@@ -264,7 +264,7 @@ namespace Questions
                     {
                         SolutionType.Real real = (SolutionType.Real)this;
                         SolutionType.Real real2 = (SolutionType.Real)solutionType;
-                        return real.item.Equals((object)real2.item, comp);
+                        return real.item.Equals(real2.item, comp);
                     }
                 }
                 else

@@ -77,7 +77,7 @@ namespace Questions
             {
                 if (this is Q q) return q.item.Score;
                 var e = ((RQL)this).item;
-                return e.rql.totalMarks * ((RQLScorer)e).Score;
+                return e.rql.totalMarks * e.Score;
             }
         }
 
@@ -91,7 +91,7 @@ namespace Questions
             {
                 if (this is Q q) return q.item.QuestionStatus;
                 var e = ((RQL)this).item;
-                if (((RQLScorer)e).CCIsSatisfied) return QuestionStatus.Correct;
+                if (e.CCIsSatisfied) return QuestionStatus.Correct;
                 var started = e.statuses.Where(s => s != QuestionStatus.NotStarted).ToArray();
                 return started.Length == 0 ? QuestionStatus.NotStarted : started[started.Length - 1];
             }
@@ -118,7 +118,7 @@ namespace Questions
         public bool CCCompleted => ccCompleted;
 
         public static RQLTodoStatus FromRQLEvaluation(RQLEvaluation e) =>
-            new RQLTodoStatus(e.statuses.All(s => !QuestionStatusModule.isUnfinished(s)), ((RQLScorer)e).CCIsSatisfied);
+            new RQLTodoStatus(e.statuses.All(s => !QuestionStatusModule.isUnfinished(s)), e.CCIsSatisfied);
 
         public override bool Equals(object obj) =>
             obj is RQLTodoStatus o && o.allSamplesFinished == allSamplesFinished && o.ccCompleted == ccCompleted;

@@ -114,10 +114,10 @@ namespace Table
             if (this is EvenOdd evenOdd)
             {
                 EvenOdd otherEvenOdd = (EvenOdd)other;
-                return evenOdd._evenRows.Equals((object)otherEvenOdd._evenRows, comp)
-                    && evenOdd._oddRows.Equals((object)otherEvenOdd._oddRows, comp);
+                return evenOdd._evenRows.Equals(otherEvenOdd._evenRows, comp)
+                    && evenOdd._oddRows.Equals(otherEvenOdd._oddRows, comp);
             }
-            return ((All)this).item.Equals((object)((All)other).item, comp);
+            return ((All)this).item.Equals(((All)other).item, comp);
         }
 
         public bool Equals(MainTableStyling obj)
@@ -280,7 +280,7 @@ namespace Table
             }
             if (this is OnStyled onStyled)
             {
-                return onStyled.item.Equals((object)((OnStyled)other).item, comp);
+                return onStyled.item.Equals(((OnStyled)other).item, comp);
             }
             // Off and On carry no data, so matching types is enough for equality.
             return true;

@@ -92,8 +92,8 @@ namespace Table {
         int num7 = -1640531527;
         char c = input.item1;
         // The char fills both halves of the int: 'x' (120) gives 120 << 16 | 120 = 7864440.
-        int num8 = (int)c;
-        int num9 = (int)(ushort)c;
+        int num8 = c;
+        int num9 = c;
         int num10 = (num8 << 16 | num9);
         num = num7 + ((num10 + ((num << 6) + (num >> 2))));
         return num;

@@ -471,7 +471,7 @@ namespace TeX
                         // code takes the next letter.
                         if (c >= Formulas.SpecialVariableChars.iVecChar && c <= Formulas.SpecialVariableChars.kVecChar)
                         {
-                            cs = @"\mathbf{" + ((char)(((int)c - (int)Formulas.SpecialVariableChars.iVecChar) + 'i')) + "}";
+                            cs = @"\mathbf{" + ((char)((c - Formulas.SpecialVariableChars.iVecChar) + 'i')) + "}";
                         }
                         else
                             cs = c.ToString();

@@ -174,7 +174,7 @@ namespace TeX
             if (f is Formula.UnaryFormula u && u.item1 == Univariate.Neg)
             {
                 var inner = MixedNumber(u.item2);
-                return inner == null ? (double?)null : -inner.Value;
+                return inner == null ? null : -inner.Value;
             }
             return null;
         }

@@ -24,9 +24,9 @@ namespace Model
             /// </summary>
             public bool Equals(Model.ApiMessage.Message obj)
             {
-                if ((object)this == null)
-                        return (object)obj == null;
-                if ((object)obj == null)
+                if (this == null)
+                        return obj == null;
+                if (obj == null)
                         return false;
                 // The casts in the switch below rely on both sides having the same tag; without
                 // this check, messages of different kinds would throw InvalidCastException instead

@@ -96,7 +96,7 @@ namespace Model
 
                 if (this is FromNavPageRecord self)
                 {
-                    return self._npr.Equals((object)((FromNavPageRecord)other)._npr, comp);
+                    return self._npr.Equals(((FromNavPageRecord)other)._npr, comp);
                 }
 
                 return true;

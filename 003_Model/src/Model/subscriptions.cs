@@ -357,7 +357,7 @@ namespace Model
         {
           // The object cast selects the IStructuralEquatable overload, so the caller's comparer
           // reaches the purchase's fields.
-          return subscribed.item.Equals((object)((Subscribed)other).item, comp);
+          return subscribed.item.Equals(((Subscribed)other).item, comp);
         }
         var trial = this as Trial;
         if (trial != null)

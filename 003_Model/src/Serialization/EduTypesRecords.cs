@@ -102,7 +102,7 @@ namespace Serialization {
       var t = new CBORObject[6];
       t[0] = CBORObject.FromObject(tr.Guid);
       t[1] = CBORObject.FromObject(tr.Title);
-      t[2] = Core.σFromRow<EduTypes.TestItemByCode>(σa, (IReadOnlyCollection<EduTypes.TestItemByCode>)tr.ItemsByCode);
+      t[2] = Core.σFromRow<EduTypes.TestItemByCode>(σa, tr.ItemsByCode);
       t[3] = Core.σOpt(FSharpFunc<int, CBORObject>.FromConverter(i => CBORObject.FromObject(i)), tr.CreatedByUser);
       t[4] = Core.σFromList(FSharpFunc<EduTypes.Tag, CBORObject>.FromConverter(o => CBORObject.FromObject((int)o)), tr.Tags);
       t[5] = Core.σOpt(FSharpFunc<short, CBORObject>.FromConverter(i => CBORObject.FromObject(i)), tr.InstitutionId);
@@ -194,7 +194,7 @@ namespace Serialization {
         a[0].AsInt32(),
         a[1].AsString(),
         Core.δOpt(FSharpFunc<CBORObject, string>.FromConverter(cb => cb.AsString()), a[2]),
-        (IReadOnlyCollection<EduTypes.Tag>)Core.δToImmArray(
+        Core.δToImmArray(
           FSharpFunc<CBORObject, EduTypes.Tag>.FromConverter(v => (EduTypes.Tag)v.AsInt32()), a[3]),
         new EduTypes.DifficultyModule.DisplayDifficulty(a[4].AsDouble())
         );
@@ -222,7 +222,7 @@ namespace Serialization {
         a[0].AsInt32(),
         a[1].AsString(),
         Core.δOpt(FSharpFunc<CBORObject, string>.FromConverter(cb => cb.AsString()), a[2]),
-        (IReadOnlyCollection<EduTypes.Tag>)Core.δToImmArray(
+        Core.δToImmArray(
           FSharpFunc<CBORObject, EduTypes.Tag>.FromConverter(v => (EduTypes.Tag)v.AsInt32()), a[3]),
         new EduTypes.DifficultyModule.DisplayDifficulty(a[4].AsDouble())
         );
@@ -257,7 +257,7 @@ namespace Serialization {
       /// Convert data (CBOR) to Link array
       /// </summary>
       public static IReadOnlyCollection<EduTypes.Link> δLinks(CBORObject a) =>
-        (IReadOnlyCollection<EduTypes.Link>)Core.δToImmArray(
+        Core.δToImmArray(
           FSharpFunc<CBORObject, EduTypes.Link>.FromConverter(δLink), a);
     }
 

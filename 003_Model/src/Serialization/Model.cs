@@ -129,7 +129,7 @@ internal static CBORObject SerializeAttemptContext(AttemptContext ctx)
         else
         {
             var ta = ar._taId;
-            var __loop_tuple__ = new CBORObject[] {CBORObject.FromObject(0), CBORObject.FromObject((int)ta)};
+            var __loop_tuple__ = new CBORObject[] {CBORObject.FromObject(0), CBORObject.FromObject(ta) };
             var _loop_tuple_ = __loop_tuple__;
             return CBORObject.FromObject(_loop_tuple_);
         }
@@ -377,7 +377,7 @@ internal static CBORObject SerializeAttemptContext(AttemptContext ctx)
                 return NavPageRecord.NewSearch(Core.δOpt<EduTypes.SearchFor>(CborToSearchForConverter.Instance, cb[1]));
             case 19:
                 var member_userId = cb[1].AsInt32();
-                return NavPageRecord.NewMember((int)member_userId);
+                return NavPageRecord.NewMember(member_userId);
             case 20:
                 var cb1 = cb[1];
                 var userId = cb1.AsInt32();
@@ -560,7 +560,7 @@ bool storeQuestionsByCodeInDocs, EduTypes.Content c)
             case 0:
                 var c = δContent(cb[1]);
                 var cbor_identical = cb[2].AsBoolean();
-                return EduTypes.ContentResult<EduTypes.Content>.NewFoundContent(c, (bool)cbor_identical);
+                return EduTypes.ContentResult<EduTypes.Content>.NewFoundContent(c, cbor_identical);
             case 1:
                 return EduTypes.ContentResult<EduTypes.Content>.UnknownContent;
             default:

@@ -89,7 +89,7 @@ namespace Serialization
         /// <summary>Reads [graphs with style and appearance, bounding box, width, height, caption], as σGraph writes.</summary>
         internal static GraphTypes.Graph δGraph(CBORObject a) =>
             new GraphTypes.Graph(
-                (IReadOnlyCollection<Tuple<GraphTypes.Graph2, GraphTypes.GStyle, GraphTypes.GAppear>>)Core.δToImmArray(
+                Core.δToImmArray(
                     FSharpFunc<CBORObject, Tuple<GraphTypes.Graph2, GraphTypes.GStyle, GraphTypes.GAppear>>.FromConverter(
                         t => new Tuple<GraphTypes.Graph2, GraphTypes.GStyle, GraphTypes.GAppear>(δG(t[0]), δGStyle(t[1]), δGAppear(t[2]))), a[0]),
                 δBoundingBox(a[1]), Mathematics.δFormula(a[2]), Mathematics.δFormula(a[3]), Core.δOpt(δFTFn, a[4]));

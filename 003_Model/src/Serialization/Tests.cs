@@ -28,7 +28,7 @@ namespace Serialization
             // inserting one in the middle breaks every test already stored.
             return PeterO.Cbor.CBORObject.FromObject(new PeterO.Cbor.CBORObject[7]
             {
-                PeterO.Cbor.CBORObject.FromObject((object)test.Guid),
+                PeterO.Cbor.CBORObject.FromObject(test.Guid),
                 PeterO.Cbor.CBORObject.FromObject(test.Title),
                 Core.σFromSeq(TestItemEncoder.TestItemEncoderInstance, test.Items),
                 Core.σFromList(TagEncoder.TagEncoderInstance, test.Tags),

@@ -107,7 +107,7 @@ namespace Serialization
     public static CBORObject σUser(User u) => CBORObject.FromObject(new CBORObject[]
     {
       CBORObject.FromObject(u.id),
-      CBORObject.FromObject((object)new Guid()),
+      CBORObject.FromObject(new Guid()),
       CBORObject.FromObject(2),
       CBORObject.FromObject(u.firstName),
       CBORObject.FromObject(u.lastName),

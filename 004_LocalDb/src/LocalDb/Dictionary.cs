@@ -149,7 +149,7 @@ namespace LocalDb {
                 .NewError("No class data received yet.");
             // The cast cannot fail once the null check has passed, so Value is always present
             // here.
-            var classesOpt = classesOption as FSharpOption<FSharpSet<Model.UsersAndInstitutions.Class>>;
+            var classesOpt = classesOption;
             return FSharpResult<FSharpSet<Model.UsersAndInstitutions.Class>, string>
                 .NewOk(classesOpt.Value);
         }
@@ -173,7 +173,7 @@ namespace LocalDb {
             // an Error, not as an empty set.
             if (classesOption == null) return FSharpResult<FSharpSet<Model.UsersAndInstitutions.Class>, string>
                 .NewError("No class data received yet.");
-            var classesOpt = classesOption as FSharpOption<FSharpSet<Model.UsersAndInstitutions.Class>>;
+            var classesOpt = classesOption;
             return FSharpResult<FSharpSet<Model.UsersAndInstitutions.Class>, string>
                 .NewOk(classesOpt.Value);
         }

@@ -321,7 +321,7 @@ namespace GraphRendering
             {
                 // Uses F# generic structural equality rather than reference equality, so a
                 // distinct but equal instance still matches.
-                return !invStatus.Equals((object)this.Status, LanguagePrimitives.GenericEqualityComparer);
+                return !invStatus.Equals(Status, LanguagePrimitives.GenericEqualityComparer);
             }
         }
 
@@ -380,7 +380,7 @@ namespace GraphRendering
                     // accepted status only when none is set, so accepting never switches an
                     // already chosen membership.
                     ServerComm.Helpers.ServerCommDataStore.currInstStatus.Value = FSharpOption<Model.UsersAndInstitutions.InstitutionalStatus>.Some(Operators.DefaultArg<Model.UsersAndInstitutions.InstitutionalStatus>(ServerComm.Helpers.ServerCommDataStore.currInstStatus.Value, Status));
-                    outcome = FSharpResult<Unit, string>.NewOk((Unit)null);
+                    outcome = FSharpResult<Unit, string>.NewOk(null);
                 }
                 else
                 {

@@ -77,11 +77,11 @@ namespace GraphRendering
             {
                 Microsoft.FSharp.Core.FSharpOption<Questions.QorSampledRQL> sampled;
                 sampled = Questions.QorSampledRQL.TryReproduceSampledRQL(rql, rqlId.Replacements);
-                if ((object)sampled == null)
+                if (sampled == null)
                 {
                     // The code is formatted with the invariant culture so log text does not vary
                     // with the device locale.
-                    Log.Error((string)("Unable to reproduce RQL: " + rql.Code.ToString(null, System.Globalization.CultureInfo.InvariantCulture)));
+                    Log.Error("Unable to reproduce RQL: " + rql.Code.ToString(null, System.Globalization.CultureInfo.InvariantCulture));
                     return Microsoft.FSharp.Core.FSharpValueOption<Questions.QorSampledRQL>.ValueNone;
                 }
 
@@ -162,7 +162,7 @@ namespace GraphRendering
                     // Ok.
                     if (qOption.Tag == 0)
                     {
-                        Log.Error((string)("Missing q when syncing: " + attempt.QOrSampledRQLId.Code.ToString()));
+                        Log.Error("Missing q when syncing: " + attempt.QOrSampledRQLId.Code.ToString());
                         continue;
                     }
 
@@ -171,10 +171,10 @@ namespace GraphRendering
                     // The attempt's part number must index an existing part of the question; an
                     // out-of-range number means the local question no longer matches the attempt,
                     // so the attempt is skipped.
-                    var part = FSUtils.ImmArray.tryItem<Questions.QPart>((int)(attempt.PartNumber), parts);
+                    var part = FSUtils.ImmArray.tryItem<Questions.QPart>(attempt.PartNumber, parts);
                     if (part.Tag == 0)
                     {
-                        Log.Error((string)("Q with wrong number of parts: " + attempt.QOrSampledRQLId.Code.ToString()));
+                        Log.Error("Q with wrong number of parts: " + attempt.QOrSampledRQLId.Code.ToString());
                         continue;
                     }
 

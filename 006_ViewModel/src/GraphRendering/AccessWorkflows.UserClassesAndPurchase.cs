@@ -249,14 +249,14 @@ namespace GraphRendering
                 // A staff role is required only when a current institution exists; a missing
                 // institution takes the next branch instead, so its message differs from the
                 // privilege one.
-                if ((object)currentStatus != null && Model.UsersAndInstitutions.RoleModule.isStaff(currentStatus.Value.Role))
+                if (currentStatus != null && Model.UsersAndInstitutions.RoleModule.isStaff(currentStatus.Value.Role))
                 {
                     Model.UsersAndInstitutions.InstitutionalStatus status = currentStatus.Value;
                     // The institution id comes from the status read above, so a later change of
                     // institution does not affect this request.
                     request = this.@this.sr.PostToServer.Invoke(Model.ApiMessage.Message.NewGetInstitutionClasses(status.Institution.Id));
                 }
-                else if ((object)currentStatus == null)
+                else if (currentStatus == null)
                 {
                     Model.ApiMessage.Response noInstitution = Model.ApiMessage.Response.NewError("No current institution.");
                     // No request is sent here: the error reply is wrapped as an already-completed

@@ -281,7 +281,7 @@ namespace GraphRendering {
                     if (beforeDue) {
                         // Before the due time, anything except an Exam assignment is allowed.
                         // After it, exams are allowed too.
-                        return !((object)assignmentVm.TestAssignment.AssignmentSettings is Questions.AssignmentSettings.Exam);
+                        return !(assignmentVm.TestAssignment.AssignmentSettings is Questions.AssignmentSettings.Exam);
                     }
                     else {
                         return true;
@@ -423,7 +423,7 @@ namespace GraphRendering {
                 // The hint is offered only when the part has a hint, she is set, the hint is not
                 // already used (hu) and the part is editable (e). In every other case the choice
                 // falls back to Sol, which requires aa, sse and e together.
-                if ((((object)(this.@this.qpart.Hint)) != null)) {
+                if ((@this.qpart.Hint != null)) {
                     if (she) {
                         // Non-short-circuit & is used, but every operand is a plain bool, so the
                         // result matches &&.
@@ -638,12 +638,12 @@ namespace GraphRendering {
             public override string Invoke(int qn) {
                 // Labels are 1-based and culture-invariant. For example, question index 2 with
                 // sampling number 0 gives "3.1", and with no sampling number gives "3".
-                string questionLabel = (qn + 1).ToString(((string)(null)), System.Globalization.CultureInfo.InvariantCulture);
+                string questionLabel = (qn + 1).ToString(null, System.Globalization.CultureInfo.InvariantCulture);
                 FSharpOption<int> matchValue = this.@this.samplingNumber;
                 string samplingLabel;
                 if ((matchValue != null)) {
                     int sn_ = matchValue.Value;
-                    samplingLabel = "." + (sn_ + 1).ToString(((string)(null)), System.Globalization.CultureInfo.InvariantCulture);
+                    samplingLabel = "." + (sn_ + 1).ToString(null, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 else {
                     samplingLabel = "";

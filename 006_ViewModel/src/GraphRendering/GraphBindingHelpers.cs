@@ -654,7 +654,7 @@ internal static partial class GraphBindingHelpers
         {
             // Returns the first pair whose variable matches. If a variable appears more than once,
             // later pairs are ignored, and if none matches the result is None.
-            FSharpOption<ValueTuple<char, double>> source = SeqModule.TryFind<ValueTuple<char, double>>(new CharMatcher(Variable), (IEnumerable<ValueTuple<char, double>>)m);
+            FSharpOption<ValueTuple<char, double>> source = SeqModule.TryFind<ValueTuple<char, double>>(new CharMatcher(Variable), m);
             FSharpFunc<ValueTuple<char, double>, double> fSharpFunc = ValueSelector.Instance;
             return OptionModule.Map<ValueTuple<char, double>, double>(fSharpFunc, source);
         }

@@ -91,7 +91,7 @@ namespace GraphRendering{
 			public IEnumerator<ViewModel.Graph.RetainedPaintable> GetEnumerator() {
 				// When n is zero or negative, the loop body never runs and nothing is yielded.
 				for (int a = 0; a < n; a++) {
-					double b = (double)a;
+					double b = a;
 					// The variable is set before updateFromFG runs, so the items yielded for step
 					// a are computed with the variable equal to a.
 					this.fg.SetVar(MachineCalc.MCUpdate.NewSetVar(new global::System.ValueTuple<char, double>(@var, b)));

@@ -499,10 +499,10 @@ namespace GraphRendering
             int i = _arg4.Item1;
             return
               b
-                ? new V2D((double)xs[i], InterpolateLinear(ys[t2], ys[t2 + 1], z[i, t2],
+                ? new V2D(xs[i], InterpolateLinear(ys[t2], ys[t2 + 1], z[i, t2],
                                                            z[i, t2 + 1]))
                 : new V2D(InterpolateLinear(xs[i], xs[i + 1], z[i, t2], z[i + 1, t2]),
-                          (double)ys[t2]);
+                          ys[t2]);
         }
 
         /// <summary>

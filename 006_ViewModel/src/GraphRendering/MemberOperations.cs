@@ -433,7 +433,7 @@ namespace GraphRendering
                 // The member list refresh is started without waiting and runs whatever the
                 // outcome, so a partial failure still reloads the list. The returned status does
                 // not wait for the refresh.
-                FSharpAsync<Unit> update = viewModel.membersVM.UpdateInstUsers.Invoke((Unit)null);
+                FSharpAsync<Unit> update = viewModel.membersVM.UpdateInstUsers.Invoke(null);
                 FSharpAsync.Start(update, null);
                 FSharpResult<string, string> status;
                 if (_arg2.IsOk)
@@ -500,7 +500,7 @@ namespace GraphRendering
                 ServerComm.ServerResponder responder = serverComm.responder;
                 // A None first argument is passed to postManyToServer, and the batch comes back as
                 // one Result over the list of responses.
-                FSharpAsync<FSharpResult<FSharpList<Response>, string>> computation = responder.postManyToServer.Invoke((FSharpOption<string>)null).Invoke(msgs);
+                FSharpAsync<FSharpResult<FSharpList<Response>, string>> computation = responder.postManyToServer.Invoke(null).Invoke(msgs);
                 FSharpFunc<FSharpResult<FSharpList<Response>, string>, FSharpAsync<FSharpResult<string, string>>> binder = new RemoveUsersResultContinuation(viewModel);
                 return AsyncPrimitives.MakeAsync<FSharpResult<string, string>>(new BindRemoveUsersResult(computation, binder));
             }
@@ -539,7 +539,7 @@ namespace GraphRendering
                 // list is left unchanged.
                 if (_arg4.Tag == Response.Tags.Ok)
                 {
-                    FSharpAsync<Unit> update = viewModel.membersVM.UpdateInstUsers.Invoke((Unit)null);
+                    FSharpAsync<Unit> update = viewModel.membersVM.UpdateInstUsers.Invoke(null);
                     FSharpAsync.Start(update, null);
                     status = FSharpResult<string, string>.NewOk("User removed.");
                 }
@@ -624,7 +624,7 @@ namespace GraphRendering
                 // returned without waiting for it.
                 if (_arg5.Tag == Response.Tags.Ok)
                 {
-                    FSharpAsync<Unit> update = viewModel.membersVM.UpdateInstUsers.Invoke((Unit)null);
+                    FSharpAsync<Unit> update = viewModel.membersVM.UpdateInstUsers.Invoke(null);
                     FSharpAsync.Start(update, null);
                     status = FSharpResult<string, string>.NewOk("User updated.");
                 }
@@ -688,7 +688,7 @@ namespace GraphRendering
             public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
             {
                 // Completes at once with unit.
-                return ctxt.OnSuccess((Unit)null);
+                return ctxt.OnSuccess(null);
             }
 
             internal static readonly UnitCompletionAsync Instance = new UnitCompletionAsync();
@@ -868,7 +868,7 @@ namespace GraphRendering
 
             public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
             {
-                return ctxt.OnSuccess((Unit)null);
+                return ctxt.OnSuccess(null);
             }
 
             internal static readonly CompletedUnitAsync Instance = new CompletedUnitAsync();
@@ -947,7 +947,7 @@ namespace GraphRendering
                     // Ok clears the message (null is None) and raises classUsersChanged so
                     // listeners can reload the class roster.
                     case Response.Tags.Ok:
-                        this.viewModel.classUsersChanged.Trigger((Unit)null);
+                        this.viewModel.classUsersChanged.Trigger(null);
                         this.viewModel.msgResult.Value = null;
                         return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                     case Response.Tags.Error:
@@ -1010,7 +1010,7 @@ namespace GraphRendering
 
             public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
             {
-                return ctxt.OnSuccess((Unit)null);
+                return ctxt.OnSuccess(null);
             }
 
             internal static readonly NoOpCompletionAsync Instance = new NoOpCompletionAsync();
@@ -1029,7 +1029,7 @@ namespace GraphRendering
                     // Success only raises classUsersChanged; the message was already cleared in
                     // AddUserToClassAsync.
                     case Response.Tags.Ok:
-                        this.viewModel.classUsersChanged.Trigger((Unit)null);
+                        this.viewModel.classUsersChanged.Trigger(null);
                         break;
                     case Response.Tags.Error:
                         {

@@ -93,7 +93,7 @@ namespace ViewModel
             public int GetHashCode(IEqualityComparer comp)
             { var obj = this; if ((obj) != null)
                 { if ((obj) is RefreshType.FullReload fr)
-                    { var num = (int)1;
+                    { var num = 1;
                         // Example: with num = 1 this adds 64 + 0 to the record's hash, then adds
                         // -1640531527.
                         num = -1640531527 + (fr._npr.GetHashCode(comp) + (num << 6) + (num >> 2));
@@ -109,7 +109,7 @@ namespace ViewModel
             public bool Equals(object obj, IEqualityComparer comp)
             { if ((this) != null)
                 { if (obj is RefreshType dd)
-                    { return ((object)(this)).GetType() != ((object)(dd)).GetType()
+                    { return this.GetType() != dd.GetType()
                             ? false
                             : (this) is FullReload ? ((FullReload)(object)this)._npr.Equals(((FullReload)(object)dd)._npr, comp) : true; }
                     return false; }
@@ -118,13 +118,13 @@ namespace ViewModel
                 return ((obj) == null); }
             ///<summary>Equals method needed for the Equals operator support</summary>
             public bool Equals(RefreshType obj)
-            { return ((object)this) != null
+            { return this != null
                 ? obj != null
-                        ? ((object)(this)).GetType() != ((object)(obj)).GetType()
+                        ? this.GetType() != obj.GetType()
                                 ? false
                                 : (this) is FullReload ? ((FullReload)(object)this)._npr.Equals(((FullReload)(object)obj)._npr) : true
                         : false
-                : ((object)obj) == null; }
+                : obj == null; }
             /// <summary>Checks for potential equality, and equality, a recursive type should override these methods</summary>
             public sealed override bool Equals(object obj)
             { if (obj is RefreshType dd)

@@ -22,7 +22,7 @@ namespace ViewModel {
             var byteArray = ab.ad.ServerCommInstantiation.SerializeToContent.Invoke(Serialization.Server.σNonAuthenticatedMessage(m));
             return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder
               .Using(byteArray, FSharpFunc<ByteArrayContent, FSharpAsync<NonAuthResult>>.FromConverter(_arg1 => {
-                var request = new HttpRequestMessage(HttpMethod.Post, $"{ab.ad.ServerCommInstantiation.BaseUrl}/nonauth") { Content = (HttpContent)_arg1 };
+                var request = new HttpRequestMessage(HttpMethod.Post, $"{ab.ad.ServerCommInstantiation.BaseUrl}/nonauth") { Content = _arg1 };
                 return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder
                   .Using(request, FSharpFunc<HttpRequestMessage, FSharpAsync<NonAuthResult>>.FromConverter(_arg2 =>
                     Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder

@@ -153,7 +153,7 @@ namespace QuestionViews
             {
                 Views.DocumentV.SectionV subsection = new Views.DocumentV.SectionV(ssvm, @this.displayAlert, @this.actionOnSubmission);
                 FSUtils.SimpleCD disposables = @this.disposables;
-                disposables.Add((System.IDisposable)subsection);
+                disposables.Add(subsection);
                 return subsection.View;
             }
         }
@@ -310,7 +310,7 @@ namespace QuestionViews
             /// </summary>
             public override Microsoft.FSharp.Core.Unit Invoke(EventHandler eventDelegate)
             {
-                ((Xamarin.Forms.VisualElement)graphView).SizeChanged += eventDelegate;
+                graphView.SizeChanged += eventDelegate;
                 return null;
             }
         }
@@ -324,7 +324,7 @@ namespace QuestionViews
             }
             public override Microsoft.FSharp.Core.Unit Invoke(EventHandler eventDelegate)
             {
-                ((Xamarin.Forms.VisualElement)graphView).SizeChanged -= eventDelegate;
+                graphView.SizeChanged -= eventDelegate;
                 return null;
             }
         }
@@ -375,7 +375,7 @@ namespace QuestionViews
             /// </summary>
             public override Microsoft.FSharp.Core.Unit Invoke(EventArgs args)
             {
-                ((Xamarin.Forms.VisualElement)graphView).HeightRequest = ((Xamarin.Forms.VisualElement)graphView).Width / machineGraph.TotalWidth * machineGraph.TotalHeight;
+                graphView.HeightRequest = graphView.Width / machineGraph.TotalWidth * machineGraph.TotalHeight;
                 return null;
             }
         }

@@ -16,7 +16,7 @@ namespace QuestionViews
             // happens on most scroll events once hidden or shown.
             if (floatingControls.TranslationY != finalValue)
             {
-                Xamarin.Forms.VisualElement visualElement = floatingControls as Xamarin.Forms.VisualElement;
+                Xamarin.Forms.VisualElement visualElement = floatingControls;
                 // The returned task is not awaited; a later call can start another animation
                 // before this one finishes.
                 System.Threading.Tasks.Task<bool> task = visualElement.TranslateTo(0d, finalValue, 100u, default(Xamarin.Forms.Easing));

@@ -37,7 +37,7 @@ namespace QuestionViews
                         this.State = 3;
                         Views.BasicViewsAndStyling.Labels.MediumLarge separator = new Views.BasicViewsAndStyling.Labels.MediumLarge();
                         separator.Text = "\\";
-                        ((Xamarin.Forms.View)separator).Margin = new Xamarin.Forms.Thickness(3d * DevicePlatform.scaleFactor, 0d);
+                        separator.Margin = new Xamarin.Forms.Thickness(3d * DevicePlatform.scaleFactor, 0d);
                         this.current = separator;
                         return 1;
                     case 3:
@@ -100,7 +100,7 @@ namespace QuestionViews
                         error = (System.Exception)unwrapped;
                     }
                 }
-                if ((object)error != null)
+                if (error != null)
                 {
                     throw error;
                 }

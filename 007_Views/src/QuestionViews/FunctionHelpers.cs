@@ -9,7 +9,7 @@ internal static partial class FunctionHelpers {
   internal static bool Contains<a>(a e, FSharpList<a> xs1) {
     // The empty F# list is the terminator and has a null tail, so the loop stops there without
     // reading its head. An empty list returns false.
-    while ((object)xs1.TailOrNull != null) {
+    while (xs1.TailOrNull != null) {
       FSharpList<a> xs2 = xs1;
       FSharpList<a> tail = xs2.TailOrNull;
       a head = xs2.HeadOrDefault;

@@ -33,7 +33,7 @@ namespace QuestionViews
             if (i <= cs) a = 1;
             else a = 0.3;
 
-            ((Xamarin.Forms.VisualElement)tv.tv.skv).Opacity = a;
+            tv.tv.skv.Opacity = a;
         }
 
         internal static void ApplyFigureMargin(Views.GraphPanel.GraphPanelV @this, double s, int nFigures, int i, Xamarin.Forms.ContentView innerView)

@@ -35,12 +35,12 @@ namespace QuestionViews {
         /// login while the first is still running.
         /// </summary>
         public override Unit Invoke(Unit unitVar0) {
-            ((VisualElement) @this.contentGrid).IsEnabled = false;
+            @this.contentGrid.IsEnabled = false;
             // The login is started and not awaited, so Invoke returns right away; its outcome
             // reaches the UI only through the error and enabled-state handlers.
             FSharpAsync.Start(
                 vm.Login(authProvider, DevicePlatform.deviceOS == PlatformType.OS.iOS),
-                (FSharpOption<CancellationToken>) null);
+                null);
             return null;
         }
     }

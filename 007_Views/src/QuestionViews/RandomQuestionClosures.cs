@@ -28,8 +28,8 @@ namespace QuestionViews {
                 // The same evaluation gives both the colour and the progress text, so the two
                 // always agree. Green (130, 212, 20) means the completion condition is met and red
                 // (150, 45, 62) means it is not.
-                var a = ((RQLScorer)rqlE).CCIsSatisfied;
-                this.@this.conditionL.Text = (Completion.Instruction + " ") + ((RQLScorer)rqlE).ProgressText;
+                var a = rqlE.CCIsSatisfied;
+                this.@this.conditionL.Text = (Completion.Instruction + " ") + rqlE.ProgressText;
                 Labels.MediumLarge b = this.@this.conditionL;
                 b.TextColor = a ? Color.FromRgb(130, 212, 20) : Color.FromRgb(150, 45, 62);
                 return null;
@@ -46,9 +46,9 @@ namespace QuestionViews {
                 // Each box is added to the view's disposables before its view is returned. Every
                 // new evaluation creates a fresh box for each status, and the old ones stay in
                 // that collection until the whole view is disposed.
-                Views.RandomQuestion.RQLProgressBox a = (Views.RandomQuestion.RQLProgressBox)new Views.RandomQuestion.RQLProgressBox(e);
+                Views.RandomQuestion.RQLProgressBox a = new Views.RandomQuestion.RQLProgressBox(e);
                 SimpleCD b = this.@this.Disposables;
-                b.Add((IDisposable)(Views.RandomQuestion.RQLProgressBox)a);
+                b.Add(a);
                 return new Tuple<GridLength, View>(c, a.ProgressView);
             }
         }
@@ -64,7 +64,7 @@ namespace QuestionViews {
                 var b = Grid;
                 // The whole row is rebuilt on each evaluation, one column of width iconGridL per
                 // status. With an empty status list the row is cleared.
-                b.ViewsWithGLs = (IReadOnlyCollection<Tuple<GridLength, View>>)ImmArray.map<QuestionStatus, Tuple<GridLength, View>>(new RandomQuestionClosures.StatusIconMapper(this.@this, iconGridL), (IReadOnlyCollection<QuestionStatus>)a);
+                b.ViewsWithGLs = ImmArray.map<QuestionStatus, Tuple<GridLength, View>>(new RandomQuestionClosures.StatusIconMapper(this.@this, iconGridL), a);
                 return null;
             }
         }
@@ -89,9 +89,9 @@ namespace QuestionViews {
                 var b = ev.QuestionStatus;
                 // A new box replaces the shown content on every evaluation, and each one is
                 // registered for disposal with the owning view.
-                Views.RandomQuestion.RQLProgressBox c = (Views.RandomQuestion.RQLProgressBox)new Views.RandomQuestion.RQLProgressBox(b);
+                Views.RandomQuestion.RQLProgressBox c = new Views.RandomQuestion.RQLProgressBox(b);
                 SimpleCD d = this.@this.Disposables;
-                d.Add((IDisposable)(Views.RandomQuestion.RQLProgressBox)c);
+                d.Add(c);
                 a = c;
                 progBoxCV.Content = a.ProgressView;
                 return null;
@@ -122,7 +122,7 @@ namespace QuestionViews {
                 // The glyph changes along with visibility so the icon matches the expanded (true)
                 // or collapsed (false) state. The two code points are icon-font glyphs.
                 a.Text = b ? "\uE849" : "\uE837";
-                ((VisualElement)content).IsVisible = b;
+                content.IsVisible = b;
                 return null;
             }
         }
@@ -137,8 +137,8 @@ namespace QuestionViews {
             public override View Invoke(string h) {
                 // Tip views go into the popup's disposables rather than the screen's, so closing
                 // the popup releases them.
-                TipView b = (TipView)new TipView(h);
-                disp.Add((IDisposable)(TipView)b);
+                TipView b = new TipView(h);
+                disp.Add(b);
                 TexIconedBoxView a = b;
                 return a.ColouredIcon;
             }
@@ -163,16 +163,16 @@ namespace QuestionViews {
                 // The scoring table is built with no variables, an empty substitution and a
                 // statement that is always true, so only the evaluation's table explanation
                 // supplies its content.
-                Views.TableV.TableV e = (Views.TableV.TableV)new Views.TableV.TableV(((RQLScorer)b).TableExplanation, new ViewModel.MutableVarHolder.MutableVarHolder(ImmutableArray.Create<ValueTuple<char,double>>(), Mathematics.SymbolicAlgebra.Substitution.Substitutions.Empty, Formulas.Statement.True), false);
-                a.Add((IDisposable)(Views.TableV.TableV)e);
+                Views.TableV.TableV e = new Views.TableV.TableV(b.TableExplanation, new ViewModel.MutableVarHolder.MutableVarHolder(ImmutableArray.Create<ValueTuple<char, double>>(), Mathematics.SymbolicAlgebra.Substitution.Substitutions.Empty, Formulas.Statement.True), false);
+                a.Add(e);
                 d = e;
                 c = d.Layout;
                 FSharpList<View> f = ListModule.Map<string, View>(new RandomQuestionClosures.TipViewFactory(a), b.HintsToImprove);
                 PaddedPopupPage g;
                 PaddedPopupPage h = new PaddedPopupPage(null);
-                ((ContentPage)h).Content = (View)PaddedPopupPage.FullSizePopupWithContents(FSharpList<View>.Cons(c, f), true);
+                h.Content = PaddedPopupPage.FullSizePopupWithContents(FSharpList<View>.Cons(c, f), true);
                 g = h;
-                PopUp.show(FSharpOption<IDisposable>.Some((IDisposable)a), g);
+                PopUp.show(FSharpOption<IDisposable>.Some(a), g);
                 return null;
             }
         }
@@ -184,7 +184,7 @@ namespace QuestionViews {
             internal ScoreSelector() {
             }
             public override Score Invoke(RQLEvaluation ev) {
-                var a = ((RQLScorer)ev).Score;
+                var a = ev.Score;
                 return a;
             }
         }
@@ -208,11 +208,11 @@ namespace QuestionViews {
             public DisplayAlert displayAlert;
             public override View Invoke(SampledRQLVM qvm) {
                 Views.RandomQuestion.SingleRQLQV a;
-                Views.RandomQuestion.SingleRQLQV b = (Views.RandomQuestion.SingleRQLQV)new Views.RandomQuestion.SingleRQLQV(qvm, displayAlert);
+                Views.RandomQuestion.SingleRQLQV b = new Views.RandomQuestion.SingleRQLQV(qvm, displayAlert);
                 SimpleCD c = this.@this.disposables;
-                c.Add((IDisposable)(Views.RandomQuestion.SingleRQLQV)b);
+                c.Add(b);
                 a = b;
-                return (View)a;
+                return a;
             }
         }
 
@@ -223,13 +223,13 @@ namespace QuestionViews {
             public DisplayAlert displayAlert;
             public override Unit Invoke(SampledRQLVM srqlvm) {
                 Views.RandomQuestion.SingleRQLQV a;
-                Views.RandomQuestion.SingleRQLQV b = (Views.RandomQuestion.SingleRQLQV)new Views.RandomQuestion.SingleRQLQV(srqlvm, displayAlert);
+                Views.RandomQuestion.SingleRQLQV b = new Views.RandomQuestion.SingleRQLQV(srqlvm, displayAlert);
                 SimpleCD c = this.@this.disposables;
-                c.Add((IDisposable)(Views.RandomQuestion.SingleRQLQV)b);
+                c.Add(b);
                 a = b;
                 // Unlike SingleQuestionViewFactory, this appends the new question view to the end
                 // of the list that is already shown, leaving the existing entries as they are.
-                this.@this.stackLayout.Children.Add((View)(Views.RandomQuestion.SingleRQLQV)a);
+                this.@this.stackLayout.Children.Add(a);
                 return null;
             }
         }
@@ -271,11 +271,11 @@ namespace QuestionViews {
                 // Past attempts are shown read-only. The view is built in view-attempts mode with
                 // the attempt index i, and no alert callback is passed, so no confirmation dialog
                 // is offered.
-                var a = new SampledRQLVM(new ViewModel.Question.QuestionVM(ViewModel.Question.QuestionVMDU.NewViewAttempts((ViewModel.Question.QuestionViewAttemptsVM)new ViewModel.Question.QuestionViewAttemptsVM(sampledRQLAtts)), qNumInQuestionSet, FSharpOption<int>.Some(i)));
-                Views.RandomQuestion.SingleRQLQV b = (Views.RandomQuestion.SingleRQLQV)new Views.RandomQuestion.SingleRQLQV(a, DisplayAlert.None);
+                var a = new SampledRQLVM(new ViewModel.Question.QuestionVM(ViewModel.Question.QuestionVMDU.NewViewAttempts(new ViewModel.Question.QuestionViewAttemptsVM(sampledRQLAtts)), qNumInQuestionSet, FSharpOption<int>.Some(i)));
+                Views.RandomQuestion.SingleRQLQV b = new Views.RandomQuestion.SingleRQLQV(a, DisplayAlert.None);
                 SimpleCD c = this.@this.Disposables;
-                c.Add((IDisposable)(Views.RandomQuestion.SingleRQLQV)b);
-                return (View)b;
+                c.Add(b);
+                return b;
             }
         }
 
@@ -345,13 +345,13 @@ namespace QuestionViews {
             public override View LastGenerated {
                 [DebuggerNonUserCode]
                 get {
-                    return (View)current;
+                    return current;
                 }
             }
 
             [DebuggerNonUserCode]
             public override IEnumerator<View> GetFreshEnumerator() {
-                return (IEnumerator<View>)new ProgressViewSequence(ProgressView, questionViews, 0, (View)null);
+                return new ProgressViewSequence(ProgressView, questionViews, 0, null);
             }
         }
   }

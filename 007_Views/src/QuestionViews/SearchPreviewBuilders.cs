@@ -740,20 +740,20 @@ namespace QuestionViews
           var detailedSV = srv.sv;
           var titleTV = new Views.TexView.TexView(sr.Title, false, FSharpOption<float>.Some(22f * DevicePlatform.scaleFactorF),
                                                   FSharpOption<bool>.Some(true));
-          ((View)titleTV.skv).HorizontalOptions = LayoutOptions.FillAndExpand;
-          ((View)titleTV.skv).VerticalOptions = LayoutOptions.Center;
+          titleTV.skv.HorizontalOptions = LayoutOptions.FillAndExpand;
+          titleTV.skv.VerticalOptions = LayoutOptions.Center;
           cd.Add(titleTV);
           // Switch releases the previous selection's cd, so its views and pending work are
           // disposed once a new result is chosen.
           serialDisp.Switch(cd);
-          pat2 = FSharpList<View>.Cons((View)(previewL), FSharpList<View>.Cons(
+          pat2 = FSharpList<View>.Cons(previewL, FSharpList<View>.Cons(
           titleTV.skv, FSharpList<View>.Cons(detailedSV, FSharpList<View>.Empty)));
         }
         else
         {
           // With no selection only the preview label remains, and the earlier cd is left in
           // serialDisp.
-          pat2 = FSharpList<View>.Cons((View)(previewL), FSharpList<View>.Empty);
+          pat2 = FSharpList<View>.Cons(previewL, FSharpList<View>.Empty);
         }
         Views.XamarinHelpers.SetChildren(pat, pat2);
         return null;

@@ -66,7 +66,7 @@ Views.BasicViewsAndStyling.RoundButton.Add newButton = new Views.BasicViewsAndSt
 // The handler passes the staged-change callback to the view model, which decides the new staged
 // state.
 Views.XamarinHelpers.AddButtonClick(newButton, new SearchResultItemBindings.StageSelectionHandler(this.itemView, onStagedChanged));
-((Xamarin.Forms.View) newButton).VerticalOptions = Xamarin.Forms.LayoutOptions.Start;
+newButton.VerticalOptions = Xamarin.Forms.LayoutOptions.Start;
 button = newButton;
 FSUtils.SimpleCD disposables = this.itemView.Disposables;
 Gjallarhorn.IMutatable<bool> isStaged = this.itemView.ItemViewModel.IsStaged;
@@ -168,7 +168,7 @@ internal VisibilitySetter(bool visible) {
            }
 public override Microsoft.FSharp.Core.Unit Invoke(Xamarin.Forms.View goToView)
             {
-                ((Xamarin.Forms.VisualElement) goToView).IsVisible = visible;
+                goToView.IsVisible = visible;
 return null;
               }
 }
@@ -267,11 +267,11 @@ public override Microsoft.FSharp.Core.Unit Invoke(Microsoft.FSharp.Core.FSharpOp
                 if(text != null) {
 Microsoft.FSharp.Core.FSharpOption<string> someText = text;
 var value = someText.Value;
-((Xamarin.Forms.VisualElement) label).IsVisible = true;
+label.IsVisible = true;
 label.Text = value;
 return null;
 } else {
-((Xamarin.Forms.VisualElement) label).IsVisible = false;
+label.IsVisible = false;
 label.Text = "";
 return null;
 }
@@ -310,7 +310,7 @@ public override Microsoft.FSharp.Core.Unit Invoke(System.Collections.Immutable.I
                 // and disposes the previous page through the switch, so no stale page keeps its
                 // subscriptions alive.
                 if(searchResults.Length == 0) {
-this.select.Invoke((Microsoft.FSharp.Core.FSharpOption<EduTypes.SearchResult>) null);
+this.select.Invoke(null);
 this.searchResultsPageContainer.Content = null;
 this.resultsView.searchResultsDisp.Switch(FSUtils.Disposable.empty);
 return null;
@@ -323,8 +323,8 @@ page = new Views.SearchResults.SearchResultsPage(searchResults, this.select, thi
 // Switching the disposable before showing the new page disposes the old page first; each rebuild
 // therefore owns exactly one live page, and its bindings are released when the next result set
 // arrives.
-this.resultsView.searchResultsDisp.Switch((System.IDisposable) page);
-this.searchResultsPageContainer.Content = (Xamarin.Forms.View) page.View;
+this.resultsView.searchResultsDisp.Switch(page);
+this.searchResultsPageContainer.Content = page.View;
 return null;
 }
               }
@@ -342,7 +342,7 @@ public override Microsoft.FSharp.Core.Unit Invoke(Microsoft.FSharp.Core.FSharpFu
 System.Collections.Generic.List<EduTypes.SearchResult> staged = resultsView.ResultsViewModel.StagedSearchResults;
 // The staged list is copied into an immutable F# list before the callback runs, so the handler
 // sees a snapshot and later staging changes do not alter what it received.
-return callback.Invoke(Microsoft.FSharp.Collections.SeqModule.ToList<EduTypes.SearchResult>((System.Collections.Generic.IEnumerable<EduTypes.SearchResult>) staged));
+return callback.Invoke(Microsoft.FSharp.Collections.SeqModule.ToList<EduTypes.SearchResult>(staged));
               }
 }
 }
@@ -381,7 +381,7 @@ internal SizeChangedSubscriber(Xamarin.Forms.View baseView) {
            }
 public override Microsoft.FSharp.Core.Unit Invoke(System.EventHandler eventDelegate)
             {
-                ((Xamarin.Forms.VisualElement) baseView).SizeChanged += eventDelegate;
+                baseView.SizeChanged += eventDelegate;
 return null;
               }
 }
@@ -394,7 +394,7 @@ internal SizeChangedUnsubscriber(Xamarin.Forms.View baseView) {
            }
 public override Microsoft.FSharp.Core.Unit Invoke(System.EventHandler eventDelegate)
             {
-                ((Xamarin.Forms.VisualElement) baseView).SizeChanged -= eventDelegate;
+                baseView.SizeChanged -= eventDelegate;
 return null;
               }
 }
@@ -436,7 +436,7 @@ public Views.WideOrNarrowHelper helper;
  public double threshold;
 public override Microsoft.FSharp.Core.Unit Invoke(System.EventArgs args)
             {
-                double width = ((Xamarin.Forms.VisualElement) this.baseView).Width;
+                double width = baseView.Width;
 // Size changes can report a width of zero or below before layout completes; skipping them keeps
 // the wide flag at its previous value instead of flipping to narrow.
 if(width > 0) {

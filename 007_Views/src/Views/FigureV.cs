@@ -47,14 +47,14 @@ public abstract class FigureV : global::System.IEquatable<global::Views.GraphPan
   /// hashes.
   /// </summary>
   public int GetHashCode(global::System.Collections.IEqualityComparer comp) {
-  if ((object)this != null) {
+  if (this != null) {
     int num;
-    if ((object)this is global::Views.GraphPanel.FigureV.TableFigure) {
+    if (this is global::Views.GraphPanel.FigureV.TableFigure) {
         global::Views.GraphPanel.FigureV.TableFigure converted_0 = (global::Views.GraphPanel.FigureV.TableFigure)this;
         num = 1;
         return -1640531527 + global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Views.TableV.TableV>(comp, converted_0.item) + ((num << 6) + (num >> 2));
     }
-    else if ((object)this is global::Views.GraphPanel.FigureV.ImageFigure) {
+    else if (this is global::Views.GraphPanel.FigureV.ImageFigure) {
         global::Views.GraphPanel.FigureV.ImageFigure converted_1 = (global::Views.GraphPanel.FigureV.ImageFigure)this;
         num = 2;
         return -1640531527 + global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Views.BasicViewsAndStyling.ImageV>(comp, converted_1.item) + ((num << 6) + (num >> 2));
@@ -73,19 +73,19 @@ public abstract class FigureV : global::System.IEquatable<global::Views.GraphPan
   /// non-figure or a null obj gives false.
   /// </summary>
   public bool Equals(object obj, global::System.Collections.IEqualityComparer comp) {
-  if ((object)this != null) {
+  if (this != null) {
     global::Views.GraphPanel.FigureV tmp_0 = obj as global::Views.GraphPanel.FigureV;
-    if ((object)tmp_0 != null) {
+    if (tmp_0 != null) {
       // Tags are compared first so the paired casts below cannot fail.
-      int num = ((object)this is global::Views.GraphPanel.FigureV.ImageFigure) ? (2) : (((object)this is global::Views.GraphPanel.FigureV.TableFigure) ? (1) : (0));
-      int num1 = ((object)tmp_0 is global::Views.GraphPanel.FigureV.ImageFigure) ? (2) : (((object)tmp_0 is global::Views.GraphPanel.FigureV.TableFigure) ? (1) : (0));
+      int num = (this is global::Views.GraphPanel.FigureV.ImageFigure) ? (2) : ((this is global::Views.GraphPanel.FigureV.TableFigure) ? (1) : (0));
+      int num1 = (tmp_0 is global::Views.GraphPanel.FigureV.ImageFigure) ? (2) : ((tmp_0 is global::Views.GraphPanel.FigureV.TableFigure) ? (1) : (0));
       if (num == num1) {
-        if ((object)this is global::Views.GraphPanel.FigureV.TableFigure) {
+        if (this is global::Views.GraphPanel.FigureV.TableFigure) {
             global::Views.GraphPanel.FigureV.TableFigure converted_0 = (global::Views.GraphPanel.FigureV.TableFigure)this;
             global::Views.GraphPanel.FigureV.TableFigure tmp_2 = (global::Views.GraphPanel.FigureV.TableFigure)tmp_0;
             return global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Views.TableV.TableV>(comp, converted_0.item, tmp_2.item);
         }
-        else if ((object)this is global::Views.GraphPanel.FigureV.ImageFigure) {
+        else if (this is global::Views.GraphPanel.FigureV.ImageFigure) {
             global::Views.GraphPanel.FigureV.ImageFigure converted_1 = (global::Views.GraphPanel.FigureV.ImageFigure)this;
             global::Views.GraphPanel.FigureV.ImageFigure tmp_1 = (global::Views.GraphPanel.FigureV.ImageFigure)tmp_0;
             return global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Views.BasicViewsAndStyling.ImageV>(comp, converted_1.item, tmp_1.item);
@@ -104,12 +104,12 @@ public abstract class FigureV : global::System.IEquatable<global::Views.GraphPan
   /// </summary>
   public View View {
     get {
-      if ((object)this is FigureV.TableFigure) {
+      if (this is FigureV.TableFigure) {
         FigureV.TableFigure converted_0 = (FigureV.TableFigure)this;
         TableV.TableV table = converted_0.item;
         return table.Layout;
       }
-      else if ((object)this is FigureV.ImageFigure) {
+      else if (this is FigureV.ImageFigure) {
         FigureV.ImageFigure converted_0 = (FigureV.ImageFigure)this;
         var i = converted_0.item;
         return i;
@@ -125,7 +125,7 @@ public abstract class FigureV : global::System.IEquatable<global::Views.GraphPan
   /// Only graphs react to this. For tables and images it does nothing.
   /// </summary>
   public void SetAppear(int gAppear) {
-    if (!((object)this is FigureV.TableFigure) && !((object)this is FigureV.ImageFigure)) {
+    if (!(this is FigureV.TableFigure) && !(this is FigureV.ImageFigure)) {
       FigureV.GraphFigure converted_0 = (FigureV.GraphFigure)this;
       var g = converted_0.item;
       g.SetAppear.Invoke(gAppear);
@@ -135,11 +135,11 @@ public abstract class FigureV : global::System.IEquatable<global::Views.GraphPan
   /// Each case scales with its own method. A table uses scaleTo, the others ScaleTo.
   /// </summary>
   public void ScaleTo(double scale) {
-    if ((object)this is FigureV.TableFigure) {
+    if (this is FigureV.TableFigure) {
       FigureV.TableFigure converted_0 = (FigureV.TableFigure)this;
       converted_0.item.scaleTo(scale);
     }
-    else if ((object)this is FigureV.ImageFigure) {
+    else if (this is FigureV.ImageFigure) {
       FigureV.ImageFigure converted_0 = (FigureV.ImageFigure)this;
       var i = converted_0.item;
       i.ScaleTo(scale);
@@ -155,17 +155,17 @@ public abstract class FigureV : global::System.IEquatable<global::Views.GraphPan
   /// GetHashCode(). The overload taking a comparer follows whatever comparer it is given.
   /// </summary>
   public bool Equals(global::Views.GraphPanel.FigureV obj) {
-    if ((object)this != null) {
-      if (((object) obj) != null) {
-        int num = ((object)this is global::Views.GraphPanel.FigureV.ImageFigure) ? (2) : (((object)this is global::Views.GraphPanel.FigureV.TableFigure) ? (1) : (0));
-        int num1 = ((object)obj is global::Views.GraphPanel.FigureV.ImageFigure) ? (2) : (((object)obj is global::Views.GraphPanel.FigureV.TableFigure) ? (1) : (0));
+    if (this != null) {
+      if (obj != null) {
+        int num = (this is global::Views.GraphPanel.FigureV.ImageFigure) ? (2) : ((this is global::Views.GraphPanel.FigureV.TableFigure) ? (1) : (0));
+        int num1 = (obj is global::Views.GraphPanel.FigureV.ImageFigure) ? (2) : ((obj is global::Views.GraphPanel.FigureV.TableFigure) ? (1) : (0));
         if (num == num1) {
-          if ((object)this is global::Views.GraphPanel.FigureV.TableFigure) {
+          if (this is global::Views.GraphPanel.FigureV.TableFigure) {
               global::Views.GraphPanel.FigureV.TableFigure converted_0 = (global::Views.GraphPanel.FigureV.TableFigure)this;
               global::Views.GraphPanel.FigureV.TableFigure converted_2 = (global::Views.GraphPanel.FigureV.TableFigure)obj;
               return global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::Views.TableV.TableV>(converted_0.item, converted_2.item);
           }
-          else if ((object)this is global::Views.GraphPanel.FigureV.ImageFigure) {
+          else if (this is global::Views.GraphPanel.FigureV.ImageFigure) {
               global::Views.GraphPanel.FigureV.ImageFigure converted_1 = (global::Views.GraphPanel.FigureV.ImageFigure)this;
               global::Views.GraphPanel.FigureV.ImageFigure converted_3 = (global::Views.GraphPanel.FigureV.ImageFigure)obj;
               return global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::Views.BasicViewsAndStyling.ImageV>(converted_1.item, converted_3.item);
@@ -177,7 +177,7 @@ public abstract class FigureV : global::System.IEquatable<global::Views.GraphPan
           }
         } else return false;
       } else return false;
-    } else return ((object) obj) == null;
+    } else return obj == null;
   }
   /// <summary>
   /// Anything that is not a FigureV, including null, is unequal.

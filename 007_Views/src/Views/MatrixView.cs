@@ -182,7 +182,7 @@ namespace Views
                 /// The result has the same dimensions as cells, and each element holds that cell's
                 /// current text.
                 /// </summary>
-                internal string[,] getCellValues() => Array2DModule.Map((FSharpFunc<IMatrixCell, string>)CellValueReader.Instance, cells);
+                internal string[,] getCellValues() => Array2DModule.Map(CellValueReader.Instance, cells);
 
                 internal Grid createEditableView(IMatrixCell[,] cells, CellType ct)
                 {
@@ -249,7 +249,7 @@ namespace Views
 
                 public override Unit Invoke(System.EventHandler<FocusEventArgs> eventDelegate)
                 {
-                    ((VisualElement)this.eventTarget).Focused += eventDelegate;
+                    eventTarget.Focused += eventDelegate;
                     // F# represents Unit as null in compiled code, so returning null here is the
                     // normal unit result.
                     return null; 
@@ -268,7 +268,7 @@ namespace Views
 
                 public override Unit Invoke(System.EventHandler<FocusEventArgs> eventDelegate)
                 {
-                    ((VisualElement)eventTarget).Focused -= eventDelegate;
+                    eventTarget.Focused -= eventDelegate;
                     return null;
                 }
             }

@@ -62,7 +62,7 @@ namespace Views.QPViews
                 if (init == null || init.GetLength(0) != rows || init.GetLength(1) != columns)
                     init = Array2DModule.Create(rows, columns, "");
                 FSharpFunc<string, IMatrixCell> cellFactory = keypad == null
-                    ? (FSharpFunc<string, IMatrixCell>)EntryCellFactory.Instance
+                    ? EntryCellFactory.Instance
                     : new FormulaCellFactory { @this = this, FormulaKeypad = keypad };
                 this.cells = Array2DModule.Map(cellFactory, init);
                 var row = new StackLayout { Orientation = StackOrientation.Horizontal };

@@ -47,7 +47,7 @@ namespace Views {
           TextColor = Xamarin.Forms.Color.FromRgb(150, 45, 62)
           , VerticalOptions = LayoutOptions.Start
           , FormattedText = XamarinHelpers.CreateFormattedString(new Span[] {
-              new Span () { Text = title, FontFamily = (string)DevicePlatform.FontOSBold, FontSize = 44 * DevicePlatform.scaleFactor }
+              new Span () { Text = title, FontFamily = DevicePlatform.FontOSBold, FontSize = 44 * DevicePlatform.scaleFactor }
               , new Span () { Text = text, FontSize = 36 * DevicePlatform.scaleFactor }
             })
         };
@@ -130,7 +130,7 @@ namespace Views {
             )
           })
           , HorizontalOptions = LayoutOptions.Center
-          , FontFamily = (string)DevicePlatform.SymbolFont
+          , FontFamily = DevicePlatform.SymbolFont
         };
 
     }// class

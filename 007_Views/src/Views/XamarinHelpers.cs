@@ -499,7 +499,7 @@ namespace Views
             {
                 // System.Drawing.Color channels are bytes in the 0–255 range that FromRgb expects.
                 // Alpha is dropped, so the result is always opaque.
-                return XF.Color.FromRgb((int)c.R, (int)c.G, (int)c.B);
+                return XF.Color.FromRgb(c.R, c.G, c.B);
             }
 
             /// <summary>

@@ -78,7 +78,7 @@ namespace Mathematics.Results
                     {
                         // The imaginary part is only checked for a numerator of 0; its denominator
                         // is not examined.
-                        return FSharpOption<double>.Some((double)re.n / (double)re.d);
+                        return FSharpOption<double>.Some(re.n / (double)re.d);
                     }
                     return FSharpOption<double>.None;
                 }
@@ -87,7 +87,7 @@ namespace Mathematics.Results
                     Rational rational = ((Result.RationalCase)r).item;
                     // n and d are converted to double before dividing, so integer division never
                     // truncates. For example, 1/3 gives 0.333….
-                    return FSharpOption<double>.Some((double)rational.n / (double)rational.d);
+                    return FSharpOption<double>.Some(rational.n / (double)rational.d);
                 }
             }
         }

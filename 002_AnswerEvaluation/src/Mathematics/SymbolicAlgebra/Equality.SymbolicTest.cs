@@ -589,9 +589,9 @@ namespace Mathematics.SymbolicAlgebra
         public abstract class SymEqResult : System.IEquatable<SymEqResult>, System.Collections.IStructuralEquatable, System.IComparable<SymEqResult>, System.IComparable, System.Collections.IStructuralComparable
         {
             [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-            internal static readonly SymEqResult @_unique_True = (SymEqResult)(new SymEqResult._True());
+            internal static readonly SymEqResult @_unique_True = new SymEqResult._True();
             [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-            internal static readonly SymEqResult @_unique_False = (SymEqResult)(new SymEqResult._False());
+            internal static readonly SymEqResult @_unique_False = new SymEqResult._False();
             [System.Diagnostics.DebuggerNonUserCodeAttribute()]
             internal SymEqResult()
             {
@@ -619,7 +619,7 @@ namespace Mathematics.SymbolicAlgebra
             [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 2)]
             public static SymEqResult NewUnknown(Formula item1, Formula item2)
             {
-                return (SymEqResult)(new SymEqResult.Unknown(item1, item2));
+                return new SymEqResult.Unknown(item1, item2);
             }
             public override string ToString()
             {
@@ -674,7 +674,7 @@ namespace Mathematics.SymbolicAlgebra
                         else
                         {
                             // Tags lie in 0..2, so the difference cannot overflow.
-                            return (int)(b - d);
+                            return b - d;
                         }
                     }
                 }
@@ -729,7 +729,7 @@ namespace Mathematics.SymbolicAlgebra
                         }
                         else
                         {
-                            return (int)(b - d);
+                            return b - d;
                         }
                     }
                 }

@@ -368,7 +368,7 @@ namespace Mathematics.SymbolicAlgebra
                     }
                     step = string.Concat(teX.Invoke(nextY), "=", teX.Invoke(next));
                 }
-                else if (fx.Equals((object)Formula.NewVar(x), Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer))
+                else if (fx.Equals(Formula.NewVar(x), Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer))
                 {
                     // fx is exactly the variable, so y is the solution.
                     return new Tuple<Formula, Formula, bool, Microsoft.FSharp.Collections.FSharpList<string>>(fx, y, true, prevSteps);
@@ -476,7 +476,7 @@ namespace Mathematics.SymbolicAlgebra
             {
                 // A fraction equal to exactly the rational 0 is solved through its numerator
                 // alone. For example, (x-1)/(x+2) = 0 becomes x - 1 = 0.
-                if (y.Equals((object)Formula.NewResult(Result.NewRA(new Rational(0, 1))), Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer))
+                if (y.Equals(Formula.NewResult(Result.NewRA(new Rational(0, 1))), Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer))
                 {
                     var b = p.item2;
                     return root(roc, x, b, Formula.NewResult(Result.NewRA(new Rational(0, 1))));
@@ -500,7 +500,7 @@ namespace Mathematics.SymbolicAlgebra
                 && result.item is Result.RationalCase ra
                 && !product.item.Tail.IsEmpty
                 && product.item.Tail.Head is Formula.Sum sum
-                && ra.item.Equals((object)new Rational(-1, 1), Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer))
+                && ra.item.Equals(new Rational(-1, 1), Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer))
             {
                 // Example: -1*(a+b)*c becomes (-1*a + -1*b)*c. The remaining factors and the
                 // distributed terms are not visited again.
@@ -679,7 +679,7 @@ namespace Mathematics.SymbolicAlgebra
             public override bool Invoke(Formula y)
             {
                 // The comparison is structural, not numeric.
-                return !x.Equals((object)y, Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer);
+                return !x.Equals(y, Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer);
             }
         }
 

@@ -60,7 +60,7 @@ namespace Model.AppIntentAction {
                     NavPageRecord right = obj2.item;
                     // Two actions are equal exactly when their page records are equal under the
                     // same comparer.
-                    return left.Equals((object)right, comp);
+                    return left.Equals(right, comp);
                 }
                 return false;
             }

@@ -98,7 +98,7 @@ namespace ViewModel.FastGraphs
       GraphTypes.HistogramDividers.Heterogeneous heterogeneous = (GraphTypes.HistogramDividers.Heterogeneous)hds;
       FSharpList<double> edges = heterogeneous.Item;
       // The F# list is copied into an immutable array in the same order.
-      return FastHistDivs.NewHeterogeneous(ImmutableArray.ToImmutableArray<double>((IEnumerable<double>)edges));
+      return FastHistDivs.NewHeterogeneous(ImmutableArray.ToImmutableArray<double>(edges));
     }
 
     public FSharpSet<char> Params
@@ -147,7 +147,7 @@ namespace ViewModel.FastGraphs
         // This helper takes the right bound first, so viewR goes before viewL here and in both
         // calls below.
         return GraphRendering.FastGraphHelpers.FilterVisibleIntervals(viewR, viewL,
-          FSUtils.ImmArray.init<double>(n + 1, (FSharpFunc<int, double>)new GraphRendering.FastGraphHelpers.IndexToValue(start, incr)));
+          FSUtils.ImmArray.init<double>(n + 1, new GraphRendering.FastGraphHelpers.IndexToValue(start, incr)));
       }
       if (this is FastHistDivs.Infinite infinite)
       {
@@ -179,8 +179,8 @@ namespace ViewModel.FastGraphs
       ImmutableArray<ValueTuple<double, double>> divs = t.VisibleDividers(viewL, viewR);
       // Each visible segment gets the count of data values that CountInRange assigns to it.
       return FSUtils.ImmArray.map<ValueTuple<double, double>, ValueTuple<double, double, int>>(
-        (FSharpFunc<ValueTuple<double, double>, ValueTuple<double, double, int>>)new GraphRendering.FastGraphHelpers.CountInRange(data),
-        (IReadOnlyCollection<ValueTuple<double, double>>)divs);
+        new GraphRendering.FastGraphHelpers.CountInRange(data),
+        divs);
     }
 
     public bool Equals(FastHistDivs obj)

@@ -21,7 +21,7 @@ namespace ViewModel.GraphControls
             currentValue = new Mutable<double>(entryInfo.Initial);
             isValid = new Mutable<bool>(true);
             validator = entryInfo.IntegersOnly
-                ? (FSharpFunc<string, FSharpValueOption<double>>)new SliderFunctions.ParseIntThen(new SliderFunctions.IntOptionMapper(SliderFunctions.IntToDouble.Default))
+                ? new SliderFunctions.ParseIntThen(new SliderFunctions.IntOptionMapper(SliderFunctions.IntToDouble.Default))
                 : SliderFunctions.ParseFloatOption.Default;
             varTexMessage = OptionModule.Map(SliderFunctions.AppendEqualsSuffix.Default, entryInfo.ShowVar);
         }

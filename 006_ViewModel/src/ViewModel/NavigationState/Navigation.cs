@@ -42,7 +42,7 @@ namespace ViewModel.NavigationState
         /// This signal is derived by mapping HistoryState. It updates on each history change and
         /// cannot be written directly.
         /// </summary>
-        internal static readonly ISignal<NavPageRecord> CurrentPageSignal = Gjallarhorn.SignalModule.map<Tuple<NavPageRecord, FSharpList<NavPageRecord>, FSharpList<NavPageRecord>>, NavPageRecord>(ViewModel.Navigation.ExtractCurrentRecord, (ISignal<Tuple<NavPageRecord, FSharpList<NavPageRecord>, FSharpList<NavPageRecord>>>)ViewModel.Navigation.HistoryState);
+        internal static readonly ISignal<NavPageRecord> CurrentPageSignal = Gjallarhorn.SignalModule.map<Tuple<NavPageRecord, FSharpList<NavPageRecord>, FSharpList<NavPageRecord>>, NavPageRecord>(ViewModel.Navigation.ExtractCurrentRecord, ViewModel.Navigation.HistoryState);
         internal static readonly Model.Navigation.NavPage BlankPage = Model.Navigation.NavPage.Blank;
         /// <summary>
         /// The shown page starts from CurrentPageValue. BlankPage is kept separately as the empty

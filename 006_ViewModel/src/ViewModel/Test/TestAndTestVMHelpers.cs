@@ -136,7 +136,7 @@ namespace GraphRendering
 					vm.updateData();
 					// Without an assignment the attempt is logged against the question set; with
 					// one, against the assignment id.
-					if ((object)this.assignmentOpt == null)
+					if (assignmentOpt == null)
 						LocalDbTypesQueries.Activities.AddTimedActivity(new Model.Activity.TimedActivity(Model.Activity.Activity.NewAttempt(Model.Activity.AttemptContext.NewQuestionSet(vm.test.Guid)), FSUtils.Instant.Now));
 					else
 					{
@@ -159,7 +159,7 @@ namespace GraphRendering
 			/// </summary>
 			public override bool Invoke(Microsoft.FSharp.Core.FSharpOption<int> option)
 			{
-				return (object)option != null;
+				return option != null;
 			}
 			internal static readonly GraphRendering.TestVMHelpers.IsSomeIndex Instance;
 			static IsSomeIndex()
@@ -179,7 +179,7 @@ namespace GraphRendering
 			/// </summary>
 			public override bool Invoke(Microsoft.FSharp.Core.FSharpOption<int> option)
 			{
-				return (object)option != null;
+				return option != null;
 			}
 			internal static readonly GraphRendering.TestVMHelpers.IsPresentIndex Instance;
 			static IsPresentIndex()
@@ -199,7 +199,7 @@ namespace GraphRendering
 			/// </summary>
 			public override bool Invoke(Microsoft.FSharp.Core.FSharpOption<Questions.TestItem> option)
 			{
-				return !((object)option != null);
+				return !(option != null);
 			}
 			internal static readonly GraphRendering.TestVMHelpers.IsNoItem Instance;
 			static IsNoItem()

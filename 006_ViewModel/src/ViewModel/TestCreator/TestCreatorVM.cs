@@ -64,13 +64,13 @@ namespace ViewModel.TestCreator {
       var srs = questionResults.Value;
       foreach (var sr in srs) {
         switch (sr.Tag) {
-          case (int)SearchResult.Tags.Question : {
+          case SearchResult.Tags.Question: {
             var sr_ = ((SearchResult.Question)sr);
             var qr = sr_.Item;
             tisBuilder.Add (new TestItemByCode (TestItemType.Q, qr.Code));
             break;
           }
-          case (int)SearchResult.Tags.RandomQuestionList : {
+          case SearchResult.Tags.RandomQuestionList: {
             var sr_ = ((SearchResult.RandomQuestionList)sr);
             var rlr = sr_.Item;
             tisBuilder.Add (new TestItemByCode (TestItemType.RQL, rlr.Code));

@@ -115,7 +115,7 @@ namespace ViewModel.Typesetting
 
         public bool Equals(FlowElement obj)
         {
-            if ((object)obj == null || _tag != obj._tag)
+            if (obj == null || _tag != obj._tag)
             {
                 return false;
             }

@@ -20,7 +20,7 @@ namespace ViewModel.Typesetting {
 
         public override int GetHashCode() => GetHashCode(LanguagePrimitives.GenericEqualityComparer);
 
-        public bool Equals(object obj, IEqualityComparer comp) => obj is PaintableWithMeasure o && PaintableItem.Equals((object)o.PaintableItem, comp) && Measure.Equals((object)o.Measure, comp);
+        public bool Equals(object obj, IEqualityComparer comp) => obj is PaintableWithMeasure o && PaintableItem.Equals(o.PaintableItem, comp) && Measure.Equals(o.Measure, comp);
 
         /// <summary>
         /// Releases only the item's paint. Every copy of this struct holds the same item, so

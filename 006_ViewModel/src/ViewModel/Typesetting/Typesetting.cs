@@ -41,7 +41,7 @@ namespace ViewModel.Typesetting
         /// then Centred, with false before true. The first field that differs decides the result.
         /// </summary>
         public int CompareTo(LineData obj) {
-            var objTyped = (LineData)obj;
+            var objTyped = obj;
             var tmp = StartElement; var tmp2 = objTyped.StartElement;
             var tmpRes = (tmp < tmp2) ? -1 : ((tmp > tmp2) ? 1 : 0);
             if (tmpRes < 0) { return tmpRes; } else if (tmpRes > 0) { return tmpRes; }

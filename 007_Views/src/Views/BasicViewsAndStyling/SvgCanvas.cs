@@ -32,7 +32,7 @@ namespace Views.BasicViewsAndStyling
       }
       SKColor? over = color != null
         ? new SKColor(color.Value.R, color.Value.G, color.Value.B, color.Value.A)
-        : (SKColor?)null;
+        : null;
       EventHandler<SKPaintSurfaceEventArgs> paint = (sender, e) => drawing.Draw(e.Surface.Canvas, e.Info.Width, e.Info.Height, over);
       this.CanvasView.PaintSurface += paint;
       this.CancelDisposable.Add(System.Reactive.Disposables.Disposable.Create(() => this.CanvasView.PaintSurface -= paint));

@@ -55,8 +55,8 @@ namespace Views.ContentV
             // The cast of other below relies on this check that both sides are the same kind.
             if ((this is Feedback) != (other is Feedback)) return false;
             if (this is Share share)
-                return share.item.Equals((object)((Share)other).item, comp);
-            return ((Feedback)this).item.Equals((object)((Feedback)other).item, comp);
+                return share.item.Equals(((Share)other).item, comp);
+            return ((Feedback)this).item.Equals(((Feedback)other).item, comp);
         }
 
         /// <summary>

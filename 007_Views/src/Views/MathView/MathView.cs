@@ -24,7 +24,7 @@ namespace Views.MathView {
     /// </summary>
     internal int Tag { get { return this is _Left ? 2 : this is _Center ? 1 : 0; } }
     public override string ToString() { return FSUtils.ToStr.anyToString(this); }
-    public int CompareTo(MathTextLayoutX obj) { return CompareTo((object)obj, LanguagePrimitives.GenericComparer); }
+    public int CompareTo(MathTextLayoutX obj) { return CompareTo(obj, LanguagePrimitives.GenericComparer); }
     public int CompareTo(object obj) { return CompareTo((MathTextLayoutX)obj); }
     public int CompareTo(object obj, IComparer comp) {
       var other = (MathTextLayoutX)obj;

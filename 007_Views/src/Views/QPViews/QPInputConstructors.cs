@@ -118,7 +118,7 @@ namespace Views.QPViews
             this.lOrMainFiv.HorizontalOptions = LayoutOptions.FillAndExpand;
             this.Disposables.Add(this.lOrMainFiv);
             this.lOrMainFiv.viewModel.KeypressProcessor = FSharpOption<FSharpFunc<CSharpMath.Editor.MathKeyboardInput, bool>>.Some(
-                allowEq ? (FSharpFunc<CSharpMath.Editor.MathKeyboardInput, bool>)new QVB.EquationEnterHandler(this) : FormulaInputState.IsEqualsKeyPredicate.Instance);
+                allowEq ? new QVB.EquationEnterHandler(this) : FormulaInputState.IsEqualsKeyPredicate.Instance);
             var createSecondary = new QVB.CreateEquationInput(this);
             this.SecondaryInput = new Lazy<FormulaInputV>(() => createSecondary.Invoke(null));
             this.SupplementGrid = new Grid { ColumnSpacing = 2.0 * DevicePlatform.scaleFactor };

@@ -55,7 +55,7 @@ namespace Mathematics.SymbolicAlgebra.Substitution {
         public override string ToString() {
             // Only formula entries are shown; data entries are left out of the text.
             var props = ImmArray.map(
-                FuncConvert.FromFunc<Tuple<char, Formulas.Formula>, object>(formula => (object)formula),
+                FuncConvert.FromFunc<Tuple<char, Formulas.Formula>, object>(formula => formula),
                 Formulas);
             return ToStr.typeProps("Substitutions", props);
         }
