@@ -40,8 +40,8 @@ namespace Authentication
                     queuerDetails.Authorized = true;
                     return builder.TryFinally(authOperation, FSharpFunc<Unit, Unit>.FromConverter(u =>
                     {
-                        // Releases the next waiter once authOperation completes. Without it, later
-                        // callers wait out the full timeout.
+                        // Releases the next waiter once authOperation ends, whether it returns or
+                        // throws. Without it, later callers wait out the full timeout.
                         accessAuthServiceEvent.Set();
                         if (!queuers.TryTake(out QueuerDetails _))
                         {
