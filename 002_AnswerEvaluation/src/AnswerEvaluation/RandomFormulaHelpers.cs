@@ -364,7 +364,8 @@ namespace AnswerEvaluation {
 
             nsamples.contents += 1;
             var result = rs.SampleUnconditional();
-            OptionModule.Iterate(new SampleLimitChecker(rs, rqlCodeForDebug, nsamples), null);
+            // After 10000 draws with none meeting the condition, the list is taken to have no valid sample.
+            OptionModule.Iterate(new SampleLimitChecker(rs, rqlCodeForDebug, nsamples), FSharpOption<int>.Some(10000));
             FSharpValueOption<bool> satisfiesCondition = Mathematics.SymbolicAlgebra.Evaluation.Statement.evaluateWithoutSubs(
                 Mathematics.SymbolicAlgebra.Substitution.Statement.replace(result, rs.condition)
                 );

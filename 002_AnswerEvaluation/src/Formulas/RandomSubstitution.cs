@@ -92,8 +92,8 @@ namespace Formulas
     }
 
     /// <summary>
-    /// Repeats until the helper returns a value, so it never returns without one. The same counter
-    /// cell, starting at zero, is passed to every attempt.
+    /// Repeats until the helper returns a value, so it never returns without one; the helper throws
+    /// once its draws pass the limit. The same counter cell, starting at zero, is passed to every attempt.
     /// </summary>
     public static Substitutions Sample(RandomSubstitution rs, int rqlCodeForDebug)
     {
