@@ -97,6 +97,7 @@ namespace Tests.AnswerEvaluation
         [InlineData("x^2+2x", "x^2+k", "SubstitutionNeeded k")]
         [InlineData("\\frac{x}{2}", "\\frac{1}{2}x", "Right")]
         [InlineData("\\frac{x}{2}", "0.5x", "Unsimplified")]
+        [InlineData("|x-1|", "|1-x|", "Right")]
         public void FormulaAnswers(string expected, string typed, string outcome) =>
             Assert.Equal(Outcome(outcome), Eval(FormulaPart(expected, FormulaProperty.True), QPAns.NewFa(F(typed))));
 

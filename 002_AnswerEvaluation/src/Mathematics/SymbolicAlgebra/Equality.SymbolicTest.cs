@@ -199,17 +199,15 @@ namespace Mathematics.SymbolicAlgebra
                     return SymEqResult.True;
                 }
 
-                // Same unary function on both sides: the comparison descends to the arguments, so
-                // f(a) against f(b) is decided as a against b.
+                // Same unary function on both sides: equal arguments make f(a) equal to f(b).
+                // Unequal ones settle nothing, as cos or |.| gives equal values for some
+                // (|x-1| against |1-x|), so the pair itself is left Unknown.
                 if (f1 is Formula.UnaryFormula uf1 && f2 is Formula.UnaryFormula uf2 && uf1.item1 == uf2.item1)
                 {
                     var inner1 = uf1.item2;
                     var inner2 = uf2.item2;
 
-                    f1 = inner1;
-                    f2 = inner2;
-
-                    continue;
+                    return simpSymEqTest(inner1, inner2) is SymEqResult._True ? SymEqResult.True : SymEqResult.NewUnknown(f1, f2);
                 }
 
                 // Same binary operator on both sides. Both operand pairs are compared first, and
