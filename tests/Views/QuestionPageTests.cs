@@ -24,6 +24,9 @@ namespace Tests.Views
 
         static void Click(Button b) => FormsHost.Host.Invoke(() => ((IButtonController)b).SendClicked());
 
+        static void Touch(FormulaInputV formula) =>
+            FormsHost.Host.Invoke(() => ((ISKCanvasViewController)formula.canvasView).OnTouch(new SKTouchEventArgs(1, SKTouchAction.Pressed, new SKPoint(1, 1), true)));
+
         static void Keys(Window w, params string[] labels)
         {
             foreach (var label in labels) Click(Find<CalcButton>(w, k => k.Text == label));
@@ -48,7 +51,7 @@ namespace Tests.Views
             window.GoTo(R.NewQ(1));
             var formula = Find<FormulaInputV>(window);
             Assert.Empty(FormsHost.Host.Invoke(() => Tree(window.Page).OfType<CalcButton>().ToList()));
-            FormsHost.Host.Invoke(() => ((ISKCanvasViewController)formula.canvasView).OnTouch(new SKTouchEventArgs(1, SKTouchAction.Pressed, new SKPoint(1, 1), true)));
+            Touch(formula);
             var submit = Find<Button>(window, b => b.Text == "Submit");
 
             // An unfinished formula is not an answer: it is refused with a message, unevaluated.
@@ -66,6 +69,14 @@ namespace Tests.Views
             Assert.Equal("2x", FormsHost.Host.Invoke(() => formula.TeXString));
             Click(submit);
             Assert.Equal(("Right answer after correction.", (string)null), Shown(window));
+
+
+            // An answer typed and not submitted is kept when its page is left.
+            window.GoTo(R.NewQ(3));
+            Touch(Find<FormulaInputV>(window));
+            Keys(window, "5");
+            window.GoTo(R.NewQ(1));
+            Assert.Equal(Questions.QPAns.NewInt(5), UnsubmittedAnswers.dct[new UnsubmittedAnswers.QOrSampledRQlPart(3, default, 0)]);
             window.Settle(0);
             Assert.Empty(window.NewErrors);
         }

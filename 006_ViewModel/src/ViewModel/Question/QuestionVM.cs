@@ -151,7 +151,9 @@ namespace ViewModel.Question
             if (lastSubmittedAttempt1.IsSome)
             {
                 var attempt = lastSubmittedAttempt1.Item;
-                if (attempt.Answer.Equals(unsubmittedAnswer))
+                // An answer that differs from the last one submitted is kept; the same answer
+                // is not unsubmitted, so any kept one goes.
+                if (!attempt.Answer.Equals(unsubmittedAnswer))
                 {
                     FSUtils.Extensions.OverwriteExistingOrInsertNew(UnsubmittedAnswers.dct, UnsubmittedPart, unsubmittedAnswer);
                 }
@@ -162,7 +164,7 @@ namespace ViewModel.Question
             }
             else
             {
-                var b = UnsubmittedAnswers.dct.Remove(UnsubmittedPart);
+                FSUtils.Extensions.OverwriteExistingOrInsertNew(UnsubmittedAnswers.dct, UnsubmittedPart, unsubmittedAnswer);
             }
         }
 
