@@ -505,8 +505,8 @@ namespace QuestionViews
       regularFont = (global::DevicePlatform.fonts.Item1);
       FontOSName = regularFont;
       global::PlatformType.DeviceType deviceType;
-      // Desktop becomes tv and TV becomes tablet, which sets the scale factor below; Unsupported
-      // and Watch stop start-up with an exception.
+      // Desktop counts as a tablet, which sets the scale factor below; Unsupported and Watch
+      // stop start-up with an exception.
       switch (global::Xamarin.Forms.Device.Idiom)
       {
         case global::Xamarin.Forms.TargetIdiom.Unsupported: 
@@ -518,10 +518,10 @@ namespace QuestionViews
           deviceType = (global::PlatformType.DeviceType.tablet);
           break;
         case global::Xamarin.Forms.TargetIdiom.Desktop: 
-          deviceType = (global::PlatformType.DeviceType.tv);
+          deviceType = (global::PlatformType.DeviceType.tablet);
           break;
         case global::Xamarin.Forms.TargetIdiom.TV: 
-          deviceType = (global::PlatformType.DeviceType.tablet);
+          deviceType = (global::PlatformType.DeviceType.tv);
           break;
         case global::Xamarin.Forms.TargetIdiom.Watch: 
           throw new global::System.Exception("Watches not supported");

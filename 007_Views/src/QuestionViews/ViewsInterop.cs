@@ -351,9 +351,8 @@ internal static partial class WideOrNarrowModule
  [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
  internal static int DefaultLayoutMode;
  /// <summary>
- /// The default layout follows the device type: phones start narrow, tablets and desktops start
- /// wide (a TV, as the desktop idiom maps to, too), and any other device type throws a match
-/// failure when this module first loads.
+ /// The default layout follows the device type: phones start narrow, tablets, desktops and TVs
+ /// start wide, and any other device type throws a match failure when this module first loads.
  /// </summary>
  static WideOrNarrowModule() {
     bool isWideByDefault;
