@@ -64,8 +64,8 @@ namespace Tests.AnswerEvaluation
             // a and b from 1..1 are never different: drawing gives up with an error.
             var never = List(Tuple.Create(1.0, Sum(1)));
             var drawing = System.Threading.Tasks.Task.Run(() => never.GenerateNewRQAndReplacements(ImmutableArray<Replacements>.Empty));
-            Assert.True(((IAsyncResult)drawing).AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(60)));
-            Assert.StartsWith("Sampled 10000 without", drawing.Exception.InnerException.Message);
+            var failed = Assert.Throws<AggregateException>(() => drawing.Wait(TimeSpan.FromSeconds(60)));
+            Assert.StartsWith("Sampled 10000 without", failed.InnerException.Message);
         }
 
         [Fact]

@@ -70,7 +70,6 @@ namespace Tests.Views
             Click(submit);
             Assert.Equal(("Right answer after correction.", (string)null), Shown(window));
 
-
             // An answer typed and not submitted is kept when its page is left.
             window.GoTo(R.NewQ(3));
             Touch(Find<FormulaInputV>(window));
